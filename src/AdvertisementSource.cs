@@ -1,0 +1,8 @@
+/// <summary>
+/// Provider for advertisement
+/// </summary>
+public enum AdvertisementSource
+{
+    UnityAds,
+    Supersonic,
+}

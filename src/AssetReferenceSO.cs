@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AssetReferenceSO : ScriptableObject
+{
+    public Object asset;
+}

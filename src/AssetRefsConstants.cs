@@ -1,0 +1,4 @@
+public static class AssetRefsConstants
+{
+    public const string ASSET_REFERENCES = "AssetReferences";
+}

@@ -1,0 +1,111 @@
+namespace Assets.Scripts.Cutscene {
+    using System;
+    using System.Xml;
+    using UnityEngine;
+    using Talvenex;
+    using CharacterSystem;
+    using Quests;
+
+    internal class ActionGoTo : ActionBase {
+        public string CharacterName;
+        public int DirectionToLookAfter;
+        public Vector3 Target;
+        public float Speed;
+        public float Time;
+        MovementController _characterMoveController;
+
+        public ActionGoTo() {
+        }
+
+        public override void Start() {
+            base.Start();
+
+            if(ParentStage != null && ParentStage.ActionOwner != null && string.IsNullOrEmpty(CharacterName)) {
+                ParentStage.ActionOwner.TryRenameCharacterName(ref CharacterName);
+            }
+
+            BaseCharacter character = GameController.Instance.GetCharacterByName(CharacterName);
+            if (character == null) {
+                Finish();
+                return;
+            }
+            _characterMoveController = character.MovementController;
+            _characterMoveController.MoveToTarget(Target, Speed, DirectionToLookAfter, false);
+        }
+
+        public override void Finish() {
+            if(_characterMoveController != null) {
+                _characterMoveController.Stop();
+            }
+            base.Finish();
+        }
+
+        public override void ForceFinish()
+        {
+            if (_characterMoveController != null)
+            {
+                _characterMoveController.Stop();
+            }
+            base.ForceFinish();
+        }
+
+        public override void Update() {
+            if (_characterMoveController == null || !_characterMoveController.IsMoving) {
+                Finish();
+            }
+        }
+
+        public override bool ReadXml(XmlReader subtree, Quest parent, ActionStage stage) {
+            base.ReadXml(subtree, parent, stage);
+
+            //initialize to prevent error CS0165: Use of unassigned local variable 'lastValue'.
+            string lastKey = string.Empty;
+            string lastValue = string.Empty;
+
+            Target = new Vector3();
+
+            try {
+                subtree.MoveToContent();
+                while (subtree.Read()) {
+                    if (subtree.NodeType != XmlNodeType.Element) {
+                        continue;
+                    }
+
+                    lastKey = subtree.Name;
+                    subtree.Read();
+                    lastValue = subtree.Value;
+
+                    switch (lastKey) {
+                        case "targetx":
+                            Target.x = (float)Convert.ToDouble(lastValue);
+                            break;
+                        case "targety":
+                            Target.z = (float)Convert.ToDouble(lastValue);
+                            break;
+                        case "character":
+                            CharacterName = lastValue;
+                            break;
+                        case "directiontolookafter":
+                            DirectionToLookAfter = Convert.ToInt32(lastValue);
+                            break;
+                        case "time":
+                            Time = Convert.ToInt32(lastValue);
+                            break;
+                        case "speed":
+                            Speed = Convert.ToInt32(lastValue);
+                            break;
+                        case "donotwaitforfinish":
+                            DoNotWaitForFinish = Convert.ToBoolean(lastValue);
+                            break;
+                    }
+                }
+                return true;
+            } catch (Exception e) {
+                Debug.LogError(e.Message);
+                Debug.LogErrorFormat("{0} {1}", new object[] { lastKey, lastValue });
+            }
+
+            return false;
+        }
+    }
+}

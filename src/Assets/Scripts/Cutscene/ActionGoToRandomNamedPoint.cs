@@ -1,0 +1,113 @@
+namespace Assets.Scripts.Cutscene {
+    using System;
+    using System.Collections.Generic;
+    using System.Xml;
+    using UnityEngine;
+    using Talvenex;
+    using CharacterSystem;
+    using Quests;
+
+    internal class ActionGoToRandomNamedPoint : ActionBase {
+        public string CharacterName;
+        public int DirectionToLookAfter;
+        public List<int> directions = new List<int>();
+        public List<string> points = new List<string>();
+        public string Target;
+        public float Speed;
+        public float Time;
+        MovementController _characterMoveController;
+
+        public ActionGoToRandomNamedPoint() {
+        }
+
+        public override void Start() {
+            base.Start();
+
+            if(ParentStage != null && ParentStage.ActionOwner != null && string.IsNullOrEmpty(CharacterName)) {
+                ParentStage.ActionOwner.TryRenameCharacterName(ref CharacterName);
+            }
+
+            BaseCharacter character = GameController.Instance.GetCharacterByName(CharacterName);
+            if (character == null) {
+                Finish();
+                return;
+            }
+            _characterMoveController = character.MovementController;
+
+            int rndPosition = UnityEngine.Random.Range(0, points.Count);
+            if(points.Count >= 2) {
+                while(_characterMoveController.GetLastTargetPointName() == points[rndPosition] 
+                    || rndPosition >= points.Count) {
+                    rndPosition = UnityEngine.Random.Range(0, points.Count);
+                }
+            }
+            Target = points[rndPosition];
+
+            if(directions.Count != 0 && rndPosition < directions.Count) {
+                DirectionToLookAfter = directions[rndPosition];
+            } else {
+                DirectionToLookAfter = -1;
+            }
+            _characterMoveController.MoveToTarget(Target, Speed, DirectionToLookAfter, false);
+        }
+
+        public override void Finish() {
+            if(_characterMoveController != null) {
+                _characterMoveController.Stop();
+            }
+            base.Finish();
+        }
+
+        public override void Update() {
+            if (_characterMoveController == null || !_characterMoveController.IsMoving) {
+                Finish();
+            }
+        }
+        public override bool ReadXml(XmlReader subtree, Quest parent, ActionStage stage) {
+            base.ReadXml(subtree, parent, stage);
+            string lastKey = string.Empty;
+            string lastValue = string.Empty;
+
+            try {
+                subtree.MoveToContent();
+                while (subtree.Read()) {
+                    if (subtree.NodeType != XmlNodeType.Element) {
+                        continue;
+                    }
+
+                    lastKey = subtree.Name;
+                    subtree.Read();
+                    lastValue = subtree.Value;
+                    switch (lastKey) {
+                        case "character":
+                            CharacterName = lastValue;
+                            break;
+                        case "directiontolookafter":
+                            DirectionToLookAfter = Convert.ToInt32(lastValue);
+                            break;
+                        case "time":
+                            Time = Convert.ToInt32(lastValue);
+                            break;
+                        case "speed":
+                            Speed = Convert.ToInt32(lastValue);
+                            break;
+                        case "donotwaitforfinish":
+                            DoNotWaitForFinish = Convert.ToBoolean(lastValue);
+                            break;
+                        case "points":
+                            break;
+                        case "string":
+                            points.Add(lastValue);
+                            break;
+                    }
+                }
+                return true;
+            } catch (Exception e) {
+                Debug.LogError(e.Message);
+                Debug.LogErrorFormat("{0} {1}", new object[] { lastKey, lastValue });
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,83 @@
+namespace Assets.Scripts.Cutscene {
+    using System;
+    using System.Xml;
+    using UnityEngine;
+    using Quests;
+
+    class ActionHideCutScene : ActionBase {
+        UICharacterDialogueWindow _dialogueWindow;
+
+        public ActionHideCutScene() {
+        }
+
+        public override void Start() {
+            base.Start();
+            HideCutScene();
+        }
+
+        public override void Finish() {
+            ShowGameUIDefaultPanel();
+            base.Finish();
+        }
+
+        public override void ForceFinish()
+        {
+            base.ForceFinish();
+            HideCutScene();
+            ShowGameUIDefaultPanel();
+        }
+        
+        public override void Update() {
+            if (_dialogueWindow.CurrentState == UIBaseWindow.WindowState.Closed) {
+                Finish();
+            }
+        }
+
+        private void HideCutScene() {
+            _dialogueWindow = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
+            _dialogueWindow.DialogueBubble.Hide();
+            _dialogueWindow.HideCutScene();
+            CameraController camera = CameraController.Instance;
+            camera.ResetTargetTransform();
+            camera.IsFreezed = false;
+        }
+
+        private void ShowGameUIDefaultPanel() {
+            UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").ShowDefaultPanel();
+        }
+
+        public override bool ReadXml(XmlReader subtree, Quest parent, ActionStage stage)
+        {
+            base.ReadXml(subtree, parent, stage);
+
+            //initialize to prevent error CS0165: Use of unassigned local variable 'lastValue'.
+            string lastKey = string.Empty;
+            string lastValue = string.Empty;
+
+            try {
+                subtree.MoveToContent();
+                while (subtree.Read()) {
+                    if (subtree.NodeType != XmlNodeType.Element) {
+                        continue;
+                    }
+
+                    lastKey = subtree.Name;
+                    subtree.Read();
+                    lastValue = subtree.Value;
+
+                    switch (lastKey) {
+                        case "donotwaitforfinish":
+                            DoNotWaitForFinish = Convert.ToBoolean(lastValue);
+                            break;
+                    }
+                }
+                return true;
+            } catch (Exception e) {
+                Debug.LogError(e.Message);
+                Debug.LogErrorFormat("{0} {1}", new object[] { subtree.Name, subtree.Value });
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+namespace Assets.Scripts.Cutscene
+{
+	using Quests;
+	using System;
+	using System.Xml;
+	using UnityEngine;
+
+	class ActionUnlockJournalFriend : ActionBase
+	{
+		public string friendId;
+
+		public override void Start()
+		{
+			base.Start();
+
+			UnlockJournalFriend();
+			Finish();
+		}
+
+		public override void Finish()
+		{
+			base.Finish();
+		}
+
+		public override void ForceFinish()
+		{
+			UnlockJournalFriend();
+			base.ForceFinish();
+		}
+
+		private void UnlockJournalFriend()
+		{
+			GameController.Instance.Journal.UnlockJournalFriend( friendId );
+		}
+
+        public override bool ReadXml( XmlReader subtree, Quest parent, ActionStage stage )
+        {
+			base.ReadXml(subtree, parent, stage);
+
+            string xmlName = string.Empty;
+            string xmlValue = string.Empty;
+
+            try {
+                subtree.MoveToContent();
+                while ( subtree.Read() )
+                {
+                    if ( subtree.NodeType != XmlNodeType.Element )
+                        continue;
+
+                    xmlName = subtree.Name;
+                    subtree.Read();
+                    xmlValue = subtree.Value;
+
+                    switch ( xmlName ) {
+                        case "friendid":
+                            friendId = xmlValue;
+                            break;
+						case "donotwaitforfinish":
+							DoNotWaitForFinish = Convert.ToBoolean( xmlValue );
+							break;
+                    }
+                }
+
+                return true;
+            } catch (Exception e) {
+                Debug.LogError(e.Message);
+                Debug.LogErrorFormat("{0} {1}", xmlName, xmlValue);
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public enum AutoMergeBehaviour
+{
+    KeepLocalSaves,
+    GetServerSaves,
+    Disabled
+}

@@ -1,0 +1,5 @@
+public enum BillboardType
+{
+    Left,
+    Right
+}

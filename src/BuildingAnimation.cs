@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BuildingAnimation : MonoBehaviour
+{
+    public virtual void AnimateClick()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+public enum BuildingIconType
+{
+    BuildingState,
+    WaitingForButton
+}

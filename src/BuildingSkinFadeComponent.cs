@@ -1,0 +1,40 @@
+using UnityEngine;
+using DG.Tweening;
+using DG.Tweening.Core;
+using DG.Tweening.Plugins.Options;
+
+public class BuildingSkinFadeComponent : BuildingSkinComponent {
+	public GameObject[] renderers;
+	public float duration = 0.5f;
+	public Ease ease = Ease.Linear;
+	private bool _value;
+	public override void ForceSetSkin(bool value) {
+		_value = value;
+		base.ForceSetSkin(value);
+	}
+	public override void SetSkin(bool value, BuildingTransitionType type) {
+		_value = value;
+		if(value) {
+			OnComplete();
+			return;
+		}
+
+		Color col = new Color(1,1,1,0);
+		for(int i = 0; i < renderers.Length; i++) {
+			SpriteRenderer render = renderers[i].GetComponent<SpriteRenderer>();
+			TweenerCore<Color, Color, ColorOptions> tween = DOTween.To(() => render.color, x => render.color = x, col, duration).SetEase(ease);
+			if(i == 0)
+				tween.OnComplete(OnComplete);
+			tween.Play();
+		}
+	}
+
+	public override void OnComplete()
+	{
+		this.gameObject.SetActive(_value);
+	}
+
+	[ContextMenu("FindAllSpriteRenderers")]
+	protected void FindAllSpriteRenderers() {
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public struct BundleParams
+{
+    public string name;
+    public string fileName;
+    public int version;
+    public int filesize;
+    public string crc;
+    public int fullVersion;
+}

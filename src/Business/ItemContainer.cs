@@ -1,0 +1,10 @@
+using System.Xml.Serialization;
+
+namespace Business
+{
+    [XmlRoot("ItemCollection")]
+    public class ItemContainer
+    {
+    }
+
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+namespace Business
+{
+	public class TimedActionBusiness : TimedBusinessItem
+	{
+
+		public TimedActionBusiness() : base()
+		{
+			
+		}
+
+		public virtual void Init(string name, int[] time, int maxLvl, int price, BuildType buildType, State state, SoftCurrencyType currencyType, Type type)
+		{
+			this.name = name;
+			this.price = price;
+			this.maxLvl = maxLvl;
+			this.time = time;
+			this.buildType = buildType;
+			this.state = state;
+			this.currencyType = currencyType;
+			this.type = type;
+
+			InitPrefab();
+		}
+
+		public override void Action()
+		{
+			base.Action();
+		}
+
+		public override string GetCloudInfo()
+		{
+			return string.Empty;
+		}
+
+		public override void CloudAction()
+		{
+			base.CloudAction();
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.AI;
+
+namespace CharacterSystem {
+	/// <summary>
+	/// Класс описывающий основные свойства и поведения
+	/// любого третьего персонажа.
+	/// </summary>
+	public class CarObject : BaseCharacter {
+		GameController _gameController;
+
+		override protected void Awake() {
+			base.Awake ();
+			CharacterAI = GetComponent<MainCharacterAI>();
+			if(CharacterAI != null) {
+				CharacterAI.characterName = characterName;
+			}
+		}
+
+		void Start() {
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public enum CurrencyType
+{
+    RealMoney = 0,
+    GameMoney = 1,
+    Group = 2
+}

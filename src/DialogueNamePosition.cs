@@ -1,0 +1,5 @@
+public enum DialogueNamePosition
+{
+    Left,
+    Right
+}

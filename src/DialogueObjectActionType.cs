@@ -1,0 +1,7 @@
+public enum DialogueObjectActionType
+{
+    Show,
+    Hide,
+    MakeActive,
+    MakePassive
+}

@@ -1,0 +1,6 @@
+public enum DialogueStageType
+{
+    None,
+    Show,
+    Hide
+}

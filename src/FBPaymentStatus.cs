@@ -1,0 +1,7 @@
+public enum FBPaymentStatus
+{
+    NotConsumed,
+    ConsumedOnClient,
+    WaitingForServer,
+    ConsumedOnServer
+}

@@ -1,0 +1,2 @@
+public delegate void GameEventDelegate<in TArgs>(TArgs args)
+    where TArgs : GameEventArgs;

@@ -1,0 +1,7 @@
+public enum GameServerAuthType
+{
+    Device,
+    Facebook,
+    Bearer,
+    Session
+}

@@ -1,0 +1,5 @@
+public struct GameServerTimerResult
+{
+    public GameServerTimerStatus status;
+    public int value;
+}

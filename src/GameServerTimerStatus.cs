@@ -1,0 +1,6 @@
+public enum GameServerTimerStatus
+{
+    NotConnected,
+    Reliable,
+    NotReliable
+}

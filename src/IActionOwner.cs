@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IActionOwner
+{
+    bool TryRenameCharacterName(ref string characterName);
+}

@@ -1,0 +1,7 @@
+using Assets.Scripts.Cutscene;
+using UnityEngine;
+
+public interface IActionsContainer
+{
+    void SetActions(ActionStage stage);
+}

@@ -1,0 +1,4 @@
+public interface IBoosterGift
+{
+    BoosterType ValueType { get; }
+}

@@ -1,0 +1,4 @@
+public interface IBuildingAnimation
+{
+    void Play();
+}

@@ -1,0 +1,4 @@
+public interface ICurrencyGift
+{
+	SoftCurrencyType ValueType { get; }
+}

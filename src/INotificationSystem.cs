@@ -1,0 +1,7 @@
+public interface INotificationSystem
+{
+    void RegisterForNotifications();
+
+    void CancelAllLocalNotifications();
+    void ScheduleLocalNotification(LocalNotification localNotification);
+}

@@ -1,0 +1,6 @@
+public interface IPoolable
+{
+    void OnPoolEnter();
+
+    void OnPoolExit();
+}

@@ -1,0 +1,4 @@
+public interface IUIBussinessElement
+{
+    void SetModel(IUIBusinessData data);
+}

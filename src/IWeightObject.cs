@@ -1,0 +1,4 @@
+public interface IWeightObject
+{
+    float Weight { get; }
+}

@@ -1,0 +1,15 @@
+using System;
+
+[Serializable]
+public class JournalData : BaseData
+{
+      
+	public JournalData() : base()
+	{
+		
+	}
+
+    public override void Update()
+    {
+    }
+}

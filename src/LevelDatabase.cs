@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Settings/LevelDatabase")]
+public class LevelDatabase : ScriptableObject
+{
+}

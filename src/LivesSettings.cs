@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Lives/Create settings")]
+public class LivesSettings : ScriptableObject
+{
+    public Sprite icon;
+}

@@ -1,0 +1,79 @@
+using UnityEngine;
+using Match3Engine.Creator;
+
+namespace Match3Engine.Creator
+{
+    public class AddSimpleChipAction : BaseCreatorAction
+    {
+        public Constants.SimpleChipType chipType;
+        public CreatorActionType creatorActionType;
+
+        public override void DoAction(CreatorSlot slot)
+        {
+            // при любый действиях - мы изменяем филд, даже при бездействии(считаем что так будет проще)
+            if (!slot.exist)
+            {
+                return;
+            }
+
+            CreatorFieldAssistant.main.Ischanged = true;
+
+            if (chipType == Constants.SimpleChipType.RandomColor)
+            {
+                AddRandomChip(slot);
+                return;
+            }
+
+            var chip = (int)chipType;
+
+            // если цвет шипа другой - удаляем его
+            if (slot.color != -1 && slot.color != chip)
+            {
+                slot.RemoveChip(slot.color);
+            }
+
+            switch (creatorActionType)
+            {
+                case CreatorActionType.Add:
+                    slot.AddChip(chip);
+                    break;
+
+                case CreatorActionType.Remove:
+                    slot.RemoveChip(chip);
+                    break;
+
+                case CreatorActionType.Toggle when slot.color == chip:
+                    slot.RemoveChip(chip);
+                    break;
+
+                case CreatorActionType.Toggle:
+                    slot.AddChip(chip);
+                    break;
+            }
+        }
+
+        public void AddRandomChip(CreatorSlot slot)
+        {
+            var chipAdded = (Object)slot.Slot.GetChip() != null;
+            var chip      = (int)chipType;
+            switch (creatorActionType)
+            {
+                case CreatorActionType.Add:
+                    slot.AddChip(chip);
+                    break;
+
+                case CreatorActionType.Remove:
+                    slot.RemoveChip(chip);
+                    break;
+
+                case CreatorActionType.Toggle when slot.color == chip && chipAdded:
+                    slot.RemoveChip(chip);
+                    break;
+
+                case CreatorActionType.Toggle:
+                    slot.AddChip(chip);
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Match3Engine.Creator
+{
+    public class CreatorBurnPoint : CreatorItem
+    {
+
+    }
+}

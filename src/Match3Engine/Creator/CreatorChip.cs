@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Match3Engine.Creator
+{
+    public class CreatorChip : CreatorItem
+    {
+        protected override void OnDestroy()
+        {
+            CreatorFieldAssistant.main.field.chips[Slot.Slot.x, Slot.Slot.y] = -1;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Match3Engine.LawnmowerBuilder
+{
+    public class Blade : SpriteComponent
+    {
+    }
+}

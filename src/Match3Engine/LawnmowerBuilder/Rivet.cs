@@ -1,0 +1,6 @@
+namespace Match3Engine.LawnmowerBuilder
+{
+    public class Rivet : SpriteComponent
+    {
+    }
+}

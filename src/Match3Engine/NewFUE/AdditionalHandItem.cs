@@ -1,0 +1,4 @@
+namespace Match3Engine.NewFUE {
+    public class AdditionalHandItem : AdditionalItem {
+    }
+}

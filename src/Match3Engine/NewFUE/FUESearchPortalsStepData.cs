@@ -1,0 +1,20 @@
+namespace Match3Engine.NewFUE {
+	using System;
+	using System.Collections.Generic;
+	using UnityEngine;
+
+	[Serializable]
+	public class FUESearchPortalsStepData : FUESearchStepData {
+		public bool isInput;
+
+		public override List<Vector2> GetPositions() {
+			positions.Clear();
+			List<Slot> slots = FieldAssistant.main.allSlots.FindAll(x => x.GetPortal() != null && x.GetPortal().isInput == isInput);
+			for (int i = 0; i < slots.Count; i++) {
+				positions.Add(slots[i].transform.position);
+			}
+
+			return base.GetPositions();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Match3Engine.NewFUE {
+	using Assets.Scripts.Cutscene;
+
+	[NodeGroup("FUE")]
+	public class FUESettingsItem : FUEItem {
+	}
+}

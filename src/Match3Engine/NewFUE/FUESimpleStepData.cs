@@ -1,0 +1,6 @@
+namespace Match3Engine.NewFUE {
+    using System;
+	
+	[Serializable]
+    public class FUESimpleStepData : FUEBaseStepData { }
+}

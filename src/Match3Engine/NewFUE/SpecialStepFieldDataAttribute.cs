@@ -1,0 +1,5 @@
+namespace Match3Engine.NewFUE {
+	using UnityEngine;
+    public class SpecialStepFieldDataAttribute : PropertyAttribute {
+    }
+}

@@ -1,0 +1,17 @@
+public class OnMapResolverBehaviour : BaseResolverBehaviour
+{
+    public override bool IsMismatchBehaviour()
+    {
+        return false;
+    }
+
+    public override AutoMergeBehaviour GetAutoMergeBehaviour()
+    {
+        return AutoMergeBehaviour.KeepLocalSaves;
+    }
+
+    public override string GetDebugName()
+    {
+        return "OnMap";
+    }
+}

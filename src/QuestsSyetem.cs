@@ -1,0 +1,7 @@
+using Assets.Scripts.Quests;
+using UnityEngine;
+
+internal class QuestsSyetem
+{
+    
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class SaveRequest : JSONUtilityData
+{
+	public SaveUserData state;
+	public string lang;
+	public long previous;
+}

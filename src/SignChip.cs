@@ -1,0 +1,7 @@
+/*
+ * Declares SignChip as a Chip subclass that adds nothing of its own.
+ */
+using Match3Engine;
+public class SignChip : Chip
+{
+}

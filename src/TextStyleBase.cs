@@ -1,0 +1,8 @@
+using UnityEngine;
+using TMPro;
+
+
+public abstract class TextStyleBase : ScriptableObject
+{
+    public abstract void ApplyStyle(TMP_Text textElement);
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TimeToLive : MonoBehaviour
+{
+    public float ttl;
+
+    void Start()
+    {
+        Destroy(gameObject, ttl);
+    }
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class UICanvasGroupAlpha : MonoBehaviour
+{
+	public CanvasGroup canvasGroup;
+
+	public void Show(bool visible = true)
+	{
+		canvasGroup.alpha = (float)((!visible) ? 0 : 1);
+	}
+
+	public void Hide(bool visible = false)
+	{
+		CanvasGroup obj = canvasGroup;
+		int alpha;
+		if (visible)
+		{
+			alpha = 0;
+		}
+		else
+		{
+			alpha = 1;
+		}
+		obj.alpha = (float)alpha;
+	}
+
+	public void SetActive(bool value)
+	{
+		canvasGroup.alpha = (float)((!value) ? 0 : 1);
+		canvasGroup.interactable = value;
+	}
+
+	public void SetInteractable(bool value)
+	{
+		canvasGroup.interactable = value;
+	}
+
+	private void Reset()
+	{
+		CanvasGroup component = ((Component)this).GetComponent<CanvasGroup>();
+		if ((Object)(object)component != (Object)null)
+		{
+			canvasGroup = component;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+public class UIFUEObjectJournalFriends : UIFUEObject
+{
+    private UIQuestJournalWindow _journalWindow;
+
+    public override void OnOpen(UIGameFUEWindow fueWindow)
+    {
+        base.OnOpen(fueWindow);
+        _journalWindow = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+        _journalWindow.PreventWindowEscape(true);
+        UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").ForceOpenJournal();
+    }
+}

@@ -1,0 +1,18 @@
+using Troubles.Scripts.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class UIInviteFriendsWindow : UIBaseWindow
+{
+    public void InviteFriendsButtonAction()
+    {
+        FacebookActions.TryOpenInviteFriends();
+        CloseWindow();
+    }
+
+    public void ButtonCloseAction()
+    {
+        CloseWindow();
+    }
+}

@@ -1,0 +1,71 @@
+using System.Globalization;
+using System.Linq;
+using Assets.Scripts.UI._RoomsRefactoring.Close;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIPack : UIObject<IAPProduct>
+{
+    public TMP_Text coinsTextElement;
+    public TMP_Text priceTextElement;
+    public Transform[] icons;
+    [SerializeField] private UIProductDiscount _productDiscount = null;
+
+    private StoreSpecialOffer _storeSpecialOffer = null;
+
+    protected override void OnOriginSet()
+    {
+        var contains = icons.Any(s => s.name == Origin.Key);
+        if (contains)
+        {
+            Transform selected = icons.FirstOrDefault(s => s.name == Origin.Key);
+            this.InstantiateClone(selected, transform, Sibling.SetAsFirstSibling);
+            var format = new NumberFormatInfo { NumberGroupSeparator = " " };
+            coinsTextElement.text = Origin.RewardsList.GetCoinsReward().GetAmount().ToString("N0", format);
+            var price = Origin.GetPrice() + " ";
+            var currency = Origin.GetCurrency();
+            priceTextElement.text = price + currency;
+            _storeSpecialOffer = MonoSingleton<GameController>.Instance.SpecialOffers.GetBankSpecialOffer(Origin.Key);
+            UpdateDiscount();
+        }
+        else
+        {
+            gameObject.SetActive(false);
+        }
+
+
+    }
+
+    public void OnButtonClick()
+    {
+        if (_storeSpecialOffer != null)
+        {
+            IAPProduct buyingProduct = MonoSingleton<IapController>.Instance.ProductsStorage.GetItemByProductKey(_storeSpecialOffer.GetProductKey());
+            MonoSingleton<IapController>.Instance.BuyProductID(buyingProduct);
+        }
+        else
+        {
+            MonoSingleton<IapController>.Instance.BuyProductID(Origin);
+        }
+    }
+
+
+    private void UpdateDiscount()
+    {
+        StoreSpecialOffer specialOffer = MonoSingleton<GameController>.Instance.SpecialOffers.GetBankSpecialOffer(Origin.Key);
+        if (specialOffer != null)
+        {
+            _productDiscount.gameObject.SetActive(true);
+            _productDiscount.SetDiscount(specialOffer);
+
+            priceTextElement.gameObject.SetActive(false);
+        }
+        else
+        {
+            _productDiscount.gameObject.SetActive(false);
+
+            priceTextElement.gameObject.SetActive(true);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public class UIReceiveKeysPopup : UIBaseWindow {
+
+    // <INTERFACE EVENTS>
+    public void OnContinueButtonClick() {
+        CloseWindow();
+    }
+    // </INTERFACE EVENTS>
+}
