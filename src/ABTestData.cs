@@ -1,5 +1,4 @@
 using System;
-using OranskoyeSafari;
 using UnityEngine;
 
 [Serializable]

@@ -6,7 +6,6 @@
  * streak and booster counters live in the storage controller's progress object.
  */
 using Assets.Scripts.Core;
-using Tools;
 
 public class Achievements : MonoSingleton<Achievements> {
     protected override void Init() {

@@ -1,7 +1,4 @@
-using Engine.Managers;
 using Facebook.Unity;
-using OranskoyeSafari;
-using UI;
 using UnityEngine.SceneManagement;
 
 

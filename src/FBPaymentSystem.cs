@@ -1,6 +1,5 @@
 using Assets.Scripts.Server;
 using Facebook.Unity;
-using Facebook.Unity.Canvas;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Analytics;
 using Assets.Scripts.Core;
-using Assets.Scripts.UI.Windows;
 using Facebook.Unity;
 using SimpleJSON;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Facebook.Unity.Canvas;
 using Facebook.Unity;
 using Assets.Scripts.Server;
 using SimpleJSON;

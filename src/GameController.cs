@@ -17,7 +17,6 @@ using LogSystem;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Assets.Scripts.Core;
-using RSG;
 using Assets.Scripts.PushNotification;
 
 public class GameController : MonoSingleton<GameController>

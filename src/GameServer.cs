@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Bingo.Content;
 using UnityEngine;
 
 /// <summary>

@@ -7,10 +7,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Match3Engine;
 using Assets.Scripts.Core;
-using RoboRyanTron.SearchableEnum;
-using DarkTonic.MasterAudio;
 using Spine.Unity;
-using States.Game.Handler;
 using Core.InputModule.Handlers;
 
 public class HUDController : MonoSingleton<HUDController>

@@ -9,7 +9,6 @@
 using Assets.Scripts.UI.Match3;
 using Core.InputModule.Handlers;
 using Gifts;
-using I2.Loc;
 using Match3Engine;
 using UnityEngine;
 

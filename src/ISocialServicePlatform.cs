@@ -1,5 +1,5 @@
 using System;
-using SocialServices;
+using static SocialServices;
 
 public interface ISocialServicePlatform
 {

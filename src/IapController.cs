@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Scripts.MechanicGui;
 using Assets.Scripts.Server;
-using Assets.Scripts.UI.Managers;
-using Assets.Scripts.UI.Popups;
-using Assets.Scripts.UI.Pooling;
 using DG.Tweening;
 using SimpleJSON;
 

@@ -14,7 +14,6 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using System.Xml;
-using Assets.Scripts.UI.MMap;
 
 public class JournalController
 {

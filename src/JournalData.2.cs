@@ -39,12 +39,6 @@ public class PhotoFragment
     public Sprite Sprite { get { return MonoSingleton<AssetBundlesLoader>.Instance.GetResourceAsset<Sprite>("commonresources", "HistoricalPhotos/" + HistoricalPhotoId, SpriteName, "png", true); } }
 }
 
-public struct FragmentSize
-{
-	public int Width { get; set; }
-	public int Height { get; set; }
-}
-
 public class StoryPhoto
 {
     public string Id { get; set; }

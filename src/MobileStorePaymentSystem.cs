@@ -6,7 +6,6 @@ using Assets.Scripts.Core;
 using DG.Tweening;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
 
 public abstract class MobileStorePaymentSystem : IPaymentSystem, IStoreListener

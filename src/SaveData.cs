@@ -7,7 +7,6 @@
 using System;
 using CharacterSystem;
 using Assets.Scripts.Quests;
-using Assets.Scripts.Character;
 using UnityEngine;
 using Shop;
 

@@ -1,10 +1,6 @@
 using UnityEngine;
-using com.zenrodex.analytics;
-using Assets.Scripts.Levels.Model;
-using Assets.Scripts.UI.Popups.GeneratorsConfiguration.Models;
 using Assets.Scripts.Analytics;
 using System;
-using Assets.Scripts.UI.Windows;
 using UnityEngine.SceneManagement;
 
 public class SavesConflictResolver

@@ -1,7 +1,6 @@
 using SimpleJSON;
 using System;
 using UnityEngine;
-using UnityEngine.Analytics;
 
 public class SimpleMonoSingleton<T> : MonoBehaviour
     where T : MonoBehaviour

@@ -6,7 +6,6 @@
  * back to the bank popup.
  */
 using Assets.Scripts.UI.Match3;
-using I2.Loc;
 using Match3Engine;
 using UnityEngine;
 

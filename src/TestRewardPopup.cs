@@ -1,4 +1,3 @@
-using Assets.Scripts.Core.Analytics;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

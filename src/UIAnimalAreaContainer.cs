@@ -1,6 +1,5 @@
 using Assets.Scripts.Quests;
 using Match3Engine;
-using Match3Editor;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -1,7 +1,6 @@
 using Assets.Scripts.Quests;
 using UnityEngine;
 using UnityEngine.UI;
-using Match3Editor;
 using Match3Engine;
 
 public class UIAnimalQuestsContainer : UIQuestsContainer

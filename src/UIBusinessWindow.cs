@@ -1,8 +1,6 @@
     using System.Collections.Generic;
-    using PlatformControllers;
     using Shop;
     using TMPro;
-    using UI;
     using UnityEngine;
     using UnityEngine.UI;
     using Object = UnityEngine.Object;

@@ -1,9 +1,5 @@
-using Assets.Scripts.Abstraction;
 using Assets.Scripts.Core;
-using Assets.Scripts.MiniGames.FallingStars;
 using Assets.Scripts.Quests;
-using Assets.Scripts.Quests.Actions;
-using Assets.Scripts.Quests.Data;
 using DG.Tweening;
 using LogSystem;
 using TMPro;

@@ -14,7 +14,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Utils.MergedScripts.Utils;
 
 public class UICharacterDialogueWindow : UIBaseWindow
 {

@@ -1,8 +1,5 @@
-using Abstraction;
-using Assets.Scripts.Abstraction;
 using DG.Tweening;
 using TMPro;
-using Ui;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

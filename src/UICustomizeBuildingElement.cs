@@ -1,4 +1,3 @@
-using Abstraction;
 using Assets.Scripts.Core;
 using UnityEngine;
 using UnityEngine.UI;

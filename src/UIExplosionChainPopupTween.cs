@@ -3,7 +3,6 @@
  * localization key "BoomX" plus length, with a random gradient. It pops in, holds, then shrinks
  * and fades out.
  */
-using I2.Loc;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

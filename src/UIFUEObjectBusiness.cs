@@ -1,7 +1,6 @@
 using Business;
 using System.Collections.Generic;
 using System.Linq;
-using AdvertisementService.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

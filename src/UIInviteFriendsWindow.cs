@@ -1,4 +1,3 @@
-using Troubles.Scripts.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Analytics;
 using Facebook.Unity;
 using Gifts;
-using MessengerInbox;
 using UnityEngine;
 
 public class UILivesInboxPopup : UIPopupWindow {

@@ -4,11 +4,9 @@ using Assets.Scripts.Analytics.Addition;
 using Assets.Scripts.Quests;
 using Match3Engine;
 using Spine.Unity;
-using Match3Engine.Interfaces.Logics;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 public class UILizardRunAwayWindow : UIBaseWindow
 {

@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 public class UIMatch3FUEWindow : UIBaseWindow
 {

@@ -1,5 +1,4 @@
 using Match3Engine;
-using Match3Engine.Interfaces.Logics;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
-using Gameplay.Boosters;
 using Match3Engine;
 using TMPro;
 using UnityEngine;
@@ -11,7 +10,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Assets.Scripts.Analytics;
 using Gifts;
-using UI.Headers;
 
 
 public class UIMatch3TaskWindow : UIBaseWindow

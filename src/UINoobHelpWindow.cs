@@ -3,7 +3,6 @@ using Assets.Scripts.Analytics.Addition;
 using Match3Engine;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Assertions;
 
 public class UINoobHelpWindow : MonoBehaviour
 {

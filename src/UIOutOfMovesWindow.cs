@@ -9,7 +9,6 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 
 public class UIOutOfMovesWindow : UIBaseWindow

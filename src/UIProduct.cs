@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Linq;
-using Assets.Scripts.Common.Managers;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,12 +1,7 @@
 using System;
 using System.Linq;
-using Assets.Scripts.Common.Managers;
-using Assets.Scripts.Log;
 using Assets.Scripts.Quests;
-using Assets.Scripts.UI.Rooms.Close;
-using Common;
 using DG.Tweening;
-using Fibers;
 using UnityEngine;
 using UnityEngine.UI;
 

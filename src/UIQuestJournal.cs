@@ -3,10 +3,8 @@ using Assets.Scripts.Quests;
 using Core;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Match3Core;
 using DG.Tweening;
 using UnityEngine.Events;
-using UnityEngine.UI.Extensions;
 
 public class UIQuestJournal : MonoBehaviour
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Match3Engine.Goods;
 
 public class UIQuitMatch3Window : UIBaseWindow {
 

@@ -1,7 +1,6 @@
 using System;
  using Assets.Scripts.Quests;
 
-using Assets.Scripts.Utils;
 using TMPro;
 
 using UnityEngine;

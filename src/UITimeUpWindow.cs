@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Match3Engine.Goods;
 using Assets.Scripts.Analytics.Addition;
 
 public class UITimeUpWindow : UIBaseWindow {

@@ -7,7 +7,7 @@
  */
 using UnityEngine;
 using Facebook.Unity;
-using SocialServices;
+using static SocialServices;
 public abstract class UserAccount
 {
 	public abstract string GetToken();

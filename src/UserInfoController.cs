@@ -8,7 +8,7 @@
 using System;
 using UnityEngine;
 using Facebook.Unity;
-using SocialServices;
+using static SocialServices;
 
 public class UserAccountController 
 {

@@ -1,11 +1,7 @@
 using UnityEngine;
-using UnityEngine.U2D;
 using System.Xml.Serialization;
-using Models;
 using DG.Tweening;
 using UnityEngine.UI;
-using GameAnalyticsSDK;
-using GameAnalyticsSDK.Net;
 using UnityEngine.Events;
 
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using Models.Sub;
-using GameAnalyticsSDK;
 using UnityEngine.Events;
 
 namespace Business

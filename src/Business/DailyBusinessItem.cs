@@ -1,10 +1,6 @@
 using UnityEngine;
-using Models;
 using DG.Tweening;
 using UnityEngine.UI;
-using MovementEffects;
-using Widgets;
-using Models.Sub;
 using System;
 
 namespace Business

@@ -1,9 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
-using GameAnalyticsSDK;
 using System.Collections.Generic;
 using System;
-using Models.Sub;
 
 namespace Business
 {

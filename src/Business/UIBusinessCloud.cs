@@ -3,9 +3,7 @@ using TMPro;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Models;
 using UnityEngine.Events;
-using Models.Sub;
 
 namespace Business
 {

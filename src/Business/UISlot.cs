@@ -3,7 +3,6 @@ using Business;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using UnityEngine.Assertions;
 
 namespace Business {
     public class UISlot : MonoBehaviour

@@ -1,5 +1,3 @@
-using Assets.Scripts.Common.Managers;
-using Assets.Scripts.Common.UI;
 using Assets.Scripts.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Match3Engine.Cells;
 using UnityEngine;
 
 namespace Match3Engine

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Match3Engine.Assets.Scripts;
 using UnityEngine;
 
 namespace Match3Engine {

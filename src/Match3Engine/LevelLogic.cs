@@ -10,10 +10,8 @@ using Match3Engine;
 using Training;
 using Random = UnityEngine.Random;
 #if IAA_GAMEANALITICS
-using GameAnalyticsSDK;
 #endif
 #if DevToDev
-using DevToDev.Analytics;
 #endif
 
 namespace Match3Engine

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using System.Collections;
-using Match3Engine.ContentSources;
 using Match3Engine.Core;
 using Match3Engine.Extension;
 using UnityEngine;

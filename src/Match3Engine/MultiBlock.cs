@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Match3Engine.ContentSources;
 using Match3Engine.Core;
 using Match3Engine.Extension;
 using UnityEngine;

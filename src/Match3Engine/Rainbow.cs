@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using Core.Extensions;
 using Core.InputModule.Handlers;
 using DG.Tweening;
 using Match3Engine.Extension;
-using Match3Engine.Match;
 using UnityEngine;
 
 namespace Match3Engine

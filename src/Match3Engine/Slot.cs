@@ -1,6 +1,4 @@
-using Core.EventManagerModule;
 using Core.InputModule.Handlers;
-using Core.PopupsModule;
 using Match3Engine;
 using System.Collections;
 using System.Collections.Generic;

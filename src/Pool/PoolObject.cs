@@ -13,7 +13,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Match3Engine;
-using Extensions;
 
 namespace Pool
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
-using TransporterLinesCore;
+using static TransporterLinesCore;
 using UnityEngine;
 
 namespace Match3Engine.Creator

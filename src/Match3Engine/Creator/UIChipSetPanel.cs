@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Match3Mechanics;
 using Match3Engine;
 using static Match3Engine.Constants;
 using Match3Engine.Creator;

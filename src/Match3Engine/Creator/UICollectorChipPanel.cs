@@ -1,4 +1,3 @@
-using Match3Mechanics;
 using TMPro;
 using UnityEngine;
 

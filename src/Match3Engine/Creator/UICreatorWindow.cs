@@ -9,7 +9,6 @@
  */
 using System;
 using DG.Tweening;
-using Match3Engine.Task;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -2,7 +2,6 @@
  * Base for the goal panels that UICreatorWindow finds among its children; both hooks do nothing
  * unless overridden.
  */
-using Match3Engine.Task;
 using UnityEngine;
 
 namespace Match3Engine.Creator

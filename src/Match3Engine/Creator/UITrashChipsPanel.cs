@@ -3,7 +3,6 @@
  * before a save and shown after a load.
  */
 using System;
-using Match3Engine.Task;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Match3Engine.Assets.Scripts;
 using UnityEngine;
 
 namespace Match3Engine.Explosions {

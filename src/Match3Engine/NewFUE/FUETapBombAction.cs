@@ -1,4 +1,3 @@
-using Match3Engine.Board.Chips;
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Match3Engine.Board;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Assets.Scripts.Analytics.Core;
 using Assets.Scripts.Core;
-using Assets.Scripts.DorneRoSDK.Models;
 using Assets.Scripts.Quests;
 using Match3Engine;
 

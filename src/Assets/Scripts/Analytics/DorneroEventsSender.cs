@@ -2,7 +2,6 @@ using Assets.Scripts.Analytics.Addition;
 using Assets.Scripts.Analytics.Core;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
-using Assets.Scripts.UI.Popups;
 
 namespace Assets.Scripts.Analytics
 {

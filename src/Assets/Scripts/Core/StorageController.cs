@@ -13,8 +13,6 @@ using Assets.Scripts.Cutscene;
 using UnityEngine;
 using CharacterSystem;
 using System.Text;
-using Match3.Score;
-using Assets.Script.Match3.Score;
 using Facebook.Unity;
 using SimpleJSON;
 using Assets.Scripts.Core;

@@ -1,6 +1,5 @@
 using Assets.Scripts.Quests;
 using UnityEngine;
-using Assets.Scripts.UI.Settings;
 
 namespace Assets.Scripts.Cutscene
 {

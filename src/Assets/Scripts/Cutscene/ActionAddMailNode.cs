@@ -1,4 +1,3 @@
-using Assets.Scripts.UI.Settings.Mail;
 
 namespace Assets.Scripts.Cutscene
 {

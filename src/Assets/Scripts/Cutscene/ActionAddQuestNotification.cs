@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.Quests;
 using System.Xml;
-using Assets.Scripts.UI.Localization;
 
 namespace Assets.Scripts.Cutscene
 {

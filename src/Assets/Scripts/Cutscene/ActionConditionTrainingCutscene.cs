@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.UI.Windows;
 using UnityEngine;
 using UnityEngine.UI;
 using Training;

@@ -1,7 +1,6 @@
 namespace Assets.Scripts.Cutscene {
     using System.Xml;
     using Assets.Scripts.Quests;
-    using Talvenex;
 
     class ActionDailyReward : ActionBase {
         private Mail _mail;

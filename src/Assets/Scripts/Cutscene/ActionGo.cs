@@ -1,7 +1,6 @@
 namespace Assets.Scripts.Cutscene
 {
     using CharacterSystem;
-    using Talvenex;
 
     public class ActionGo : ActionBase
     {

@@ -3,7 +3,6 @@ namespace Assets.Scripts.Cutscene
     using System;
     using System.Xml;
     using CharacterSystem;
-    using Quests;
     using UnityEngine;
 
     class ActionGoToAndDelete : ActionBase

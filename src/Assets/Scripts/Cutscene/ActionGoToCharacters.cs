@@ -4,7 +4,6 @@ namespace Assets.Scripts.Cutscene
     using System.Collections.Generic;
     using CharacterSystem;
     using UnityEngine;
-    using Talvenex;
 
     public class ActionGoToCharacters : ActionBase
     {

@@ -2,9 +2,7 @@ namespace Assets.Scripts.Cutscene {
     using System;
     using System.Xml;
     using UnityEngine;
-    using Talvenex;
     using CharacterSystem;
-    using Quests;
 
     internal class ActionGoToNamedPoint : ActionBase
     {

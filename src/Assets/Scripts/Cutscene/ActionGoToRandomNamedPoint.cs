@@ -3,9 +3,7 @@ namespace Assets.Scripts.Cutscene {
     using System.Collections.Generic;
     using System.Xml;
     using UnityEngine;
-    using Talvenex;
     using CharacterSystem;
-    using Quests;
 
     internal class ActionGoToRandomNamedPoint : ActionBase {
         public string CharacterName;

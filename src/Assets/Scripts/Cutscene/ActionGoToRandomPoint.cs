@@ -3,9 +3,7 @@ namespace Assets.Scripts.Cutscene {
     using System.Collections.Generic;
     using System.Xml;
     using UnityEngine;
-    using Talvenex;
     using CharacterSystem;
-    using Quests;
 
     internal class ActionGoToRandomPoint : ActionBase {
         public string CharacterName;

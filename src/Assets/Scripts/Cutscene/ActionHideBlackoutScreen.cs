@@ -2,8 +2,6 @@ namespace Assets.Scripts.Cutscene {
     using System;
     using System.Xml;
     using UnityEngine;
-    using Talvenex;
-    using Quests;
 
     class ActionHideBlackoutScreen : ActionBase {
         UIBlackoutScreen _blackoutScreen;

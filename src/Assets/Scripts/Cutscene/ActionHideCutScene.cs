@@ -2,7 +2,6 @@ namespace Assets.Scripts.Cutscene {
     using System;
     using System.Xml;
     using UnityEngine;
-    using Quests;
 
     class ActionHideCutScene : ActionBase {
         UICharacterDialogueWindow _dialogueWindow;

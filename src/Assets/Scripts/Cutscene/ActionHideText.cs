@@ -3,7 +3,6 @@ namespace Assets.Scripts.Cutscene
     using System;
     using System.Xml;
     using UnityEngine;
-    using Quests;
 
     class ActionHideText : ActionBase
     {

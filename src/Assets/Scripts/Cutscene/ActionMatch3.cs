@@ -1,17 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
-using Assets.Scripts.Game.Quests.Matching;
 using Assets.Scripts.Quests;
 using DG.Tweening;
 using System;
-using CharacterSystem.Animation;
-using Assets.Scripts.Tutorial;
-using Oblefen;
-using ImageEffects;
 using Match3Engine;
 using UnityEngine.SceneManagement;
-using Zenject;
 using Random = System.Random;
 using DG.Tweening.Core;
 

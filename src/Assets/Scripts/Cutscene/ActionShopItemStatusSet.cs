@@ -1,5 +1,5 @@
 using Assets.Scripts.Quests;
-using Assets.Scripts.Shop;
+using Shop;
 using UnityEngine;
 
 namespace Assets.Scripts.Cutscene

@@ -1,6 +1,5 @@
 namespace Assets.Scripts.Cutscene
 {
-	using Quests;
 
 	class ActionShowSpeedupWindow : ActionBase
 	{

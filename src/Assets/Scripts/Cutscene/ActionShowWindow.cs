@@ -1,6 +1,5 @@
 namespace Assets.Scripts.Cutscene
 {
-    using Quests;
     using System.Linq;
     using System;
     using Core;

@@ -1,7 +1,6 @@
 namespace Assets.Scripts.Cutscene
 {
     using CharacterSystem;
-    using Quests;
 
     internal class ActionStop : ActionBase
     {

@@ -1,6 +1,5 @@
 namespace Assets.Scripts.Cutscene
 {
-    using Quests;
     using Core;
 
     class ActionTrackQuestCompleted : ActionBase

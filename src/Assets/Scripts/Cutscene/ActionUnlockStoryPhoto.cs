@@ -1,6 +1,5 @@
 namespace Assets.Scripts.Cutscene
 {
-	using Quests;
 	using System;
 	using System.Xml;
 	using UnityEngine;

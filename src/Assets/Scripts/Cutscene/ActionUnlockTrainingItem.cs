@@ -1,7 +1,6 @@
 namespace Assets.Scripts.Cutscene
 {
-	using Quests;
-	using Assets.Scripts.Training;
+	using Training;
 
 	public class ActionUnlockTrainingItem : ActionBase
 	{

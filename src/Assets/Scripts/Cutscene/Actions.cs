@@ -1,18 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BestHTTP.JSON;
 using Facebook.Unity;
-using Quests;
 using UnityEngine;
 using UnityEngine.Serialization;
 using System.Xml;
 using System.Xml.Serialization;
-using Assets.Scripts.Common.Managers;
-using Assets.Scripts.Managers;
-using Assets.Scripts.Managers.Audio;
 using Assets.Scripts.Quests;
-using Assets.Scripts.UI.Popups.RateUs;
 
 namespace Assets.Scripts.Cutscene
 {

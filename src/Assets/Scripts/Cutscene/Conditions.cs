@@ -1,7 +1,6 @@
 using System;
 
 using System.Xml.Serialization;
-using Assets.Scripts.Managers;
 
 namespace Assets.Scripts.Cutscene
 {

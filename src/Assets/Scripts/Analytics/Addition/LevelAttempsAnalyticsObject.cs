@@ -1,6 +1,5 @@
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
-using Match3;
 using Match3Engine;
 using System.Collections.Generic;
 
