@@ -9,7 +9,7 @@ import re, subprocess, sys, os, collections
 
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 PROJ = os.path.join(ROOT, "src", "Game.csproj")
-GROUP = re.compile(r'(  <ItemGroup Label="Excluded">\n)(.*?)(  </ItemGroup>\n)', re.S)
+GROUP = re.compile(r'(  <ItemGroup Label="Excluded"[^>]*>\n)(.*?)(  </ItemGroup>\n)', re.S)
 ERR = re.compile(r"^(.*?)\((\d+),\d+\): error (CS\d+): (.*?)(?: \[.*\])?$")
 NAME = re.compile(r"'([A-Za-z_][\w.<>`]*)'")
 
