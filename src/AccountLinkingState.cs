@@ -2,5 +2,6 @@ public enum AccountLinkingState
 {
     NotLinked,
     Linking,
-    Linked
+    Linked,
+    Unlinked = NotLinked
 }

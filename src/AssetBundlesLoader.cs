@@ -90,7 +90,7 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
     /// <summary>
     ///   <para>Load .asset from SettingsBundles </para>
     /// </summary>
-    public AllGiftsPacks GetAllGiftsPacksAsset(string path, string assetName)
+    public AllGiftsPacks GetAllGiftsPacksAsset(string path = null, string assetName = GiftsConstants.PACK_ALL_GIFTS_PACKS)
     {
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as AllGiftsPacks ;
     }
@@ -98,7 +98,7 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
     /// <summary>
     ///   <para>Load .asset from SettingsBundles </para>
     /// </summary>
-    public TooltipDatabase GetTooltipsAsset(string path, string assetName)
+    public TooltipDatabase GetTooltipsAsset(string path = null, string assetName = GameConstants.PATH_TO_TOOLTIPS)
     {
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as TooltipDatabase ;
     }
@@ -146,12 +146,12 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as BuildingSettingsSpace.BuildingsSettings;
     }
 
-    public Shop.ShopPacksStorage GetShopSettings(string path, string assetName)
+    public Shop.ShopPacksStorage GetShopSettings(string path = null, string assetName = GameConstants.PATH_TO_SHOP_SETTINGS)
     {
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as Shop.ShopPacksStorage;
     }
 
-    public Training.TrainingSettings GetTrainingSettings(string path, string assetName)
+    public Training.TrainingSettings GetTrainingSettings(string path = null, string assetName = GameConstants.PATH_TO_TRAINING_SETTINGS)
     {
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as Training.TrainingSettings;
     }
@@ -191,7 +191,7 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
     /// <summary>
     ///   <para>Load sharing settings</para>
     /// </summary>
-    public SharingSettings GetSharingSettings(string path, string assetName)
+    public SharingSettings GetSharingSettings(string path = null, string assetName = GameConstants.PATH_TO_SHARING_SETTINGS)
     {
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as SharingSettings ;
     }
@@ -199,7 +199,7 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
     /// <summary>
     ///   <para>Load sharing settings</para>
     /// </summary>
-    public OpenGraphSharingSettings GetOGSharingSettings(string path, string assetName)
+    public OpenGraphSharingSettings GetOGSharingSettings(string path = null, string assetName = GameConstants.PATH_TO_OG_SHARING_SETTINGS)
     {
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as OpenGraphSharingSettings ;
     }    

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class AssetReferenceUtils
 {
-    public static void LoadAssets(GameObject go)
+    public static void LoadAssets(this GameObject go)
     {
 		BaseAssetReference[] baseAssetReferences = go.GetComponentsInChildren<BaseAssetReference>(true);
         foreach (var item in baseAssetReferences)

@@ -2,5 +2,6 @@ public enum AutoMergeBehaviour
 {
     KeepLocalSaves,
     GetServerSaves,
-    Disabled
+    Disabled,
+    AutoMerge = KeepLocalSaves
 }

@@ -7,10 +7,12 @@ public enum BoosterType
     Warhead,
     TwoBombs,
     DynamiteAndLightning,
+    TntBomb,
     Swap = 8,
     Bomb1X3,
     Bomb2AndBomb3,
     Bomb4,
     Bomb5X2,
     NONE,
+    Bomb5,
 }

@@ -304,7 +304,7 @@ public class Building
         }
     }
 
-    public bool ReadFromBuildingData(BuildingData data)
+    public bool ReadFromBuildingData(BuildingSettingsSpace.BuildingData data)
     {
         if (SkinOptions == null)
         {
@@ -326,7 +326,7 @@ public class Building
 
         for (int i = 0; i < data.steps.Count; ++i)
         {
-            BuildingData.StepData step = data.steps[i];
+            BuildingSettingsSpace.BuildingData.StepData step = data.steps[i];
 
             BuildingSkinOption skinOption = new BuildingSkinOption();
 
@@ -340,13 +340,13 @@ public class Building
 
             switch (step.stepType)
             {
-                case BuildingData.StepData.StepType.@default:
+                case BuildingSettingsSpace.BuildingData.StepData.StepType.@default:
                     DefaultSkin = skinOption;
                     break;
-                case BuildingData.StepData.StepType.progress:
+                case BuildingSettingsSpace.BuildingData.StepData.StepType.progress:
                     SkinProgress.Add(skinOption.Name, skinOption);
                     break;
-                case BuildingData.StepData.StepType.final:
+                case BuildingSettingsSpace.BuildingData.StepData.StepType.final:
                 default:
                     SkinOptions.Add(skinOption.Name, skinOption);
                     break;

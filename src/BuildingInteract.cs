@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Assets.Scripts.Cutscene;
 
 public class BuildingInteract : InteractableObject3D
 {

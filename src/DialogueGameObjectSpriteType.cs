@@ -1,5 +1,6 @@
 public enum DialogueGameObjectSpriteType
 {
     Default,
-    BackSprite
+    BackSprite,
+    CharacterSprite = Default
 }

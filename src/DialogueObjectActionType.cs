@@ -3,5 +3,6 @@ public enum DialogueObjectActionType
     Show,
     Hide,
     MakeActive,
-    MakePassive
+    MakePassive,
+    VisibilityToTrue = Show
 }

@@ -1293,7 +1293,7 @@ public class GameController : MonoSingleton<GameController>
 
     #region Booster
 
-    public bool TryBuy3Boosters(Match3Engine.BoosterType boosterType, bool fromMatch3 = false,int boosterCount = 3 )
+    public bool TryBuy3Boosters(BoosterType boosterType, bool fromMatch3 = false,int boosterCount = 3 )
     {
         var price = BoostersSettings.GetBoosterPrice(boosterType);
 
@@ -1306,12 +1306,12 @@ public class GameController : MonoSingleton<GameController>
         return isBought;
     }
 
-    public int GetBoosterCount(Match3Engine.BoosterType type)
+    public int GetBoosterCount(BoosterType type)
     {
         return StorageController.Instance.Progress.GetBooster(type);
     }
 
-    public void SelectBooster(Match3Engine.BoosterType type)
+    public void SelectBooster(BoosterType type)
     {
         if (!_selectedBoosters.Contains(type))
         {
@@ -1319,12 +1319,12 @@ public class GameController : MonoSingleton<GameController>
         }
     }
 
-    public void DeselectBooster(Match3Engine.BoosterType type)
+    public void DeselectBooster(BoosterType type)
     {
         _selectedBoosters.Remove(type);
     }
 
-    public bool IsBoosterSelected(Match3Engine.BoosterType type)
+    public bool IsBoosterSelected(BoosterType type)
     {
         return _selectedBoosters.Contains(type);
     }

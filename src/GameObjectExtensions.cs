@@ -22,7 +22,7 @@ public static class GameObjectExtensions
         return flyObject.transform.DOPath(waypoints, duration, pathType, pathMode);
     }
 
-    public static GameObject GetItemOnGameUI(SoftCurrencyType currencyType)
+    public static GameObject GetItemOnGameUI(this SoftCurrencyType currencyType)
     {
         var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
         return gameUI.currencyController.GetCurrencyItem(currencyType).GetIcon().gameObject;

@@ -161,7 +161,7 @@ public class GameServer
 		NextCheckTime = Single.MaxValue;
 	}
 
-	public void DelayedCheck(float time)
+	public void DelayedCheck(float time = Constants.FACEBOOK_REQUESTS_SHORT_DELAY)
 	{
 		NextCheckTime = Time.time + time;
 	}
@@ -457,7 +457,7 @@ public class GameServer
 			if (response.Status == GameServerResponseStatus.Ok) {
 				if (response.data != null) {
 					Debug.Log("Received transaction id = " + response.data.id + " " + response.data.test);
-					callback(response.data.test ? ValidationResult.Sandbox : ValidationResult.Successful, response.data);
+					callback(response.data.test ? ValidationResult.SuccessTest : ValidationResult.Success, response.data);
 				} else {
 					callback(ValidationResult.Failed, null);
 				}

@@ -3,5 +3,7 @@ public enum GameServerAuthType
     Device,
     Facebook,
     Bearer,
-    Session
+    Session,
+    passport = Bearer,
+    facebook = Facebook
 }

@@ -8,7 +8,8 @@ public class GeneralSettings : ScriptableObject
 	{
 		Office,
 		Staging,
-		Production
+		Production,
+		Development = Office
 	}
 
 	public enum MajorBundleVersion

@@ -473,7 +473,7 @@ public class HUDController : MonoSingleton<HUDController>
     {
         _taskPanelWindow = UIMainController.Instance.GetWindow<UITaskPanelWindow>("TaskPanel");
         HUDController.HideHUD();
-        TaskInfoData[] tasks = LevelLoadController.GetLevelTasks();
+        var tasks = LevelLoadController.GetLevelTasks();
         _taskPanelWindow.SetData(tasks);
         _taskPanelWindow.OpenWindow();
         _taskPanelWindow.GetComponent<UITweenMoveAnimation>().ShowElement(UIAnimationMode.Default);
@@ -847,7 +847,7 @@ public class HUDController : MonoSingleton<HUDController>
 
     public static void PlayRacoonBomb()
     {
-        if (HUDController.Instance == null || !FieldCamera.Instance.IsFieldShown || FUEController.fueInProgress != null)
+        if (HUDController.Instance == null || !FieldCamera.Instance.IsFieldShown || Match3Engine.FUEController.fueInProgress != null)
             return;
 
         SwitchOffRacoons();
@@ -904,7 +904,7 @@ public class HUDController : MonoSingleton<HUDController>
         racoon.gameObject.SetActive(false);
         racoonBomb.gameObject.SetActive(false);
 
-        yield return new WaitUntil(() => { return FieldCamera.Instance.IsFieldShown && !FUEController.isFueInProgress; });
+        yield return new WaitUntil(() => { return FieldCamera.Instance.IsFieldShown && !Match3Engine.FUEController.isFueInProgress; });
 
         racoon.transform.DOLocalMoveY(racoonLocPosNear.y, 0.5f).SetEase(Ease.Linear);
         racoon.gameObject.SetActive(true);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Server;
 using DG.Tweening;
 using SimpleJSON;
+using Assets.Scripts.Core;
 
 public class IapController : MonoSingleton<IapController>
 {
@@ -104,7 +105,7 @@ public class IapController : MonoSingleton<IapController>
         WebGLUtils.AppFocus();
 
         var bankWindow = UIMainController.Instance.GetWindow("BankPopup");
-        if (bankWindow.CurrentState == UIWindowStateEnum.OPENED)
+        if (bankWindow.CurrentState == UIBaseWindow.WindowState.Open)
         {
             bankWindow.CloseWindow();
         }

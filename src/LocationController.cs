@@ -184,7 +184,7 @@ public class LocationController {
             Debug.Log("Problem loading BuildingsSettings");
             return false;
         }
-        foreach (BuildingData data in settings.building) {
+        foreach (BuildingSettingsSpace.BuildingData data in settings.building) {
             string buildingName = data.name;
             Building building;
             // Existing Building instances are re-read rather than replaced, so references held

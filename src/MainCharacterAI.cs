@@ -272,7 +272,7 @@ public class MainCharacterAI : MonoBehaviour, IActionOwner
         }
     }
 
-    public void AddStageToActionQueue(ActionStage actionStage, bool reset)
+    public void AddStageToActionQueue(ActionStage actionStage, bool reset = false)
     {
         // The stage is queued only if its conditions hold now; otherwise nothing happens, even
         // with reset.

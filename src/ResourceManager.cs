@@ -353,6 +353,14 @@ public static class ResourceManager
 		return GetResource<Assets.Scripts.Quests.QuestsDatabase>("QuestsDatabase");
 	}
 
+	/// <summary>
+	/// The cutscene XML of a quest (the settings bundle's Actions/&lt;id&gt;.xml).
+	/// </summary>
+	public static TextAsset GetQuestXMLById(string id)
+	{
+		return MonoSingleton<AssetBundlesLoader>.Instance.GetSettingsXMLAsset("Actions", id);
+	}
+
 
 
     public static TextAsset GetLanguageFile(string path)

@@ -352,7 +352,7 @@ public class SceneLoader : MonoSingleton<SceneLoader>
 			if (GlobalStorageController.Instance.LocalStorage.isInitialSave && !GameServer.Instance.IsOnline())
 			{
 				GlobalStorageController.Instance.LocalStorage.ClearSave();
-				GameServer.Instance.TryLogin(ContinueStartGame);
+				GameServer.Instance.TryLogin(ContinueStartGame, null);
 			}
 			else
 			{

@@ -30,7 +30,7 @@ public class SpecialOfferSO : ScriptableObject
     public void ShowNotificationItem(SpecialOffer specialOffer)
     {
         UIGameWindow gameWindow = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
-        SpecialOfferNotificationPanel notificationPanel = gameWindow.notificationsPanel;
+        UINotificationsPanel notificationPanel = gameWindow.notificationsPanel;
         notificationPanel.saleNotificationContainer.ShowNotification(specialOffer);
     }
 

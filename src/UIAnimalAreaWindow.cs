@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class UIAnimalAreaWindow : UIBaseJournalWindow
 {
-    public AnimalArea AnimalArea { get; set; }
+    public AnimalAreaData AnimalArea { get; set; }
 
     public UIAnimalQuestsContainer questsContainer;
     public UIProgressBar dailyQuestProgress;

@@ -66,11 +66,11 @@ public class UIBuildingIconsContainer : MonoBehaviour
 	}
 
 
-    public void ShowPressArrow(BuildingInteract buildingInteract)
+    public void ShowPressArrow(BuildingInteract buildingInteract = null)
     {
         buildingArrowIcon.AttachToBuildingInteract(buildingInteract);
     }
-    public void HidePressArrow(BuildingInteract buildingInteract)
+    public void HidePressArrow(BuildingInteract buildingInteract = null)
     {
         buildingArrowIcon.DetachIcon();
     }

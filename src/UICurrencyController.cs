@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using Assets.Scripts.Core;
 
 public class UICurrencyController : MonoBehaviour
 {

@@ -16,7 +16,7 @@ public class UICustomizeBuildingElement : MonoBehaviour, IPoolableObject
         button.interactable = !(SkinOption.status == Shop.Status.locked);
         mainSprite.sprite =
             MonoSingleton<AssetBundlesLoader>.Instance.GetResourceAsset<Sprite>("commonresources", "Customization",
-                SkinOption.UISprite);
+                SkinOption.UISprite, "png");
         mainSprite.GetComponent<Image>().SetNativeSize();
     }
 

@@ -44,7 +44,7 @@ public static class EventHelper
         }
     }
 
-    public static void SafeCall(UnityAction action)
+    public static void SafeCall(this UnityAction action)
     {
         if (action != null)
         {

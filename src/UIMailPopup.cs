@@ -41,7 +41,7 @@ public class UIMailPopup : UIPopupWindow
             StopCoroutine(_starsCorutine);
     }
 
-    public void SetModel(string key, Action onCloseAction)
+    public void SetModel(string key, Action onCloseAction = null)
     {
         _onCloseAction = onCloseAction;
         source.SetKey(key);

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using SceneManager = Common.Managers.SceneManager;
 
 namespace DailyBonus
 {

@@ -93,7 +93,7 @@ namespace Match3Engine
             bottle.Show();
             blade.Hide();
             _explosion = new CrossExplosion(Constants.GetExplosionMap(destroyExplosionRadius), 
-                Constants.GetImpulseMap(destroyExplosionRadius), destroyExplosionRadius + 1);
+                Constants.GetImpulseMap(destroyExplosionRadius), destroyExplosionRadius + 1, 0.2f);
             
             SessionAssistant.OnSessionStart += CreateTask;
         }

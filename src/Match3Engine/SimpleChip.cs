@@ -104,7 +104,7 @@ namespace Match3Engine
                 matching = false;
                 chip.ParentRemove();
                 chip.OnDestroyMy();
-                PoolObject.Push();
+                GetComponent<Pool.PoolObject>().Push();
             }
             else
             {

@@ -220,18 +220,18 @@ namespace Match3Engine
 
 		public Slot GetNearSlot(Side s)
 		{
-			return s switch
+			switch (s)
 			{
-				Side.Left => leftSlot, 
-				Side.Right => rightSlot, 
-				Side.Top => topSlot, 
-				Side.Bottom => bottomSlot, 
-				Side.TopLeft => topLeftSlot, 
-				Side.TopRight => topRightSlot, 
-				Side.BottomLeft => bottomLeftSlot, 
-				Side.BottomRight => bottomRightSlot, 
-				_ => null, 
-			};
+				case Side.Left: return leftSlot;
+				case Side.Right: return rightSlot;
+				case Side.Top: return topSlot;
+				case Side.Bottom: return bottomSlot;
+				case Side.TopLeft: return topLeftSlot;
+				case Side.TopRight: return topRightSlot;
+				case Side.BottomLeft: return bottomLeftSlot;
+				case Side.BottomRight: return bottomRightSlot;
+				default: return null;
+			}
 		}
 
 		public void SetNearSlot(Side s, Slot slot)
@@ -267,14 +267,14 @@ namespace Match3Engine
 
 		public bool GetWall(Side s)
 		{
-			return s switch
+			switch (s)
 			{
-				Side.Left => leftWall, 
-				Side.Right => rightWall, 
-				Side.Top => topWall, 
-				Side.Bottom => bottomWall, 
-				_ => false, 
-			};
+				case Side.Left: return leftWall;
+				case Side.Right: return rightWall;
+				case Side.Top: return topWall;
+				case Side.Bottom: return bottomWall;
+				default: return false;
+			}
 		}
 
 		public void SetChip(Chip c)

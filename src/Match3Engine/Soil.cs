@@ -69,7 +69,7 @@ namespace Match3Engine
             {
                 _updateBorders = false;
                 _nextUpdateTime = Time.time + 0.2f;
-                Match3Engine.InvokeHelper.Invoke(DetectBorders, 0.1f);
+                InvokeHelper.Invoke(DetectBorders, 0.1f);
             }
             if (_chip != null)
             {

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Match3Engine.NewFUE
 {
     public abstract class FUEShowUIAction : FUEAction

@@ -1,5 +1,6 @@
 namespace Assets.Scripts.Cutscene {
     using System;
+    using Assets.Scripts.Quests;
     using System.Xml;
     using UnityEngine;
     using CharacterSystem;

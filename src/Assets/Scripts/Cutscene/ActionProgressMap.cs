@@ -39,7 +39,7 @@ namespace Assets.Scripts.Cutscene
 
         private void ForceClose()
         {
-            if (_popup.CurrentState == BehaviourState.Closed)
+            if (_popup.CurrentState == UIBaseWindow.WindowState.Closed)
             {
                 _popup.CloseWindow();
             }

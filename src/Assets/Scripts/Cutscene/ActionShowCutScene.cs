@@ -35,7 +35,7 @@ namespace Assets.Scripts.Cutscene
 
         public override void Update()
         {
-            if (_dialogueWindow.CurrentState == BehaviourState.Closed)
+            if (_dialogueWindow.CurrentState == UIBaseWindow.WindowState.Closed)
             {
                 Finish();
             }

@@ -2,6 +2,7 @@ namespace Assets.Scripts.Cutscene
 {
 	using CharacterSystem;
 	using System;
+	using Assets.Scripts.Quests;
 	using System.Xml;
 	using UnityEngine;
 

@@ -1,6 +1,7 @@
 namespace Assets.Scripts.Cutscene
 {
 	using System;
+	using Assets.Scripts.Quests;
 	using System.Xml;
 	using UnityEngine;
 
