@@ -5,7 +5,8 @@
  * linked when they are at most linkDistance apart. A path search is queued (InsertInQueue) and one
  * search runs per frame: it goes from the waypoint nearest the start to the waypoint nearest the
  * target and ends on the target itself. The waypoint a path ends on is locked until the walker
- * unlocks it, so two walkers do not stop on the same point; a search may ignore the locks.
+ * unlocks it, so two walkers do not stop on the same point (see WaypointsPathfinder); a search
+ * may ignore the locks.
  */
 using System;
 using System.Collections.Generic;

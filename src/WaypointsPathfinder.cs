@@ -19,6 +19,11 @@ public class WaypointsPathfinder
         public bool IgnoreLocked;
     }
 
+    /// <summary>
+    /// How close to a waypoint a walker must stand to count as standing on it.
+    /// </summary>
+    private const float LEAVE_DISTANCE = 0.5f;
+
     private readonly PathfinderManager _manager;
     private readonly Transform _root;
     private readonly List<Transform> _points = new List<Transform>();
@@ -131,6 +136,11 @@ public class WaypointsPathfinder
         }
 
         int from = GetNearest(request.Start, false);
+        // A walker leaving the point it stood on frees that point.
+        if (Vector3.Distance(request.Start, _points[from].position) <= LEAVE_DISTANCE)
+        {
+            _locked.Remove(from);
+        }
         int to = GetNearest(request.End, !request.IgnoreLocked);
         if (to < 0)
         {
@@ -147,7 +157,12 @@ public class WaypointsPathfinder
         {
             request.Path.Add(_points[index].position);
         }
-        request.Path.Add(request.End);
+        // When the waypoint at the target is taken by another walker, the path stops on the
+        // nearest free one instead of the target itself.
+        if (to == GetNearest(request.End, false))
+        {
+            request.Path.Add(request.End);
+        }
         _locked.Add(to);
         return true;
     }

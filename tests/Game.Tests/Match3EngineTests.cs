@@ -1,0 +1,375 @@
+// Match-3 engine rules on small fields built in the test, played through FieldAssistant (the field),
+// SessionAssistant (matching, shuffle), AnimationAssistant (swaps) and the input visitor, with the
+// stand-in's player loop. The level logic is a plain LevelLogic that keeps its moves without a HUD.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using Core.InputModule.Handlers;
+using Match3Engine;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class Match3EngineTests : IDisposable
+{
+    private class TestLevelLogic : LevelLogic
+    {
+        private int _moves = 20;
+
+        public override int MovesCount
+        {
+            get { return _moves; }
+            set { _moves = value; }
+        }
+
+        public override void CollectEnergy(int energy, ChipBehaviour chipBeh = null)
+        {
+        }
+    }
+
+    // Colours the board starts with; refills use other colours, so they never line up with these.
+    private static readonly int[] RefillColours = { 6, 7 };
+
+    private readonly List<Exception> _errors = new List<Exception>();
+
+    public Match3EngineTests()
+    {
+        Runner.Reset();
+        Runner.ExceptionThrown += OnException;
+    }
+
+    public void Dispose()
+    {
+        Runner.ExceptionThrown -= OnException;
+        Runner.Reset();
+    }
+
+    private void OnException(Exception e)
+    {
+        _errors.Add(e);
+    }
+
+    // rows[y][x], y = 0 is the bottom row; -1 is a cell without slot, -2 a box of level 2.
+    private void StartLevel(int[][] rows)
+    {
+        GameObject scene = new GameObject("Match3");
+        scene.SetActive(false);
+        scene.AddComponent<AudioSource>();
+        scene.AddComponent<AudioSource>();
+        scene.AddComponent<AudioAssistant>();
+        scene.AddComponent<ContentAssistant>();
+        scene.AddComponent<FieldAssistant>();
+        scene.AddComponent<AnimationAssistant>();
+        scene.AddComponent<ControlAssistant>();
+        scene.AddComponent<SessionAssistant>();
+        Blanks.Fill(scene);
+        scene.SetActive(true);
+
+        GameObject hud = new GameObject("HUD");
+        hud.SetActive(false);
+        hud.AddComponent<HUDController>();
+        Blanks.Fill(hud);
+        hud.SetActive(true);
+
+        int height = rows.Length;
+        int width = rows[0].Length;
+        Match3Level.FieldData data = new Match3Level.FieldData();
+        data.lines = new Match3Level.LineData[height];
+        for (int row = 0; row < height; row++)
+        {
+            int[] cells = rows[height - 1 - row];
+            data.lines[row] = new Match3Level.LineData();
+            data.lines[row].cells = new Match3Level.CellData[width];
+            for (int x = 0; x < width; x++)
+            {
+                Match3Level.CellData cell = new Match3Level.CellData();
+                cell.exists = cells[x] != -1;
+                if (cells[x] == -2)
+                {
+                    cell.boxLevel = 2;
+                    cell.oldBlockFull = Match3Level.LevelData.BOX_EMPTY;
+                }
+                else
+                {
+                    cell.fruit = cells[x];
+                }
+                data.lines[row].cells[x] = cell;
+            }
+        }
+        data.fruits = new Match3Level.Fruit[RefillColours.Length];
+        ChipSet.Clear();
+        for (int i = 0; i < RefillColours.Length; i++)
+        {
+            data.fruits[i] = new Match3Level.Fruit { num = RefillColours[i], probability = 100 };
+            ChipSet.AddChip(RefillColours[i], 100, 0);
+        }
+
+        FieldAssistant.main.CreateField(new Field(width, height), data);
+        Runner.Frame();
+
+        SessionAssistant session = SessionAssistant.main;
+        SessionAssistant.logic = scene.AddComponent<TestLevelLogic>();
+        session.waiting = new int[width];
+        session.isPlaying = true;
+        StartRoutine("FindingSolutionsRoutine");
+        StartRoutine("ShuffleRoutine");
+        Runner.Frame();
+    }
+
+    private static void StartRoutine(string name)
+    {
+        MethodInfo method = typeof(SessionAssistant).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        SessionAssistant.main.StartCoroutine((IEnumerator)method.Invoke(SessionAssistant.main, null));
+    }
+
+    private static Chip ChipAt(int x, int y)
+    {
+        return FieldAssistant.main.GetSlot(x, y).GetChip();
+    }
+
+    private static bool Settled()
+    {
+        if (!SessionAssistant.main.CanIFinish())
+        {
+            return false;
+        }
+        foreach (Slot slot in FieldAssistant.main.allSlots)
+        {
+            Chip chip = slot.GetChip();
+            if (slot.GetBlock() == null && (chip == null || chip.move || chip.transform.position != slot.transform.position))
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    private void Settle()
+    {
+        Runner.Run(0.5f);
+        Assert.True(Runner.RunUntil(Settled, 20f), "the board did not settle");
+        Runner.Run(0.5f);
+        Assert.True(Runner.RunUntil(Settled, 20f), "the board did not settle");
+    }
+
+    private void AssertNoErrors()
+    {
+        Assert.True(_errors.Count == 0, _errors.Count == 0 ? string.Empty : _errors[0].ToString());
+    }
+
+    private static readonly int[][] Board =
+    {
+        new[] { 0, 0, 1, 2, 3 },
+        new[] { 2, 3, 0, 3, 1 },
+        new[] { 1, 2, 3, 0, 2 },
+        new[] { 3, 1, 2, 1, 0 },
+        new[] { 2, 0, 1, 3, 2 },
+    };
+
+    [Fact]
+    public void SwapMakingLineOfThreeClearsItAndTheColumnsFallAndRefill()
+    {
+        StartLevel(Board);
+        Chip a = ChipAt(0, 0), b = ChipAt(1, 0), moved = ChipAt(2, 1), back = ChipAt(2, 0);
+        Chip aboveA = ChipAt(0, 1), aboveB = ChipAt(1, 1);
+        int moves = SessionAssistant.MovesCount;
+
+        AnimationAssistant.main.SwapChipTo(moved, Side.Bottom);
+        Settle();
+
+        Assert.True(a == null && b == null && moved == null, "the line of three was not cleared");
+        Assert.Same(aboveA, ChipAt(0, 0));
+        Assert.Same(aboveB, ChipAt(1, 0));
+        Assert.Same(back, ChipAt(2, 0));
+        foreach (Slot slot in FieldAssistant.main.allSlots)
+        {
+            Assert.NotNull(slot.GetChip());
+        }
+        Assert.Equal(moves - 1, SessionAssistant.MovesCount);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SwapMakingNoMatchIsUndone()
+    {
+        StartLevel(Board);
+        Chip left = ChipAt(3, 0), right = ChipAt(4, 0);
+        int moves = SessionAssistant.MovesCount;
+
+        AnimationAssistant.main.SwapChipTo(left, Side.Right);
+        Settle();
+
+        Assert.Same(left, ChipAt(3, 0));
+        Assert.Same(right, ChipAt(4, 0));
+        Assert.Equal(FieldAssistant.main.GetSlot(3, 0).transform.position, left.transform.position);
+        Assert.Equal(moves, SessionAssistant.MovesCount);
+        AssertNoErrors();
+    }
+
+    [Theory]
+    [InlineData(4, 0)]
+    [InlineData(5, 1)]
+    public void LineOfFourOrFiveMakesABomb(int length, int radius)
+    {
+        int[][] board =
+        {
+            length == 4 ? new[] { 0, 0, 1, 0, 3 } : new[] { 0, 0, 1, 0, 0 },
+            new[] { 2, 3, 0, 3, 1 },
+            new[] { 1, 2, 3, 0, 2 },
+            new[] { 3, 1, 2, 1, 0 },
+            new[] { 2, 0, 1, 3, 2 },
+        };
+        StartLevel(board);
+
+        AnimationAssistant.main.SwapChipTo(ChipAt(2, 1), Side.Bottom);
+        Settle();
+
+        Bomb bomb = ChipAt(2, 0).GetComponent<Bomb>();
+        Assert.NotNull(bomb);
+        Assert.Equal(radius, bomb.Radius);
+        Assert.Equal(0, bomb.GetChip().id);
+        Assert.Equal(1, FieldAssistant.main.GetCachedItemsCount(typeof(Bomb)));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void LShapeMakesABombOfFive()
+    {
+        int[][] board =
+        {
+            new[] { 0, 0, 1, 0, 3 },
+            new[] { 2, 3, 0, 3, 1 },
+            new[] { 1, 2, 0, 1, 2 },
+            new[] { 3, 1, 2, 2, 0 },
+            new[] { 2, 0, 1, 3, 2 },
+        };
+        // The 0 at (3, 0) swapped left lands on the corner of 0s at y = 0 (x = 0..2) and x = 2
+        // (y = 0..2).
+        StartLevel(board);
+
+        AnimationAssistant.main.SwapChipTo(ChipAt(3, 0), Side.Left);
+        Settle();
+
+        Bomb bomb = ChipAt(2, 0).GetComponent<Bomb>();
+        Assert.NotNull(bomb);
+        Assert.Equal(1, bomb.Radius);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void BombClearsItsExplosionMap()
+    {
+        StartLevel(Board);
+        Chip bombChip = FieldAssistant.main.AddPowerup(2, 2, 0);
+        Runner.Frame();
+        Bomb bomb = bombChip.GetComponent<Bomb>();
+        int[,] map = Constants.GetExplosionMap(0);
+        Assert.Equal(9, map.GetLength(0));
+
+        List<Chip> inside = new List<Chip>();
+        List<Chip> outside = new List<Chip>();
+        foreach (Slot slot in FieldAssistant.main.allSlots)
+        {
+            bool hit = Mathf.Abs(slot.x - 2) <= 1 && Mathf.Abs(slot.y - 2) <= 1;
+            (hit ? inside : outside).Add(slot.GetChip());
+        }
+
+        DefaultHandlerVisitor.GetInstance().OnBombDoubleClick(bomb);
+        Settle();
+
+        Assert.True(bomb == null, "the bomb is still there");
+        foreach (Chip chip in inside)
+        {
+            Assert.True(chip == null, "a chip in the explosion map survived");
+        }
+        foreach (Chip chip in outside)
+        {
+            Assert.True(chip != null, "a chip outside the explosion map was destroyed");
+        }
+        foreach (Slot slot in FieldAssistant.main.allSlots)
+        {
+            Assert.NotNull(slot.GetChip());
+        }
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void BlockTakesItsHitsAndBreaks()
+    {
+        int[][] board =
+        {
+            new[] { -2, 1, 2, 3 },
+            new[] { 0, 0, 1, 2 },
+            new[] { 3, 2, 0, 1 },
+        };
+        StartLevel(board);
+        Slot blockSlot = FieldAssistant.main.GetSlot(0, 0);
+        Block block = blockSlot.GetBlock();
+        Assert.NotNull(block);
+        Assert.Null(blockSlot.GetChip());
+
+        // A line of three beside the block hits it once.
+        AnimationAssistant.main.SwapChipTo(ChipAt(2, 1), Side.Top);
+        Settle();
+        Assert.True(block != null, "the block broke after one hit");
+        Assert.Equal(1, block.level);
+        Assert.Equal(1, FieldAssistant.main.field.blocks[0, 0]);
+        Assert.Null(blockSlot.GetChip());
+
+        // A blast in a later event breaks it; the chips above fall into its slot.
+        SessionAssistant.EventCount++;
+        blockSlot.ProcessExplode();
+        Settle();
+        Assert.True(block == null, "the block did not break");
+        Assert.Equal(0, FieldAssistant.main.field.blocks[0, 0]);
+        Assert.NotNull(blockSlot.GetChip());
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void NoMovesLeftTriggersTheShuffle()
+    {
+        int[][] board =
+        {
+            new[] { 0, 5, 4 },
+            new[] { 3, 1, 0 },
+            new[] { 0, 2, 5 },
+        };
+        StartLevel(board);
+        MethodInfo findMoves = typeof(SessionAssistant).GetMethod("FindMoves", BindingFlags.Instance | BindingFlags.NonPublic);
+        Func<int> movesLeft = () =>
+        {
+            int count = 0;
+            foreach (SessionAssistant.Move move in (IList)findMoves.Invoke(SessionAssistant.main, null))
+            {
+                if (move != null && move.solution != null)
+                {
+                    count++;
+                }
+            }
+            return count;
+        };
+        Assert.Equal(0, movesLeft());
+        List<Chip> chips = new List<Chip>();
+        foreach (Slot slot in FieldAssistant.main.allSlots)
+        {
+            chips.Add(slot.GetChip());
+        }
+
+        SessionAssistant.EventCount++;
+        Runner.Run(1f);
+        Assert.True(Runner.RunUntil(() => SessionAssistant.main.isPlaying && Settled(), 30f), "the shuffle did not end");
+
+        Assert.True(movesLeft() > 0, "the shuffle left no move");
+        foreach (Chip chip in chips)
+        {
+            Assert.True(chip != null && chip.parentSlot != null, "the shuffle lost a chip");
+        }
+        foreach (SlotForChip slot in FieldAssistant.main.allSlotsForChip)
+        {
+            Assert.Null(slot.MatchAnaliz());
+        }
+        AssertNoErrors();
+    }
+}
