@@ -1,11 +1,62 @@
 using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
 
-// The start: plays Unity's part for the game's scripts.
+// The start: plays Unity's part for the game's scripts. `dotnet run --project host [firstScene]`; each line on standard
+// input is a tap (`UIStartScreenWindow.StartGame`, `Slot.Swap 2 3 right`) or `wait SECONDS`; the game logs to standard
+// output. GAME_OFFLINE=1 leaves the server stand-in stopped (its state
+// is kept in ./.gameserver), GAME_SERVER_PORT moves it off the port GeneralSettings names, GAME_DATA_PATH names the
+// persistent data folder (default ./.gamedata).
 public static class Program
 {
     public static int Main(string[] args)
     {
-        Console.WriteLine("No scene is built yet: the engine stand-in is not there.");
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_PATH")))
+        {
+            UnityEngine.StandIn.Device.persistentDataPath = Path.GetFullPath(".gamedata");
+        }
+        int port;
+        if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out port))
+        {
+            Start.UseServerPort(port);
+        }
+        else
+        {
+            port = GameServerStandIn.DefaultPort;
+        }
+        if (Environment.GetEnvironmentVariable("GAME_OFFLINE") != "1")
+        {
+            Start.StartServer(port, Path.GetFullPath(".gameserver"));
+        }
+        Start.Setup();
+        Start.Load(args.Length > 0 ? args[0] : "GameStart");
+
+        BlockingCollection<string> lines = new BlockingCollection<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                lines.Add(line);
+            }
+            lines.CompleteAdding();
+        }) { IsBackground = true }.Start();
+
+        Start.Play(1f);
+        string next;
+        while (!lines.IsCompleted)
+        {
+            if (lines.TryTake(out next, 33))
+            {
+                Start.Input(next);
+            }
+            else
+            {
+                Start.Play(0f);
+            }
+        }
+        Start.Play(Start.SettleSeconds);
         return 0;
     }
 }

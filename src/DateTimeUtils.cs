@@ -37,22 +37,20 @@ public static class DateTimeUtils
 	}
 
 	/// <summary>
-	/// Morning 6-12, Day 12-18 (also Afternoon), Evening 18-22, Night 22-6, by local hour; any
-	/// other part of the day is never current.
+	/// Morning 6-12, Day 12-18, Evening 18-22, Night 22-6, by the device's local hour.
 	/// </summary>
 	public static bool IsTimeOfDay(TimeOfDay timeOfDay)
 	{
 		int hour = DateTime.Now.Hour;
-		switch (timeOfDay.ToString())
+		switch (timeOfDay)
 		{
-			case "Morning":
+			case TimeOfDay.Morning:
 				return hour >= 6 && hour < 12;
-			case "Day":
-			case "Afternoon":
+			case TimeOfDay.Day:
 				return hour >= 12 && hour < 18;
-			case "Evening":
+			case TimeOfDay.Evening:
 				return hour >= 18 && hour < 22;
-			case "Night":
+			case TimeOfDay.Night:
 				return hour >= 22 || hour < 6;
 			default:
 				return false;

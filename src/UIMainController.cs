@@ -263,7 +263,7 @@ public class UIMainController : MonoSingleton<UIMainController>
 		canvas.renderMode = RenderMode.ScreenSpaceOverlay;
 	}
 
-	public void OpenWindowInQueue(UIBaseWindow window)
+	internal void OpenWindowInQueue(UIBaseWindow window)
 	{
 		if (_windowsQueue.Contains(window) || window.IsWindowVisible())
 		{
@@ -288,7 +288,7 @@ public class UIMainController : MonoSingleton<UIMainController>
 	/// <summary>
 	/// Called by a window that starts opening: it becomes the top open window.
 	/// </summary>
-	public void OnWindowOpened(UIBaseWindow window)
+	internal void OnWindowOpened(UIBaseWindow window)
 	{
 		_openedWindows.Remove(window);
 		_openedWindows.Add(window);
@@ -298,7 +298,7 @@ public class UIMainController : MonoSingleton<UIMainController>
 	/// Called by a window that starts closing; when it is the one the queue waits for, the next
 	/// queued window opens after UIConstants.QUEUE_OPEN_DELAY seconds.
 	/// </summary>
-	public void OnWindowClosed(UIBaseWindow window)
+	internal void OnWindowClosed(UIBaseWindow window)
 	{
 		_openedWindows.Remove(window);
 		if (window == _queueBlocker)

@@ -3,7 +3,6 @@
  * its weight over the sum of the pack's weights. Every kind of gift is weighted, so one gift asset
  * serves plain packs (where the weight is not read) and weighted packs alike.
  */
-using Assets.Scripts.Analytics;
 using Assets.Scripts.Analytics.Core;
 using UnityEngine;
 
@@ -24,11 +23,6 @@ namespace Gifts
         /// </summary>
         public void TrackGift()
         {
-            if (!AnalyticsController.HasInstance)
-            {
-                return;
-            }
-
             EventObject eventObject = new EventObject("gift", AnalytictsType.DORNERO);
             eventObject.Params.AddParam("gift_id", GiftAnaliticsUtils.GetProductNameByGift(this));
             eventObject.Params.AddParam("gift_name", giftName);

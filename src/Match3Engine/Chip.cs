@@ -155,6 +155,10 @@ namespace Match3Engine
 		protected virtual void OnDestroy()
 		{
 			StopFall();
+			if (FieldAssistant.main != null)
+			{
+				FieldAssistant.main.allChips.Remove(this);
+			}
 			if (_parentSlot != null && _parentSlot.chip == this)
 			{
 				ParentRemove();
@@ -195,19 +199,11 @@ namespace Match3Engine
 
 		public bool IsMatcheble()
 		{
-			if (lockMatch || destroing || matching || move || swapping)
+			if (lockMatch || destroing || matching || move || swapping || collapseToPowerup)
 			{
 				return false;
 			}
-			if (_parentSlot == null || _parentSlot.slot == null)
-			{
-				return false;
-			}
-			if (transform.position != _parentSlot.transform.position)
-			{
-				return false;
-			}
-			return true;
+			return _parentSlot != null && _parentSlot.slot != null;
 		}
 
 		/// <summary>

@@ -1,8 +1,10 @@
 // Stand-in for UnityEngine's animation: Animator (parameters kept; with no controller it is not initialized; the
-// current state reports normalizedTime 1 so code that waits on it goes on), AnimatorStateInfo, AnimatorClipInfo,
-// RuntimeAnimatorController, StateMachineBehaviour, and the legacy Animation / AnimationState / AnimationClip /
-// AnimationEvent: a clip "plays" for its length on Time (a blank clip has length 0 and ends at once), queued clips
-// follow, and clip events are sent to the object by name (SendMessage) as their time passes.
+// current state reports normalizedTime 1 once its clip's length has passed, at once when there is no clip, so code that
+// waits on it goes on), AnimatorStateInfo, RuntimeAnimatorController, StateMachineBehaviour (the controller's behaviours,
+// one copy per Animator, get OnStateEnter / OnStateExit on Play and OnStateUpdate on Animator.Update), and the legacy
+// Animation / AnimationState / AnimationClip / AnimationEvent: a clip "plays" for its length on Time (a blank clip has
+// length 0 and ends at once), queued clips follow, and clip events are sent to the object by name (SendMessage) as
+// their time passes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,17 +14,9 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-
-    public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
 
     public class AnimatorControllerParameter
     {
@@ -57,21 +51,10 @@ namespace UnityEngine
         [Obsolete("Use AnimatorStateInfo.fullPathHash instead.")]
         public int nameHash { get { return m_Path; } }
         public int shortNameHash { get { return m_Name; } }
-        public int tagHash { get { return m_Tag; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
         public float speed { get { return m_Speed; } }
-        public float speedMultiplier { get { return m_SpeedMultiplier; } }
         public bool loop { get { return m_Loop; } }
-    }
-
-    public struct AnimatorClipInfo
-    {
-        internal AnimationClip m_Clip;
-        internal float m_Weight;
-
-        public AnimationClip clip { get { return m_Clip; } }
-        public float weight { get { return m_Weight; } }
     }
 
     public class RuntimeAnimatorController : Object
@@ -84,34 +67,11 @@ namespace UnityEngine
         public AnimationClip[] animationClips { get { return (AnimationClip[])m_AnimationClips.Clone(); } }
     }
 
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        private readonly Dictionary<string, AnimationClip> _overrides = new Dictionary<string, AnimationClip>();
-
-        public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-
-        public AnimationClip this[string name]
-        {
-            get { AnimationClip c; return _overrides.TryGetValue(name, out c) ? c : null; }
-            set { _overrides[name] = value; }
-        }
-        public AnimationClip this[AnimationClip clip]
-        {
-            get { return this[clip.name]; }
-            set { this[clip.name] = value; }
-        }
-    }
-
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
         public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
@@ -122,7 +82,6 @@ namespace UnityEngine
         private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private readonly HashSet<int> _triggers = new HashSet<int>();
-        private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
         private RuntimeAnimatorController _controller;
         [NonSerialized] private StateMachineBehaviour[] _behaviours;
         [NonSerialized] private RuntimeAnimatorController _behavioursFor;
@@ -170,13 +129,7 @@ namespace UnityEngine
 
         public float speed { get; set; }
         public bool applyRootMotion { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
         public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool logWarnings { get; set; }
-        public bool fireEvents { get; set; }
-        public Avatar avatar { get; set; }
-        public bool hasBoundPlayables { get { return _playable.IsValid(); } }
 
         // Unity initializes an Animator that has a controller once its object is active.
         public bool isInitialized
@@ -192,7 +145,6 @@ namespace UnityEngine
                 return (AnimatorControllerParameter[])_controller.m_Parameters.Clone();
             }
         }
-        public int parameterCount { get { return parameters.Length; } }
         public int layerCount { get { return ReferenceEquals(_controller, null) ? 0 : 1; } }
 
         public static int StringToHash(string name)
@@ -208,8 +160,6 @@ namespace UnityEngine
         public float GetFloat(int id) { float v; return _floats.TryGetValue(id, out v) ? v : DefaultOf(id).defaultFloat; }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { _ints[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { int v; return _ints.TryGetValue(id, out v) ? v : DefaultOf(id).defaultInt; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { _bools[id] = value; }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
@@ -219,7 +169,6 @@ namespace UnityEngine
         public void SetTrigger(int id) { _triggers.Add(id); }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { _triggers.Remove(id); }
-        public bool IsParameterControlledByCurve(string name) { return false; }
 
         private AnimatorControllerParameter DefaultOf(int id)
         {
@@ -229,11 +178,6 @@ namespace UnityEngine
             }
             return new AnimatorControllerParameter();
         }
-
-        public float GetLayerWeight(int layerIndex) { float w; return _layerWeights.TryGetValue(layerIndex, out w) ? w : (layerIndex == 0 ? 1f : 0f); }
-        public void SetLayerWeight(int layerIndex, float weight) { _layerWeights[layerIndex] = weight; }
-        public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : string.Empty; }
-        public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
 
         // The state the code last played; its clip (if the controller names one) plays for its length, else it is done.
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -252,20 +196,6 @@ namespace UnityEngine
             else info.m_NormalizedTime = (Time.time - _stateStartTime) * speed / length;
             return info;
         }
-
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-        public bool IsInTransition(int layerIndex) { return false; }
-
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
-        {
-            AnimationClip clip = ClipForState();
-            if (ReferenceEquals(clip, null)) return new AnimatorClipInfo[0];
-            AnimatorClipInfo info = new AnimatorClipInfo();
-            info.m_Clip = clip;
-            info.m_Weight = 1f;
-            return new[] { info };
-        }
-        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
 
         private AnimationClip ClipForState()
         {
@@ -321,8 +251,6 @@ namespace UnityEngine
         public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
         public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
         public void CrossFade(int stateNameHash, float transitionDuration, int layer) { Play(stateNameHash, layer); }
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Play(stateName); }
-        public void PlayInFixedTime(string stateName, int layer, float fixedTime) { Play(stateName, layer); }
 
         // Runs the behaviours' OnStateUpdate once for the time given.
         public void Update(float deltaTime)
@@ -363,12 +291,6 @@ namespace UnityEngine
         }
     }
 
-    public class Avatar : Object
-    {
-        public bool isValid { get { return true; } }
-        public bool isHuman { get { return false; } }
-    }
-
     public class Motion : Object
     {
         public bool isLooping { get { AnimationClip c = this as AnimationClip; return c != null && c.wrapMode == WrapMode.Loop; } }
@@ -400,12 +322,8 @@ namespace UnityEngine
         public AnimationClip() { }
 
         public float length { get { return m_Length; } }
-        public float frameRate { get { return m_FrameRate; } set { m_FrameRate = value; } }
         public bool legacy { get { return m_Legacy; } set { m_Legacy = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-        public Bounds localBounds { get; set; }
-        public bool empty { get { return m_Length <= 0f; } }
-        public bool humanMotion { get { return false; } }
 
         public AnimationEvent[] events
         {
@@ -413,18 +331,6 @@ namespace UnityEngine
             set { m_Events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); }
         }
 
-        public void AddEvent(AnimationEvent evt)
-        {
-            m_Events.Add(evt);
-            m_Events.Sort((a, b) => a.time.CompareTo(b.time));
-        }
-
-        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-        {
-            if (curve != null && curve.length > 0) m_Length = Math.Max(m_Length, curve[curve.length - 1].time);
-        }
-        public void ClearCurves() { m_Length = 0f; }
-        public void EnsureQuaternionContinuity() { }
         // No curves are evaluated: sampling changes nothing.
         public void SampleAnimation(GameObject go, float time) { }
     }
@@ -454,7 +360,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public float speed { get; set; }
         public int layer { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
 
         private WrapMode EffectiveWrap
@@ -489,12 +394,6 @@ namespace UnityEngine
             set { time = value * length; }
         }
 
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? speed / length : 0f; }
-            set { speed = value * length; }
-        }
-
         internal bool IsPlayingNow
         {
             get
@@ -505,10 +404,6 @@ namespace UnityEngine
                 return (Time.time - m_StartTime) * Math.Abs(speed) < length;
             }
         }
-
-        public void AddMixingTransform(Transform mix) { }
-        public void AddMixingTransform(Transform mix, bool recursive) { }
-        public void RemoveMixingTransform(Transform mix) { }
     }
 
     public class TrackedReference
@@ -533,9 +428,6 @@ namespace UnityEngine
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
-        public Bounds localBounds { get; set; }
 
         public AnimationState this[string name] { get { return GetState(name); } }
 
@@ -606,7 +498,6 @@ namespace UnityEngine
             }
             _states.RemoveAll(s => ReferenceEquals(s.clip, clip));
         }
-        public int GetClipCount() { return m_Clips.Count; }
 
         public AnimationClip GetClip(string name)
         {
@@ -658,12 +549,6 @@ namespace UnityEngine
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-        public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return PlayQueued(animation, queue); }
-        public void Blend(string animation) { }
-        public void Blend(string animation, float targetWeight) { }
-        public void Blend(string animation, float targetWeight, float fadeLength) { }
 
         public void Stop()
         {
@@ -674,18 +559,8 @@ namespace UnityEngine
             AnimationState s = GetState(name);
             if (s != null) StopState(s);
         }
-        public void Rewind()
-        {
-            foreach (AnimationState s in _states) s.time = 0f;
-        }
-        public void Rewind(string name)
-        {
-            AnimationState s = GetState(name);
-            if (s != null) s.time = 0f;
-        }
         // Nothing is drawn, so sampling changes nothing.
         public void Sample() { }
-        public void SyncLayer(int layer) { }
 
         public IEnumerator GetEnumerator()
         {

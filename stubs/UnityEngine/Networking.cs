@@ -5,8 +5,10 @@
 // success and "<code> <reason>" on a non-2xx answer, or the failure's message.
 //
 // AssetBundle content format (the stand-in's own, plain): a bundle is a zip archive whose entries are its assets, each
-// entry named by its asset path (e.g. "Assets/Prefabs/ResBundles/settings/quests.xml"). LoadAsset(name) finds the entry
-// whose path, file name or file name without extension is name (ignoring case). What an entry gives:
+// entry named by its asset path (e.g. "Assets/SettingsBundles/quests.xml") or by the tail of it (a zip of the bundle's
+// folder: "quests.xml", "Levels/Match3Levels.xml"). LoadAsset(name) finds, ignoring case, the entry whose path is name,
+// else the longest entry path that name ends with, else the entry whose file name (or file name without extension) is
+// name. What an entry gives:
 //   .txt .xml .json .bytes .csv .html .htm .yaml .fnt  -> TextAsset (the entry's bytes)
 //   .asset, or .json asked for as a ScriptableObject    -> the ScriptableObject: JSON of its serialized fields (JsonUtility's
 //                                                           format) with a top-level "$type" naming the class (the same
@@ -161,17 +163,12 @@ namespace UnityEngine
 
         // The stand-in keeps no cache: the bundle is downloaded each time.
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) { return new WWW(url); }
 
         public override bool keepWaiting { get { return !_transfer.IsDone; } }
 
         public string url { get { return _transfer.Url; } }
         public bool isDone { get { return _transfer.IsDone; } }
         public float progress { get { return _transfer.IsDone ? 1f : _transfer.Progress; } }
-        public float uploadProgress { get { return _transfer.IsDone || _transfer.RequestSent ? 1f : 0f; } }
-        public int bytesDownloaded { get { return _transfer.IsDone && _transfer.Body != null ? _transfer.Body.Length : 0; } }
 
         public string error
         {
@@ -229,16 +226,6 @@ namespace UnityEngine
                 return _texture;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
-
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            if (tex != null && _transfer.IsDone && _transfer.Error == null) tex.LoadImage(bytes);
-        }
-
-        public AudioClip GetAudioClip() { return AudioClip.Create(Path.GetFileNameWithoutExtension(url), 0, 1, 44100, false); }
-        public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
-        public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }
 
         public void Dispose() { _transfer.Abort(); }
 
@@ -268,32 +255,6 @@ namespace UnityEngine
             }
             return sb.ToString();
         }
-
-        public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-        public static string UnEscapeURL(string s, Encoding e)
-        {
-            if (s == null) return null;
-            return WebUtility.UrlDecode(s);
-        }
-    }
-
-    public struct Hash128
-    {
-        public uint u32_0;
-        public uint u32_1;
-        public uint u32_2;
-        public uint u32_3;
-
-        public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3)
-        {
-            this.u32_0 = u32_0;
-            this.u32_1 = u32_1;
-            this.u32_2 = u32_2;
-            this.u32_3 = u32_3;
-        }
-
-        public bool isValid { get { return u32_0 != 0 || u32_1 != 0 || u32_2 != 0 || u32_3 != 0; } }
-        public override string ToString() { return string.Format("{0:x8}{1:x8}{2:x8}{3:x8}", u32_0, u32_1, u32_2, u32_3); }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -317,10 +278,8 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         internal Object m_Asset;
-        internal Object[] m_AllAssets;
 
         public Object asset { get { return m_Asset; } }
-        public Object[] allAssets { get { return m_AllAssets ?? (m_Asset != null ? new[] { m_Asset } : new Object[0]); } }
 
         internal override void Tick()
         {
@@ -343,9 +302,6 @@ namespace UnityEngine
         }
 
         private AssetBundle() { }
-
-        public bool isStreamedSceneAssetBundle { get { return false; } }
-        public Object mainAsset { get { return null; } }
 
         internal void SetNameFromUrl(string url)
         {
@@ -426,16 +382,6 @@ namespace UnityEngine
             return r;
         }
 
-        public static AssetBundle[] GetAllLoadedAssetBundles()
-        {
-            lock (s_Loaded) return s_Loaded.ToArray();
-        }
-
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (AssetBundle b in GetAllLoadedAssetBundles()) b.Unload(unloadAllObjects);
-        }
-
         public string[] GetAllAssetNames()
         {
             List<string> names = new List<string>();
@@ -443,8 +389,6 @@ namespace UnityEngine
             names.Sort(StringComparer.Ordinal);
             return names.ToArray();
         }
-
-        public string[] GetAllScenePaths() { return new string[0]; }
 
         public bool Contains(string name) { return FindEntry(name, typeof(Object)) != null; }
 
@@ -502,28 +446,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public AssetBundleRequest LoadAllAssetsAsync() { return LoadAllAssetsAsync(typeof(Object)); }
-        public AssetBundleRequest LoadAllAssetsAsync<T>() { return LoadAllAssetsAsync(typeof(T)); }
-        public AssetBundleRequest LoadAllAssetsAsync(Type type)
-        {
-            AssetBundleRequest r = new AssetBundleRequest();
-            r.m_AllAssets = LoadAllAssets(type);
-            r.m_Asset = r.m_AllAssets.Length > 0 ? r.m_AllAssets[0] : null;
-            return r;
-        }
-
-        public Object[] LoadAssetWithSubAssets(string name) { return LoadAssetWithSubAssets(name, typeof(Object)); }
-        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object
-        {
-            T asset = LoadAsset<T>(name);
-            return asset != null ? new[] { asset } : new T[0];
-        }
-        public Object[] LoadAssetWithSubAssets(string name, Type type)
-        {
-            Object asset = LoadAsset(name, type);
-            return asset != null ? new[] { asset } : new Object[0];
-        }
-
         public void Unload(bool unloadAllLoadedObjects)
         {
             _unloaded = true;
@@ -538,21 +460,25 @@ namespace UnityEngine
             lock (s_Loaded) s_Loaded.Remove(this);
         }
 
+        // The entry named name exactly, else the one whose path is the tail of name (a bundle zipped from a folder keeps the
+        // paths inside it: "Levels/Match3Levels.xml" answers "Assets/SettingsBundles/Levels/Match3Levels.xml"), else by file
+        // name, else by file name without extension.
         private string FindEntry(string name, Type type)
         {
             string wanted = name.Replace('\\', '/');
-            string byFileName = null, byShortName = null;
+            string byTail = null, byFileName = null, byShortName = null;
             List<string> keys = new List<string>(_entries.Keys);
             keys.Sort(StringComparer.Ordinal);
             foreach (string key in keys)
             {
                 if (!Fits(key, type)) continue;
                 if (string.Equals(key, wanted, StringComparison.OrdinalIgnoreCase)) return key;
+                if (wanted.EndsWith("/" + key, StringComparison.OrdinalIgnoreCase) && (byTail == null || key.Length > byTail.Length)) byTail = key;
                 string file = Path.GetFileName(key);
                 if (byFileName == null && string.Equals(file, wanted, StringComparison.OrdinalIgnoreCase)) byFileName = key;
                 if (byShortName == null && string.Equals(Path.GetFileNameWithoutExtension(key), wanted, StringComparison.OrdinalIgnoreCase)) byShortName = key;
             }
-            return byFileName ?? byShortName;
+            return byTail ?? byFileName ?? byShortName;
         }
 
         private static bool Fits(string entry, Type type)
@@ -708,62 +634,6 @@ namespace UnityEngine.Networking
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
         public DownloadHandlerBuffer() { }
-        public static string GetContent(UnityWebRequest www) { return www.downloadHandler != null ? www.downloadHandler.text : null; }
-    }
-
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        private Texture2D _texture;
-
-        public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
-
-        public Texture2D texture
-        {
-            get
-            {
-                if (_texture == null && m_Data != null)
-                {
-                    _texture = new Texture2D(2, 2);
-                    _texture.LoadImage(m_Data);
-                }
-                return _texture;
-            }
-        }
-
-        public static Texture2D GetContent(UnityWebRequest www)
-        {
-            DownloadHandlerTexture h = www.downloadHandler as DownloadHandlerTexture;
-            return h != null ? h.texture : null;
-        }
-    }
-
-    public sealed class DownloadHandlerAssetBundle : DownloadHandler
-    {
-        private AssetBundle _bundle;
-        private readonly string _url;
-
-        public DownloadHandlerAssetBundle(string url, uint crc) { _url = url; }
-        public DownloadHandlerAssetBundle(string url, uint version, uint crc) { _url = url; }
-
-        public AssetBundle assetBundle
-        {
-            get
-            {
-                if (_bundle == null && m_Data != null)
-                {
-                    _bundle = AssetBundle.LoadFromMemory(m_Data);
-                    if (_bundle != null) _bundle.SetNameFromUrl(_url);
-                }
-                return _bundle;
-            }
-        }
-
-        public static AssetBundle GetContent(UnityWebRequest www)
-        {
-            DownloadHandlerAssetBundle h = www.downloadHandler as DownloadHandlerAssetBundle;
-            return h != null ? h.assetBundle : null;
-        }
     }
 
     public class UploadHandler : IDisposable
@@ -784,8 +654,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal UnityWebRequest m_Request;
-
-        public UnityWebRequest webRequest { get { return m_Request; } }
 
         internal override void Tick()
         {
@@ -821,25 +689,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        }
-
-        public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-
-        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, kHttpVerbHEAD); }
-
-        public static UnityWebRequest GetTexture(string uri)
-        {
-            return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerTexture(), null);
-        }
-
-        public static UnityWebRequest GetAssetBundle(string uri) { return GetAssetBundle(uri, 0); }
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc)
-        {
-            return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-        }
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
-        {
-            return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
         }
 
         public static UnityWebRequest Put(string uri, byte[] bodyData)
@@ -885,21 +734,14 @@ namespace UnityEngine.Networking
         }
 
         public static string EscapeURL(string s) { return WWW.EscapeURL(s); }
-        public static string UnEscapeURL(string s) { return WWW.UnEscapeURL(s); }
 
         public string url { get; set; }
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public int timeout { get; set; }
-        public bool chunkedTransfer { get; set; }
-        public int redirectLimit { get; set; }
-        public bool useHttpContinue { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; }
-        public bool disposeUploadHandlerOnDispose { get; set; }
 
         public bool isDone { get { Deliver(); return _transfer != null && _transfer.IsDone; } }
-        public bool isModifiable { get { return _transfer == null; } }
         public long responseCode { get { Deliver(); return _transfer != null && _transfer.IsDone ? _transfer.StatusCode : -1; } }
         public bool isNetworkError { get { Deliver(); return _transfer != null && _transfer.IsDone && _transfer.StatusCode <= 0; } }
         public bool isHttpError { get { Deliver(); return _transfer != null && _transfer.IsDone && _transfer.StatusCode >= 400; } }
@@ -916,35 +758,11 @@ namespace UnityEngine.Networking
             }
         }
         public float downloadProgress { get { return _transfer == null ? -1f : (_transfer.IsDone ? 1f : _transfer.Progress); } }
-        public float uploadProgress { get { return _transfer == null ? -1f : (_transfer.IsDone || _transfer.RequestSent ? 1f : 0f); } }
-        public ulong downloadedBytes { get { Deliver(); return _transfer != null && _transfer.IsDone && _transfer.Body != null ? (ulong)_transfer.Body.Length : 0UL; } }
-        public ulong uploadedBytes { get { return uploadHandler != null && uploadHandler.data != null && _transfer != null && _transfer.RequestSent ? (ulong)uploadHandler.data.Length : 0UL; } }
 
         public void SetRequestHeader(string name, string value)
         {
             if (_transfer != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot modify headers");
             _requestHeaders[name] = value;
-        }
-        public string GetRequestHeader(string name)
-        {
-            string v;
-            return _requestHeaders.TryGetValue(name, out v) ? v : null;
-        }
-        public string GetResponseHeader(string name)
-        {
-            Deliver();
-            if (_transfer == null || !_transfer.IsDone) return null;
-            foreach (KeyValuePair<string, string> h in _transfer.ResponseHeaders)
-            {
-                if (string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)) return h.Value;
-            }
-            return null;
-        }
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            Deliver();
-            if (_transfer == null || !_transfer.IsDone) return null;
-            return new Dictionary<string, string>(_transfer.ResponseHeaders);
         }
 
         [Obsolete("Use SendWebRequest.")]
@@ -963,11 +781,6 @@ namespace UnityEngine.Networking
             UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
             op.m_Request = this;
             return op;
-        }
-
-        public void Abort()
-        {
-            if (_transfer != null) _transfer.Abort();
         }
 
         public void Dispose()

@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine's physics queries: Physics / Physics2D Raycast, RaycastAll and the Overlap tests, answered
-// over the colliders that exist, are enabled and whose object is active, in world space through their Transform
-// (box, circle and polygon shapes, scaled, rotated and moved with it), with layer masks respected. There is no
-// simulation: nothing moves or collides by itself.
+// Stand-in for UnityEngine's physics queries: Physics.Raycast(All) over BoxColliders and Physics2D Raycast(All),
+// OverlapPoint(All) and OverlapCircle(All) over BoxCollider2Ds, answered over the colliders that
+// exist, are enabled and whose object is active, in world space through their Transform (scaled, rotated and moved with
+// it), with layer masks respected. There is no simulation: nothing moves or collides by itself.
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,6 @@ namespace UnityEngine
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         internal override bool IsEnabledFlag { get { return _enabled; } }
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; }
 
         public Bounds bounds
         {
@@ -56,8 +55,6 @@ namespace UnityEngine
             hitInfo = RaycastHit.Make(this, ray.GetPoint(d), n, d);
             return true;
         }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 
     public class BoxCollider : Collider
@@ -90,34 +87,6 @@ namespace UnityEngine
                 if (tmin > tmax) { distance = 0f; return false; }
             }
             distance = tmin;
-            return true;
-        }
-    }
-
-    public class SphereCollider : Collider
-    {
-        private float _radius = 0.5f;
-
-        public Vector3 center { get; set; }
-        public float radius { get { return _radius; } set { _radius = value; } }
-
-        internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * _radius * 2f); }
-
-        internal override bool IntersectRay(Ray ray, out float distance, out Vector3 normal)
-        {
-            Vector3 scale = transform.lossyScale;
-            float r = _radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
-            Vector3 c = transform.TransformPoint(center);
-            Vector3 m = ray.origin - c;
-            float b = Vector3.Dot(m, ray.direction);
-            float cc = Vector3.Dot(m, m) - r * r;
-            distance = 0f;
-            normal = Vector3.zero;
-            if (cc > 0f && b > 0f) return false;
-            float disc = b * b - cc;
-            if (disc < 0f) return false;
-            distance = Math.Max(0f, -b - (float)Math.Sqrt(disc));
-            normal = (ray.GetPoint(distance) - c).normalized;
             return true;
         }
     }
@@ -155,7 +124,6 @@ namespace UnityEngine
         public const int AllLayers = ~0;
 
         public static bool queriesHitTriggers = true;
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         private static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction triggers)
         {
@@ -202,26 +170,12 @@ namespace UnityEngine
         {
             return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
         }
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
-        {
-            List<Collider> result = new List<Collider>();
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
-            {
-                if (!c.IsQueryable || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (c.bounds.SqrDistance(position) <= radius * radius) result.Add(c);
-            }
-            return result.ToArray();
-        }
     }
 
     public class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
         public bool isTrigger { get; set; }
-        public bool usedByEffector { get; set; }
-        public float density { get; set; }
 
         public Bounds bounds
         {
@@ -268,18 +222,6 @@ namespace UnityEngine
             Vector2 o = new Vector2(o3.x, o3.y), d = new Vector2(e3.x - o3.x, e3.y - o3.y);
             return Geometry2D.RayPolygon(LocalOutline(), o, d, out distance);
         }
-
-        public bool IsTouching(Collider2D collider) { return bounds.Intersects(collider.bounds); }
-
-        public bool IsTouchingLayers() { return IsTouchingLayers(Physics2D.AllLayers); }
-        public bool IsTouchingLayers(int layerMask)
-        {
-            foreach (Collider2D c in Physics2D.Queryable(layerMask))
-            {
-                if (!ReferenceEquals(c, this) && IsTouching(c)) return true;
-            }
-            return false;
-        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -288,116 +230,12 @@ namespace UnityEngine
 
         public Vector2 size { get { return _size; } set { _size = value; } }
         public float edgeRadius { get; set; }
-        public bool autoTiling { get; set; }
 
         internal override Vector2[] LocalOutline()
         {
             Vector2 h = _size * 0.5f + new Vector2(edgeRadius, edgeRadius);
             Vector2 c = offset;
             return new[] { c + new Vector2(-h.x, -h.y), c + new Vector2(h.x, -h.y), c + new Vector2(h.x, h.y), c + new Vector2(-h.x, h.y) };
-        }
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        private float _radius = 0.5f;
-
-        public float radius { get { return _radius; } set { _radius = value; } }
-
-        private Vector2 WorldCenter
-        {
-            get { Vector3 c = transform.TransformPoint(offset); return new Vector2(c.x, c.y); }
-        }
-
-        private float WorldRadius
-        {
-            get { Vector3 s = transform.lossyScale; return _radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); }
-        }
-
-        internal override Vector2[] LocalOutline()
-        {
-            Vector2[] points = new Vector2[16];
-            for (int i = 0; i < points.Length; i++)
-            {
-                float a = i * Mathf.PI * 2f / points.Length;
-                points[i] = offset + new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * _radius;
-            }
-            return points;
-        }
-
-        public override bool OverlapPoint(Vector2 point)
-        {
-            float r = WorldRadius;
-            return (point - WorldCenter).sqrMagnitude <= r * r;
-        }
-
-        internal override bool IntersectRay(Vector2 origin, Vector2 direction, out float distance, out Vector2 normal)
-        {
-            Vector2 c = WorldCenter;
-            float r = WorldRadius;
-            Vector2 m = origin - c;
-            normal = -direction;
-            distance = 0f;
-            if (m.sqrMagnitude <= r * r) return true;
-            Vector2 d = direction.normalized;
-            float b = Vector2.Dot(m, d);
-            float cc = m.sqrMagnitude - r * r;
-            if (b > 0f) return false;
-            float disc = b * b - cc;
-            if (disc < 0f) return false;
-            distance = -b - (float)Math.Sqrt(disc);
-            normal = (origin + d * distance - c).normalized;
-            return true;
-        }
-    }
-
-    public class PolygonCollider2D : Collider2D
-    {
-        private List<Vector2[]> _paths = new List<Vector2[]> { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
-
-        public Vector2[] points
-        {
-            get { return (Vector2[])_paths[0].Clone(); }
-            set { _paths = new List<Vector2[]> { value != null ? (Vector2[])value.Clone() : new Vector2[0] }; }
-        }
-
-        public int pathCount
-        {
-            get { return _paths.Count; }
-            set
-            {
-                while (_paths.Count < value) _paths.Add(new Vector2[0]);
-                while (_paths.Count > Math.Max(0, value)) _paths.RemoveAt(_paths.Count - 1);
-            }
-        }
-
-        public int GetTotalPointCount()
-        {
-            int n = 0;
-            foreach (Vector2[] p in _paths) n += p.Length;
-            return n;
-        }
-
-        public Vector2[] GetPath(int index) { return (Vector2[])_paths[index].Clone(); }
-        public void SetPath(int index, Vector2[] points) { _paths[index] = (Vector2[])points.Clone(); }
-
-        internal override Vector2[] LocalOutline()
-        {
-            List<Vector2> all = new List<Vector2>();
-            foreach (Vector2 p in _paths[0]) all.Add(p + offset);
-            return all.ToArray();
-        }
-
-        public override bool OverlapPoint(Vector2 point)
-        {
-            Vector3 local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
-            Vector2 p = new Vector2(local.x, local.y) - offset;
-            bool inside = false;
-            foreach (Vector2[] path in _paths)
-            {
-                if (Geometry2D.InsidePolygon(path, p)) inside = !inside;
-            }
-            return inside;
         }
     }
 
@@ -455,46 +293,11 @@ namespace UnityEngine
             return h;
         }
 
-        public Collider2D collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.GetComponentInParent<Rigidbody2D>() : null; } }
         public Vector2 point { get { return m_Point; } set { m_Point = value; } }
-        public Vector2 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public Vector2 centroid { get { return m_Centroid; } set { m_Centroid = value; } }
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
-        public float fraction { get { return m_Fraction; } set { m_Fraction = value; } }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
-    }
-
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-
-    // Kept for its values: there is no simulation.
-    public sealed class Rigidbody2D : Component
-    {
-        public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
-        public float gravityScale { get; set; }
-        public float mass { get; set; }
-        public bool isKinematic { get; set; }
-        public bool simulated { get; set; }
-        public RigidbodyType2D bodyType { get; set; }
-        public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-        public void MovePosition(Vector2 position) { this.position = position; }
-        public void AddForce(Vector2 force) { }
-        public bool IsSleeping() { return true; }
-        public void Sleep() { }
-        public void WakeUp() { }
-    }
-
-    public struct ContactFilter2D
-    {
-        public bool useTriggers;
-        public bool useLayerMask;
-        public LayerMask layerMask;
-
-        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
-        public ContactFilter2D NoFilter() { useLayerMask = false; useTriggers = true; return this; }
     }
 
     public class Physics2D
@@ -505,8 +308,6 @@ namespace UnityEngine
 
         public static bool queriesHitTriggers = true;
         public static bool queriesStartInColliders = true;
-        public static bool raycastsHitTriggers { get { return queriesHitTriggers; } set { queriesHitTriggers = value; } }
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
 
         internal static List<Collider2D> Queryable(int layerMask)
         {
@@ -574,32 +375,6 @@ namespace UnityEngine
             return Cast(origin, direction, distance, layerMask, minDepth, maxDepth).ToArray();
         }
 
-        public static RaycastHit2D GetRayIntersection(Ray ray) { return GetRayIntersection(ray, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static RaycastHit2D GetRayIntersection(Ray ray, float distance) { return GetRayIntersection(ray, distance, DefaultRaycastLayers); }
-        public static RaycastHit2D GetRayIntersection(Ray ray, float distance, int layerMask)
-        {
-            RaycastHit2D[] all = GetRayIntersectionAll(ray, distance, layerMask);
-            return all.Length > 0 ? all[0] : new RaycastHit2D();
-        }
-        public static RaycastHit2D[] GetRayIntersectionAll(Ray ray) { return GetRayIntersectionAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance) { return GetRayIntersectionAll(ray, distance, DefaultRaycastLayers); }
-        // Where the 3D ray meets each collider's plane (z of its transform), sorted by the distance along the ray.
-        public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance, int layerMask)
-        {
-            List<RaycastHit2D> hits = new List<RaycastHit2D>();
-            foreach (Collider2D c in Queryable(layerMask))
-            {
-                float z = c.transform.position.z;
-                if (Math.Abs(ray.direction.z) < 1e-9f) continue;
-                float t = (z - ray.origin.z) / ray.direction.z;
-                if (t < 0f || t > distance) continue;
-                Vector3 p = ray.GetPoint(t);
-                if (c.OverlapPoint(p)) hits.Add(RaycastHit2D.Make(c, p, -(Vector2)ray.direction, t, 0f));
-            }
-            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-            return hits.ToArray();
-        }
-
         public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, DefaultRaycastLayers, float.NegativeInfinity, float.PositiveInfinity); }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask) { return OverlapPoint(point, layerMask, float.NegativeInfinity, float.PositiveInfinity); }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask, float minDepth, float maxDepth)
@@ -637,25 +412,6 @@ namespace UnityEngine
                 Bounds b = c.bounds;
                 Vector3 p3 = new Vector3(point.x, point.y, b.center.z);
                 if (b.SqrDistance(p3) <= radius * radius) result.Add(c);
-            }
-            return result.ToArray();
-        }
-
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB) { return OverlapArea(pointA, pointB, DefaultRaycastLayers); }
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask)
-        {
-            Collider2D[] all = OverlapAreaAll(pointA, pointB, layerMask);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB) { return OverlapAreaAll(pointA, pointB, DefaultRaycastLayers); }
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask)
-        {
-            Vector2 min = Vector2.Min(pointA, pointB), max = Vector2.Max(pointA, pointB);
-            List<Collider2D> result = new List<Collider2D>();
-            foreach (Collider2D c in Queryable(layerMask))
-            {
-                Bounds b = c.bounds;
-                if (b.max.x >= min.x && b.min.x <= max.x && b.max.y >= min.y && b.min.y <= max.y) result.Add(c);
             }
             return result.ToArray();
         }

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's rendering: Texture / Texture2D (pixels kept, real PNG encode and a plain PNG decode),
-// RenderTexture, Sprite, Material, Shader, Renderer and its kinds, Mesh, Camera (the orthographic and perspective
-// screen / viewport / world maths), Canvas, CanvasGroup, ParticleSystem (values kept, playing state follows Time),
-// SortingLayer, LayerMask (the project's layer names get user layers on first use), Gizmos. Nothing is drawn.
+// RenderTexture, Font, Sprite, Shader, Material, MaterialPropertyBlock, Renderer and its kinds (SpriteRenderer,
+// MeshRenderer, SkinnedMeshRenderer, LineRenderer, TrailRenderer), Mesh, MeshFilter, Camera (main = the enabled camera
+// tagged MainCamera; the orthographic and perspective screen / viewport / world maths), Canvas, CanvasGroup,
+// CanvasRenderer, SortingLayer, LayerMask (the project's layer names get free user layers on first use: its tag manager
+// is not in the repo), Gizmos. Values are kept; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,9 +11,6 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
 
     public enum TextureFormat
     {
@@ -39,8 +38,6 @@ namespace UnityEngine
 
     public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
 
-    public enum SpriteMaskInteraction { None = 0, VisibleInsideMask = 1, VisibleOutsideMask = 2 }
-
     public class Texture : Object
     {
         internal int m_Width;
@@ -48,11 +45,6 @@ namespace UnityEngine
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
-        public float mipMapBias { get; set; }
-        public Vector2 texelSize { get { return new Vector2(1f / Math.Max(1, width), 1f / Math.Max(1, height)); } }
     }
 
     public sealed class Texture2D : Texture
@@ -76,17 +68,6 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; }
         public int mipmapCount { get; private set; }
-        public bool isReadable { get { return true; } }
-
-        public static Texture2D whiteTexture { get { return Filled(Color.white); } }
-        public static Texture2D blackTexture { get { return Filled(Color.black); } }
-
-        private static Texture2D Filled(Color c)
-        {
-            Texture2D t = new Texture2D(4, 4);
-            for (int i = 0; i < t._pixels.Length; i++) t._pixels[i] = c;
-            return t;
-        }
 
         public Color GetPixel(int x, int y)
         {
@@ -94,10 +75,6 @@ namespace UnityEngine
             x = Mathf.Clamp(x, 0, width - 1);
             y = Mathf.Clamp(y, 0, height - 1);
             return _pixels[y * width + x];
-        }
-        public Color GetPixelBilinear(float u, float v)
-        {
-            return GetPixel((int)(u * width), (int)(v * height));
         }
         public void SetPixel(int x, int y, Color color)
         {
@@ -128,34 +105,10 @@ namespace UnityEngine
                 for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
             }
         }
-        public Color32[] GetPixels32()
-        {
-            Color32[] result = new Color32[_pixels.Length];
-            for (int i = 0; i < result.Length; i++) result[i] = _pixels[i];
-            return result;
-        }
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length != _pixels.Length) throw new ArgumentException("Texture2D.SetPixels32: size of data does not match the texture");
-            for (int i = 0; i < colors.Length; i++) _pixels[i] = colors[i];
-        }
 
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height)
-        {
-            m_Width = width;
-            m_Height = height;
-            _pixels = new Color[Math.Max(0, width * height)];
-            return true;
-        }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.format = format;
-            return Resize(width, height);
-        }
 
         // Reads the active render target: nothing is drawn, so the pixels read are opaque black.
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
@@ -168,8 +121,6 @@ namespace UnityEngine
         }
 
         public byte[] EncodeToPNG() { return PngCodec.Encode(width, height, _pixels); }
-        public byte[] EncodeToJPG() { return EncodeToPNG(); }
-        public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
 
         // PNG bytes are read (8-bit, not interlaced); other data keeps the size and gives white pixels, as a blank placeholder.
         public bool LoadImage(byte[] data) { return LoadImage(data, false); }
@@ -187,20 +138,6 @@ namespace UnityEngine
             m_Height = h;
             _pixels = pixels;
             return true;
-        }
-        public void LoadRawTextureData(byte[] data) { }
-        public byte[] GetRawTextureData()
-        {
-            byte[] raw = new byte[_pixels.Length * 4];
-            for (int i = 0; i < _pixels.Length; i++)
-            {
-                Color32 c = _pixels[i];
-                raw[i * 4] = c.r;
-                raw[i * 4 + 1] = c.g;
-                raw[i * 4 + 2] = c.b;
-                raw[i * 4 + 3] = c.a;
-            }
-            return raw;
         }
     }
 
@@ -415,13 +352,7 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-        public bool IsCreated() { return true; }
         public bool Create() { return true; }
-        public void Release() { }
-        public void DiscardContents() { }
-        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public sealed class Font : Object
@@ -429,24 +360,7 @@ namespace UnityEngine
         public Font() { }
         public Font(string name) { this.name = name; }
 
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size)
-        {
-            Font f = new Font(fontname);
-            f.fontSize = size;
-            return f;
-        }
-        public static string[] GetOSInstalledFontNames() { return new string[0]; }
-
         public Material material { get; set; }
-        public string[] fontNames { get; set; }
-        public bool dynamic { get { return true; } }
-        public int fontSize { get; private set; }
-        public int ascent { get { return fontSize; } }
-        public int lineHeight { get { return fontSize; } }
-        public bool HasCharacter(char c) { return true; }
-        public void RequestCharactersInTexture(string characters) { }
-        public void RequestCharactersInTexture(string characters, int size) { }
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
     }
 
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
@@ -499,14 +413,9 @@ namespace UnityEngine
         }
 
         public Texture2D texture { get { return _texture; } }
-        public Texture2D associatedAlphaSplitTexture { get { return null; } }
         public Rect rect { get { return _rect; } }
-        public Rect textureRect { get { return _rect; } }
-        public Vector2 textureRectOffset { get { return Vector2.zero; } }
         public Vector2 pivot { get { return _pivot; } }
         public float pixelsPerUnit { get { return _pixelsPerUnit; } }
-        public Vector4 border { get { return _border; } }
-        public bool packed { get { return false; } }
         public Bounds bounds
         {
             get
@@ -537,17 +446,6 @@ namespace UnityEngine
             return shader;
         }
 
-        public static int PropertyToID(string name)
-        {
-            int id;
-            if (!s_PropertyIds.TryGetValue(name, out id))
-            {
-                id = s_PropertyIds.Count + 1;
-                s_PropertyIds[name] = id;
-            }
-            return id;
-        }
-
         internal static string IDToName(int id)
         {
             foreach (KeyValuePair<string, int> pair in s_PropertyIds)
@@ -557,7 +455,6 @@ namespace UnityEngine
             return "#" + id;
         }
 
-        public bool isSupported { get { return true; } }
         public int renderQueue { get { return 2000; } }
     }
 
@@ -723,19 +620,12 @@ namespace UnityEngine
         internal Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
         internal Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
-        public bool isEmpty { get { return m_Floats.Count + m_Colors.Count + m_Vectors.Count + m_Textures.Count == 0; } }
-
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public void SetFloat(int nameID, float value) { SetFloat(Shader.IDToName(nameID), value); }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
         public float GetFloat(int nameID) { return GetFloat(Shader.IDToName(nameID)); }
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
         public void SetColor(int nameID, Color value) { SetColor(Shader.IDToName(nameID), value); }
-        public Color GetColor(string name) { Color v; return m_Colors.TryGetValue(name, out v) ? v : new Color(0f, 0f, 0f, 0f); }
-        public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
-        public Vector4 GetVector(string name) { Vector4 v; return m_Vectors.TryGetValue(name, out v) ? v : Vector4.zero; }
-        public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
-        public Texture GetTexture(string name) { Texture v; return m_Textures.TryGetValue(name, out v) ? v : null; }
 
         public void Clear()
         {
@@ -770,8 +660,6 @@ namespace UnityEngine
             get { return SortingLayer.IDToName(sortingLayerID); }
             set { sortingLayerID = SortingLayer.NameToID(value); }
         }
-        public bool receiveShadows { get; set; }
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
 
         public Material sharedMaterial
         {
@@ -841,7 +729,6 @@ namespace UnityEngine
 
         private MaterialPropertyBlock _propertyBlock;
 
-        public bool HasPropertyBlock() { return _propertyBlock != null && !_propertyBlock.isEmpty; }
         public void GetPropertyBlock(MaterialPropertyBlock dest)
         {
             if (dest == null) throw new ArgumentNullException("dest");
@@ -866,7 +753,6 @@ namespace UnityEngine
         public bool flipY { get; set; }
         public SpriteDrawMode drawMode { get; set; }
         public Vector2 size { get; set; }
-        public SpriteMaskInteraction maskInteraction { get; set; }
 
         internal override Bounds LocalBounds()
         {
@@ -891,8 +777,6 @@ namespace UnityEngine
         public Vector2[] uv2 { get; set; }
         public Color[] colors { get; set; }
         public Color32[] colors32 { get; set; }
-        public int vertexCount { get { return _vertices.Length; } }
-        public int subMeshCount { get { return 1; } set { } }
         public Bounds bounds { get { return _bounds; } set { _bounds = value; } }
 
         public void Clear() { Clear(true); }
@@ -938,15 +822,7 @@ namespace UnityEngine
             normals = result;
         }
 
-        public void RecalculateTangents() { }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
-        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-        public void SetTriangles(int[] triangles, int submesh) { this.triangles = triangles; }
-        public void SetTriangles(List<int> triangles, int submesh) { this.triangles = triangles.ToArray(); }
         public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
-        public int[] GetTriangles(int submesh) { return triangles; }
     }
 
     public sealed class MeshFilter : Component
@@ -955,29 +831,6 @@ namespace UnityEngine
         private bool _instanced;
 
         public Mesh sharedMesh { get { return _sharedMesh; } set { _sharedMesh = value; _instanced = false; } }
-        public Mesh mesh
-        {
-            get
-            {
-                if (!_instanced)
-                {
-                    Mesh copy = new Mesh();
-                    if (!ReferenceEquals(_sharedMesh, null))
-                    {
-                        copy.vertices = _sharedMesh.vertices;
-                        copy.triangles = _sharedMesh.triangles;
-                        copy.uv = _sharedMesh.uv;
-                        copy.colors = _sharedMesh.colors;
-                        copy.normals = _sharedMesh.normals;
-                        copy.name = _sharedMesh.name + " Instance";
-                    }
-                    _sharedMesh = copy;
-                    _instanced = true;
-                }
-                return _sharedMesh;
-            }
-            set { _sharedMesh = value; _instanced = true; }
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -993,21 +846,13 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; }
-        public Transform rootBone { get; set; }
         public Bounds localBounds { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        public float GetBlendShapeWeight(int index) { float w; return _weights.TryGetValue(index, out w) ? w : 0f; }
-        public void SetBlendShapeWeight(int index, float value) { _weights[index] = value; }
-        private readonly Dictionary<int, float> _weights = new Dictionary<int, float>();
 
         internal override Bounds LocalBounds()
         {
             return ReferenceEquals(sharedMesh, null) ? localBounds : sharedMesh.bounds;
         }
     }
-
-    public enum LineAlignment { View = 0, Local = 1 }
 
     public sealed class LineRenderer : Renderer
     {
@@ -1025,12 +870,8 @@ namespace UnityEngine
         public float startWidth { get; set; }
         public float endWidth { get; set; }
         public float widthMultiplier { get; set; }
-        public AnimationCurve widthCurve { get; set; }
         public Color startColor { get; set; }
         public Color endColor { get; set; }
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
-        public LineAlignment alignment { get; set; }
 
         public LineRenderer()
         {
@@ -1042,17 +883,9 @@ namespace UnityEngine
             endColor = Color.white;
         }
 
-        public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
-        public Vector3 GetPosition(int index) { return _positions[index]; }
         public void SetPositions(Vector3[] positions)
         {
             for (int i = 0; i < positions.Length && i < _positions.Length; i++) _positions[i] = positions[i];
-        }
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, _positions.Length);
-            Array.Copy(_positions, positions, n);
-            return n;
         }
         [Obsolete("Use positionCount instead")]
         public void SetVertexCount(int count) { positionCount = count; }
@@ -1070,8 +903,6 @@ namespace UnityEngine
         public float widthMultiplier { get; set; }
         public Color startColor { get; set; }
         public Color endColor { get; set; }
-        public bool autodestruct { get; set; }
-        public float minVertexDistance { get; set; }
         public int positionCount { get { return 0; } }
         public void Clear() { }
     }
@@ -1097,9 +928,6 @@ namespace UnityEngine
         public int eventMask { get; set; }
         public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public bool useOcclusionCulling { get; set; }
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
 
         public Camera()
         {
@@ -1126,8 +954,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current { get { return null; } }
-
         public static Camera[] allCameras
         {
             get
@@ -1142,29 +968,22 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         public Rect rect { get { return _rect; } set { _rect = value; } }
         public Rect pixelRect
         {
             get { return new Rect(_rect.x * ScreenWidth, _rect.y * ScreenHeight, _rect.width * ScreenWidth, _rect.height * ScreenHeight); }
             set { _rect = new Rect(value.x / ScreenWidth, value.y / ScreenHeight, value.width / ScreenWidth, value.height / ScreenHeight); }
         }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
         public float aspect
         {
             get { return _aspect > 0f ? _aspect : (pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f); }
             set { _aspect = value; }
         }
-        public void ResetAspect() { _aspect = -1f; }
 
         private float ScreenWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         private float ScreenHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
         public void Render() { }
-        public void ResetWorldToCameraMatrix() { }
-        public void ResetProjectionMatrix() { }
 
         // Half extents of the view at a distance in front of the camera.
         private Vector2 HalfExtents(float distance)
@@ -1219,8 +1038,6 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
     }
 
-    public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
-
     public sealed class Canvas : Behaviour
     {
         private float _scaleFactor = 1f;
@@ -1239,42 +1056,13 @@ namespace UnityEngine
             get { return SortingLayer.IDToName(sortingLayerID); }
             set { sortingLayerID = SortingLayer.NameToID(value); }
         }
-        public bool pixelPerfect { get; set; }
-        public bool overridePixelPerfect { get; set; }
         public float referencePixelsPerUnit { get; set; }
-        public int targetDisplay { get; set; }
-        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
         public float scaleFactor { get { return _scaleFactor; } set { _scaleFactor = value; } }
 
         public Canvas()
         {
             planeDistance = 100f;
             referencePixelsPerUnit = 100f;
-        }
-
-        public bool isRootCanvas
-        {
-            get
-            {
-                Transform parent = transform.parent;
-                return ReferenceEquals(parent, null) || ReferenceEquals(parent.GetComponentInParent<Canvas>(), null);
-            }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                Transform t = transform.parent;
-                while (!ReferenceEquals(t, null))
-                {
-                    Canvas c = t.GetComponent<Canvas>();
-                    if (!ReferenceEquals(c, null)) root = c;
-                    t = t.parent;
-                }
-                return root;
-            }
         }
 
         public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
@@ -1306,15 +1094,8 @@ namespace UnityEngine
     public sealed class CanvasRenderer : Component
     {
         private Color _color = Color.white;
-        private float _alpha = 1f;
 
-        public bool cull { get; set; }
-        public bool hasMoved { get { return false; } }
-        public int materialCount { get; set; }
         public void SetColor(Color color) { _color = color; }
-        public Color GetColor() { return _color; }
-        public void SetAlpha(float alpha) { _alpha = alpha; }
-        public float GetAlpha() { return _alpha; }
         public void Clear() { }
     }
 
@@ -1325,19 +1106,8 @@ namespace UnityEngine
 
         private int m_Id;
 
-        public int id { get { return m_Id; } }
         public string name { get { return IDToName(m_Id); } }
         public int value { get { return GetLayerValueFromID(m_Id); } }
-
-        public static SortingLayer[] layers
-        {
-            get
-            {
-                SortingLayer[] result = new SortingLayer[s_Names.Count];
-                for (int i = 0; i < result.Length; i++) result[i].m_Id = i;
-                return result;
-            }
-        }
 
         public static int NameToID(string name)
         {
@@ -1356,9 +1126,7 @@ namespace UnityEngine
             return id >= 0 && id < s_Names.Count ? s_Names[id] : "<unknown layer>";
         }
 
-        public static bool IsValid(int id) { return id >= 0 && id < s_Names.Count; }
         public static int GetLayerValueFromID(int id) { return id; }
-        public static int GetLayerValueFromName(string name) { return NameToID(name); }
     }
 
     public struct LayerMask
@@ -1382,11 +1150,6 @@ namespace UnityEngine
 
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? s_Names[layer] ?? string.Empty : string.Empty;
-        }
 
         public static int NameToLayer(string layerName)
         {
@@ -1424,18 +1187,10 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawMesh(Mesh mesh) { }
-        public static void DrawMesh(Mesh mesh, Vector3 position) { }
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 }
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
 }

@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine's services: Debug (logs to standard output), Application (a real persistent data folder,
-// platform Android), Screen, Input (fed by UnityEngine.StandIn.InputFeed), SystemInfo, Handheld, Caching,
-// AndroidJavaClass / AndroidJavaObject (inert: calls answer default) and the enums they use.
+// Stand-in for UnityEngine's services: Debug (each log line to standard output, warnings and errors prefixed, and
+// Application.logMessageReceived raised), Application (a real persistent data folder: UnityEngine.StandIn.Device, else
+// the env var GAME_DATA_PATH, else <app base>/persistent; platform Android), Screen, Input (fed by
+// UnityEngine.StandIn.InputFeed), SystemInfo (deviceUniqueIdentifier kept in the data folder), Caching (nothing is
+// cached), AndroidJavaClass / AndroidJavaObject (inert: calls answer default) and the enums they use.
 // The host and tests set the device through UnityEngine.StandIn.Device.
 using System;
 using System.Collections.Generic;
@@ -132,6 +134,8 @@ namespace UnityEngine
             lock (Console.Out)
             {
                 Console.Out.WriteLine(prefix + message);
+                // An exception's stack follows it, as in Unity's log.
+                if (logType == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) Console.Out.WriteLine(stackTrace);
                 Console.Out.Flush();
             }
             if (Application.HasLogListeners) Application.RaiseLogMessage(message, stackTrace ?? Environment.StackTrace, logType);
@@ -142,13 +146,10 @@ namespace UnityEngine
     {
         private static readonly ILogger s_Logger = new Logger(new ConsoleLogHandler());
 
-        public static ILogger unityLogger { get { return s_Logger; } }
-
         [Obsolete("Debug.logger is obsolete. Please use Debug.unityLogger instead")]
         public static ILogger logger { get { return s_Logger; } }
 
         public static bool isDebugBuild { get { return StandIn.Device.isDebugBuild; } }
-        public static bool developerConsoleVisible { get; set; }
 
         public static void Log(object message) { s_Logger.Log(LogType.Log, message); }
         public static void Log(object message, Object context) { ((Logger)s_Logger).Log(LogType.Log, message, context); }
@@ -157,14 +158,11 @@ namespace UnityEngine
         public static void LogWarning(object message) { s_Logger.Log(LogType.Warning, message); }
         public static void LogWarning(object message, Object context) { ((Logger)s_Logger).Log(LogType.Warning, message, context); }
         public static void LogWarningFormat(string format, params object[] args) { s_Logger.LogFormat(LogType.Warning, format, args); }
-        public static void LogWarningFormat(Object context, string format, params object[] args) { s_Logger.LogFormat(LogType.Warning, context, format, args); }
         public static void LogError(object message) { s_Logger.Log(LogType.Error, message); }
         public static void LogError(object message, Object context) { ((Logger)s_Logger).Log(LogType.Error, message, context); }
         public static void LogErrorFormat(string format, params object[] args) { s_Logger.LogFormat(LogType.Error, format, args); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { s_Logger.LogFormat(LogType.Error, context, format, args); }
         public static void LogException(Exception exception) { s_Logger.LogException(exception, null); }
         public static void LogException(Exception exception, Object context) { s_Logger.LogException(exception, context); }
-        public static void LogAssertion(object message) { s_Logger.Log(LogType.Assert, message); }
 
         public static void Assert(bool condition)
         {
@@ -178,20 +176,11 @@ namespace UnityEngine
         {
             if (!condition) s_Logger.Log(LogType.Assert, message);
         }
-        public static void AssertFormat(bool condition, string format, params object[] args)
-        {
-            if (!condition) s_Logger.LogFormat(LogType.Assert, format, args);
-        }
 
         // Nothing is drawn.
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 
     public enum RuntimePlatform
@@ -274,15 +263,12 @@ namespace UnityEngine
         public static string bundleIdentifier { get { return StandIn.Device.identifier; } }
         public static string productName { get { return StandIn.Device.productName; } }
         public static string companyName { get { return StandIn.Device.companyName; } }
-        public static string unityVersion { get { return "5.6.7f1"; } }
         // Empty outside WebGL, as in Unity.
         public static string absoluteURL { get { return StandIn.Device.absoluteURL; } }
         public static SystemLanguage systemLanguage { get { return StandIn.Device.systemLanguage; } }
         public static NetworkReachability internetReachability { get { return StandIn.Device.internetReachability; } }
         public static int targetFrameRate { get; set; }
         public static bool runInBackground { get; set; }
-
-        public static bool isQuitting { get { return StandIn.Device.quitRequested; } }
 
         public static void OpenURL(string url)
         {
@@ -351,25 +337,12 @@ namespace UnityEngine
                 return r;
             }
         }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
         public static ScreenOrientation orientation
         {
             get { return StandIn.Device.orientation; }
             set { StandIn.Device.orientation = value; }
         }
         public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; }
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            StandIn.Device.screenWidth = width;
-            StandIn.Device.screenHeight = height;
-            fullScreen = fullscreen;
-        }
     }
 
     public enum TouchPhase
@@ -381,25 +354,11 @@ namespace UnityEngine
         Canceled = 4
     }
 
-    public enum TouchType
-    {
-        Direct = 0,
-        Indirect = 1,
-        Stylus = 2
-    }
-
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-        public float maximumPossiblePressure { get; set; }
-        public TouchType type { get; set; }
         public float radius { get; set; }
     }
 
@@ -449,13 +408,8 @@ namespace UnityEngine
         public static bool touchSupported { get { return true; } }
         public static bool multiTouchEnabled { get; set; }
         public static bool simulateMouseWithTouches { get; set; }
-        public static bool mousePresent { get { return false; } }
         public static Vector3 mousePosition { get { return StandIn.InputFeed.mousePosition; } }
-        public static Vector2 mouseScrollDelta { get { return new Vector2(0f, StandIn.InputFeed.GetAxisValue("Mouse ScrollWheel")); } }
         public static Vector3 acceleration { get { return StandIn.InputFeed.acceleration; } }
-        public static bool anyKey { get { return StandIn.InputFeed.AnyHeld(); } }
-        public static bool anyKeyDown { get { return StandIn.InputFeed.AnyDown(); } }
-        public static string inputString { get { return string.Empty; } }
 
         public static bool GetKey(KeyCode key) { return StandIn.InputFeed.IsHeld(key); }
         public static bool GetKeyDown(KeyCode key) { return StandIn.InputFeed.IsDown(key); }
@@ -463,20 +417,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return StandIn.InputFeed.IsHeld(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return StandIn.InputFeed.IsDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return StandIn.InputFeed.IsUp(KeyCode.Mouse0 + button); }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
         public static float GetAxis(string axisName) { return StandIn.InputFeed.GetAxisValue(axisName); }
-        public static float GetAxisRaw(string axisName) { return StandIn.InputFeed.GetAxisValue(axisName); }
-        public static void ResetInputAxes() { StandIn.InputFeed.Clear(); }
-    }
-
-    public enum DeviceType
-    {
-        Unknown = 0,
-        Handheld = 1,
-        Console = 2,
-        Desktop = 3
     }
 
     public static class SystemInfo
@@ -501,22 +442,10 @@ namespace UnityEngine
         }
         public static string deviceModel { get { return StandIn.Device.deviceModel; } }
         public static string deviceName { get { return StandIn.Device.deviceName; } }
-        public static DeviceType deviceType { get { return DeviceType.Handheld; } }
         public static string operatingSystem { get { return StandIn.Device.operatingSystem; } }
         public static int systemMemorySize { get { return StandIn.Device.systemMemorySize; } }
         public static int graphicsMemorySize { get { return StandIn.Device.graphicsMemorySize; } }
         public static string graphicsDeviceName { get { return "StandIn GPU"; } }
-        public static string graphicsDeviceVendor { get { return "StandIn"; } }
-        public static string graphicsDeviceVersion { get { return "OpenGL ES 3.0 StandIn"; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string processorType { get { return "ARMv7 VFPv3 NEON"; } }
-        public static int maxTextureSize { get { return 4096; } }
-        public static bool supportsVibration { get { return true; } }
-    }
-
-    public sealed class Handheld
-    {
-        public static void Vibrate() { }
     }
 
     public sealed class Caching
@@ -526,10 +455,7 @@ namespace UnityEngine
         public static bool enabled { get; set; }
         public static int expirationDelay { get; set; }
         public static long maximumAvailableDiskSpace { get; set; }
-        public static long spaceFree { get { return maximumAvailableDiskSpace; } }
-        public static long spaceOccupied { get { return 0; } }
         public static int cacheCount { get { return 0; } }
-        public static bool compressionEnabled { get; set; }
 
         static Caching()
         {
@@ -539,34 +465,29 @@ namespace UnityEngine
         }
 
         public static bool IsVersionCached(string url, int version) { return false; }
-        public static bool MarkAsUsed(string url, int version) { return false; }
         public static bool ClearCache() { return true; }
         [Obsolete("Please use ClearCache instead")]
         public static bool CleanCache() { return true; }
     }
 
-    public class AndroidJavaException : Exception
-    {
-        public AndroidJavaException(string message) : base(message) { }
-    }
-
-    // Inert: there is no Java VM. Calls do nothing and answer default.
+    // Inert: there is no Java VM. Calls do nothing and answer default (a Java object answer is another inert object).
     public class AndroidJavaObject : IDisposable
     {
         private readonly string _className;
 
         public AndroidJavaObject(string className, params object[] args) { _className = className; }
 
+        private static T Answer<T>(string name)
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T);
+        }
+
         public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-        public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
-        public void Set<FieldType>(string fieldName, FieldType val) { }
-        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-        public void SetStatic<FieldType>(string fieldName, FieldType val) { }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
+        public FieldType Get<FieldType>(string fieldName) { return Answer<FieldType>(fieldName); }
+        public FieldType GetStatic<FieldType>(string fieldName) { return Answer<FieldType>(fieldName); }
         public void Dispose() { }
         public override string ToString() { return _className; }
     }
@@ -574,12 +495,6 @@ namespace UnityEngine
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
-    }
-
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterfaceName;
-        public AndroidJavaProxy(string javaInterface) { javaInterfaceName = javaInterface; }
     }
 }
 
@@ -716,24 +631,6 @@ namespace UnityEngine.StandIn
         {
             KeyState state;
             return s_Keys.TryGetValue(key, out state) && !state.held && IsFresh(state);
-        }
-
-        internal static bool AnyHeld()
-        {
-            foreach (KeyValuePair<KeyCode, KeyState> pair in s_Keys)
-            {
-                if (pair.Value.held) return true;
-            }
-            return touches.Count > 0;
-        }
-
-        internal static bool AnyDown()
-        {
-            foreach (KeyValuePair<KeyCode, KeyState> pair in s_Keys)
-            {
-                if (pair.Value.held && IsFresh(pair.Value)) return true;
-            }
-            return false;
         }
 
         internal static float GetAxisValue(string axisName)

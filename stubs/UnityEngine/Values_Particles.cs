@@ -57,27 +57,7 @@ namespace UnityEngine
 
             public ParticleSystemCurveMode mode { get { return m_Mode; } set { m_Mode = value; } }
             public float constant { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
-            public float constantMin { get { return m_ConstantMin; } set { m_ConstantMin = value; } }
             public float constantMax { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
-            public float curveMultiplier { get { return m_CurveMultiplier; } set { m_CurveMultiplier = value; } }
-            public AnimationCurve curve { get { return m_CurveMax; } set { m_CurveMax = value; } }
-            public AnimationCurve curveMin { get { return m_CurveMin; } set { m_CurveMin = value; } }
-            public AnimationCurve curveMax { get { return m_CurveMax; } set { m_CurveMax = value; } }
-
-            public float Evaluate(float time) { return Evaluate(time, 1f); }
-            public float Evaluate(float time, float lerpFactor)
-            {
-                switch (m_Mode)
-                {
-                    case ParticleSystemCurveMode.Constant: return m_ConstantMax;
-                    case ParticleSystemCurveMode.TwoConstants: return Mathf.Lerp(m_ConstantMin, m_ConstantMax, lerpFactor);
-                    case ParticleSystemCurveMode.Curve: return m_CurveMax != null ? m_CurveMax.Evaluate(time) * m_CurveMultiplier : 0f;
-                    default:
-                        float a = m_CurveMin != null ? m_CurveMin.Evaluate(time) : 0f;
-                        float b = m_CurveMax != null ? m_CurveMax.Evaluate(time) : 0f;
-                        return Mathf.Lerp(a, b, lerpFactor) * m_CurveMultiplier;
-                }
-            }
 
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
@@ -104,13 +84,6 @@ namespace UnityEngine
 
             public ParticleSystemGradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
             public Color color { get { return m_ColorMax; } set { m_ColorMax = value; } }
-            public Color colorMin { get { return m_ColorMin; } set { m_ColorMin = value; } }
-            public Color colorMax { get { return m_ColorMax; } set { m_ColorMax = value; } }
-            public Color Evaluate(float time) { return Evaluate(time, 1f); }
-            public Color Evaluate(float time, float lerpFactor)
-            {
-                return m_Mode == ParticleSystemGradientMode.TwoColors ? Color.Lerp(m_ColorMin, m_ColorMax, lerpFactor) : m_ColorMax;
-            }
 
             public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
@@ -151,18 +124,8 @@ namespace UnityEngine
 
             public float duration { get { return V.duration; } set { V.duration = value; } }
             public bool loop { get { return V.loop; } set { V.loop = value; } }
-            public bool prewarm { get { return V.prewarm; } set { V.prewarm = value; } }
-            public MinMaxCurve startDelay { get { return V.startDelay; } set { V.startDelay = value; } }
-            public MinMaxCurve startLifetime { get { return V.startLifetime; } set { V.startLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return V.startSpeed; } set { V.startSpeed = value; } }
-            public MinMaxCurve startSize { get { return V.startSize; } set { V.startSize = value; } }
-            public MinMaxCurve startRotation { get { return V.startRotation; } set { V.startRotation = value; } }
             public MinMaxGradient startColor { get { return V.startColor; } set { V.startColor = value; } }
-            public MinMaxCurve gravityModifier { get { return V.gravityModifier; } set { V.gravityModifier = value; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return V.simulationSpace; } set { V.simulationSpace = value; } }
-            public float simulationSpeed { get { return V.simulationSpeed; } set { V.simulationSpeed = value; } }
             public bool playOnAwake { get { return V.playOnAwake; } set { V.playOnAwake = value; } }
-            public int maxParticles { get { return V.maxParticles; } set { V.maxParticles = value; } }
         }
 
         public struct EmissionModule
@@ -172,30 +135,6 @@ namespace UnityEngine
             private Values V { get { return m_ParticleSystem.m_Values; } }
 
             public bool enabled { get { return V.emissionEnabled; } set { V.emissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return V.rateOverTime; } set { V.rateOverTime = value; } }
-            public float rateOverTimeMultiplier { get { return V.rateOverTime.constant; } set { MinMaxCurve c = V.rateOverTime; c.constant = value; V.rateOverTime = c; } }
-            public MinMaxCurve rateOverDistance { get { return V.rateOverDistance; } set { V.rateOverDistance = value; } }
-        }
-
-        public struct ShapeModule
-        {
-            internal ParticleSystem m_ParticleSystem;
-            internal ShapeModule(ParticleSystem ps) { m_ParticleSystem = ps; }
-            private Values V { get { return m_ParticleSystem.m_Values; } }
-
-            public bool enabled { get { return V.shapeEnabled; } set { V.shapeEnabled = value; } }
-            public float radius { get { return V.shapeRadius; } set { V.shapeRadius = value; } }
-            public float angle { get { return V.shapeAngle; } set { V.shapeAngle = value; } }
-        }
-
-        public struct ColorOverLifetimeModule
-        {
-            internal ParticleSystem m_ParticleSystem;
-            internal ColorOverLifetimeModule(ParticleSystem ps) { m_ParticleSystem = ps; }
-            private Values V { get { return m_ParticleSystem.m_Values; } }
-
-            public bool enabled { get { return V.colorOverLifetimeEnabled; } set { V.colorOverLifetimeEnabled = value; } }
-            public MinMaxGradient color { get { return V.colorOverLifetime; } set { V.colorOverLifetime = value; } }
         }
 
         internal Values m_Values = new Values();
@@ -229,8 +168,6 @@ namespace UnityEngine
 
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
-        public ShapeModule shape { get { return new ShapeModule(this); } }
-        public ColorOverLifetimeModule colorOverLifetime { get { return new ColorOverLifetimeModule(this); } }
 
         [Obsolete("duration property is deprecated. Use main.duration instead.")]
         public float duration { get { return m_Values.duration; } }
@@ -275,10 +212,7 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get { EnsureAwake(); return !_paused && (EmittingNow || HasLiveParticles); } }
-        public bool isEmitting { get { EnsureAwake(); return !_paused && EmittingNow; } }
         public bool isStopped { get { EnsureAwake(); return !_paused && !EmittingNow && !HasLiveParticles; } }
-        public bool isPaused { get { EnsureAwake(); return _paused; } }
-        public int particleCount { get { return isStopped ? 0 : _particleCount; } }
 
         public void Play() { Play(true); }
         public void Play(bool withChildren)
@@ -347,17 +281,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void Emit(int count)
-        {
-            EnsureAwake();
-            _particleCount = Math.Min(m_Values.maxParticles, _particleCount + Math.Max(0, count));
-            if (!_emitting)
-            {
-                _playStartTime = Time.time;
-                _stopTime = Time.time;
-            }
-        }
-
         public void Simulate(float t) { Simulate(t, true, true); }
         public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
         public void Simulate(float t, bool withChildren, bool restart) { Simulate(t, withChildren, restart, true); }
@@ -384,11 +307,5 @@ namespace UnityEngine
     public sealed class ParticleSystemRenderer : Renderer
     {
         public ParticleSystemRenderMode renderMode { get; set; }
-        public Mesh mesh { get; set; }
-        public Material trailMaterial { get; set; }
-        public float lengthScale { get; set; }
-        public float velocityScale { get; set; }
-        public float maxParticleSize { get; set; }
-        public float minParticleSize { get; set; }
     }
 }

@@ -29,7 +29,7 @@ public class Match3EngineTests : IDisposable
     }
 
     // Colours the board starts with; refills use other colours, so they never line up with these.
-    private static readonly int[] RefillColours = { 6, 7 };
+    private static readonly int[] RefillColours = { 8, 9, 10, 11, 12 };
 
     private readonly List<Exception> _errors = new List<Exception>();
 
@@ -66,11 +66,15 @@ public class Match3EngineTests : IDisposable
         Blanks.Fill(scene);
         scene.SetActive(true);
 
-        GameObject hud = new GameObject("HUD");
-        hud.SetActive(false);
-        hud.AddComponent<HUDController>();
-        Blanks.Fill(hud);
-        hud.SetActive(true);
+        // The HUD with its shuffle popup, the only part of it the board shows here; its own
+        // frame updates (the HUD art) stay off.
+        GameObject hudObject = new GameObject("HUD");
+        hudObject.SetActive(false);
+        HUDController hud = hudObject.AddComponent<HUDController>();
+        hud.enabled = false;
+        hud.ShufflePopup = new GameObject("ShufflePopup");
+        hud.ShufflePopup.SetActive(false);
+        hudObject.SetActive(true);
 
         int height = rows.Length;
         int width = rows[0].Length;
@@ -148,9 +152,26 @@ public class Match3EngineTests : IDisposable
     private void Settle()
     {
         Runner.Run(0.5f);
-        Assert.True(Runner.RunUntil(Settled, 20f), "the board did not settle");
+        AssertNoErrors();
+        bool settled = Runner.RunUntil(Settled, 20f);
+        AssertNoErrors();
+        Assert.True(settled, "the board did not settle: " + Describe());
         Runner.Run(0.5f);
-        Assert.True(Runner.RunUntil(Settled, 20f), "the board did not settle");
+        Assert.True(Runner.RunUntil(Settled, 20f), "the board did not settle: " + Describe());
+    }
+
+    private static string Describe()
+    {
+        SessionAssistant session = SessionAssistant.main;
+        string text = "animate " + session.animate + ", matching " + session.matching + ", gravity " + session.gravity
+            + ", processing " + session.processing + ";";
+        foreach (Slot slot in FieldAssistant.main.allSlots)
+        {
+            Chip chip = slot.GetChip();
+            text += " (" + slot.x + "," + slot.y + ")=" + (chip == null ? "-" : chip.id + (chip.move ? "m" : "") + (chip.destroing ? "d" : "")
+                + (chip.transform.position != slot.transform.position ? "p" : ""));
+        }
+        return text;
     }
 
     private void AssertNoErrors()
@@ -258,35 +279,105 @@ public class Match3EngineTests : IDisposable
     }
 
     [Fact]
+    public void SquareMakesARocket()
+    {
+        int[][] board =
+        {
+            new[] { 0, 0, 1, 2, 3 },
+            new[] { 0, 3, 0, 3, 1 },
+            new[] { 1, 2, 3, 0, 2 },
+            new[] { 3, 1, 2, 1, 0 },
+            new[] { 2, 0, 1, 3, 2 },
+        };
+        // The 0 at (2, 1) swapped left closes the square (0, 0)-(1, 1).
+        StartLevel(board);
+
+        AnimationAssistant.main.SwapChipTo(ChipAt(2, 1), Side.Left);
+        Settle();
+
+        List<SwapRocket> rockets = new List<SwapRocket>();
+        foreach (Slot slot in FieldAssistant.main.allSlots)
+        {
+            SwapRocket found = slot.GetChip() as SwapRocket;
+            if (found != null)
+            {
+                Assert.True(slot.x <= 1 && slot.y <= 1, "the rocket is not on the square");
+                rockets.Add(found);
+            }
+        }
+        Assert.Single(rockets);
+        SwapRocket rocket = rockets[0];
+        Assert.Equal(0, rocket.id);
+        Assert.Equal(3, rocket.GetComponent<CubeBooster>().CountDestroyChip);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void RainbowSwappedWithAChipClearsItsColour()
+    {
+        StartLevel(Board);
+        Slot slot = FieldAssistant.main.GetSlot(2, 2);
+        slot.GetChip().HideChip();
+        Chip rainbow = FieldAssistant.main.GetNewRainbow(2, 2, slot.transform.position);
+        Runner.Frame();
+        List<Chip> colour = new List<Chip>();
+        foreach (Slot s in FieldAssistant.main.allSlots)
+        {
+            Chip chip = s.GetChip();
+            if (chip != rainbow && chip.id == 2)
+            {
+                colour.Add(chip);
+            }
+        }
+        Assert.Equal(7, colour.Count);
+
+        AnimationAssistant.main.SwapChipTo(rainbow, Side.Top);
+        Settle();
+
+        Assert.True(rainbow == null, "the rainbow is still there");
+        foreach (Chip chip in colour)
+        {
+            Assert.True(chip == null, "a chip of the rainbow's colour survived");
+        }
+        foreach (Slot s in FieldAssistant.main.allSlots)
+        {
+            Assert.NotNull(s.GetChip());
+        }
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void BombClearsItsExplosionMap()
     {
         StartLevel(Board);
         Chip bombChip = FieldAssistant.main.AddPowerup(2, 2, 0);
         Runner.Frame();
         Bomb bomb = bombChip.GetComponent<Bomb>();
-        int[,] map = Constants.GetExplosionMap(0);
+        int[,] map = Match3Engine.Constants.GetExplosionMap(0);
         Assert.Equal(9, map.GetLength(0));
 
         List<Chip> inside = new List<Chip>();
         List<Chip> outside = new List<Chip>();
+        List<string> outsideNames = new List<string>();
         foreach (Slot slot in FieldAssistant.main.allSlots)
         {
             bool hit = Mathf.Abs(slot.x - 2) <= 1 && Mathf.Abs(slot.y - 2) <= 1;
             (hit ? inside : outside).Add(slot.GetChip());
+            if (!hit)
+            {
+                outsideNames.Add("(" + slot.x + "," + slot.y + ")=" + slot.GetChip().id);
+            }
         }
 
         DefaultHandlerVisitor.GetInstance().OnBombDoubleClick(bomb);
+        // The blast is over when the bomb and every chip in its map are gone; the chips around
+        // are untouched then (what falls and refills afterwards may match on its own).
+        Assert.True(Runner.RunUntil(() => bomb == null && inside.TrueForAll(chip => chip == null), 5f), "the blast did not clear its map");
+        for (int i = 0; i < outside.Count; i++)
+        {
+            Assert.True(outside[i] != null, "a chip outside the explosion map was destroyed: " + outsideNames[i]);
+        }
         Settle();
-
-        Assert.True(bomb == null, "the bomb is still there");
-        foreach (Chip chip in inside)
-        {
-            Assert.True(chip == null, "a chip in the explosion map survived");
-        }
-        foreach (Chip chip in outside)
-        {
-            Assert.True(chip != null, "a chip outside the explosion map was destroyed");
-        }
         foreach (Slot slot in FieldAssistant.main.allSlots)
         {
             Assert.NotNull(slot.GetChip());
@@ -359,7 +450,9 @@ public class Match3EngineTests : IDisposable
 
         SessionAssistant.EventCount++;
         Runner.Run(1f);
-        Assert.True(Runner.RunUntil(() => SessionAssistant.main.isPlaying && Settled(), 30f), "the shuffle did not end");
+        bool ended = Runner.RunUntil(() => SessionAssistant.main.isPlaying && Settled(), 30f);
+        AssertNoErrors();
+        Assert.True(ended, "the shuffle did not end: playing " + SessionAssistant.main.isPlaying + ", moves " + movesLeft() + "; " + Describe());
 
         Assert.True(movesLeft() > 0, "the shuffle left no move");
         foreach (Chip chip in chips)

@@ -81,6 +81,38 @@ public class WindowTests : IDisposable
     }
 
     [Fact]
+    public void ScenePreloaderRegistersItsWindowsAndUndoesItOnDestroy()
+    {
+        Resources.RegisterPrefab("TestScene/SceneScreen", () =>
+        {
+            GameObject prefab = new GameObject("SceneScreen");
+            prefab.AddComponent<UIAskForMoveBusinessPopup>().nameId = "SceneScreen";
+            return prefab;
+        });
+        UIBaseWindow screenPrefab = Resources.Load<GameObject>("TestScene/SceneScreen").GetComponent<UIBaseWindow>();
+
+        GameObject sceneObject = new GameObject("ScenePreloader");
+        sceneObject.SetActive(false);
+        UIScenePreloader preloader = sceneObject.AddComponent<UIScenePreloader>();
+        preloader.preloadPrefabs = new[] { screenPrefab };
+        preloader.preloadInstances = new List<UIBaseWindow>();
+        preloader.unusedWindows = new List<UIBaseWindow> { _quitPopup };
+        _quitPopup.ShowWindowImmediately();
+        sceneObject.SetActive(true);
+
+        UIBaseWindow screen = _controller.GetWindow("SceneScreen");
+        Assert.NotNull(screen);
+        Assert.NotSame(screenPrefab, screen);
+        Assert.True(screen.IsWindowVisible());
+        Assert.False(_quitPopup.gameObject.activeSelf);
+
+        UnityEngine.Object.Destroy(sceneObject);
+        Runner.Frame();
+        Assert.False(_controller.HasWindow("SceneScreen"));
+        Assert.True(_quitPopup.IsWindowVisible());
+    }
+
+    [Fact]
     public void AddedWindowIsFoundAndRemovedWindowIsNot()
     {
         UIQuitGamePopup extra = CreateClosedWindow<UIQuitGamePopup>("ExtraPopup", _controller.transform);

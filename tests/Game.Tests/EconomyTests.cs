@@ -20,17 +20,22 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
-[Collection("Runner")]
+[Collection("Engine")]
 public class EconomyTests : IDisposable
 {
     private const int START_COINS = 100;
     private const int START_STARS = 5;
+
+    private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), "economy-tests-" + Guid.NewGuid().ToString("N"));
 
     private TestGameServer _server;
 
     public EconomyTests()
     {
         Runner.Reset();
+        // The saves these tests write and delete live in a folder of their own.
+        Directory.CreateDirectory(_dataFolder);
+        Device.persistentDataPath = _dataFolder;
         ResourceManager.ClearCache();
         RegisterSettings("http://127.0.0.1:1/");
     }
@@ -43,6 +48,15 @@ public class EconomyTests : IDisposable
         }
         Runner.Reset();
         ResourceManager.ClearCache();
+        GlobalStorageController.Instance.LocalStorage.ClearSave();
+        Device.persistentDataPath = null;
+        try
+        {
+            Directory.Delete(_dataFolder, true);
+        }
+        catch (IOException)
+        {
+        }
     }
 
     [Fact]

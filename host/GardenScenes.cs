@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using BadgeSystem;
+using DailyBonus;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// The garden side's scenes as their scene files hold them: GameStart (the start screen, login and bundle loading) and
+// CityMajor (the garden), and the garden's window prefabs (Resources/UI/Windows/<nameId>). Unset serialized references
+// get blank objects from the stand-in (Blanks).
+public static class GardenScenes
+{
+    // The garden's windows the code asks UIMainController for by name (the match-3 ones are in Match3Scenes).
+    private static readonly Dictionary<string, Type> WindowPrefabs = new Dictionary<string, Type>
+    {
+        { "GameUI", typeof(UIGameWindow) },
+        { "Journal", typeof(UIQuestJournalWindow) },
+        { "TasksForLevel", typeof(UIMatch3TaskWindow) },
+        { "BuyBooster", typeof(UIBuyBoosterWindow) },
+        { "CharacterDialogue", typeof(UICharacterDialogueWindow) },
+        { "GameFUE", typeof(UIGameFUEWindow) },
+        { "BankPopup", typeof(UIBankPopup) },
+        { "GetMoreLives", typeof(UIMoreLivesPopUp) },
+        { "LivesPopup", typeof(UILivesPopup) },
+        { "LivesFullPopup", typeof(UILivesFullPopup) },
+        { "LivesInboxPopup", typeof(UILivesInboxPopup) },
+        { "AskLivesPopup", typeof(UIAskLivesPopup) },
+        { "SendLivesPopup", typeof(UISendLivesPopup) },
+        { "SpeedUpPopup", typeof(UISpeedUpPopup) },
+        { "MaxMatch3LevelPopup", typeof(UIMaxMatch3LevelPopup) },
+        { "MailPopup", typeof(UIMailPopup) },
+        { "DailyBonusPopup", typeof(UIDailyBonusPopup) },
+        { "MissingForNDaysPopup", typeof(UIMissingForNDaysPopup) },
+        { "DayCompletedRewardPopup", typeof(UIDayCompletedRewardPopup) },
+        { "ChapterCompletedRewardPopup", typeof(UIChapterCompletedRewardPopup) },
+        { "LocationCompletePopup", typeof(UILocationCompletPopup) },
+        { "AreaRewardPopup", typeof(UIAreaRewardPopup) },
+        { "ReceiveCurrencyPopup", typeof(UIReceiveCurrencyPopup) },
+        { "CustomizeBuilding", typeof(UICustomizeBuildingWindow) },
+        { "CustomizeBuildingShop", typeof(UICustomizeBuildingShopWindow) },
+        { "Business", typeof(UIBusinessWindow) },
+        { "BuildWindow", typeof(Business.UIBuildPanel) },
+        { "AskForMoveBusinessPopup", typeof(UIAskForMoveBusinessPopup) },
+        { "AskAdsPopup", typeof(UIAskAdsPopup) },
+        { "OurApplicationsPopup", typeof(UIAskAdsPopup) },
+        { "BoosterUnlocked", typeof(UIBoosterUnlockedWindow) },
+        { "ThanksForPurchasePopup", typeof(UIThanksForPurchasePopup) },
+        { "ProgressMapPopup", typeof(UIProgressMapPopup) },
+        { "TaskPanel", typeof(UITaskPanelWindow) },
+        { "UserInput", typeof(UIUserInputWindow) },
+        { "RateUsPopup", typeof(UIRateUsPopup) },
+        { "CopyIDPopup", typeof(UICopyIDPopup) },
+        { "QuitGamePopup", typeof(UIQuitGamePopup) },
+        { "ZooShareWindow", typeof(UIZooShareWindow) },
+        { "Match3ShareWindow", typeof(UIMatch3ShareWindow) },
+        { "InvitePopup", typeof(UIInvitePopup) },
+        { "InviteFriendsPopup", typeof(UIInviteFriendsPopUp) },
+        { "BackForFb", typeof(UIFacebookBackGround) },
+        { "FacebookSignIn", typeof(UIPopupWindow) },
+        { "ReceiveKeys", typeof(UIPopupWindow) },
+        { "WaitBackground", typeof(UIWaitBackground) },
+        { "BundlesLoadingScreen", typeof(UIBundlesLoadingScreen) },
+    };
+
+    public static void Register()
+    {
+        // References the scripts fill in at run time, not scene wiring: no blank stands in for them.
+        UnityEngine.StandIn.Blanks.NeverBlank.Add(typeof(CameraController));
+        SceneManager.Register("GameStart", BuildGameStart);
+        SceneManager.Register("CityMajor", BuildCityMajor);
+        Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
+        foreach (KeyValuePair<string, Type> w in WindowPrefabs)
+        {
+            string nameId = w.Key;
+            Type type = w.Value;
+            Resources.RegisterPrefab("UI/Windows/" + nameId, () => WindowPrefab(nameId, type));
+        }
+    }
+
+    private static void BuildGameStart()
+    {
+        SceneLoader sceneLoader = new GameObject("SceneLoader").AddComponent<SceneLoader>();
+
+        GameObject api = new GameObject("GameServerAPI");
+        api.AddComponent<GameServerAPI>();
+        api.AddComponent<GameServerUpdater>().enabled = false;
+
+        GameObject ui = new GameObject("UIMainController");
+        ui.AddComponent<Canvas>();
+        ui.AddComponent<GraphicRaycaster>();
+        ui.AddComponent<UIMainController>().windowsRoot = ui.transform;
+        Window<UIStartScreenWindow>(ui, "StartScreen", true);
+        Window<UISceneLoadingScreen>(ui, "SceneLoadingScreen", false).hintTextKeys = new[] { "LoadingScreen.Hint1" };
+        Window<UILostConnectionPopup>(ui, "LostConnection", false);
+        Window<UIUpdatePopup>(ui, "UpdatePopup", false);
+        Window<UISavesResolver>(ui, "SavesResolverWindow", false);
+
+        UISplashScreen.UISplash splash = new UISplashScreen.UISplash();
+        splash.image = new GameObject("Splash").AddComponent<Image>();
+        splash.image.transform.SetParent(ui.transform, false);
+        splash.fadeInDuration = 0.5f;
+        splash.fadeOutDuration = 0.5f;
+        splash.ovverideTimes = new UISplashScreen.UISplash.OvveridePlatformTime[0];
+        splash.OnEnd = new UnityEngine.Events.UnityEvent();
+        splash.OnEnd.AddListener(sceneLoader.HideSplashScreen);
+        UISplashScreen splashScreen = new GameObject("UISplashScreen").AddComponent<UISplashScreen>();
+        splashScreen.transform.SetParent(ui.transform, false);
+        splashScreen.splashes = new List<UISplashScreen.UISplash> { splash };
+    }
+
+    private static void BuildCityMajor()
+    {
+        new GameObject("GameController").AddComponent<GameController>();
+
+        GameObject camera = new GameObject("Main Camera");
+        camera.AddComponent<Camera>().orthographic = true;
+        camera.AddComponent<PhysicsRaycaster>();
+        CameraController cameraController = camera.AddComponent<CameraController>();
+        cameraController.initialOrthographicSize = cameraController.defaultOrthographicSize = 10f;
+        cameraController.minOrthographicSize = cameraController.minOrthographicSizeTouch = 5f;
+        cameraController.maxOrthographicSize = cameraController.maxOrthographicSizeTouch = 15f;
+        cameraController.defaultLerpValue = cameraController.dragLerpValue = 5f;
+
+        new GameObject("LocationAssetManager").AddComponent<LocationAssetManager>();
+        new GameObject("BuildingZones");
+
+        UIScenePreloader preloader = new GameObject("UIScenePreloader").AddComponent<UIScenePreloader>();
+        preloader.preloadPrefabs = new[] { Resources.Load<GameObject>("UI/Windows/GameUI").GetComponent<UIBaseWindow>() };
+        preloader.preloadInstances = new List<UIBaseWindow>();
+        preloader.unusedWindows = new List<UIBaseWindow>();
+
+        new GameObject("DailyBonusController").AddComponent<DailyBonusController>();
+        new GameObject("BadgeController").AddComponent<BadgeController>();
+    }
+
+    // The garden's navigation points: one object per zone (PathfinderManager.WaypointsZone), its waypoints under it.
+    private static GameObject BuildWaypoints()
+    {
+        GameObject root = new GameObject("Waypoints");
+        foreach (string zone in new[] { "Main", "Birds" })
+        {
+            GameObject z = new GameObject(zone);
+            z.transform.SetParent(root.transform, false);
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject point = new GameObject(zone + "Point" + i);
+                point.transform.SetParent(z.transform, false);
+                point.transform.localPosition = new Vector3(2f * i, zone == "Main" ? 0f : 5f, 0f);
+            }
+        }
+        return root;
+    }
+
+    // A window prefab: its blank children filled a level deeper than the stand-in does by itself, and the windows and
+    // map-attached icons nested in it saved hidden (the game shows them).
+    public static GameObject WindowPrefab(string nameId, Type type)
+    {
+        GameObject go = new GameObject(nameId);
+        ((UIBaseWindow)go.AddComponent(type)).nameId = nameId;
+        if (nameId == "GameUI")
+        {
+            Child(go, "JournalButton").AddComponent<UINotificationJournalIcon>();
+        }
+        UnityEngine.StandIn.Blanks.Fill(go);
+        foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
+        {
+            if (child != go.transform)
+            {
+                UnityEngine.StandIn.Blanks.Fill(child.gameObject);
+            }
+        }
+        foreach (Component c in go.GetComponentsInChildren<Component>(true))
+        {
+            if (c.gameObject != go && (c is UIBaseWindow || c is UIMapAttachedElement))
+            {
+                c.gameObject.SetActive(false);
+            }
+        }
+        return go;
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    // A window placed in the scene under the UI root, named by its nameId.
+    private static T Window<T>(GameObject root, string nameId, bool shown) where T : UIBaseWindow
+    {
+        GameObject go = new GameObject(nameId);
+        go.transform.SetParent(root.transform, false);
+        go.SetActive(shown);
+        T window = go.AddComponent<T>();
+        window.nameId = nameId;
+        return window;
+    }
+}

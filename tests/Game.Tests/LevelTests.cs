@@ -1,0 +1,230 @@
+// Match-3 levels from the start, as the host plays them (host/Start and the scenes of GardenScenes and Match3Scenes),
+// against the server stand-in and the content of src/Bundles: a level picked from the garden, its data loaded into
+// the field, swaps played as the input module passes them on, a win and a loss back to the garden.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Match3Engine;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[Collection("Engine")]
+public class LevelTests : IDisposable
+{
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "level-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly List<Exception> _errors = new List<Exception>();
+    private readonly GameServerStandIn _server;
+
+    public LevelTests()
+    {
+        Runner.Reset();
+        Device.persistentDataPath = Path.Combine(_folder, "data");
+        _server = Start.StartServer(0, Path.Combine(_folder, "server"));
+        Start.UseServerPort(_server.Port);
+        Start.Setup();
+        Runner.ExceptionThrown += OnException;
+    }
+
+    public void Dispose()
+    {
+        Runner.ExceptionThrown -= OnException;
+        Runner.Reset();
+        _server.Stop();
+        Device.persistentDataPath = null;
+        try
+        {
+            Directory.Delete(_folder, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    private void OnException(Exception e)
+    {
+        _errors.Add(e);
+    }
+
+    // Frames until done, letting the network (real time) answer between them.
+    private static bool Until(Func<bool> done, float seconds = 30f)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds)
+            {
+                return false;
+            }
+            Runner.Frame();
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    private static void Play(float seconds)
+    {
+        for (float t = 0f; t < seconds; t += 1f / 30f)
+        {
+            Runner.Frame();
+        }
+    }
+
+    // A tap as the host takes it from its input: `Type.Method args` on a live component.
+    private static void Tap(string line)
+    {
+        string error = null;
+        Assert.True(Until(() => Start.Tap(line.Split(' '), out error)), line + ": " + error);
+        Play(1f);
+    }
+
+    private static bool IsOpen(string window)
+    {
+        return UIMainController.HasInstance() && UIMainController.Instance.HasWindow(window)
+            && UIMainController.Instance.GetWindow(window).IsWindowVisible();
+    }
+
+    private static bool Match3Loaded()
+    {
+        return SessionAssistant.main != null;
+    }
+
+    private static bool Settled()
+    {
+        return SessionAssistant.main != null && SessionAssistant.logic != null && SessionAssistant.main.CanIFinish();
+    }
+
+    private static AdditionalMatch3Data QuestLevel()
+    {
+        return GameController.Instance.GetMatch3Data("quest_1", Match3Type.Additional);
+    }
+
+    // A new player's start: the start screen's button, the log-in and the bundles, then the garden.
+    private void ToGarden()
+    {
+        Start.Load("GameStart");
+        Tap("UIStartScreenWindow.StartGame");
+        Assert.True(Until(() => GameController.HasInstance && SceneLoader.Instance.CurrentSceneName == "CityMajor"
+            && UIMainController.Instance.HasWindow("GameUI")), "the garden was not reached");
+        Play(2f);
+    }
+
+    // The quest's level button, then the task window's play button.
+    private void StartQuestLevel()
+    {
+        Tap("UIGameWindow.OnStartMatch3ButtonClick quest_1");
+        Assert.True(Until(() => IsOpen("TasksForLevel")), "the level's task window did not open");
+        Tap("UIMatch3TaskWindow.StartLevel");
+        Assert.True(Until(() => Match3Loaded() && Settled()), "the level did not start");
+    }
+
+    // A swipe on the slot at (x, y), as the device input adapter passes it on.
+    private static void Swipe(int x, int y, Side side)
+    {
+        Assert.True(Until(Settled), "the board did not settle");
+        ControlAssistant.main.OnPointerSwap(FieldAssistant.main.GetSlot(x, y), side);
+        Play(0.5f);
+    }
+
+    private static int ColourAt(int x, int y)
+    {
+        Chip chip = FieldAssistant.main.GetSlot(x, y).GetChip();
+        return chip == null ? -1 : chip.id;
+    }
+
+    [Fact]
+    public void J5_TheQuestsButtonPicksItsLevel()
+    {
+        ToGarden();
+        Tap("UIGameWindow.OnStartMatch3ButtonClick quest_1");
+
+        Assert.True(Until(() => IsOpen("TasksForLevel")), "the level's task window did not open");
+        Assert.Equal("quest_1", LevelLoadController.QuestId);
+        Assert.Equal(Match3Type.Additional, LevelLoadController.Match3Type);
+        Assert.Equal(1, LevelLoadController.LevelNumber);
+        Tap("UIMatch3TaskWindow.StartLevel");
+        Assert.True(Until(() => Match3Loaded() && Settled()), "the level did not start");
+    }
+
+    [Fact]
+    public void J6_TheLevelsDataIsLoadedIntoTheField()
+    {
+        ToGarden();
+        StartQuestLevel();
+
+        Assert.Equal("lvl_0001", LevelLoadController.LevelFileName);
+        Assert.Equal(7, FieldAssistant.main.field.width);
+        Assert.Equal(6, FieldAssistant.main.field.height);
+        Assert.Null(FieldAssistant.main.GetSlot(3, 0));
+        Assert.Equal(0, ColourAt(0, 0));
+        Assert.Equal(1, ColourAt(2, 0));
+        Assert.Equal(0, ColourAt(2, 1));
+        Assert.Equal(10, SessionAssistant.MovesCount);
+    }
+
+    [Fact]
+    public void J7_ASwapMatchesClearsRefillsAndSpendsAMove()
+    {
+        ToGarden();
+        StartQuestLevel();
+        Chip a = FieldAssistant.main.GetSlot(0, 0).GetChip();
+        Chip b = FieldAssistant.main.GetSlot(1, 0).GetChip();
+        Chip moved = FieldAssistant.main.GetSlot(2, 1).GetChip();
+
+        Swipe(2, 1, Side.Bottom);
+        Assert.True(Until(Settled), "the board did not settle");
+
+        Assert.True(a == null && b == null && moved == null, "the line of three was not cleared");
+        foreach (Slot slot in FieldAssistant.main.allSlots)
+        {
+            Assert.NotNull(slot.GetChip());
+        }
+        Assert.Equal(9, SessionAssistant.MovesCount);
+    }
+
+    [Fact]
+    public void J11_AWonLevelIsSavedAndTheQuestMovesOn()
+    {
+        ToGarden();
+        StartQuestLevel();
+
+        Swipe(2, 1, Side.Bottom);
+        if (!IsOpen("LevelComplete"))
+        {
+            Swipe(6, 1, Side.Bottom);
+        }
+        Assert.True(Until(() => IsOpen("LevelComplete")), "the level was not won");
+        Tap("UILevelCompleteWindow.ButtonLocationAction");
+        Assert.True(Until(() => !Match3Loaded()), "the garden did not come back");
+
+        Assert.Equal(2, QuestLevel().l);
+        string save = File.ReadAllText(Path.Combine(Application.persistentDataPath, "data.json"));
+        Assert.Contains("quest_1", save);
+    }
+
+    [Fact]
+    public void J12_OutOfMovesAndGivingUpGoesBackToTheGardenLessAHeart()
+    {
+        ToGarden();
+        int hearts = GameController.Instance.GetHearts();
+        new GameObject("Match3TestStarter").AddComponent<Match3TestStarter>().OnStartMatch3ButtonClick(Match3Type.Additional, "quest_1", 2);
+        Assert.True(Until(() => IsOpen("TasksForLevel")), "the level's task window did not open");
+        Tap("UIMatch3TaskWindow.StartLevel");
+        Assert.True(Until(() => Match3Loaded() && Settled()), "the level did not start");
+        Assert.Equal("lvl_0002", LevelLoadController.LevelFileName);
+        Assert.NotNull(FieldAssistant.main.GetSlot(4, 0).GetBlock());
+
+        Swipe(2, 2, Side.Bottom);
+        Swipe(6, 2, Side.Bottom);
+        Assert.True(Until(() => IsOpen("OutOfMoves")), "the out of moves window did not open");
+        Tap("UIOutOfMovesWindow.ButtonCloseAction");
+        Assert.True(Until(() => IsOpen("TryLevelAgain")), "the try again window did not open");
+        Tap("UITryLevelAgainWindow.ButtonCloseAction");
+        Assert.True(Until(() => !Match3Loaded()), "the garden did not come back");
+
+        Assert.Equal(hearts - 1, GameController.Instance.GetHearts());
+        Assert.Equal(2, QuestLevel().l);
+    }
+}
