@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BadgeSystem;
 using DailyBonus;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -71,6 +72,11 @@ public static class GardenScenes
         SceneManager.Register("GameStart", BuildGameStart);
         SceneManager.Register("CityMajor", BuildCityMajor);
         Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
+        foreach (SoftCurrencyType currency in Enum.GetValues(typeof(SoftCurrencyType)))
+        {
+            string icon = "UI/Currency/" + currency;
+            Resources.Register(icon, () => BlankSprite(icon));
+        }
         foreach (KeyValuePair<string, Type> w in WindowPrefabs)
         {
             string nameId = w.Key;
@@ -91,7 +97,19 @@ public static class GardenScenes
         ui.AddComponent<Canvas>();
         ui.AddComponent<GraphicRaycaster>();
         ui.AddComponent<UIMainController>().windowsRoot = ui.transform;
-        Window<UIStartScreenWindow>(ui, "StartScreen", true);
+        AudioManager audio = Child(ui, "AudioManager").AddComponent<AudioManager>();
+        audio.gameMusic = audio.gameObject.AddComponent<AudioSource>();
+        audio.uiAudioSource = audio.gameObject.AddComponent<AudioSource>();
+        audio.sceneAudioSource = audio.gameObject.AddComponent<AudioSource>();
+        UIStartScreenWindow startScreen = Window<UIStartScreenWindow>(ui, "StartScreen", true);
+        startScreen.StartButton = Child(startScreen.gameObject, "StartButton");
+        startScreen.StartButton.AddComponent<Button>().onClick.AddListener(startScreen.OnStartButtonClick);
+        DOTweenAnimation select = startScreen.StartButton.AddComponent<DOTweenAnimation>();
+        select.id = "select";
+        select.autoPlay = false;
+        select.duration = 0.3f;
+        select.onComplete.AddListener(() => startScreen.SwitchWindow("SceneLoadingScreen"));
+        select.onComplete.AddListener(startScreen.StartGame);
         Window<UISceneLoadingScreen>(ui, "SceneLoadingScreen", false).hintTextKeys = new[] { "LoadingScreen.Hint1" };
         Window<UILostConnectionPopup>(ui, "LostConnection", false);
         Window<UIUpdatePopup>(ui, "UpdatePopup", false);
@@ -123,7 +141,15 @@ public static class GardenScenes
         cameraController.maxOrthographicSize = cameraController.maxOrthographicSizeTouch = 15f;
         cameraController.defaultLerpValue = cameraController.dragLerpValue = 5f;
 
-        new GameObject("LocationAssetManager").AddComponent<LocationAssetManager>();
+        LocationAssetManager location = new GameObject("LocationAssetManager").AddComponent<LocationAssetManager>();
+        location.locationParts.Add(new LocationAssetManager.LocationPart
+        {
+            bundleName = "loc0def",
+            atlases = new List<LocationAssetManager.LocationSpritesAtlas>
+            {
+                new LocationAssetManager.LocationSpritesAtlas { spriteAtlasName = "training_garden", assets = new List<LocationAssetManager.LocationSprites>() }
+            }
+        });
         new GameObject("BuildingZones");
 
         UIScenePreloader preloader = new GameObject("UIScenePreloader").AddComponent<UIScenePreloader>();
@@ -133,6 +159,37 @@ public static class GardenScenes
 
         new GameObject("DailyBonusController").AddComponent<DailyBonusController>();
         new GameObject("BadgeController").AddComponent<BadgeController>();
+    }
+
+    // The quest journal: its scroll view holds one area object per animal area, each listing the area's quests.
+    private static void BuildJournal(UIQuestJournalWindow window)
+    {
+        GameObject scroll = Child(window.gameObject, "QuestJournal");
+        scroll.AddComponent<Canvas>();
+        scroll.AddComponent<ScrollRect>();
+        UIQuestJournal journal = scroll.AddComponent<UIQuestJournal>();
+        UIAnimalAreaContainer areas = scroll.AddComponent<UIAnimalAreaContainer>();
+        journal.canvasScrollView = scroll.GetComponent<Canvas>();
+        journal.AnimalAreaContainer = areas;
+        journal.onJournalEnableClose = new GameObject[0];
+        journal.onJournalEnableOpen = new GameObject[0];
+        window.questJournal = journal;
+        window.areas = areas;
+        areas.elementsRoot = Child(scroll, "Content").AddComponent<RectTransform>();
+
+        GameObject area = Child(scroll, "AreaTemplate");
+        area.SetActive(false);
+        UIAnimalAreaObject areaObject = area.AddComponent<UIAnimalAreaObject>();
+        areaObject.uiAreaContainer = areas;
+        areaObject.uiQuestJournal = journal;
+        UIQuestsContainer quests = Child(area, "Quests").AddComponent<UIQuestsContainer>();
+        quests.uiAreaObject = areaObject;
+        quests.elementsRoot = Child(quests.gameObject, "Content").AddComponent<RectTransform>();
+        areaObject.questsContainer = quests;
+        GameObject element = Child(quests.gameObject, "QuestTemplate");
+        element.SetActive(false);
+        quests.elementTemplate = element.AddComponent<UIQuestElement>();
+        areas.elementTemplate = areaObject;
     }
 
     // The garden's navigation points: one object per zone (PathfinderManager.WaypointsZone), its waypoints under it.
@@ -162,8 +219,23 @@ public static class GardenScenes
         if (nameId == "GameUI")
         {
             Child(go, "JournalButton").AddComponent<UINotificationJournalIcon>();
+            UICurrencyController currencies = Child(go, "Currencies").AddComponent<UICurrencyController>();
+            go.GetComponent<UIGameWindow>().currencyController = currencies;
+            foreach (SoftCurrencyType currency in new[] { SoftCurrencyType.Coins, SoftCurrencyType.Materials, SoftCurrencyType.Food })
+            {
+                UICurrencyItem item = Child(currencies.gameObject, currency.ToString()).AddComponent<UICurrencyItem>();
+                item.type = currency;
+                item.mainCurrency = true;
+                currencies.preGeneratedItems.Add(item);
+            }
         }
+        if (nameId == "Journal")
+        {
+            BuildJournal(go.GetComponent<UIQuestJournalWindow>());
+        }
+        Console.WriteLine("DBG built");
         UnityEngine.StandIn.Blanks.Fill(go);
+        Console.WriteLine("DBG filled");
         foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
         {
             if (child != go.transform)
@@ -179,6 +251,14 @@ public static class GardenScenes
             }
         }
         return go;
+    }
+
+    // Art the repo doesn't hold: a blank sprite named after its asset.
+    private static Sprite BlankSprite(string name)
+    {
+        Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+        sprite.name = name.Substring(name.LastIndexOf('/') + 1);
+        return sprite;
     }
 
     private static GameObject Child(GameObject parent, string name)

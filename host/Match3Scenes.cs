@@ -2,6 +2,7 @@ using System;
 using Match3Engine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 // The match-3 scenes as their scene files hold them, and the match-3 windows' prefabs (Resources/UI/Windows/<name>).
 // The board's content (slots, chips, blocks, effects) is what ContentAssistant makes by name.
@@ -9,7 +10,15 @@ public static class Match3Scenes
 {
     public static void Register()
     {
+        // The editor's chosen tool is set by its buttons at run time, not in the scene.
+        UnityEngine.StandIn.Blanks.NeverBlank.Add(typeof(Match3Engine.Creator.BaseCreatorAction));
         SceneManager.Register("Match3Scene", BuildMatch3Scene);
+        SceneManager.Register("Match3SceneCreator", BuildCreator);
+        SceneManager.Register("Match3SceneTester", () =>
+        {
+            BuildMatch3Scene();
+            CreatorWindow();
+        });
 
         RegisterWindow<UIMatch3TaskWindow>("TasksForLevel", w => w.LevelTaskTemplate = Template<UICollectTaskInfo>(w, "LevelTask"));
         RegisterWindow<UIMatch3Window>("Match3Window", null);
@@ -18,7 +27,10 @@ public static class Match3Scenes
             w.gameObject.AddComponent<UITweenMoveAnimation>();
             w.TaskInfoTemplate = Template<UICollectTaskInfo>(w, "TaskInfo");
         });
-        RegisterWindow<UILevelCompleteWindow>("LevelComplete", null);
+        RegisterWindow<UILevelCompleteWindow>("LevelComplete", w => w.bonusItems = new[]
+        {
+            Child<UICurrencyItem>(w, "Bonus1"), Child<UICurrencyItem>(w, "Bonus2"), Child<UICurrencyItem>(w, "Bonus3")
+        });
         RegisterWindow<UIOutOfMovesWindow>("OutOfMoves", w =>
         {
             w.TaskItemTemplate = Template<UICollectTaskInfo>(w, "TaskItem");
@@ -30,6 +42,13 @@ public static class Match3Scenes
         RegisterWindow<UIBuyBoosterWindow>("NoobHelp", w => w.gameObject.AddComponent<UINoobHelpWindow>());
         RegisterWindow<UILizardRunAwayWindow>("LizardRunAway", null);
         RegisterWindow<UIMatch3FUEWindow>("Match3FUE", null);
+
+        // The boosters' pictures the buy windows show.
+        foreach (BoosterType type in Enum.GetValues(typeof(BoosterType)))
+        {
+            string name = type.ToString();
+            Resources.RegisterPrefab("UI/Match3/Boosters/" + name, () => new GameObject(name, typeof(RectTransform)));
+        }
     }
 
     private static void BuildMatch3Scene()
@@ -55,6 +74,69 @@ public static class Match3Scenes
         hud.ProgressPanel.CollectSlotTemplate = Template<UICollectTaskInfo>(hud.ProgressPanel, "CollectSlot");
         hud.ShufflePopup = Template<Transform>(hud, "ShufflePopup");
         hud.ExplosionChainPopup = Template<UIExplosionChainPopupTween>(hud, "ExplosionChainPopup");
+        hud.EnergyBarSlider = Child<EnergyBar>(hud, "EnergyBar");
+        hud.EnergyBarSlider.liquid = (RectTransform)Child<Image>(hud.EnergyBarSlider, "Liquid").transform;
+        hud.EnergyBarSlider.rainbow = (RectTransform)Child<Animation>(hud.EnergyBarSlider, "Rainbow").transform;
+        hud.BoosterPanelTrans = Child<UITweenMoveAnimation>(hud, "BoosterPanel");
+        hud.BoosterPanelButton = Child<Button>(hud.BoosterPanelTrans, "BoosterPanelButton");
+        hud.BoosterPanelButton.targetGraphic = hud.BoosterPanelButton.gameObject.AddComponent<Image>();
+        hud.HammerBoosterButton2 = BoosterButton<HammerBoosterButton>(hud, "HammerBooster");
+        hud.HammerBoosterButton2.uiButton = hud.HammerBoosterButton2.GetComponent<Assets.Scripts.UI.Match3.UIBoosterButton>();
+        hud.SwapBoosterButton = BoosterButton<SwapBoosterButton>(hud, "SwapBooster");
+        hud.SwapBoosterButton.uiButton = hud.SwapBoosterButton.GetComponent<Assets.Scripts.UI.Match3.UIBoosterButton>();
+
+        // The coins, materials and food counters are in place; the stars' one is made from the template.
+        hud.currencyController = Child<UICurrencyController>(hud, "Currencies");
+        foreach (SoftCurrencyType type in new[] { SoftCurrencyType.Coins, SoftCurrencyType.Materials, SoftCurrencyType.Food })
+        {
+            UICurrencyItem item = Child<UICurrencyItem>(hud.currencyController, type.ToString());
+            item.type = type;
+            hud.currencyController.preGeneratedItems.Add(item);
+        }
+        hud.currencyController.templateItem = Template<UICurrencyItem>(hud.currencyController, "Currency").GetComponent<UICurrencyItem>();
+    }
+
+    // The level editor: the board the creator's tools edit, and its window with the level number to load, save or play.
+    private static void BuildCreator()
+    {
+        GameObject creator = new GameObject("Match3Creator");
+        creator.AddComponent<AudioSource>();
+        creator.AddComponent<AudioSource>();
+        creator.AddComponent<AudioAssistant>();
+        creator.AddComponent<ContentAssistant>();
+        creator.AddComponent<Match3Engine.Creator.CreatorFieldAssistant>();
+        creator.AddComponent<Match3Engine.Creator.CreatorControlAssistant>();
+        creator.AddComponent<TransporterLinesCore>();
+
+        GameObject camera = new GameObject("FieldCamera");
+        camera.AddComponent<Camera>().orthographic = true;
+        camera.AddComponent<FieldCamera>();
+
+        Match3Engine.Creator.UICreatorWindow window = CreatorWindow();
+        window.uiLevelPanel = Child<Match3Engine.Creator.UILevelPanel>(window, "LevelPanel");
+    }
+
+    private static Match3Engine.Creator.UICreatorWindow CreatorWindow()
+    {
+        Match3Engine.Creator.UICreatorWindow window = new GameObject("CreatorWindow", typeof(RectTransform)).AddComponent<Match3Engine.Creator.UICreatorWindow>();
+        window.gameObject.AddComponent<Canvas>();
+        window.inputField = Child<TMPro.TMP_InputField>(window, "LevelNumber");
+        window.ModalWindow = Template<Transform>(window, "Modal");
+        window.LoadText = "Level {0} has unsaved changes. Load anyway?";
+        window.SaveText = "Save the changes as level {0}?";
+        window.ClearText = "Clear the unsaved changes?";
+        window.PlayText = "Save level {0} and play it?";
+        window.EmptyFieldText = "Type a level number.";
+        return window;
+    }
+
+    // An in-level booster's button, on its own panel that slides in and out.
+    private static T BoosterButton<T>(Component hud, string name) where T : Component
+    {
+        T button = Child<T>(Child<UITweenMoveAnimation>(hud, name + "Panel"), name);
+        button.gameObject.AddComponent<Button>();
+        button.gameObject.AddComponent<Assets.Scripts.UI.Match3.UIBoosterButton>();
+        return button;
     }
 
     // A window's prefab, closed, with what its script looks up given by more.
@@ -76,7 +158,7 @@ public static class Match3Scenes
 
     private static T Child<T>(Component parent, string name) where T : Component
     {
-        GameObject child = new GameObject(name);
+        GameObject child = new GameObject(name, typeof(RectTransform));
         child.transform.SetParent(parent.transform, false);
         return child.GetComponent<T>() ?? child.AddComponent<T>();
     }

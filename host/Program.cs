@@ -3,11 +3,12 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
 
-// The start: plays Unity's part for the game's scripts. `dotnet run --project host [firstScene]`; each line on standard
-// input is a tap (`UIStartScreenWindow.StartGame`, `Slot.Swap 2 3 right`) or `wait SECONDS`; the game logs to standard
-// output. GAME_OFFLINE=1 leaves the server stand-in stopped (its state
-// is kept in ./.gameserver), GAME_SERVER_PORT moves it off the port GeneralSettings names, GAME_DATA_PATH names the
-// persistent data folder (default ./.gamedata).
+// The start: plays Unity's part for the game's scripts. `dotnet run --project host [firstScene]` loads GameStart (or the
+// named scene) and runs the player loop in real time; each line on standard input is a tap on a live component
+// (`UIStartScreenWindow.OnStartButtonClick`, `UIGameWindow.OnStartMatch3ButtonClick quest_1`) or `wait SECONDS`; the game
+// logs to standard output. The server stand-in starts first, on the port GeneralSettings names (GAME_SERVER_PORT moves
+// it, GAME_OFFLINE=1 leaves it stopped), keeping its state in ./.gameserver; the device's persistent data is ./.gamedata
+// (or GAME_DATA_PATH).
 public static class Program
 {
     public static int Main(string[] args)
@@ -30,6 +31,7 @@ public static class Program
             Start.StartServer(port, Path.GetFullPath(".gameserver"));
         }
         Start.Setup();
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Host] scene " + scene.name + " loaded");
         Start.Load(args.Length > 0 ? args[0] : "GameStart");
 
         BlockingCollection<string> lines = new BlockingCollection<string>();

@@ -370,6 +370,7 @@ public class GameServer
 			{
 				ResourceManager.GetGeneralSettings().serverDebugMode = response.data.debug;
 				ResourceManager.GetGeneralSettings().serverTestMode = response.data.qa;
+				_gsTimer.UpdateServerTS(ParseLongFixed(response.data.ts));
 			}
 			if (ResourceManager.GetGeneralSettings().DisableDebugLogger && !ResourceManager.GetGeneralSettings().DebugMode)
 			{
@@ -391,6 +392,7 @@ public class GameServer
 			if (response.Status == GameServerResponseStatus.Ok)
 			{
 				string newDate = response.data.date;
+				_gsTimer.UpdateServerTS(ParseLongFixed(response.data.ts));
 				account.SaveDate = newDate;
 				GlobalStorageController.Instance.LocalStorage.SetLastSaveDate(newDate);
 				if (account.DelayedSaveRequestBody != null)

@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class IAPData : BaseData
 {
-    public IAPHistory IAPHistory;
+    public IAPHistory IAPHistory = new IAPHistory();
 
     public IAPData() : base()
     {

@@ -21,7 +21,7 @@ public class SessionTracker
 		{
 			if (!this._dict.ContainsKey(newSessionId))
 			{
-				this._dict.Add(newSessionId, new GameServerOfflineEventsPack());
+				this._dict.Add(newSessionId, new GameServerOfflineEventsPack(newSessionId));
 			}
 			this._dict[newSessionId].List.AddRange(this._dict[oldSessionId].List);
 			this._dict.Remove(oldSessionId);

@@ -49,6 +49,7 @@ public class UIMoreLivesPopUp : UILivesPopup
             // While hearts are below the limit, the updater keeps the countdown text current; at
             // the limit, the timer and the buy button are hidden.
             _timerUpdater.StartUpdater(() => _timerText.text = GetHeartRecoveryTimeLeftString(), 0f);
+            _timerLayout.SetActive(true);
             _buyButton.SetActive(true);
         } else
         {

@@ -9,7 +9,6 @@
 using System.Collections;
 using Core.InputModule.Handlers;
 using Match3Engine.Core;
-using Match3Engine.Extension;
 using UnityEngine;
 
 namespace Match3Engine

@@ -12,7 +12,6 @@
  */
 using System;
 using System.Collections.Generic;
-using Match3Engine.Core;
 using UnityEngine;
 
 namespace Match3Engine

@@ -138,6 +138,8 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly HttpTransfer _transfer;
+        // As in Unity, a download is seen done from the next frame on, never in the frame that started it.
+        private readonly int _startFrame = Time.frameCount;
         private AssetBundle _assetBundle;
         private Texture2D _texture;
 
@@ -161,13 +163,35 @@ namespace UnityEngine
             _transfer = HttpTransfer.Start(url, postData == null ? null : "POST", postData, headers);
         }
 
-        // The stand-in keeps no cache: the bundle is downloaded each time.
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+        private string _cacheTo;
 
-        public override bool keepWaiting { get { return !_transfer.IsDone; } }
+        // A version in the cache (Caching) is read from it; otherwise it is downloaded and kept there.
+        public static WWW LoadFromCacheOrDownload(string url, int version)
+        {
+            string cached = Caching.PathFor(url, version);
+            if (Caching.IsVersionCached(url, version)) return new WWW(new Uri(cached).AbsoluteUri);
+            WWW www = new WWW(url);
+            www._cacheTo = Caching.enabled ? cached : null;
+            return www;
+        }
+
+        public override bool keepWaiting { get { return !isDone; } }
 
         public string url { get { return _transfer.Url; } }
-        public bool isDone { get { return _transfer.IsDone; } }
+        public bool isDone
+        {
+            get
+            {
+                bool done = _transfer.IsDone && Time.frameCount != _startFrame;
+                if (done && _cacheTo != null && _transfer.Error == null && _transfer.Body != null)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(_cacheTo));
+                    File.WriteAllBytes(_cacheTo, _transfer.Body);
+                    _cacheTo = null;
+                }
+                return done;
+            }
+        }
         public float progress { get { return _transfer.IsDone ? 1f : _transfer.Progress; } }
 
         public string error

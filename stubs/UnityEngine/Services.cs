@@ -450,7 +450,8 @@ namespace UnityEngine
 
     public sealed class Caching
     {
-        // Nothing is ever kept in the stand-in cache: each bundle is downloaded again.
+        // Bundles fetched with WWW.LoadFromCacheOrDownload are kept under <persistentDataPath>/UnityCache, one file per
+        // URL and version, and read from there (with no network) when asked for again.
         public static bool ready { get { return true; } }
         public static bool enabled { get; set; }
         public static int expirationDelay { get; set; }
@@ -464,8 +465,19 @@ namespace UnityEngine
             maximumAvailableDiskSpace = 4L * 1024 * 1024 * 1024;
         }
 
-        public static bool IsVersionCached(string url, int version) { return false; }
-        public static bool ClearCache() { return true; }
+        internal static string PathFor(string url, int version)
+        {
+            byte[] hash = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(url ?? string.Empty));
+            return Path.Combine(StandIn.Device.persistentDataPath, "UnityCache", Convert.ToHexString(hash) + "_" + version);
+        }
+
+        public static bool IsVersionCached(string url, int version) { return enabled && File.Exists(PathFor(url, version)); }
+        public static bool ClearCache()
+        {
+            string dir = Path.Combine(StandIn.Device.persistentDataPath, "UnityCache");
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            return true;
+        }
         [Obsolete("Please use ClearCache instead")]
         public static bool CleanCache() { return true; }
     }

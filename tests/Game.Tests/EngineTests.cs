@@ -45,9 +45,12 @@ public class EngineTests : IDisposable
     public void ThePlayerIdIsCopiedAndItsPopupClosesItselfInTime()
     {
         GameObject api = new GameObject("GameServerAPI");
-        api.AddComponent<GameServerUpdater>();
+        // The updater stays off until the game server starts it, as on the scene's server object.
+        api.AddComponent<GameServerUpdater>().enabled = false;
         api.AddComponent<GameServerAPI>();
+#pragma warning disable CS0618 // the account is put back after the test: GameServer lives for the whole run
         _previousAccount = GameServer.Instance.GetAccount();
+#pragma warning restore CS0618
         GameServer.Instance.ChangeAccount(new GameServerAccount("player-42", "token-42"));
 
         GameObject root = new GameObject("UIRoot");

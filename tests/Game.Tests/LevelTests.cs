@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Match3Engine;
 using UnityEngine;
@@ -21,6 +22,7 @@ public class LevelTests : IDisposable
     public LevelTests()
     {
         Runner.Reset();
+        ForgetProcessState();
         Device.persistentDataPath = Path.Combine(_folder, "data");
         _server = Start.StartServer(0, Path.Combine(_folder, "server"));
         Start.UseServerPort(_server.Port);
@@ -43,9 +45,31 @@ public class LevelTests : IDisposable
         }
     }
 
+    // What a new process starts without: the game's plain singletons (server session, storage, account) and the level keys.
+    private static void ForgetProcessState()
+    {
+        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
+        {
+            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        LevelLoadController.SetMatch3Type(Match3Type.Default);
+        LevelLoadController.SetQuestId(null);
+        LevelLoadController.SetLevelNumber(0);
+        typeof(LevelLoadController).GetField("_levelsBalance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Match3Engine.Creator.CreatorFieldAssistant.currentLevel = -1;
+    }
+
     private void OnException(Exception e)
     {
         _errors.Add(e);
+    }
+
+    // Nothing the level's own code ran failed (the garden behind it is other tests' business).
+    private void AssertTheLevelRanCleanly()
+    {
+        Exception error = _errors.Find(e => e.StackTrace != null && (e.StackTrace.Contains("Match3Engine.")
+            || e.StackTrace.Contains("HUDController.") || e.StackTrace.Contains("Match3Window.") || e.StackTrace.Contains("MovesWindow.")));
+        Assert.True(error == null, error == null ? string.Empty : error.ToString());
     }
 
     // Frames until done, letting the network (real time) answer between them.
@@ -128,6 +152,11 @@ public class LevelTests : IDisposable
         Play(0.5f);
     }
 
+    private static bool Gone(Chip chip)
+    {
+        return chip == null || chip.parentSlot == null;
+    }
+
     private static int ColourAt(int x, int y)
     {
         Chip chip = FieldAssistant.main.GetSlot(x, y).GetChip();
@@ -172,16 +201,18 @@ public class LevelTests : IDisposable
         Chip a = FieldAssistant.main.GetSlot(0, 0).GetChip();
         Chip b = FieldAssistant.main.GetSlot(1, 0).GetChip();
         Chip moved = FieldAssistant.main.GetSlot(2, 1).GetChip();
-
+        UnityEngine.Random.InitState(1);
         Swipe(2, 1, Side.Bottom);
         Assert.True(Until(Settled), "the board did not settle");
 
-        Assert.True(a == null && b == null && moved == null, "the line of three was not cleared");
+        Assert.True(Gone(a) && Gone(b) && Gone(moved), "the line of three was not cleared");
+        Assert.True(((CollectLevelLogic)SessionAssistant.logic).GetTask(0).Collected >= 3, "the cleared chips were not collected");
         foreach (Slot slot in FieldAssistant.main.allSlots)
         {
             Assert.NotNull(slot.GetChip());
         }
         Assert.Equal(9, SessionAssistant.MovesCount);
+        AssertTheLevelRanCleanly();
     }
 
     [Fact]
@@ -190,8 +221,10 @@ public class LevelTests : IDisposable
         ToGarden();
         StartQuestLevel();
 
+        UnityEngine.Random.InitState(1);
         Swipe(2, 1, Side.Bottom);
-        if (!IsOpen("LevelComplete"))
+        Until(() => SessionAssistant.logic.IsComplete || Settled());
+        if (!SessionAssistant.logic.IsComplete)
         {
             Swipe(6, 1, Side.Bottom);
         }
@@ -200,8 +233,13 @@ public class LevelTests : IDisposable
         Assert.True(Until(() => !Match3Loaded()), "the garden did not come back");
 
         Assert.Equal(2, QuestLevel().l);
-        string save = File.ReadAllText(Path.Combine(Application.persistentDataPath, "data.json"));
-        Assert.Contains("quest_1", save);
+        string save = EncryptStringSample.StringCipher.Decrypt(File.ReadAllText(Path.Combine(Application.persistentDataPath, "data.json")), "SAVE_ENCRYPTION_KEY_PLACEHOLDER");
+        AdditionalMatch3Data saved = JsonUtility.FromJson<SaveUserData>(save).progressData.additionalMatch3Levels.Find(x => x.key == "quest_1");
+        Assert.Equal(2, saved.l);
+
+        // The quest goes on with its second level.
+        Assert.Equal(2, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("quest_1").GetMatch3Level());
+        AssertTheLevelRanCleanly();
     }
 
     [Fact]
@@ -216,6 +254,7 @@ public class LevelTests : IDisposable
         Assert.Equal("lvl_0002", LevelLoadController.LevelFileName);
         Assert.NotNull(FieldAssistant.main.GetSlot(4, 0).GetBlock());
 
+        UnityEngine.Random.InitState(1);
         Swipe(2, 2, Side.Bottom);
         Swipe(6, 2, Side.Bottom);
         Assert.True(Until(() => IsOpen("OutOfMoves")), "the out of moves window did not open");
@@ -226,5 +265,43 @@ public class LevelTests : IDisposable
 
         Assert.Equal(hearts - 1, GameController.Instance.GetHearts());
         Assert.Equal(2, QuestLevel().l);
+        AssertTheLevelRanCleanly();
+    }
+
+    [Fact]
+    public void J42_TheLevelEditorSavesALevelAndLoadsItBack()
+    {
+        // The editor's levels: the balance list and one st<number>.xml a level, in the streaming assets.
+        string folder = Application.streamingAssetsPath;
+        Directory.CreateDirectory(folder);
+        string balance = Path.Combine(folder, "Match3Levels.xml");
+        string level = Path.Combine(folder, "st901.xml");
+        File.WriteAllText(balance, "<root><LevelGroupData><LevelGroup type=\"Default\" key=\"\"><LevelData>"
+            + "<level file=\"st901\" steps=\"12\" /></LevelData></LevelGroup></LevelGroupData></root>");
+        try
+        {
+            Start.Load("Match3SceneCreator");
+            Play(1f);
+            Match3Engine.Creator.CreatorFieldAssistant editor = Match3Engine.Creator.CreatorFieldAssistant.main;
+            Assert.Equal(11, editor.field.width);
+            editor.field.slots[0, 0] = false;
+
+            Tap("TMP_InputField.Append 901");
+            Tap("UICreatorWindow.SaveLevel");
+            Assert.True(File.Exists(level), "the level was not saved");
+            Tap("UICreatorWindow.ClearLevel");
+            Assert.True(editor.field.slots[0, 0]);
+            Tap("UICreatorWindow.FastLoadLevel");
+
+            Assert.False(editor.field.slots[0, 0]);
+            Assert.True(editor.field.slots[1, 0]);
+            Assert.Equal(12, LevelLoadController.currLevelBalance.steps);
+            AssertTheLevelRanCleanly();
+        }
+        finally
+        {
+            File.Delete(balance);
+            File.Delete(level);
+        }
     }
 }

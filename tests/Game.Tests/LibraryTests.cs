@@ -1,0 +1,250 @@
+// The outside libraries through the game's own code that uses them: the save file LocalStorage writes with
+// StringCipher (read back after a restart, and a tampered file), the store's product list IapController reads
+// with SimpleJSON, a purchase the billing stand-in declines reaching MobileStorePaymentSystem's failure path,
+// the language menu switching the texts of TMPLocalize, and a Facebook login that answers not logged in.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Assets.Scripts.Core;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+[Collection("Engine")]
+public class LibraryTests : IDisposable
+{
+    private const string STORE_PRODUCTS =
+        "{\"ProductsData\":[" +
+        "{\"productKey\":\"coins_small\",\"gpProductId\":\"gp.coins_small\",\"iosProductId\":\"ios.coins_small\"," +
+        "\"productType\":\"consumable\",\"price\":\"1.99\",\"rewards\":[{\"id\":\"Coins\",\"amount\":\"500\"}]}," +
+        "{\"productKey\":\"lives_pack\",\"gpProductId\":\"gp.lives_pack\",\"iosProductId\":\"ios.lives_pack\"," +
+        "\"productType\":\"nonconsumable\",\"price\":\"4.99\",\"rewards\":[{\"id\":\"BoosterHammer\",\"amount\":\"3\"}," +
+        "{\"id\":\"UnlimitedLives\",\"amount\":\"3600\"}]}]}";
+
+    private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), "library-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly string _resources;
+
+    public LibraryTests()
+    {
+        Runner.Reset();
+        Directory.CreateDirectory(_dataFolder);
+        Device.persistentDataPath = _dataFolder;
+        // The store data and language files these tests read are files of a Resources folder of their own.
+        _resources = Path.Combine(_dataFolder, "Resources");
+        Directory.CreateDirectory(Path.Combine(_resources, "Languages"));
+        File.WriteAllText(Path.Combine(_resources, "StoreProductsData.txt"), STORE_PRODUCTS);
+        File.WriteAllText(Path.Combine(_resources, "Languages", "EN.xml"), LanguageFile("Settings"));
+        Resources.DataFolder = _resources;
+        ResourceManager.ClearCache();
+        RegisterSettings();
+    }
+
+    public void Dispose()
+    {
+        Runner.Reset();
+        Resources.DataFolder = null;
+        ResourceManager.ClearCache();
+        Device.persistentDataPath = null;
+        try
+        {
+            Directory.Delete(_dataFolder, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    [Fact]
+    public void ASaveIsWrittenEncryptedAndReadBackAfterARestart()
+    {
+        LocalStorage storage = new LocalStorage();
+        SaveUserData save = new SaveUserData();
+        save.progressData.AllCompletedM3Levels = 17;
+        storage.SaveUserProgress(save);
+        storage.SetLastSaveDate(1234L);
+
+        string file = File.ReadAllText(Path.Combine(_dataFolder, StorageController.SAVE_FILENAME));
+        Assert.DoesNotContain("AllCompletedM3Levels", file);
+
+        Runner.Reset();
+        SaveUserData read = new LocalStorage().GetLocalSaves();
+        Assert.Equal(17, read.progressData.AllCompletedM3Levels);
+        Assert.Equal(1234L, read.progressData.LastSaveDate);
+    }
+
+    [Fact]
+    public void ATamperedSaveFileReadsAsNoSave()
+    {
+        new LocalStorage().SaveUserProgress(new SaveUserData());
+        string path = Path.Combine(_dataFolder, StorageController.SAVE_FILENAME);
+        char[] text = File.ReadAllText(path).ToCharArray();
+        int middle = text.Length / 2;
+        text[middle] = text[middle] == 'A' ? 'B' : 'A';
+        File.WriteAllText(path, new string(text));
+
+        Assert.Null(new LocalStorage().GetLocalSaves());
+    }
+
+    [Fact]
+    public void TheBankProductsAreReadFromTheStoreData()
+    {
+        List<IAPProduct> products = IapController.Instance.GetAvaliableProducts();
+
+        Assert.Equal(new[] { "coins_small", "lives_pack" }, products.ConvertAll(p => p.Key));
+        IAPMobileProduct coins = (IAPMobileProduct)products[0];
+        Assert.Equal("gp.coins_small", coins.GPKey);
+        Assert.Equal(UnityEngine.Purchasing.ProductType.Consumable, coins.ProductType);
+        Assert.Equal(1.99f, coins.PriceUSD);
+        Assert.Equal(500, coins.GetTotalCoinsValue());
+
+        IAPMobileProduct lives = (IAPMobileProduct)IapController.Instance.ProductsStorage.GetItemByProductKey("lives_pack");
+        Assert.Same(products[1], lives);
+        Assert.Equal(UnityEngine.Purchasing.ProductType.NonConsumable, lives.ProductType);
+        Assert.Equal(0, lives.GetTotalCoinsValue());
+        Assert.IsType<BoosterReward>(lives.RewardsList.Rewards[0]);
+        Assert.IsType<UnlimitedLivesReward>(lives.RewardsList.Rewards[1]);
+    }
+
+    [Fact]
+    public void ADeclinedPurchaseClosesTheWaitScreenAndGivesNothing()
+    {
+        StorageController storage = StorageController.CreateInstance(false);
+        storage.data = new SaveUserData();
+        storage.WaitForReapply = true;
+        GameController game = GameController.Instance;
+        // The garden itself is not played here: only the controller's state is used.
+        game.enabled = false;
+        AssetBundlesLoader.Instance.AddBundleParams(new BundleParams { name = "uibundle", version = 1 });
+        game.SpecialOffers = new SpecialOffersController();
+        GameObject api = new GameObject("GameServerAPI");
+        // The updater stays off until the game server starts it, as on the scene's server object.
+        api.AddComponent<GameServerUpdater>().enabled = false;
+        api.AddComponent<GameServerAPI>();
+        GameObject root = new GameObject("UIRoot");
+        UIPopupWindow waitScreen = AddClosedWindow<UIPopupWindow>(root, "WaitBackground");
+        UILostConnectionPopup lostConnection = AddClosedWindow<UILostConnectionPopup>(root, "LostConnection");
+        lostConnection.titleTextElement = new GameObject("Title").AddComponent<TextMeshProUGUI>();
+        lostConnection.buttonTextElement = new GameObject("Button").AddComponent<TextMeshProUGUI>();
+        root.AddComponent<UIMainController>();
+
+        IapController iap = IapController.Instance;
+        iap.InitializePaymentSystem();
+        Assert.True(Runner.RunUntil(() => iap.IsInitialized(), 2f));
+        IAPProduct product = iap.GetAvaliableProducts()[0];
+        Assert.True(product.IsProductInitialized());
+        int coins = storage.Progress.Coins;
+
+        iap.BuyProductID(product);
+        Assert.True(waitScreen.IsWindowVisible());
+        Runner.Run(0.5f);
+
+        Assert.False(waitScreen.IsWindowVisible());
+        Assert.True(lostConnection.IsWindowVisible());
+        Assert.Equal("OK", lostConnection.buttonTextElement.text);
+        Assert.Equal(coins, storage.Progress.Coins);
+        Assert.Equal(0, storage.IAPHistory.GetDepositsCount());
+    }
+
+    [Fact]
+    public void TheLanguageMenuSwitchesTheTextsAndTheChoiceStays()
+    {
+        File.WriteAllText(Path.Combine(_resources, "Languages", "RU.xml"), LanguageFile("Настройки"));
+        File.WriteAllText(Path.Combine(_resources, "LanguageIconSettings.json"), "{\"icons\":[{\"code\":1},{\"code\":2}]}");
+
+        TMP_Text title = LoadSettingsScene();
+        Assert.Equal("Settings", title.text);
+        UILanguageButton english = FindLanguageButton("EN");
+        Assert.True(english.toggle.isOn);
+
+        FindLanguageButton("RU").button.onClick.Invoke();
+        Assert.Equal("Настройки", title.text);
+
+        Runner.Reset();
+        Assert.Equal("Настройки", LoadSettingsScene().text);
+    }
+
+    [Fact]
+    public void AFacebookLoginAnswersNotLoggedInAndClosesItsBackground()
+    {
+        GameObject root = new GameObject("UIRoot");
+        UIFacebookBackGround background = AddClosedWindow<UIFacebookBackGround>(root, "BackForFb");
+        root.AddComponent<UIMainController>();
+        FacebookActions.InitFbSdk();
+        List<bool> answers = new List<bool>();
+        FacebookActions.OnFbLogin += answers.Add;
+
+        FacebookActions.LoginToFbWithInternetChecking();
+        Assert.True(background.IsWindowVisible());
+
+        Assert.True(Runner.RunUntil(() => answers.Count > 0, 2f));
+        Assert.Equal(new[] { false }, answers);
+        Assert.False(FacebookActions.IsFacebookLoggedIn());
+        Assert.True(FacebookActions.UserIgnoredFBLogin);
+        Assert.False(background.IsWindowVisible());
+    }
+
+    // ---- helpers ----
+
+    private static T AddClosedWindow<T>(GameObject root, string windowName) where T : UIBaseWindow
+    {
+        GameObject go = new GameObject(windowName);
+        go.SetActive(false);
+        go.transform.SetParent(root.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    private static string LanguageFile(string title)
+    {
+        return "<language><sheet name=\"Common\"><entry name=\"SettingsWindow.Title\">" + title + "</entry>" +
+            "<entry name=\"LostConnectionPopup.OK\">OK</entry></sheet></language>";
+    }
+
+    private static TMP_Text LoadSettingsScene()
+    {
+        TMP_Text title = null;
+        SceneManager.Register("LanguageSettings", () =>
+        {
+            new GameObject("LanguageMenu").AddComponent<UIChangeLanguageMenu>();
+            title = new GameObject("Title").AddComponent<TextMeshProUGUI>();
+            TMPLocalize localize = title.gameObject.AddComponent<TMPLocalize>();
+            localize.sheetTitle = "Common";
+            localize.textKey = "SettingsWindow.Title";
+        });
+        SceneManager.LoadScene("LanguageSettings");
+        Runner.Frame();
+        return title;
+    }
+
+    private static UILanguageButton FindLanguageButton(string code)
+    {
+        foreach (UILanguageButton button in UnityEngine.Object.FindObjectsOfType<UILanguageButton>())
+        {
+            if (button.text.text == code)
+            {
+                return button;
+            }
+        }
+        return null;
+    }
+
+    private static void RegisterSettings()
+    {
+        GeneralSettings general = ScriptableObject.CreateInstance<GeneralSettings>();
+        general.serverBaseUrls = new[] { "http://127.0.0.1:1/", "http://127.0.0.1:1/", "http://127.0.0.1:1/" };
+        general.environment = GeneralSettings.Environment.Office;
+        general.androidVersionCode = "1";
+        Resources.Register("GeneralSettings", () => general);
+
+        GameSettings game = ScriptableObject.CreateInstance<GameSettings>();
+        game.maxHearts = 5;
+        Resources.Register("GameSettings", () => game);
+
+        Sprite icon = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+        CurrencySettings currency = ScriptableObject.CreateInstance<CurrencySettings>();
+        currency.availableCurrency.Add(new CurrencySettings.CurrencySettingsItem { type = SoftCurrencyType.Coins, startValue = 100, sprite = icon });
+        Resources.Register("CurrencySettings", () => currency);
+        Resources.Register("Match3Settings", () => ScriptableObject.CreateInstance<Match3Settings>());
+    }
+}

@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
+[Collection("Engine")]
 public class Match3EngineTests : IDisposable
 {
     private class TestLevelLogic : LevelLogic
@@ -37,6 +38,7 @@ public class Match3EngineTests : IDisposable
     {
         Runner.Reset();
         Runner.ExceptionThrown += OnException;
+        UnityEngine.Random.InitState(1);
     }
 
     public void Dispose()

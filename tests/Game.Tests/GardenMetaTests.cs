@@ -1,0 +1,715 @@
+/*
+ * The garden's meta jobs as the game runs them after its start (host/Start with the server stand-in): quest timers and
+ * their speed-up, restoring buildings, customizing them, the journal, training and the meta shop. Each test copies the
+ * build's Resources and Bundles into a folder of its own and adds the content these jobs need (a Gazebo restored in
+ * steps, a Bench with skins to choose from, a shop pack with a Bench skin, a dog training), then starts the garden.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Assets.Scripts.Core;
+using Assets.Scripts.Quests;
+using Shop;
+using Training;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Engine")]
+public class GardenMetaTests : IDisposable
+{
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "garden-meta-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly int _port = FreePort();
+    private GameServerStandIn _server;
+
+    public GardenMetaTests()
+    {
+        Runner.Reset();
+        Device.persistentDataPath = Path.Combine(_folder, "data");
+        WriteContent();
+        Restart();
+        _server = GameServerStandIn.Start(_port, Path.Combine(_folder, "Bundles"),
+            System.Text.Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes()), Path.Combine(_folder, "server"));
+    }
+
+    public void Dispose()
+    {
+        Runner.Reset();
+        if (_server != null)
+        {
+            _server.Stop();
+        }
+        Device.persistentDataPath = null;
+        Resources.DataFolder = null;
+        ResourceManager.ClearCache();
+        try
+        {
+            Directory.Delete(_folder, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    // ---- J14 quest timers and speed-up ----
+
+    [Fact]
+    public void J14_ATimedBuildIsSpedUpForCoinsFromItsPopup()
+    {
+        GameController game = EnterGarden();
+        int coins = game.GetCoins();
+        Quest quest = QuestSystem.Instance.GetQuestByName("quest_1");
+        Building gazebo = game.Locations.GetBuildingByName("Gazebo");
+        StartTimedBuild(quest, gazebo);
+        Assert.Equal(Building.State.Building, gazebo.CurrentState);
+        Assert.True(quest.TimerActive);
+        Assert.InRange(quest.GetRemainingTime(), 7190, 7200);
+
+        gazebo.OnBuildingClick();
+        UISpeedUpPopup popup = UIMainController.Instance.GetWindow<UISpeedUpPopup>("SpeedUpPopup");
+        Assert.True(popup.IsWindowVisible());
+        Start.Play(1f);
+        Assert.Equal("30", popup.skipPriceTextElement.text);
+
+        popup.OnAcceptButtonClick();
+        Start.Play(1f);
+
+        Assert.Equal(coins - 30, game.GetCoins());
+        Assert.False(quest.TimerActive);
+        Assert.Equal(0, quest.Duration);
+        Assert.Equal(Building.State.WaitingForButton, gazebo.CurrentState);
+        Assert.False(popup.IsWindowVisible());
+        Assert.Equal(Quest.State.Available, quest.Status);
+    }
+
+    [Fact]
+    public void SkippingCostsByTimeLeft_AndWithoutTheCoinsTheBankOpensAndTheTimerRuns()
+    {
+        GameController game = EnterGarden();
+        Quest quest = QuestSystem.Instance.GetQuestByName("quest_1");
+        Building gazebo = game.Locations.GetBuildingByName("Gazebo");
+        StartTimedBuild(quest, gazebo);
+
+        // GameSettings: 3600 s or more left costs 30, 600 s or more 15, less 5.
+        Assert.Equal(30, quest.GetSkipPrice());
+        quest.RestartTimer(DateTimeUtils.GetCurrentTime() + 1200);
+        Assert.Equal(15, quest.GetSkipPrice());
+        quest.RestartTimer(DateTimeUtils.GetCurrentTime() + 100);
+        Assert.Equal(5, quest.GetSkipPrice());
+        quest.RestartTimer(DateTimeUtils.GetCurrentTime() + 7200);
+
+        Assert.True(game.TrySubstractCurrency(game.GetCoins() - 29, SoftCurrencyType.Coins));
+        UISpeedUpPopup popup = UIMainController.Instance.GetWindow<UISpeedUpPopup>("SpeedUpPopup");
+        popup.OpenPopup(x => { }, quest);
+        popup.OnAcceptButtonClick();
+        Start.Play(1f);
+
+        Assert.Equal(29, game.GetCoins());
+        Assert.True(quest.TimerActive);
+        Assert.Equal(Building.State.Building, gazebo.CurrentState);
+        Assert.True(UIMainController.Instance.GetWindow("BankPopup").IsWindowVisible());
+        Assert.True(popup.IsWindowVisible());
+
+        // A timer that has run out (as after time away) leaves the building waiting for its tap.
+        quest.RestartTimer(DateTimeUtils.GetCurrentTime() - 10);
+        Assert.Equal(0, quest.GetRemainingTime());
+        quest.Update();
+        Assert.Equal(Building.State.WaitingForButton, gazebo.CurrentState);
+        Assert.False(quest.TimerActive);
+        Assert.Equal(29, game.GetCoins());
+    }
+
+    // ---- J15 restore buildings ----
+
+    [Fact]
+    public void J15_ABuildingIsRestoredStepByStep_ItsFinishedQuestCompletesOnATap_AndTheSaveKeepsIt()
+    {
+        GameController game = EnterGarden();
+        Building gazebo = game.Locations.GetBuildingByName("Gazebo");
+        Assert.True(gazebo.IsDefaultState());
+
+        game.Locations.ProgressBuilding("Gazebo", "gazebo_frame");
+        Assert.Equal(Building.State.Built, gazebo.CurrentState);
+        Assert.Equal("gazebo_frame", gazebo.CurrentSkin);
+        // A final (customization) skin is not a restoration step.
+        game.Locations.ProgressBuilding("Gazebo", "gazebo_final");
+        Assert.Equal("gazebo_frame", gazebo.CurrentSkin);
+
+        // A timed step that has finished waits for the player's tap on the building, which completes its quest.
+        Quest quest = QuestSystem.Instance.GetQuestByName("quest_1");
+        StartTimedBuild(quest, gazebo);
+        quest.RestartTimer(DateTimeUtils.GetCurrentTime() - 1);
+        quest.Update();
+        Assert.Equal(Building.State.WaitingForButton, gazebo.CurrentState);
+        gazebo.OnBuildingClick();
+        Start.Play(1f);
+        Assert.Equal(Quest.State.Complete, quest.Status);
+        Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("L1_Q3_Fountain").Status);
+
+        game.Locations.ProgressBuilding("Gazebo", "gazebo_roof");
+        Start.Play(1f);
+        BuildingData.SBuilding saved = StorageController.Instance.data.buildingData.buildings.Single(b => b.Name == "Gazebo");
+        Assert.Equal("gazebo_roof", saved.CurrentSkin);
+        Assert.Equal(Building.State.Built, saved.State);
+
+        Restart();
+        game = EnterGarden();
+        gazebo = game.Locations.GetBuildingByName("Gazebo");
+        Assert.Equal(Building.State.Built, gazebo.CurrentState);
+        Assert.Equal("gazebo_roof", gazebo.CurrentSkin);
+        Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("quest_1").Status);
+    }
+
+    // ---- J16 customize buildings ----
+
+    [Fact]
+    public void J16_ASkinIsBoughtFromTheCustomizeWindowAndKeptAfterARestart()
+    {
+        GameController game = EnterGardenAgain();
+        int coins = game.GetCoins();
+        Building bench = game.Locations.GetBuildingByName("Bench");
+        BuildingGameObject benchObject = PlaceBench(game);
+        // Finished quest L1_Q1_Welcome makes the Bench customizable in its first final skin (QuestsDatabase).
+        Assert.Equal(Building.State.Customizeable, bench.CurrentState);
+        Assert.Equal("bench_wood", bench.CurrentSkin);
+        Assert.True(ActiveSkin(benchObject) == "bench_wood");
+
+        UICustomizeBuildingWindow window = CustomizeWindow();
+        benchObject.OnBuildingPress(null);
+        Assert.True(window.IsWindowVisible());
+        // The marble skin is locked (sold in the shop), so the list is wood, stone, gold.
+        window.SelectBuildingSkin(1);
+        Assert.Equal("bench_stone", ActiveSkin(benchObject));
+        Assert.Equal("bench_wood", bench.CurrentSkin);
+        window.OnAcceptButtonClick();
+        Start.Play(1f);
+
+        Assert.False(window.IsWindowVisible());
+        Assert.Equal(coins - 40, game.GetCoins());
+        Assert.Equal("bench_stone", bench.CurrentSkin);
+        Assert.True(bench.SkinOptions["bench_stone"].Purchased);
+
+        Restart();
+        game = EnterGarden();
+        bench = game.Locations.GetBuildingByName("Bench");
+        Assert.Equal(Building.State.Customizeable, bench.CurrentState);
+        Assert.Equal("bench_stone", bench.CurrentSkin);
+        Assert.True(bench.SkinOptions["bench_stone"].Purchased);
+        Assert.False(bench.SkinOptions["bench_gold"].Purchased);
+        Assert.Equal(coins - 40, game.GetCoins());
+    }
+
+    [Fact]
+    public void ASkinIsPaidOnce_WithoutTheCoinsTheBankOpens_AndDecliningPutsTheSkinBack()
+    {
+        GameController game = EnterGardenAgain();
+        int coins = game.GetCoins();
+        Building bench = game.Locations.GetBuildingByName("Bench");
+        BuildingGameObject benchObject = PlaceBench(game);
+        UICustomizeBuildingWindow window = CustomizeWindow();
+
+        // Gold costs 500: no sale, the bank opens, the bench keeps its skin.
+        bench.StartBuildingCustomize();
+        window.SelectBuildingSkin(2);
+        Assert.Equal("bench_gold", ActiveSkin(benchObject));
+        window.OnAcceptButtonClick();
+        Start.Play(1f);
+        Assert.True(UIMainController.Instance.GetWindow("BankPopup").IsWindowVisible());
+        Assert.Equal(coins, game.GetCoins());
+        Assert.Equal("bench_wood", bench.CurrentSkin);
+        Assert.Equal("bench_wood", ActiveSkin(benchObject));
+        Assert.False(bench.SkinOptions["bench_gold"].Purchased);
+        UIMainController.Instance.GetWindow("BankPopup").CloseWindow();
+
+        // Stone is bought, then wood taken back, then stone again: paid only the first time.
+        bench.StartBuildingCustomize();
+        window.SelectBuildingSkin(1);
+        window.OnAcceptButtonClick();
+        Start.Play(1f);
+        bench.SkinOptions["bench_wood"].Purchased = true;
+        bench.StartBuildingCustomize();
+        window.SelectBuildingSkin(0);
+        window.OnAcceptButtonClick();
+        Start.Play(1f);
+        Assert.Equal("bench_wood", bench.CurrentSkin);
+        bench.StartBuildingCustomize();
+        window.SelectBuildingSkin(1);
+        window.OnAcceptButtonClick();
+        Start.Play(1f);
+        Assert.Equal("bench_stone", bench.CurrentSkin);
+        Assert.Equal(coins - 40, game.GetCoins());
+
+        // Declining a preview puts the building's own skin back.
+        bench.StartBuildingCustomize();
+        window.SelectBuildingSkin(0);
+        Assert.Equal("bench_wood", ActiveSkin(benchObject));
+        window.OnDeclineButtonClick();
+        Start.Play(1f);
+        Assert.Equal("bench_stone", ActiveSkin(benchObject));
+        Assert.Equal("bench_stone", bench.CurrentSkin);
+
+        // A building that is not customizable opens no window.
+        Building gazebo = game.Locations.GetBuildingByName("Gazebo");
+        gazebo.StartBuildingCustomize();
+        Assert.False(window.IsWindowVisible());
+    }
+
+    // ---- J17 journal ----
+
+    [Fact]
+    public void J17_TheJournalIsReadFromItsSettings_PhotosUnlock_AndAreasComeBackFromTheSave()
+    {
+        GameController game = EnterGarden();
+        JournalController journal = game.Journal;
+        Assert.Equal(new[] { "story_1", "story_2" }, journal.GetAllStoryPhotos().Select(p => p.Id).ToArray());
+        Assert.Empty(journal.GetUnlockedStoryPhotos());
+        Assert.True(journal.GetAllJournalFriends().Single().Unlocked);
+        Assert.Equal(new[] { "fountain_1900_1", "fountain_1900_2" },
+            journal.GetAllHistoricalPhotos().Single().fragments.Select(f => f.Id).ToArray());
+        Assert.False(journal.GetAnimalArea("Garden").Unlocked);
+
+        journal.UnlockStoryPhoto("story_2");
+        Assert.Equal("story_2", journal.GetUnlockedStoryPhotos().Single().Id);
+        UIStoryPhotosContainer stories = Prefab<UIStoryPhotosContainer>("StoryPhotos");
+        stories.UpdateContainer();
+        Assert.True(stories.GetAllItems()["story_1"].goLocked.activeSelf);
+        Assert.False(stories.GetAllItems()["story_2"].goLocked.activeSelf);
+
+        // Fragments are drawn among the locked ones only, and the last one drawn leaves none; the photo shows its
+        // lock, then the fragments found, then the whole picture.
+        UIHistoricalPhotosContainer photos = Prefab<UIHistoricalPhotosContainer>("HistoricalPhotos");
+        GameObject fragment = new GameObject("Fragment", typeof(RectTransform));
+        photos.elementTemplate.fragmentsContainer.elementTemplate = fragment.AddComponent<UIPhotoFragment>();
+        photos.elementTemplate.fragmentsContainer.elementTemplate.fragmentImage = fragment.AddComponent<UnityEngine.UI.Image>();
+        photos.UpdateContainer();
+        UIHistoricalPhoto photo = photos.GetAllItems()["fountain_1900"];
+        Assert.True(photo.goLock.activeSelf);
+        PhotoFragment first = journal.GetRandomPhotoFragment();
+        journal.UnlockPhotoFragment(first);
+        photos.UpdateContainer();
+        Assert.False(photo.goLock.activeSelf);
+        Assert.True(photo.fragmentsContainer.elementsRoot.gameObject.activeSelf);
+        Assert.Equal(1, photo.fragmentsContainer.Count());
+        PhotoFragment second = journal.GetRandomPhotoFragment();
+        Assert.NotSame(first, second);
+        journal.UnlockPhotoFragment(second);
+        Assert.Null(journal.GetRandomPhotoFragment());
+        photos.UpdateContainer();
+        Assert.True(photo.imageUnlocked.gameObject.activeSelf);
+        Assert.False(photo.fragmentsContainer.elementsRoot.gameObject.activeSelf);
+
+        // The area's page shows its day and its quests done out of all.
+        GameObject areaPage = new GameObject("AnimalArea");
+        GameObject bar = new GameObject("DailyProgress");
+        bar.transform.SetParent(areaPage.transform, false);
+        Slider slider = bar.AddComponent<Slider>();
+        UIAnimalAreaWindow area = areaPage.AddComponent<UIAnimalAreaWindow>();
+        area.dailyQuestProgress = bar.AddComponent<UIProgressBar>();
+        area.nameId = "AnimalArea";
+        FillBlanks(areaPage);
+        area.AnimalArea = game.AnimalAreaController.animalAreas["Garden"];
+        area.OpenWindow();
+        Start.Play(1f);
+        Assert.Equal(4, slider.maxValue);
+        Assert.Equal(1f, slider.value);
+
+        // An area the player has reached is saved (AreaData) and opens its journal page on the next start.
+        Start.Play(1f);
+        StorageController.Instance.SaveAll();
+        Start.Play(1f);
+        Assert.Contains(StorageController.Instance.data.areaData.areas, a => a.key == "Garden");
+
+        Restart();
+        game = EnterGarden();
+        Assert.True(game.Journal.GetAnimalArea("Garden").Unlocked);
+        Assert.True(game.Journal.UnlockAnyAnimalArea());
+    }
+
+    // ---- J18 training ----
+
+    [Fact]
+    public void J18_ATrainingStepIsBought_ItsLevelIsPlayed_ItsCutsceneRuns_AndTheSaveKeepsIt()
+    {
+        GameController game = EnterGarden();
+        int coins = game.GetCoins();
+        TrainingItem dog = TrainingController.Instance.trainingItems.Single();
+        Assert.Equal("dog_agility", dog.key);
+        Assert.Equal(Status.unlocked, dog.currentStatus);
+        UITrainingItem card = TrainingCard(dog);
+
+        card.OnBuyButtonAction();
+        Assert.Equal(coins - 20, game.GetCoins());
+        Assert.Equal(1, dog.upgrade.upgrade.currentProgress);
+        Assert.Equal(30, dog.GetCurrentPrice().value);
+        Assert.Equal("1 / 2", card.currentProgress.text);
+
+        card.OnPlayButtonAction();
+        Start.Play(1f);
+        Assert.Same(dog, TrainingController.Instance.currentTrainingItem);
+        Assert.True(UIMainController.Instance.GetWindow("TasksForLevel").IsWindowVisible());
+
+        card.OnPlayCutsceneButtonAction();
+        Assert.Equal(CutsceneState.Finished, dog.cutsceneState);
+
+        StorageController.Instance.SaveAll();
+        Start.Play(1f);
+        Restart();
+        game = EnterGarden();
+        dog = TrainingController.Instance.trainingItems.Single();
+        Assert.Equal(1, dog.upgrade.upgrade.currentProgress);
+        Assert.Equal(CutsceneState.Finished, dog.cutsceneState);
+        Assert.Equal(Status.unlocked, dog.currentStatus);
+    }
+
+    [Fact]
+    public void TrainingStepsStopAtTheGoal_CountOnlyTheirOwnLevel_AndAreNotSoldWithoutTheCoins()
+    {
+        GameController game = EnterGarden();
+        TrainingItem dog = TrainingController.Instance.trainingItems.Single();
+
+        Assert.True(game.TrySubstractCurrency(game.GetCoins() - 19, SoftCurrencyType.Coins));
+        dog.BuyAction();
+        Assert.Equal(0, dog.upgrade.upgrade.currentProgress);
+        Assert.Equal(19, game.GetCoins());
+
+        // A win counts for the current training item only when the level is its own.
+        TrainingController.Instance.currentTrainingItem = dog;
+        Match3Engine.LevelLoadController.SetMatch3Type(Match3Engine.Match3Type.Additional);
+        Match3Engine.LevelLoadController.SetQuestId("L1_Q3_Fountain");
+        TrainingController.Instance.TryIncreaseCurrentTrainingItemProgress();
+        Assert.Equal(0, dog.upgrade.upgrade.currentProgress);
+        Match3Engine.LevelLoadController.SetQuestId("dog_agility");
+        TrainingController.Instance.TryIncreaseCurrentTrainingItemProgress();
+        TrainingController.Instance.TryIncreaseCurrentTrainingItemProgress();
+        TrainingController.Instance.TryIncreaseCurrentTrainingItemProgress();
+        Assert.Equal(2, dog.upgrade.upgrade.currentProgress);
+        Assert.Null(dog.GetCurrentPrice());
+
+        // At the goal nothing more is sold and no level is started.
+        game.AddCurrency(100, SoftCurrencyType.Coins);
+        dog.BuyAction();
+        Assert.Equal(119, game.GetCoins());
+        TrainingController.Instance.currentTrainingItem = null;
+        dog.PlayAction();
+        Start.Play(1f);
+        Assert.Null(TrainingController.Instance.currentTrainingItem);
+        Assert.False(UIMainController.Instance.GetWindow("TasksForLevel").IsWindowVisible());
+    }
+
+    // ---- J19 meta shop items ----
+
+    [Fact]
+    public void J19_AShopSkinIsBoughtWhenItsPopupIsAccepted_WithItsGifts_AndTheSaveKeepsIt()
+    {
+        GameController game = EnterGarden();
+        int coins = game.GetCoins();
+        ShopItem item = ShopController.Instance.GetShopItems((int)ShopPackType.Building).Single();
+        Assert.Equal("bench_marble_item", item.key);
+        Assert.Equal(Status.unlocked, item.status);
+        Building bench = game.Locations.GetBuildingByName("Bench");
+        Assert.False(bench.SkinOptions["bench_marble"].Purchased);
+
+        // The price button of the item's card.
+        item.Buy(item.prices[0]);
+        UICustomizeBuildingShopWindow popup = UIMainController.Instance.GetWindow<UICustomizeBuildingShopWindow>("CustomizeBuildingShop");
+        popup.OnAcceptButtonClick();
+        Start.Play(1f);
+
+        Assert.Equal(coins - 60, game.GetCoins());
+        Assert.Equal(Status.bought, item.status);
+        Assert.Equal(2, StorageController.Instance.Progress.GetBooster(BoosterType.Hammer));
+        Assert.True(bench.SkinOptions["bench_marble"].Purchased);
+        Assert.Equal(Status.unlocked, bench.SkinOptions["bench_marble"].status);
+        Assert.Contains(StorageController.Instance.data.shopData.shopItems, s => s.key == "bench_marble_item" && s.status == Status.bought);
+
+        Restart();
+        game = EnterGarden();
+        item = ShopController.Instance.shopItems.Single();
+        Assert.Equal(Status.bought, item.status);
+        Assert.True(game.Locations.GetBuildingByName("Bench").SkinOptions["bench_marble"].Purchased);
+        Assert.Equal(coins - 60, game.GetCoins());
+    }
+
+    [Fact]
+    public void AShopItemIsNotSoldWhenDeclinedOrWithoutTheCoins()
+    {
+        GameController game = EnterGarden();
+        int coins = game.GetCoins();
+        ShopItem item = ShopController.Instance.shopItems.Single();
+        UICustomizeBuildingShopWindow popup = UIMainController.Instance.GetWindow<UICustomizeBuildingShopWindow>("CustomizeBuildingShop");
+
+        item.Buy(item.prices[0]);
+        popup.OnDeclineButtonClick();
+        Start.Play(1f);
+        Assert.Equal(coins, game.GetCoins());
+        Assert.Equal(Status.unlocked, item.status);
+
+        // Declined once, the popup no longer answers for this item.
+        popup.OnAcceptButtonClick();
+        Assert.Equal(coins, game.GetCoins());
+
+        Assert.True(game.TrySubstractCurrency(game.GetCoins() - 59, SoftCurrencyType.Coins));
+        item.Buy(item.prices[0]);
+        Start.Play(1f);
+        Assert.True(UIMainController.Instance.GetWindow("BankPopup").IsWindowVisible());
+        popup.OnAcceptButtonClick();
+        Assert.Equal(59, game.GetCoins());
+        Assert.Equal(Status.unlocked, item.status);
+        Assert.False(game.Locations.GetBuildingByName("Bench").SkinOptions["bench_marble"].Purchased);
+    }
+
+    // ---- the garden ----
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // A new process on the same device: no objects, none of the game's plain singletons, settings read again.
+    private void Restart()
+    {
+        Runner.Reset();
+        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
+        {
+            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        Match3Engine.LevelLoadController.SetQuestId(null);
+        Match3Engine.LevelLoadController.SetMatch3Type(Match3Engine.Match3Type.Default);
+        Resources.DataFolder = Path.Combine(_folder, "Resources");
+        ResourceManager.ClearCache();
+        Start.UseServerPort(_port);
+        Start.Setup();
+    }
+
+    private static GameController EnterGarden()
+    {
+        Start.Load("GameStart");
+        Start.Play(1f);
+        Start.Input("UIStartScreenWindow.OnStartButtonClick");
+        Assert.True(Start.PlayUntil(() => GameController.HasInstance && GameController.Instance.IsCompleteLoading, 30f),
+            "the garden was not reached");
+        Start.Play(1f);
+        return GameController.Instance;
+    }
+
+    // The second start: the first one finished quest L1_Q1_Welcome, and this one's save repair makes the buildings that
+    // quest lists (QuestsDatabase) customizable.
+    private GameController EnterGardenAgain()
+    {
+        EnterGarden();
+        StorageController.Instance.SaveAll();
+        Start.Play(1f);
+        Restart();
+        return EnterGarden();
+    }
+
+    // What the quest's building action (ActionBuildingBuild) does for a quest with a duration.
+    private static void StartTimedBuild(Quest quest, Building building)
+    {
+        quest.TimedBuilding = building.buildingName;
+        quest.StartTimer();
+        building.ChangeProgressSkin("gazebo_frame");
+    }
+
+    // The Bench as the location's scene holds it: one child per skin, linked when the location's assets are in.
+    private static BuildingGameObject PlaceBench(GameController game)
+    {
+        GameObject go = new GameObject("Bench");
+        BuildingGameObject bench = go.AddComponent<BuildingGameObject>();
+        bench.buildingName = "Bench";
+        bench.buildingSkins = new[] { "bench_broken", "bench_wood", "bench_stone", "bench_gold", "bench_marble" }
+            .Select(n =>
+            {
+                GameObject skin = new GameObject(n);
+                skin.transform.SetParent(go.transform, false);
+                return skin;
+            }).ToArray();
+        bench.buildingCraftStages = new GameObject[0];
+        bench.goTransitions = new GameObject[0];
+        bench.iconAttachPoint = new GameObject("Icon").transform;
+        bench.iconAttachPoint.SetParent(go.transform, false);
+        Runner.Frame();
+        game.Locations.LinkBuildings();
+        return bench;
+    }
+
+    // The customize window; its hint plays the "showhint" tween its prefab holds.
+    private static UICustomizeBuildingWindow CustomizeWindow()
+    {
+        UICustomizeBuildingWindow window = UIMainController.Instance.GetWindow<UICustomizeBuildingWindow>("CustomizeBuilding");
+        if (window.hintElement.GetComponent<DG.Tweening.DOTweenAnimation>() == null)
+        {
+            DG.Tweening.DOTweenAnimation hint = window.hintElement.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
+            hint.id = "showhint";
+            hint.autoPlay = false;
+            hint.duration = 0.3f;
+        }
+        return window;
+    }
+
+    private static string ActiveSkin(BuildingGameObject building)
+    {
+        return building.buildingSkins.Single(s => s.activeSelf).name;
+    }
+
+    // A training card as the training window's prefab holds it, showing the item.
+    private static UITrainingItem TrainingCard(TrainingItem item)
+    {
+        GameObject go = new GameObject("TrainingItem");
+        UITrainingItem card = go.AddComponent<UITrainingItem>();
+        GameObject bar = new GameObject("Progress");
+        bar.transform.SetParent(go.transform, false);
+        bar.AddComponent<UnityEngine.UI.Slider>();
+        card.progressBar = bar.AddComponent<UIProgressBar>();
+        Blanks.Fill(go);
+        foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
+        {
+            if (child != go.transform)
+            {
+                Blanks.Fill(child.gameObject);
+            }
+        }
+        Runner.Frame();
+        card.Origin = item;
+        return card;
+    }
+
+    // A journal part as its prefab holds it: the element templates and their parts blank.
+    private static T Prefab<T>(string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        T part = go.AddComponent<T>();
+        FillBlanks(go);
+        return part;
+    }
+
+    private static void FillBlanks(GameObject go)
+    {
+        System.Collections.Generic.HashSet<Transform> filled = new System.Collections.Generic.HashSet<Transform>();
+        for (int pass = 0; pass < 5; pass++)
+        {
+            foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
+            {
+                if (filled.Add(t))
+                {
+                    Blanks.Fill(t.gameObject);
+                }
+            }
+        }
+        Runner.Frame();
+    }
+
+    // ---- content ----
+
+    private void WriteContent()
+    {
+        string resources = Path.Combine(_folder, "Resources");
+        string bundles = Path.Combine(_folder, "Bundles");
+        Copy(Path.Combine(AppContext.BaseDirectory, "Resources"), resources);
+        Copy(Path.Combine(AppContext.BaseDirectory, "Bundles"), bundles);
+        string settings = Path.Combine(bundles, "settings", "Assets", "SettingsBundles");
+
+        Write(settings, "quests.xml",
+            "<quests><animalareas><chapter id=\"training\" locationindex=\"0\"><day><animalarea id=\"Garden\"><quests>"
+            + "<quest id=\"L1_Q1_Welcome\" title=\"Quest.L1_Q1_Welcome\" icon=\"quest_garden\" questsOnFinish=\"quest_1\" duration=\"0\" onfinish=\"\" autostart=\"true\" maxLevel=\"0\" />"
+            + "<quest id=\"quest_1\" title=\"Quest.quest_1\" icon=\"quest_garden\" questsOnFinish=\"L1_Q3_Fountain\" duration=\"7200\" onfinish=\"\" autostart=\"false\" maxLevel=\"0\" />"
+            + "<quest id=\"L1_Q3_Fountain\" title=\"Quest.L1_Q3_Fountain\" icon=\"quest_garden\" questsOnFinish=\"NEXTDAY\" duration=\"0\" onfinish=\"\" autostart=\"false\" maxLevel=\"0\" />"
+            // The dog training's levels: a quest group of their own that no quest leads to.
+            + "<quest id=\"dog_agility\" title=\"Quest.dog_agility\" icon=\"quest_garden\" questsOnFinish=\"\" duration=\"0\" onfinish=\"\" autostart=\"false\" maxLevel=\"2\" />"
+            + "</quests></animalarea></day></chapter></animalareas></quests>");
+        Write(Path.Combine(settings, "Levels"), "Match3Levels.xml",
+            "<root><LevelGroupData>" + LevelGroup("quest_1") + LevelGroup("dog_agility") + "</LevelGroupData></root>");
+        Write(Path.Combine(settings, "Levels"), "ABTestScheme.xml",
+            "<root><LevelGroups><LevelGroup type=\"Additional\" key=\"quest_1\"><ABGroups /></LevelGroup>"
+            + "<LevelGroup type=\"Additional\" key=\"dog_agility\"><ABGroups /></LevelGroup></LevelGroups></root>");
+
+        Write(settings, "BuildingsSettings.asset",
+            "{\"$type\":\"BuildingSettingsSpace.BuildingsSettings\",\"building\":["
+            + BuildingJson("Fountain", StepJson("fountain_broken", 0, 0, 2), StepJson("fountain_restored", 2, 0, 1)) + ","
+            + BuildingJson("Gazebo", StepJson("gazebo_ruin", 0, 0, 1), StepJson("gazebo_frame", 1, 0, 1), StepJson("gazebo_roof", 1, 0, 1),
+                StepJson("gazebo_final", 2, 0, 1)) + ","
+            + BuildingJson("Bench", StepJson("bench_broken", 0, 0, 1), StepJson("bench_wood", 2, 0, 1), StepJson("bench_stone", 2, 40, 1),
+                StepJson("bench_gold", 2, 500, 1), StepJson("bench_marble", 2, 0, 0))
+            + "]}");
+
+        Write(settings, "QuestsDatabase.asset",
+            "{\"$type\":\"Assets.Scripts.Quests.QuestsDatabase\",\"quests\":["
+            + "{\"id\":\"L1_Q1_Welcome\",\"buildings\":[{\"name\":\"Bench\",\"progressSkin\":\"\"}]}"
+            + "]}");
+
+        Write(settings, "journal.xml",
+            "<journal><story><photo id=\"story_1\" unlocked=\"false\" textkey=\"Journal.Story1\" />"
+            + "<photo id=\"story_2\" unlocked=\"false\" textkey=\"Journal.Story2\" /></story>"
+            + "<friends><photo id=\"gardener\" unlocked=\"true\" lockedsprite=\"gardener_locked\" unlockedsprite=\"gardener\" /></friends>"
+            + "<animalareas><area id=\"Garden\" unlocked=\"false\" /></animalareas>"
+            + "<historicalphotos><photo id=\"fountain_1900\">"
+            + "<fragment id=\"fountain_1900_1\" spritename=\"fragment_1\" width=\"100\" height=\"100\" pointx=\"0\" pointy=\"0\" rotated=\"false\" unlocked=\"false\" />"
+            + "<fragment id=\"fountain_1900_2\" spritename=\"fragment_2\" width=\"100\" height=\"100\" pointx=\"100\" pointy=\"0\" rotated=\"true\" unlocked=\"false\" />"
+            + "</photo></historicalphotos></journal>");
+
+        Write(settings, "ShopSettings.asset",
+            "{\"$type\":\"Shop.ShopPacksStorage\",\"isOn\":true,\"shopFUEName\":\"open_shop\",\"questIDToUnlockShop\":\"\",\"packs\":[\"Shop/BuildingsPack\"]}");
+        Write(settings, "TrainingSettings.asset",
+            "{\"$type\":\"Training.TrainingSettings\",\"isOn\":true,\"questIDToUnlockTraining\":\"\",\"trainings\":[\"Training/DogAgility\"],"
+            + "\"useDifferentGroups\":false,\"trainingFUEName\":\"open_training\"}");
+        Write(settings, "AllGiftsPacks.asset", "{\"$type\":\"Gifts.AllGiftsPacks\",\"packs\":[\"Gifts/BenchGift\"]}");
+
+        Write(Path.Combine(resources, "Shop"), "BuildingsPack.json",
+            "{\"$type\":\"Shop.ShopPack\",\"key\":\"buildings\",\"type\":" + (int)ShopPackType.Building + ",\"shopItems\":[\"Shop/BenchMarble\"]}");
+        Write(Path.Combine(resources, "Shop"), "BenchMarble.json",
+            "{\"$type\":\"Shop.BuildingShopItem\",\"key\":\"bench_marble_item\",\"giftPackName\":\"BenchGift\",\"serializedStatus\":1,"
+            + "\"cutsceneObjectName\":\"bench_marble\",\"prices\":[{\"currencyType\":0,\"value\":60}],\"buildingName\":\"Bench\",\"skinName\":\"bench_marble\"}");
+        Write(Path.Combine(resources, "Gifts"), "BenchGift.json", "{\"$type\":\"Gifts.GiftsPack\",\"giftList\":[\"Gifts/BenchGiftHammer\"]}");
+        Write(Path.Combine(resources, "Gifts"), "BenchGiftHammer.json",
+            "{\"$type\":\"Gifts.BoosterGift\",\"giftName\":\"Hammer\",\"value\":2,\"boosterType\":" + (int)BoosterType.Hammer + "}");
+        Write(Path.Combine(resources, "Training"), "DogAgility.json",
+            "{\"$type\":\"Training.TrainingItem\",\"key\":\"dog_agility\",\"animalName\":\"Dog\",\"animalType\":0,\"status\":1,"
+            + "\"cutsceneName\":\"dog_agility\",\"upgrade\":{\"upgrade\":{\"progress\":2,\"match3Type\":" + (int)Match3Engine.Match3Type.Additional
+            + ",\"match3TypeKey\":\"dog_agility\"},\"prices\":[{\"currencyType\":0,\"value\":20},{\"currencyType\":0,\"value\":30}]}}");
+    }
+
+    private static string LevelGroup(string key)
+    {
+        return "<LevelGroup type=\"Additional\" key=\"" + key + "\"><LevelData>"
+            + "<level file=\"lvl_0001\" steps=\"10\" coins=\"20\"><levelRewards /></level>"
+            + "<level file=\"lvl_0002\" steps=\"2\" coins=\"20\"><levelRewards /></level></LevelData></LevelGroup>";
+    }
+
+    private static string BuildingJson(string name, params string[] steps)
+    {
+        return "{\"name\":\"" + name + "\",\"steps\":[" + string.Join(",", steps) + "]}";
+    }
+
+    private static string StepJson(string name, int stepType, int price, int status)
+    {
+        return "{\"name\":\"" + name + "\",\"backofficeId\":1,\"stepType\":" + stepType + ",\"status\":" + status
+            + ",\"customizationData\":{\"price\":" + price + ",\"sprite\":\"\"}}";
+    }
+
+    private static void Write(string folder, string file, string text)
+    {
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, file), text);
+    }
+
+    private static void Copy(string from, string to)
+    {
+        foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+        {
+            Directory.CreateDirectory(Path.Combine(to, Path.GetRelativePath(from, dir)));
+        }
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            File.Copy(file, Path.Combine(to, Path.GetRelativePath(from, file)), true);
+        }
+    }
+}

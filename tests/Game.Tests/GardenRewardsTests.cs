@@ -1,0 +1,724 @@
+// The garden's rewards and lives through the game as the host starts it (the start button, the server stand-in, the
+// garden of host/GardenScenes): business buildings (J20), special offers (J23), lives (J24), asking for lives and the
+// lives inbox (J25), the daily bonus (J26), the absence, day and chapter rewards (J27) and mails (J28). Content the
+// project's data lacks (gift packs, the mails catalog, sharing links, a business, offers, some prefabs) is written to
+// a copy of the build's Resources and Bundles folders of each test.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Assets.Scripts.Core;
+using DailyBonus;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[Collection("Engine")]
+public class GardenRewardsTests : IDisposable
+{
+    private const int START_COINS = 100;
+
+    private const string LIVES_PACK = "GardenLivesGifts";
+    private const string DAY_GIFT_PREFAB = "GardenRewardsTests/DayGift";
+    private const string CHAPTER_GIFT_PREFAB = "GardenRewardsTests/ChapterGift";
+
+    private const string COINS_OFFER = "{\"id\":\"coins_offer\",\"type\":\"coins\",\"asset\":\"StarterPack\",\"location\":\"NoLives\"," +
+        "\"percent\":\"50\",\"lvl\":\"0\",\"purchase\":\"one-time\",\"priority\":\"1\",\"start\":\"0\",\"end\":\"0\"," +
+        "\"previousPrice\":\"40\",\"price\":\"20\",\"rewards\":[{\"id\":\"Coins\",\"amount\":\"100\"}]}";
+
+    private const int KIOSK_PRICE = 50;
+    private const int KIOSK_INCOME = 15;
+    private const int KIOSK_TIME = 60;
+
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "garden-rewards-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly string _bundles;
+    private readonly string _resources;
+    private readonly int _port = FreePort();
+    private GameServerStandIn _server;
+
+    public GardenRewardsTests()
+    {
+        Device.persistentDataPath = Path.Combine(_folder, "data");
+        // The content these tests need beside the project's: AllGiftsPacks and its gift packs (with their pictures'
+        // prefabs), the sharing links and the mails catalog.
+        _bundles = Path.Combine(_folder, "bundles");
+        CopyFolder(Path.Combine(AppContext.BaseDirectory, "Bundles"), _bundles);
+        _resources = Path.Combine(_folder, "Resources");
+        CopyFolder(Path.Combine(AppContext.BaseDirectory, "Resources"), _resources);
+        // (An asset the bundle lacks is looked up under Resources: there its references to other assets resolve.)
+        WriteResource("Assets/SettingsBundles/AllGiftsPacks", "{\"$type\":\"Gifts.AllGiftsPacks\",\"packs\":[\"Gifts/" + LIVES_PACK +
+            "\",\"Gifts/MissingFor3DaysGifts\",\"Gifts/trainingDay1Reward\",\"Gifts/trainingReward\"]}");
+        // The day reward popup's share button reads the sharing links' settings.
+        WriteResource("Assets/SettingsBundles/OpenGraphSharingSettings", "{\"$type\":\"OpenGraphSharingSettings\",\"items\":[]}");
+        WriteResource("Mails", "{\"$type\":\"Mails.Mails\",\"mails\":[]}");
+        WriteResource("Gifts/OneLife", "{\"$type\":\"Gifts.LivesGift\",\"giftName\":\"Lives\",\"value\":1,\"weight\":1,\"prefab\":\"" + DAY_GIFT_PREFAB + "\"}");
+        WriteResource("Gifts/Coins30", "{\"$type\":\"Gifts.CurrencyGift\",\"giftName\":\"Coins\",\"value\":30,\"currencyType\":0,\"weight\":1,\"prefab\":\"" + DAY_GIFT_PREFAB + "\"}");
+        WriteResource("Gifts/Hammer1", "{\"$type\":\"Gifts.BoosterGift\",\"giftName\":\"Hammer\",\"value\":1,\"boosterType\":" + (int)BoosterType.Hammer + ",\"weight\":1,\"prefab\":\"" + DAY_GIFT_PREFAB + "\"}");
+        WriteResource("Gifts/Coins200", "{\"$type\":\"Gifts.CurrencyGift\",\"giftName\":\"Coins\",\"value\":200,\"currencyType\":0,\"weight\":1,\"prefab\":\"" + CHAPTER_GIFT_PREFAB + "\"}");
+        WriteResource("Gifts/" + LIVES_PACK, "{\"$type\":\"Gifts.WeightedGiftsPack\",\"gifts\":{\"_collection\":[\"Gifts/OneLife\"]}}");
+        WriteResource("Gifts/MissingFor3DaysGifts", "{\"$type\":\"Gifts.WeightedGiftsPack\",\"gifts\":{\"_collection\":[\"Gifts/OneLife\"]}}");
+        WriteResource("Gifts/trainingDay1Reward", "{\"$type\":\"Gifts.GiftsPack\",\"giftList\":[\"Gifts/Coins30\",\"Gifts/Hammer1\"]}");
+        WriteResource("Gifts/trainingReward", "{\"$type\":\"Gifts.GiftsPack\",\"giftList\":[\"Gifts/Coins200\"]}");
+        Resources.RegisterPrefab(DAY_GIFT_PREFAB, () => GiftPrefab<UIDayRewardGift>());
+        Resources.RegisterPrefab(CHAPTER_GIFT_PREFAB, () =>
+        {
+            GameObject prefab = GiftPrefab<UIChapterRewardGift>();
+            UIChapterRewardGift gift = prefab.GetComponent<UIChapterRewardGift>();
+            gift.bundleName = "commonresources";
+            gift.fullPath = "Assets/Prefabs/ResBundles/UI/AreasIcons/";
+            gift.chapterSpriteName = "Garden.png";
+            return prefab;
+        });
+        Restart();
+    }
+
+    // A new process on the same device: no objects, none of the game's plain singletons, settings read again.
+    private void Restart()
+    {
+        Runner.Reset();
+        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
+        {
+            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        Resources.DataFolder = _resources;
+        ResourceManager.ClearCache();
+        Start.UseServerPort(_port);
+        Start.Setup();
+        // The absence popup with one gift to pick under its layout (the garden's prefab has none).
+        Resources.RegisterPrefab("UI/Windows/MissingForNDaysPopup", () =>
+        {
+            GameObject prefab = GardenScenes.WindowPrefab("MissingForNDaysPopup", typeof(UIMissingForNDaysPopup));
+            GameObject gift = new GameObject("Gift");
+            gift.transform.SetParent(prefab.GetComponent<UIMissingForNDaysPopup>().layout.transform, false);
+            gift.AddComponent<UIAnimatedGift>();
+            Blanks.Fill(gift);
+            return prefab;
+        });
+    }
+
+    public void Dispose()
+    {
+        Runner.Reset();
+        Resources.DataFolder = null;
+        ResourceManager.ClearCache();
+        if (_server != null)
+        {
+            _server.Stop();
+        }
+        Device.persistentDataPath = null;
+        try
+        {
+            Directory.Delete(_folder, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    // J24: a lost heart comes back with time, a coin refill fills the hearts, and infinite lives spare them.
+    [Fact]
+    public void J24_HeartsRegenerateRefillForCoinsAndInfiniteLivesSpareThem()
+    {
+        EnterGarden();
+        GameController game = GameController.Instance;
+        ProgressData progress = StorageController.Instance.Progress;
+        int maxHearts = game.GameSettings.maxHearts;
+        Assert.Equal(maxHearts, game.GetHearts());
+
+        Assert.True(game.TrySubstractHeart());
+        Assert.True(game.TrySubstractHeart());
+        Start.Play(0.2f);
+        Assert.True(progress.WaitingForNextHeart);
+        int left = game.GetHeartRecoveryTimeLeft();
+        Assert.InRange(left, game.GameSettings.heartRecoveryTime - 5, game.GameSettings.heartRecoveryTime);
+
+        // Two recovery periods go by while the game is away: both hearts come back and the wait ends.
+        progress.NextHeartRecoveryTime = DateTimeUtils.GetCurrentTime() - game.GameSettings.heartRecoveryTime - 1;
+        Start.Play(0.2f);
+        Assert.Equal(maxHearts, game.GetHearts());
+        Assert.False(progress.WaitingForNextHeart);
+
+        // Short of hearts, the hearts button offers the refill; buying it spends the heart price.
+        Assert.True(game.TrySubstractHeart());
+        int coins = game.GetCoins();
+        Start.Input("UIGameWindow.OnHeartsButtonClick");
+        Assert.True(IsOpen("GetMoreLives"));
+        Start.Input("UIMoreLivesPopUp.BuyMoreButtonAction");
+        Assert.False(IsOpen("GetMoreLives"));
+        Assert.Equal(maxHearts, game.GetHearts());
+        Assert.Equal(coins - game.GameSettings.oneHeartPrice, game.GetCoins());
+
+        // With full hearts the same button opens the lives popup instead.
+        Start.Input("UIGameWindow.OnHeartsButtonClick");
+        Assert.True(IsOpen("LivesPopup"));
+        Assert.False(IsOpen("GetMoreLives"));
+
+        // Infinite lives: no heart is taken while they last; they end when their time is over.
+        game.UseInfinityLives(600);
+        Assert.True(game.IsInfiniteLives);
+        Assert.False(game.TrySubstractHeart());
+        Assert.Equal(maxHearts, game.GetHearts());
+        game.UseInfinityLives(600);
+        Assert.InRange(game.GetInfinityLivesTimeLeft(), 1195, 1200);
+        progress.InfinityLivesFinishTime = DateTimeUtils.GetCurrentTime() - 1;
+        Start.Play(0.2f);
+        Assert.False(game.IsInfiniteLives);
+        Assert.Equal(0, game.GetInfinityLivesTimeLeft());
+        Assert.True(game.TrySubstractHeart());
+    }
+
+    // Short of coins online, the refill sends the player to the bank; a recovery time saved too far ahead
+    // (a clock set back) is brought within 12 hours.
+    [Fact]
+    public void HeartsRefillWithoutCoinsOpensTheBankAndAFarRecoveryTimeIsClamped()
+    {
+        EnterGarden();
+        GameController game = GameController.Instance;
+        ProgressData progress = StorageController.Instance.Progress;
+        Assert.True(game.TrySubstractCurrency(game.GetCoins(), SoftCurrencyType.Coins));
+        Assert.True(game.TrySubstractHeart());
+
+        Start.Input("UIGameWindow.OnHeartsButtonClick");
+        Start.Input("UIMoreLivesPopUp.BuyMoreButtonAction");
+        Assert.True(IsOpen("BankPopup"));
+        Assert.False(IsOpen("GetMoreLives"));
+        Assert.Equal(game.GameSettings.maxHearts - 1, game.GetHearts());
+
+        Start.Play(0.2f);
+        progress.NextHeartRecoveryTime = DateTimeUtils.GetCurrentTime() + 100000;
+        Start.Play(0.2f);
+        Assert.InRange(game.GetHeartRecoveryTimeLeft(), 43195, 43200);
+        Assert.Equal(game.GameSettings.maxHearts - 1, game.GetHearts());
+    }
+
+    // The refill popup hides its countdown while the hearts are full; opened again short of hearts, it shows the
+    // countdown to the next heart again.
+    [Fact]
+    public void TheRefillCountdownShowsAgainAfterTheHeartsWereFull()
+    {
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        GameController game = GameController.Instance;
+        Assert.True(game.TrySubstractHeart());
+        Start.Play(0.2f);
+        Start.Input("UIGameWindow.OnHeartsButtonClick");
+        UIMoreLivesPopUp popup = UIMainController.Instance.GetWindow<UIMoreLivesPopUp>("GetMoreLives");
+        GameObject timer = popup.transform.Find("_timerLayout").gameObject;
+        GameObject buy = popup.transform.Find("_buyButton").gameObject;
+        Assert.True(timer.activeSelf && buy.activeSelf);
+
+        // The heart comes back while the popup is open.
+        StorageController.Instance.Progress.NextHeartRecoveryTime = DateTimeUtils.GetCurrentTime() - 1;
+        Start.Play(0.2f);
+        Assert.Equal(game.GameSettings.maxHearts, game.GetHearts());
+        Assert.False(timer.activeSelf || buy.activeSelf);
+        Start.Input("UIMoreLivesPopUp.CloseByButton");
+
+        Assert.True(game.TrySubstractHeart());
+        Start.Play(0.2f);
+        Start.Input("UIGameWindow.OnHeartsButtonClick");
+        Assert.True(IsOpen("GetMoreLives"));
+        Assert.True(buy.activeSelf);
+        Assert.True(timer.activeSelf, "the countdown stayed hidden");
+    }
+
+    // J26: the first day in the garden gives the first day's bonus; the next calendar day gives the next one.
+    [Fact]
+    public void J26_TheDailyBonusIsGivenOnceADayInItsOrder()
+    {
+        EnterGarden();
+        ProgressData progress = StorageController.Instance.Progress;
+        DailyBonusSettings bonuses = DailyBonusController.Instance.LoadBonusData();
+        Assert.True(IsOpen("DailyBonusPopup"));
+        Assert.Equal(1, progress.DailyBonusCounter);
+        Assert.Equal(START_COINS + bonuses.dailyBonuses[0].sets[0].value, GameController.Instance.GetCoins());
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        Assert.False(IsOpen("DailyBonusPopup"));
+
+        // The same day again: nothing more.
+        int today = progress.LastTimeUpdatedDailyBonus;
+        DailyBonusController.Instance.Refresh();
+        Assert.False(IsOpen("DailyBonusPopup"));
+        Assert.Equal(1, progress.DailyBonusCounter);
+
+        // Yesterday's bonus taken: today's is the second one.
+        progress.LastTimeUpdatedDailyBonus = today - 86400;
+        DailyBonusController.Instance.Refresh();
+        Assert.True(IsOpen("DailyBonusPopup"));
+        Assert.Equal(2, progress.DailyBonusCounter);
+        Assert.Equal(today, progress.LastTimeUpdatedDailyBonus);
+        Assert.Equal(START_COINS + bonuses.dailyBonuses[0].sets[0].value + bonuses.dailyBonuses[1].sets[0].value,
+            GameController.Instance.GetCoins());
+    }
+
+    // A missed day drops back to the start of the bonus circle, a longer absence starts over, and after the
+    // last day the bonuses begin again from the first.
+    [Fact]
+    public void TheDailyBonusFallsBackAfterMissedDaysAndStartsOverAfterTheLast()
+    {
+        EnterGarden();
+        ProgressData progress = StorageController.Instance.Progress;
+        DailyBonusSettings bonuses = DailyBonusController.Instance.LoadBonusData();
+        int today = progress.LastTimeUpdatedDailyBonus;
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+
+        progress.DailyBonusCounter = 4;
+        progress.LastTimeUpdatedDailyBonus = today - 2 * 86400;
+        DailyBonusController.Instance.Refresh();
+        Assert.Equal(((4 - 1) / bonuses.circleStep) * bonuses.circleStep + 1, progress.DailyBonusCounter);
+
+        progress.DailyBonusCounter = 3;
+        progress.LastTimeUpdatedDailyBonus = today - 5 * 86400;
+        DailyBonusController.Instance.Refresh();
+        Assert.Equal(1, progress.DailyBonusCounter);
+
+        // The last day's bonus (infinite lives) was taken yesterday: today's is the first again.
+        progress.DailyBonusCounter = bonuses.dailyBonuses.Count;
+        progress.LastTimeUpdatedDailyBonus = today - 86400;
+        int coins = GameController.Instance.GetCoins();
+        DailyBonusController.Instance.Refresh();
+        Assert.Equal(1, progress.DailyBonusCounter);
+        Assert.Equal(coins + bonuses.dailyBonuses[0].sets[0].value, GameController.Instance.GetCoins());
+    }
+
+    // J25: asking for lives before any Facebook login offers the sign-in; a lives gift waiting in the inbox
+    // gives its heart when taken (and waits while the hearts are full); the server's gifts are accepted.
+    [Fact]
+    public void J25_LivesAreAskedForAndTakenFromTheInbox()
+    {
+        EnterGarden();
+        GameController game = GameController.Instance;
+        Start.Input("UIGameWindow.OnHeartsButtonClick");
+        Assert.True(IsOpen("LivesPopup"));
+        Start.Input("UILivesPopup.AskForLives");
+        Assert.False(IsOpen("LivesPopup"));
+        Assert.True(IsOpen("FacebookSignIn"));
+        Assert.False(IsOpen("AskLivesPopup"));
+        UIMainController.Instance.GetWindow("FacebookSignIn").CloseWindow();
+
+        // A lives gift from an absence reward waits in the inbox.
+        RequestsManager.Instance.AddRequest(new RequestInfo(null, RequestInfo.RequestType.Gift, 0, LIVES_PACK));
+        Assert.True(game.TrySubstractHeart());
+        int hearts = game.GetHearts();
+        // The container destroys its own children before it lists the items: the items' root and templates are kept
+        // beside it (the window prefab here gives them as blank children of the container).
+        UILivesInboxPopup inbox = UIMainController.Instance.GetWindow<UILivesInboxPopup>("LivesInboxPopup");
+        UILivesInboxContainer container = inbox.RequestsContainer;
+        foreach (Transform t in new Transform[] { container.elementsRoot, container.requestItem.transform, container.giftItem.transform })
+        {
+            t.SetParent(container.transform.parent, false);
+        }
+        Start.Input("UIHeartsNotificationElement.OnButtonClick");
+        Assert.True(IsOpen("LivesInboxPopup"));
+        Assert.Single(inbox.RequestsContainer.GetAllItems());
+        Start.Input("UILivesInboxPopup.ProcessAll");
+        Assert.Equal(hearts + 1, game.GetHearts());
+        Assert.Empty(RequestsManager.Instance.requests);
+        Assert.Empty(RequestsManager.Instance.requestsToSave);
+        Assert.False(IsOpen("LivesInboxPopup"));
+
+        // With full hearts the gift stays where it is and the player is told the hearts are full.
+        RequestsManager.Instance.AddRequest(new RequestInfo(null, RequestInfo.RequestType.Gift, 0, LIVES_PACK));
+        Start.Input("UIHeartsNotificationElement.OnButtonClick");
+        Assert.True(IsOpen("LivesInboxPopup"));
+        Assert.Single(inbox.RequestsContainer.GetAllItems());
+        Start.Input("UILivesInboxPopup.ProcessAll");
+        Assert.True(IsOpen("LivesFullPopup"));
+        Assert.True(IsOpen("LivesInboxPopup"));
+        Assert.Single(RequestsManager.Instance.requests);
+        Assert.Equal(game.GameSettings.maxHearts, game.GetHearts());
+    }
+
+    // J27: back after more than three days away, the absence popup offers the three-day gifts; the life picked
+    // there waits in the lives inbox.
+    [Fact]
+    public void J27_AReturnAfterDaysAwayOffersTheAbsenceGifts()
+    {
+        EnterGarden();
+        Assert.False(IsOpen("MissingForNDaysPopup"));
+        StorageController.Instance.SaveAll();
+        Start.Play(1f);
+        SaveUserData save = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
+        save.progressData.SaveTime = DateTimeUtils.GetCurrentTime() - 4 * 86400;
+        GlobalStorageController.Instance.LocalStorage.SaveUserProgress(save);
+
+        Restart();
+        EnterGarden(false);
+        Assert.True(IsOpen("MissingForNDaysPopup"));
+        UIMissingForNDaysPopup popup = UIMainController.Instance.GetWindow<UIMissingForNDaysPopup>("MissingForNDaysPopup");
+        Assert.Equal(3, popup.rewardDay);
+        Assert.Equal("MissingFor3DaysGifts", popup.GiftsPack.name);
+        UIAnimatedGift gift = Assert.Single(popup.Gifts);
+        Assert.Same(popup.GiftsPack.GetGift(0), gift.Origin);
+        Assert.True(gift.giftButton.interactable);
+        Assert.Empty(RequestsManager.Instance.requests);
+
+        gift.giftButton.onClick.Invoke();
+        Assert.False(gift.giftButton.interactable);
+        Start.Input("UIAnimatedGift.OnGiftClick");
+        Assert.True(Start.PlayUntil(() => !IsOpen("MissingForNDaysPopup"), 10f), "the popup did not close");
+        Start.Play(1f);
+        RequestInfo request = Assert.Single(RequestsManager.Instance.requests);
+        Assert.Equal("MissingFor3DaysGifts", request.Pack);
+        Assert.Equal(0, request.Index);
+    }
+
+    // The day and chapter rewards of the quest actions: each popup shows its pack and gives it on closing,
+    // which ends the action.
+    [Fact]
+    public void TheDayAndChapterRewardActionsGiveTheirPacks()
+    {
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        GameController game = GameController.Instance;
+        Assets.Scripts.Quests.Quest quest = Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("L1_Q3_Fountain");
+        Assets.Scripts.Cutscene.ActionStage stage = new Assets.Scripts.Cutscene.ActionStage();
+        stage.ParentQuest = quest;
+        Assets.Scripts.Cutscene.ActionStageNode node = new Assets.Scripts.Cutscene.ActionStageNode();
+        node.action.Add(new Assets.Scripts.Cutscene.DailyRewardNode());
+        node.action.Add(new Assets.Scripts.Cutscene.ChapterRewardNode());
+        node.SetActions(stage);
+        Assets.Scripts.Cutscene.ActionBase dayReward = stage.ActionQueue[0];
+        Assets.Scripts.Cutscene.ActionBase chapterReward = stage.ActionQueue[1];
+
+        int coins = game.GetCoins();
+        int hammers = StorageController.Instance.Progress.GetBooster(BoosterType.Hammer);
+        dayReward.Start();
+        Assert.True(IsOpen("DayCompletedRewardPopup"));
+        UIDayCompletedRewardPopup dayPopup = UIMainController.Instance.GetWindow<UIDayCompletedRewardPopup>("DayCompletedRewardPopup");
+        Assert.Equal("trainingDay1Reward", dayPopup.PackName);
+        Assert.Equal(coins, game.GetCoins());
+        Start.Input("UIDayCompletedRewardPopup.CloseWindow");
+        Assert.Equal(coins + 30, game.GetCoins());
+        Assert.Equal(hammers + 1, StorageController.Instance.Progress.GetBooster(BoosterType.Hammer));
+        Assert.Equal(Assets.Scripts.Cutscene.ActionBase.State.Completed, dayReward.CurrentState);
+
+        chapterReward.Start();
+        Assert.True(IsOpen("ChapterCompletedRewardPopup"));
+        Assert.Equal(coins + 30, game.GetCoins());
+        Start.Input("UIChapterCompletedRewardPopup.CloseWindow");
+        Assert.Equal(coins + 30 + 200, game.GetCoins());
+        Assert.Equal(Assets.Scripts.Cutscene.ActionBase.State.Completed, chapterReward.CurrentState);
+    }
+
+    // The back button on the day reward popup closes it as its button does: the pack is given and the action ends.
+    [Fact]
+    public void TheBackButtonOnTheDayRewardGivesThePackAndEndsTheAction()
+    {
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        GameController game = GameController.Instance;
+        Assets.Scripts.Cutscene.ActionStage stage = new Assets.Scripts.Cutscene.ActionStage();
+        stage.ParentQuest = Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("L1_Q3_Fountain");
+        Assets.Scripts.Cutscene.ActionStageNode node = new Assets.Scripts.Cutscene.ActionStageNode();
+        node.action.Add(new Assets.Scripts.Cutscene.DailyRewardNode());
+        node.SetActions(stage);
+        Assets.Scripts.Cutscene.ActionBase dayReward = stage.ActionQueue[0];
+        int coins = game.GetCoins();
+
+        dayReward.Start();
+        Start.Play(0.5f);
+        UIMainController.Instance.CloseAllWindowByEscape();
+        Start.Play(0.5f);
+        Assert.False(IsOpen("DayCompletedRewardPopup"));
+        Assert.Equal(coins + 30, game.GetCoins());
+        Assert.Equal(Assets.Scripts.Cutscene.ActionBase.State.Completed, dayReward.CurrentState);
+    }
+
+    // J28: a quest action leaves a mail; it is kept in the save, shown in the notifications, and read once.
+    [Fact]
+    public void J28_AMailLeftByAnActionIsKeptAndReadOnce()
+    {
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        UINotificationsPanel panel = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel;
+        Assert.False(panel.mailNotificationElement.gameObject.activeSelf);
+
+        Assets.Scripts.Cutscene.AddMailNode node = new Assets.Scripts.Cutscene.AddMailNode();
+        node.mailName = "Mail.Welcome.Text";
+        node.GetAction(null).Start();
+        Assert.Equal(new[] { "Mail.Welcome.Text" }, MailManager.Instance.mails);
+        Assert.True(panel.mailNotificationElement.gameObject.activeSelf);
+        StorageController.Instance.SaveAll();
+        Start.Play(1f);
+
+        Restart();
+        EnterGarden(false);
+        Assert.Equal(new[] { "Mail.Welcome.Text" }, MailManager.Instance.mails);
+        panel = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel;
+        Assert.True(panel.mailNotificationElement.gameObject.activeSelf);
+
+        Start.Input("UIMailNotificationElement.OnGetMailButton");
+        Assert.True(IsOpen("MailPopup"));
+        Assert.Empty(MailManager.Instance.mails);
+        Assert.False(panel.mailNotificationElement.gameObject.activeSelf);
+        Start.Input("UIMailPopup.CloseWindow");
+        Assert.False(IsOpen("MailPopup"));
+    }
+
+    // J23: the server's offers reach the game; a coins offer shown where the hearts ran out is bought with coins,
+    // and, once seen, it is not offered again.
+    [Fact]
+    public void J23_ACoinsOfferFromTheServerIsShownOnceAndBought()
+    {
+        File.WriteAllText(Path.Combine(_bundles, "offers.json"), "[" + COINS_OFFER + "]");
+        RegisterOfferPrefabs();
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        GameController game = GameController.Instance;
+        SpecialOffersController offers = game.SpecialOffers;
+        Assert.True(Start.PlayUntil(() => offers.HasByKey("coins_offer"), 10f), "the offer did not arrive");
+        Assert.False(offers.ShowSpecialOffer(SpecialOfferLocation.Bank));
+
+        int coins = game.GetCoins();
+        offers.ShowRandomSpecialOffer(SpecialOfferLocation.NoLives);
+        Assert.True(IsOpen("SpecialOfferPopup"));
+        Assert.True(StorageController.Instance.IAPHistory.IsOfferViewed(offers.GetByKey("coins_offer")));
+        Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
+        Assert.False(IsOpen("SpecialOfferPopup"));
+        Assert.Equal(coins - 20 + 100, game.GetCoins());
+
+        // Seen once, the offer is not offered again.
+        Assert.False(offers.ShowSpecialOffer(SpecialOfferLocation.NoLives));
+        offers.ShowRandomSpecialOffer(SpecialOfferLocation.NoLives);
+        Assert.False(IsOpen("SpecialOfferPopup"));
+    }
+
+    // Short of coins, buying the offer sends the player to the bank and spends nothing; an offer for a later level,
+    // or one whose time is over, is not offered.
+    [Fact]
+    public void AnOfferWithoutCoinsOpensTheBankAndUnreachableOffersAreNotShown()
+    {
+        string later = COINS_OFFER.Replace("\"coins_offer\"", "\"later_offer\"").Replace("\"lvl\":\"0\"", "\"lvl\":\"50\"");
+        string over = COINS_OFFER.Replace("\"coins_offer\"", "\"over_offer\"").Replace("\"end\":\"0\"", "\"end\":\"1000\"");
+        File.WriteAllText(Path.Combine(_bundles, "offers.json"), "[" + COINS_OFFER + "," + later + "," + over + "]");
+        RegisterOfferPrefabs();
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        GameController game = GameController.Instance;
+        SpecialOffersController offers = game.SpecialOffers;
+        Assert.True(Start.PlayUntil(() => offers.HasByKey("coins_offer"), 10f), "the offers did not arrive");
+        Assert.True(offers.HasByKey("later_offer") && offers.HasByKey("over_offer"));
+        Assert.False(offers.GetByKey("later_offer").IsAvailableOnLocation(SpecialOfferLocation.NoLives));
+        Assert.True(offers.GetByKey("over_offer").Expired);
+        Assert.False(offers.GetByKey("over_offer").IsAvailableOnLocation(SpecialOfferLocation.NoLives));
+
+        Assert.True(game.TrySubstractCurrency(game.GetCoins() - 5, SoftCurrencyType.Coins));
+        offers.ShowRandomSpecialOffer(SpecialOfferLocation.NoLives);
+        UIBaseSpecialOfferPopup popup = UIMainController.Instance.GetWindow<UIBaseSpecialOfferPopup>("SpecialOfferPopup");
+        Assert.True(popup.IsWindowVisible());
+        Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
+        Assert.True(IsOpen("BankPopup"));
+        Assert.Equal(5, game.GetCoins());
+    }
+
+    // J20: a business bought from the store is built on its zone for its price, pays its income when its time is
+    // up, is kept in the save, and can be moved off its zone and built again without paying twice.
+    [Fact]
+    public void J20_ABusinessIsBuiltPaysItsIncomeAndIsKept()
+    {
+        WriteKiosk();
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        GameController game = GameController.Instance;
+        Business.BuildManager builds = game.BuildManager;
+        Business.BuildZone zone = AddBuildZone(builds);
+        Business.BusinessItem kiosk = builds.GetItemWithName("Kiosk");
+        Assert.Equal(Business.BusinessItem.State.Available, kiosk.state);
+        int coins = game.GetCoins();
+
+        builds.StartBuild(kiosk);
+        Assert.True(IsOpen("BuildWindow"));
+        Assert.False(zone.empty);
+        Start.Input("UIBuildPanel.Confirm");
+        Assert.False(IsOpen("BuildWindow"));
+        Assert.True(IsOpen("GameFUE"));
+        UIMainController.Instance.GetWindow("GameFUE").CloseWindow();
+        Assert.Equal(Business.BusinessItem.State.Built, kiosk.state);
+        Assert.Equal(coins - KIOSK_PRICE, game.GetCoins());
+        Assert.Equal(zone.id, kiosk.buildZoneID);
+
+        // The income waits for its time, then is paid once.
+        Assert.False(kiosk.Ready());
+        kiosk.Action();
+        Assert.Equal(coins - KIOSK_PRICE, game.GetCoins());
+        Business.TimedBusinessItem timed = (Business.TimedBusinessItem)kiosk;
+        timed.startTime -= KIOSK_TIME;
+        Assert.True(kiosk.Ready());
+        kiosk.Action();
+        Assert.Equal(coins - KIOSK_PRICE + KIOSK_INCOME, game.GetCoins());
+        Assert.False(kiosk.Ready());
+
+        // Moved off its only zone, it is taken down but stays bought: building it again costs nothing.
+        builds.StartMove(kiosk);
+        Assert.Equal(Business.BusinessItem.State.AvailableFree, kiosk.state);
+        Assert.True(zone.empty);
+        builds.StartBuild(kiosk);
+        Assert.Equal(Business.BusinessItem.State.Built, kiosk.state);
+        Assert.Equal(coins - KIOSK_PRICE + KIOSK_INCOME, game.GetCoins());
+        int started = timed.startTime;
+        StorageController.Instance.SaveAll();
+        Start.Play(1f);
+
+        Restart();
+        EnterGarden(false);
+        Business.BusinessItem kept = GameController.Instance.BuildManager.GetItemWithName("Kiosk");
+        Assert.Equal(Business.BusinessItem.State.Built, kept.state);
+        Assert.Equal(started, ((Business.TimedBusinessItem)kept).startTime);
+        Assert.Equal(coins - KIOSK_PRICE + KIOSK_INCOME, GameController.Instance.GetCoins());
+    }
+
+    // Without the price the business is not built: the build is refused and nothing is spent.
+    [Fact]
+    public void ABusinessIsNotBuiltWithoutItsPrice()
+    {
+        WriteKiosk();
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        GameController game = GameController.Instance;
+        Business.BuildManager builds = game.BuildManager;
+        AddBuildZone(builds);
+        Business.BusinessItem kiosk = builds.GetItemWithName("Kiosk");
+        Assert.True(game.TrySubstractCurrency(game.GetCoins() - (KIOSK_PRICE - 1), SoftCurrencyType.Coins));
+
+        Assert.False(kiosk.Build());
+        Assert.Equal(Business.BusinessItem.State.Available, kiosk.state);
+        Assert.Equal(KIOSK_PRICE - 1, game.GetCoins());
+        Assert.False(kiosk.Ready());
+    }
+
+    // ---- helpers ----
+
+    private static bool IsOpen(string window)
+    {
+        return UIMainController.HasInstance() && UIMainController.Instance.HasWindow(window)
+            && UIMainController.Instance.GetWindow(window).IsWindowVisible();
+    }
+
+    private static string ServerKey()
+    {
+        return System.Text.Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes());
+    }
+
+    private void WriteResource(string path, string json)
+    {
+        string file = Path.Combine(_resources, path + ".json");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, json);
+    }
+
+    // The offer popup and its reward pictures, which the uibundle names (no such prefabs are in the data).
+    private static void RegisterOfferPrefabs()
+    {
+        Resources.RegisterPrefab("SpecialOfferPopup", () =>
+        {
+            // The popup's fixed reward places: one here. (Its blank layout group lists the rewards other than coins
+            // as well; with both, a reopened popup would lose its rewards' pictures, so the offers here give coins.)
+            GameObject prefab = GardenScenes.WindowPrefab("SpecialOfferPopup", typeof(UISpecialOfferPopup));
+            foreach (UIElementPlacement placement in prefab.GetComponentsInChildren<UIElementPlacement>(true))
+            {
+                GameObject slot = new GameObject("Slot", typeof(RectTransform));
+                slot.transform.SetParent(placement.transform, false);
+                placement.positions = new[] { slot.GetComponent<RectTransform>() };
+            }
+            return prefab;
+        });
+        Resources.RegisterPrefab("Reward_coins", () =>
+        {
+            GameObject prefab = new GameObject("Reward_coins");
+            prefab.AddComponent<UISpecialOfferReward>();
+            Blanks.Fill(prefab);
+            return prefab;
+        });
+    }
+
+    // A small business paying coins every minute, bought for coins, in place of the data's empty business list
+    // (looked up under Resources, where its list's references resolve), and its building's prefab.
+    private void WriteKiosk()
+    {
+        File.Delete(Path.Combine(_bundles, "settings", "Assets", "SettingsBundles", "BusinessSettings.asset"));
+        WriteResource("Assets/SettingsBundles/BusinessSettings", "{\"$type\":\"Business.BusinessSettings\",\"businessList\":[\"Business/Kiosk\"]}");
+        WriteResource("Business/Kiosk", "{\"$type\":\"Business.TimedCurrencyBusinessNode\",\"businessName\":\"Kiosk\",\"maxLvl\":1," +
+            "\"price\":" + KIOSK_PRICE + ",\"buildType\":" + (int)Business.BusinessItem.BuildType.Small + ",\"type\":0," +
+            "\"state\":" + (int)Business.BusinessItem.State.Available + ",\"currencyType\":0,\"incomeCurrencyType\":0," +
+            "\"income\":[" + KIOSK_INCOME + "],\"time\":[" + KIOSK_TIME + "]}");
+        Resources.RegisterPrefab("Assets/Prefabs/ResBundles/Business/BusinessPrefabs/Kiosk", () =>
+        {
+            GameObject prefab = new GameObject("Kiosk");
+            Business.BusinessBuilding building = prefab.AddComponent<Business.BusinessBuilding>();
+            building.buildingObject = prefab.transform;
+            GameObject skin = new GameObject("Skin");
+            skin.transform.SetParent(prefab.transform, false);
+            skin.AddComponent<Business.BusinessBuildingSkin>().sprites = new SpriteRenderer[0];
+            building.buildingSkins = new[] { skin };
+            return prefab;
+        });
+        // The upgrade hint shown after a business is built.
+        Resources.RegisterPrefab("FUEPrefabs/upgrade_business", () =>
+        {
+            GameObject prefab = new GameObject("upgrade_business");
+            UIFUEObject fue = prefab.AddComponent<UIFUEObject>();
+            GameObject stage = new GameObject("Stage0");
+            stage.transform.SetParent(prefab.transform, false);
+            fue.stages = new[] { new UIFUEObject.FUEObjectStage { stageElements = stage } };
+            return prefab;
+        });
+    }
+
+    // A building zone for small businesses in the garden, which the build manager then takes up.
+    private static Business.BuildZone AddBuildZone(Business.BuildManager builds)
+    {
+        GameObject go = new GameObject("SmallZone1");
+        go.transform.SetParent(GameObject.Find("BuildingZones").transform, false);
+        Business.BuildZone zone = go.AddComponent<Business.BuildZone>();
+        zone.id = 1;
+        zone.type = Business.BusinessItem.BuildType.Small;
+        zone.empty = true;
+        builds.Init();
+        return zone;
+    }
+
+    private static GameObject GiftPrefab<T>() where T : UIBaseGift
+    {
+        GameObject prefab = new GameObject(typeof(T).Name);
+        prefab.AddComponent<T>();
+        Blanks.Fill(prefab);
+        return prefab;
+    }
+
+    // The start screen's button, as a player taps it, then the garden.
+    private void EnterGarden(bool startServer = true)
+    {
+        if (startServer)
+        {
+            _server = GameServerStandIn.Start(_port, _bundles, ServerKey(), Path.Combine(_folder, "server"));
+        }
+        Start.Load("GameStart");
+        Start.Play(1f);
+        Start.Input("UIStartScreenWindow.OnStartButtonClick");
+        Assert.True(Start.PlayUntil(() => GameController.HasInstance && GameController.Instance.IsCompleteLoading, 30f), "the garden was not reached");
+        Start.Play(1f);
+    }
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    private static void CopyFolder(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+    }
+}

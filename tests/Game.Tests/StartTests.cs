@@ -1,0 +1,197 @@
+// The start as the host plays it (host/Start and GardenScenes) against the server stand-in and the content of
+// src/Resources and src/Bundles: the start screen's button, log-in (online and offline), the version gate, the content
+// bundles (with the lost-connection retry) and the garden with its save restored.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Assets.Scripts.Quests;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+[Collection("Engine")]
+public class StartTests : IDisposable
+{
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly int _port = FreePort();
+    private GameServerStandIn _server;
+
+    public StartTests()
+    {
+        Device.persistentDataPath = Path.Combine(_folder, "data");
+        Restart();
+    }
+
+    public void Dispose()
+    {
+        Runner.Reset();
+        ForgetProcessState();
+        StopServer();
+        Device.persistentDataPath = null;
+        try
+        {
+            Directory.Delete(_folder, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // A new process on the same device: no objects, none of the game's plain singletons (server session, storage,
+    // account, the store's controller), settings read again.
+    private void Restart()
+    {
+        Runner.Reset();
+        ForgetProcessState();
+        Start.UseServerPort(_port);
+        Start.Setup();
+    }
+
+    private static void ForgetProcessState()
+    {
+        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
+        {
+            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        foreach (string field in new[] { "_mStoreController", "_mStoreExtensionProvider" })
+        {
+            typeof(MobileStorePaymentSystem).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        ResourceManager.ClearCache();
+    }
+
+    private void StartServer()
+    {
+        _server = Start.StartServer(_port, Path.Combine(_folder, "server"));
+    }
+
+    private void StopServer()
+    {
+        if (_server != null)
+        {
+            _server.Stop();
+            _server = null;
+        }
+    }
+
+    private static bool IsOpen(string window)
+    {
+        return UIMainController.HasInstance() && UIMainController.Instance.HasWindow(window)
+            && UIMainController.Instance.GetWindow(window).IsWindowVisible();
+    }
+
+    private static bool InGarden()
+    {
+        return GameController.HasInstance && GameController.Instance.IsCompleteLoading;
+    }
+
+    // The start screen, then its button as a player taps it.
+    private static void PressStart()
+    {
+        Start.Load("GameStart");
+        Start.Play(1f);
+        Start.Input("UIStartScreenWindow.OnStartButtonClick");
+    }
+
+    [Fact]
+    public void J1_TheStartButtonLogsInAndReachesTheGarden_OrStartsOfflineWithoutTheServer()
+    {
+        StartServer();
+        PressStart();
+        Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached online");
+        Assert.True(GameServer.Instance.IsOnline());
+        GameServerStandIn.Account account = _server.GetAccountByToken(PlayerPrefs.GetString(Constants.GetKeyGameToken()));
+        Assert.NotNull(account);
+        Assert.Equal(account.Id, PlayerPrefs.GetString(Constants.GetKeyGameId()));
+        Assert.Equal("CityMajor", SceneManager.GetActiveScene().name);
+
+        StopServer();
+        Restart();
+        PressStart();
+        Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached offline");
+        Assert.False(GameServer.Instance.IsOnline());
+        Assert.Equal(account.Id, PlayerPrefs.GetString(Constants.GetKeyGameId()));
+    }
+
+    [Fact]
+    public void J2_AnOlderBuildIsAskedToUpdate_SoftlyOrHard()
+    {
+        StartServer();
+        _server.LatestVersion = ResourceManager.GetGeneralSettings().GetBuildNumber() + 1;
+        PressStart();
+        Assert.True(Start.PlayUntil(() => IsOpen("UpdatePopup"), 10f), "no update popup");
+        Assert.Equal(UIUpdatePopup.UpdateType.SoftUpdate, UIMainController.Instance.GetWindow<UIUpdatePopup>("UpdatePopup").updateType);
+        Start.Input("UIUpdatePopup.SkipButtonAction");
+        Assert.True(Start.PlayUntil(InGarden, 30f), "a soft update was not skippable");
+
+        Restart();
+        _server.LeastVersion = _server.LatestVersion;
+        PressStart();
+        Assert.True(Start.PlayUntil(() => IsOpen("UpdatePopup"), 10f), "no update popup");
+        Assert.Equal(UIUpdatePopup.UpdateType.HardUpdate, UIMainController.Instance.GetWindow<UIUpdatePopup>("UpdatePopup").updateType);
+        Start.Play(3f);
+        Assert.False(AssetBundlesLoader.HasInstance && AssetBundlesLoader.Instance.IsServerContainsBundle("settings"), "a hard update went on");
+    }
+
+    [Fact]
+    public void J3_TheBundlesLoadAfterALostConnectionIsRetried()
+    {
+        PressStart();
+        Assert.True(Start.PlayUntil(() => IsOpen("LostConnection"), 15f), "no lost-connection popup without the server");
+
+        StartServer();
+        Start.Input("UILostConnectionPopup.OnAcceptButtonClick");
+        Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached after the retry");
+        foreach (string bundle in new[] { "commonresources", "settings", "uibundle", "characters", "audio", "loc0def" })
+        {
+            Assert.True(AssetBundlesLoader.Instance.IsAssetBundleLoaded(bundle), bundle + " was not loaded");
+        }
+        Assert.Equal(1f, SceneLoader.Instance.GetBundlesLoadingProgressValue());
+        Assert.NotNull(ResourceManager.GetGameSettings());
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "bundles_11.json")));
+    }
+
+    [Fact]
+    public void J4_TheGardenIsReadyWithTheSaveRestored()
+    {
+        bool ready = false;
+        Action onReady = () => ready = true;
+        GameController.OnGameReady += onReady;
+        try
+        {
+            StartServer();
+            PressStart();
+            Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached");
+            Assert.True(ready, "OnGameReady was not raised");
+            Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("L1_Q1_Welcome").Status);
+            Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("quest_1").Status);
+            Assert.NotNull(GameController.Instance.Locations.GetBuildingByName("Fountain"));
+            int coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins) + 25;
+            GameController.Instance.AddCurrency(25, SoftCurrencyType.Coins);
+            Assets.Scripts.Core.StorageController.Instance.SaveAll();
+            Start.Play(1f);
+
+            Restart();
+            PressStart();
+            Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached again");
+            Assert.Equal(coins, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("L1_Q1_Welcome").Status);
+        }
+        finally
+        {
+            GameController.OnGameReady -= onReady;
+        }
+    }
+}
