@@ -92,6 +92,7 @@ public static class GardenScenes
         GameObject api = new GameObject("GameServerAPI");
         api.AddComponent<GameServerAPI>();
         api.AddComponent<GameServerUpdater>().enabled = false;
+        new GameObject("LogsToServer").AddComponent<LogsToServer>();
 
         GameObject ui = new GameObject("UIMainController");
         ui.AddComponent<Canvas>();
@@ -161,37 +162,6 @@ public static class GardenScenes
         new GameObject("BadgeController").AddComponent<BadgeController>();
     }
 
-    // The quest journal: its scroll view holds one area object per animal area, each listing the area's quests.
-    private static void BuildJournal(UIQuestJournalWindow window)
-    {
-        GameObject scroll = Child(window.gameObject, "QuestJournal");
-        scroll.AddComponent<Canvas>();
-        scroll.AddComponent<ScrollRect>();
-        UIQuestJournal journal = scroll.AddComponent<UIQuestJournal>();
-        UIAnimalAreaContainer areas = scroll.AddComponent<UIAnimalAreaContainer>();
-        journal.canvasScrollView = scroll.GetComponent<Canvas>();
-        journal.AnimalAreaContainer = areas;
-        journal.onJournalEnableClose = new GameObject[0];
-        journal.onJournalEnableOpen = new GameObject[0];
-        window.questJournal = journal;
-        window.areas = areas;
-        areas.elementsRoot = Child(scroll, "Content").AddComponent<RectTransform>();
-
-        GameObject area = Child(scroll, "AreaTemplate");
-        area.SetActive(false);
-        UIAnimalAreaObject areaObject = area.AddComponent<UIAnimalAreaObject>();
-        areaObject.uiAreaContainer = areas;
-        areaObject.uiQuestJournal = journal;
-        UIQuestsContainer quests = Child(area, "Quests").AddComponent<UIQuestsContainer>();
-        quests.uiAreaObject = areaObject;
-        quests.elementsRoot = Child(quests.gameObject, "Content").AddComponent<RectTransform>();
-        areaObject.questsContainer = quests;
-        GameObject element = Child(quests.gameObject, "QuestTemplate");
-        element.SetActive(false);
-        quests.elementTemplate = element.AddComponent<UIQuestElement>();
-        areas.elementTemplate = areaObject;
-    }
-
     // The garden's navigation points: one object per zone (PathfinderManager.WaypointsZone), its waypoints under it.
     private static GameObject BuildWaypoints()
     {
@@ -229,13 +199,7 @@ public static class GardenScenes
                 currencies.preGeneratedItems.Add(item);
             }
         }
-        if (nameId == "Journal")
-        {
-            BuildJournal(go.GetComponent<UIQuestJournalWindow>());
-        }
-        Console.WriteLine("DBG built");
         UnityEngine.StandIn.Blanks.Fill(go);
-        Console.WriteLine("DBG filled");
         foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
         {
             if (child != go.transform)

@@ -274,7 +274,16 @@ public class GardenRewardsTests : IDisposable
         DailyBonusController.Instance.Refresh();
         Assert.Equal(1, progress.DailyBonusCounter);
 
-        // The last day's bonus (infinite lives) was taken yesterday: today's is the first again.
+        // The last day's bonus is an hour of infinite lives.
+        progress.DailyBonusCounter = bonuses.dailyBonuses.Count - 1;
+        progress.LastTimeUpdatedDailyBonus = today - 86400;
+        DailyBonusController.Instance.Refresh();
+        Assert.Equal(bonuses.dailyBonuses.Count, progress.DailyBonusCounter);
+        Assert.True(GameController.Instance.IsInfiniteLives);
+        int hour = bonuses.dailyBonuses[bonuses.dailyBonuses.Count - 1].sets[0].value;
+        Assert.InRange(GameController.Instance.GetInfinityLivesTimeLeft(), hour - 5, hour);
+
+        // It was taken yesterday: today's is the first again.
         progress.DailyBonusCounter = bonuses.dailyBonuses.Count;
         progress.LastTimeUpdatedDailyBonus = today - 86400;
         int coins = GameController.Instance.GetCoins();
@@ -297,6 +306,15 @@ public class GardenRewardsTests : IDisposable
         Assert.True(IsOpen("FacebookSignIn"));
         Assert.False(IsOpen("AskLivesPopup"));
         UIMainController.Instance.GetWindow("FacebookSignIn").CloseWindow();
+
+        // A player who logged in to Facebook before is taken to its login; refused, no send-lives popup opens.
+        StorageController.Instance.Progress.EverLoginToFacebook = true;
+        Start.Input("UIGameWindow.OnHeartsButtonClick");
+        Start.Input("UILivesPopup.SendLives");
+        Start.Play(1f);
+        Assert.False(IsOpen("FacebookSignIn"));
+        Assert.False(IsOpen("SendLivesPopup"));
+        Assert.False(FacebookActions.IsFacebookLoggedIn());
 
         // A lives gift from an absence reward waits in the inbox.
         RequestsManager.Instance.AddRequest(new RequestInfo(null, RequestInfo.RequestType.Gift, 0, LIVES_PACK));

@@ -56,6 +56,8 @@ public class LevelTests : IDisposable
         LevelLoadController.SetQuestId(null);
         LevelLoadController.SetLevelNumber(0);
         typeof(LevelLoadController).GetField("_levelsBalance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        LevelLoadController.currLevelBalance = null;
+        LevelLoadController.currFieldData = null;
         Match3Engine.Creator.CreatorFieldAssistant.currentLevel = -1;
     }
 

@@ -1,8 +1,9 @@
 // The game's services around play, through its own classes and the stand-ins that answer for the outside world:
-// account linking after an account conflict (J33), the zoo share (J35), Facebook canvas payments (J36), achievements
-// and the leaderboard while signed out (J37), local, push and Facebook notifications (J38), rewarded-video buttons
-// with no video ready (J39), the settings window (J40), session tracking and logs sent to the server (J41), and the
-// garden's billboards and quit popup (J45). The game server is the project's stand-in on a free loopback port.
+// account linking after an account conflict (J33), the zoo and level shares (J35), Facebook canvas payments (J36),
+// achievements and the leaderboard while signed out (J37), local, push and Facebook notifications (J38),
+// rewarded-video buttons with no video ready (J39), the settings window (J40), session tracking and logs sent to the
+// server (J41), and the garden's billboards, quit popup, camera and tooltips (J45). The game server is the project's
+// stand-in on a free loopback port.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -207,7 +208,7 @@ public class ServicesTests : IDisposable
     [Fact]
     public void J37_AchievementsWhileSignedOutAreMarkedUnreportedOnceAndTheLeaderboardGetsNothing()
     {
-        GameController game = StartGame();
+        StartGame();
         SocialServices.Init();
         Achievements achievements = Achievements.CreateInstance();
         List<ProgressData.AchievementData> completed = StorageController.Instance.Progress.CompletedAchievements;
@@ -267,7 +268,7 @@ public class ServicesTests : IDisposable
     [Fact]
     public void J38_TheHeartsNotificationIsScheduledForWhenTheLastHeartIsBack()
     {
-        GameController game = StartGame();
+        StartGame();
         AndroidNotifications.scheduleNotification(new NotificationBuilder(99, "old", "old").build());
         ProgressData progress = StorageController.Instance.Progress;
         progress.Hearts = 2;
@@ -282,7 +283,7 @@ public class ServicesTests : IDisposable
         long expected = (600 + HEART_RECOVERY_TIME * (MAX_HEARTS - 2 - 1)) * 1000L;
         Assert.InRange(scheduled.DelayMs, expected - 2000, expected);
 
-        // Rescheduled on the next pause: a new id, kept across starts, so the old one is not replaced by mistake.
+        // Rescheduled on the next pause under the next id (the last one is kept in the player prefs).
         notifications.CancelAllLocalNotifications();
         notifications.ScheduleAllLocalNotifications();
         Assert.Equal(scheduled.Id + 1, Assert.Single(AndroidNotifications.ScheduledNotifications).Id);
@@ -316,7 +317,7 @@ public class ServicesTests : IDisposable
     [Fact]
     public void J38_ThePushToggleTurnsPushesOffAndOnAndAReceivedTokenReachesTheServer()
     {
-        GameController game = StartGame();
+        StartGame();
         GameServerAccount account = LogIn();
         GameObject root = new GameObject("UIRoot");
         UISettingsWindow settings = Window<UISettingsWindow>(root.transform, "Settings");
@@ -641,6 +642,33 @@ public class ServicesTests : IDisposable
         Assert.Equal(5f, camera.MainCamera.orthographicSize);
     }
 
+    [Fact]
+    public void J45_BackInTheGardenTheFirstTooltipWhoseConditionHoldsOpens()
+    {
+        StartGame();
+        GameObject root = new GameObject("UIRoot");
+        UIBaseWindow facebookTip = Window<UIBaseWindow>(root.transform, "TooltipFacebook");
+        UIBaseWindow nextLevelTip = Window<UIBaseWindow>(root.transform, "TooltipNextLevel");
+        UIBaseWindow levelTip = Window<UIBaseWindow>(root.transform, "TooltipLevel");
+        UIBaseWindow secondLevelTip = Window<UIBaseWindow>(root.transform, "TooltipLevelAgain");
+        root.AddComponent<UIMainController>();
+        StorageController.Instance.Progress.Match3Level = 3;
+        Tooltips.TooltipsController tooltips = Tooltips.TooltipsController.CreateInstance(false);
+        // The tooltip list the settings bundle gives.
+        tooltips.tooltipsDatabase = ScriptableObject.CreateInstance<Tooltips.TooltipDatabase>();
+        tooltips.tooltipsDatabase.tooltips.Add(Tooltip("TooltipFacebook", Tooltips.TooltipData.Condition.Facebook_Logged_True, 3));
+        tooltips.tooltipsDatabase.tooltips.Add(Tooltip("TooltipNextLevel", Tooltips.TooltipData.Condition.Default, 4));
+        tooltips.tooltipsDatabase.tooltips.Add(Tooltip("TooltipLevel", Tooltips.TooltipData.Condition.Default, 3));
+        tooltips.tooltipsDatabase.tooltips.Add(Tooltip("TooltipLevelAgain", Tooltips.TooltipData.Condition.Default, 3));
+
+        tooltips.ShowTooltip();
+
+        Assert.False(facebookTip.IsWindowVisible());
+        Assert.False(nextLevelTip.IsWindowVisible());
+        Assert.True(levelTip.IsWindowVisible());
+        Assert.False(secondLevelTip.IsWindowVisible());
+    }
+
     // ---- helpers ----
 
     private static GameController StartGame()
@@ -710,6 +738,11 @@ public class ServicesTests : IDisposable
         Blanks.Fill(go);
         go.SetActive(true);
         return behaviour;
+    }
+
+    private static Tooltips.TooltipData Tooltip(string windowId, Tooltips.TooltipData.Condition condition, int level)
+    {
+        return new Tooltips.TooltipData { tooltipWindowID = windowId, condition = condition, level = level };
     }
 
     private static T GetField<T>(object target, string fieldName)
