@@ -65,6 +65,9 @@ public static class GardenScenes
         { "BundlesLoadingScreen", typeof(UIBundlesLoadingScreen) },
     };
 
+    // The cutscenes quests.xml names in onfinish.
+    private static readonly string[] Cutscenes = { "Welcome" };
+
     public static void Register()
     {
         // References the scripts fill in at run time, not scene wiring: no blank stands in for them.
@@ -72,10 +75,24 @@ public static class GardenScenes
         SceneManager.Register("GameStart", BuildGameStart);
         SceneManager.Register("CityMajor", BuildCityMajor);
         Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
+        // The quests' cutscenes (settings bundle, ActionsScriptableObjects/<name>): kept with their stages and actions
+        // (sub-assets, referenced by Resources path) under Resources/Cutscenes; the bundle's path answers with them.
+        foreach (string cutscene in Cutscenes)
+        {
+            string name = cutscene;
+            Resources.Register("Assets/SettingsBundles/ActionsScriptableObjects/" + name,
+                () => Resources.Load<Assets.Scripts.Cutscene.QuestObject>("Cutscenes/" + name));
+        }
         foreach (SoftCurrencyType currency in Enum.GetValues(typeof(SoftCurrencyType)))
         {
             string icon = "UI/Currency/" + currency;
             Resources.Register(icon, () => BlankSprite(icon));
+        }
+        // The garden tutorials a newly unlocked booster shows (FUEController's unlock_booster_<type>) in the GameFUE window.
+        foreach (BoosterType booster in Enum.GetValues(typeof(BoosterType)))
+        {
+            string fue = "FUEPrefabs/unlock_booster_" + booster.ToString().ToLower();
+            Resources.RegisterPrefab(fue, () => FUEPrefab(fue.Substring(fue.IndexOf('/') + 1)));
         }
         foreach (KeyValuePair<string, Type> w in WindowPrefabs)
         {
@@ -214,6 +231,22 @@ public static class GardenScenes
                 c.gameObject.SetActive(false);
             }
         }
+        return go;
+    }
+
+    // A tutorial's prefab: one stage, its highlight and the text box's place, the text keyed by the tutorial's name.
+    private static GameObject FUEPrefab(string name)
+    {
+        GameObject go = new GameObject(name);
+        UIFUEObject fue = go.AddComponent<UIFUEObject>();
+        UIFUEObject.FUEObjectStage stage = new UIFUEObject.FUEObjectStage();
+        stage.stageElements = Child(go, "Stage0");
+        stage.stageElements.SetActive(false);
+        GameObject anchor = new GameObject("TextAnchor", typeof(RectTransform));
+        anchor.transform.SetParent(go.transform, false);
+        stage.textPanelPosition = (RectTransform)anchor.transform;
+        stage.localizationTextKey = name;
+        fue.stages = new[] { stage };
         return go;
     }
 

@@ -100,7 +100,8 @@ public static class Start
         Play(AfterTapSeconds);
     }
 
-    // Calls the public method on the first live component of the named type; false (with why) when there is none yet.
+    // Calls the public method on the first live component of the named type (a component argument is a live object's
+    // name); false (with why) when there is none yet.
     public static bool Tap(string[] words, out string error)
     {
         int dot = words[0].LastIndexOf('.');
@@ -158,6 +159,11 @@ public static class Start
         if (type == typeof(string))
         {
             return text;
+        }
+        if (typeof(Component).IsAssignableFrom(type) || type.IsInterface)
+        {
+            GameObject named = GameObject.Find(text);
+            return named == null ? null : named.GetComponent(type);
         }
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }

@@ -17,14 +17,15 @@ public class UIPopupWindow : UIBaseWindow
 	}
 
 	/// <summary>
-	/// The callback is taken (and cleared) before the window closes and runs after it, so an
-	/// override of CloseWindow does not see it and the callback may open other windows on top.
+	/// The window closes first (an override of CloseWindow may answer through _callback itself, and
+	/// clears it when it must not be called again); the callback left is then taken, cleared and
+	/// called, so it may open other windows on top.
 	/// </summary>
 	public virtual void CloseWindow(PopupCallbackParameters parameters)
 	{
+		CloseWindow();
 		Action<PopupCallbackParameters> callback = _callback;
 		_callback = null;
-		CloseWindow();
 		if (callback != null)
 		{
 			callback(parameters);

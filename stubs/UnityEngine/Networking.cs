@@ -619,7 +619,7 @@ namespace UnityEngine
             ScriptableObject so = ScriptableObject.Create(actual);
             if (so == null) return null;
             so.name = shortName;
-            Json.Overwrite(json, so);
+            Json.Overwrite(json, so, true);
             Blanks.FillObject(so, null);
             Lifecycle.CallAny(so, "Awake");
             Lifecycle.CallAny(so, "OnEnable");

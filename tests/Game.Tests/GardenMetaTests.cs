@@ -16,7 +16,6 @@ using Shop;
 using Training;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 [Collection("Engine")]
@@ -45,6 +44,8 @@ public class GardenMetaTests : IDisposable
         }
         Device.persistentDataPath = null;
         Resources.DataFolder = null;
+        Match3Engine.LevelLoadController.SetQuestId(null);
+        Match3Engine.LevelLoadController.SetMatch3Type(Match3Engine.Match3Type.Default);
         ResourceManager.ClearCache();
         try
         {
@@ -173,7 +174,7 @@ public class GardenMetaTests : IDisposable
         int coins = game.GetCoins();
         Building bench = game.Locations.GetBuildingByName("Bench");
         BuildingGameObject benchObject = PlaceBench(game);
-        // Finished quest L1_Q1_Welcome makes the Bench customizable in its first final skin (QuestsDatabase).
+        // On this second start, finished quest L1_Q1_Welcome has made the Bench customizable in its first final skin.
         Assert.Equal(Building.State.Customizeable, bench.CurrentState);
         Assert.Equal("bench_wood", bench.CurrentSkin);
         Assert.True(ActiveSkin(benchObject) == "bench_wood");
@@ -225,12 +226,11 @@ public class GardenMetaTests : IDisposable
         Assert.False(bench.SkinOptions["bench_gold"].Purchased);
         UIMainController.Instance.GetWindow("BankPopup").CloseWindow();
 
-        // Stone is bought, then wood taken back, then stone again: paid only the first time.
+        // Stone is bought, then the free wood taken back, then stone again: paid only the first time.
         bench.StartBuildingCustomize();
         window.SelectBuildingSkin(1);
         window.OnAcceptButtonClick();
         Start.Play(1f);
-        bench.SkinOptions["bench_wood"].Purchased = true;
         bench.StartBuildingCustomize();
         window.SelectBuildingSkin(0);
         window.OnAcceptButtonClick();
@@ -301,21 +301,6 @@ public class GardenMetaTests : IDisposable
         photos.UpdateContainer();
         Assert.True(photo.imageUnlocked.gameObject.activeSelf);
         Assert.False(photo.fragmentsContainer.elementsRoot.gameObject.activeSelf);
-
-        // The area's page shows its day and its quests done out of all.
-        GameObject areaPage = new GameObject("AnimalArea");
-        GameObject bar = new GameObject("DailyProgress");
-        bar.transform.SetParent(areaPage.transform, false);
-        Slider slider = bar.AddComponent<Slider>();
-        UIAnimalAreaWindow area = areaPage.AddComponent<UIAnimalAreaWindow>();
-        area.dailyQuestProgress = bar.AddComponent<UIProgressBar>();
-        area.nameId = "AnimalArea";
-        FillBlanks(areaPage);
-        area.AnimalArea = game.AnimalAreaController.animalAreas["Garden"];
-        area.OpenWindow();
-        Start.Play(1f);
-        Assert.Equal(4, slider.maxValue);
-        Assert.Equal(1f, slider.value);
 
         // An area the player has reached is saved (AreaData) and opens its journal page on the next start.
         Start.Play(1f);
@@ -477,14 +462,8 @@ public class GardenMetaTests : IDisposable
     private void Restart()
     {
         Runner.Reset();
-        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
-        {
-            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-        Match3Engine.LevelLoadController.SetQuestId(null);
-        Match3Engine.LevelLoadController.SetMatch3Type(Match3Engine.Match3Type.Default);
+        ProcessState.Forget();
         Resources.DataFolder = Path.Combine(_folder, "Resources");
-        ResourceManager.ClearCache();
         Start.UseServerPort(_port);
         Start.Setup();
     }

@@ -320,6 +320,8 @@ public class GardenRewardsTests : IDisposable
         RequestsManager.Instance.AddRequest(new RequestInfo(null, RequestInfo.RequestType.Gift, 0, LIVES_PACK));
         Assert.True(game.TrySubstractHeart());
         int hearts = game.GetHearts();
+        Assert.True(UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel.heartsNotificationElement
+            .gameObject.activeInHierarchy, "the waiting gift is not shown");
         // The container destroys its own children before it lists the items: the items' root and templates are kept
         // beside it (the window prefab here gives them as blank children of the container).
         UILivesInboxPopup inbox = UIMainController.Instance.GetWindow<UILivesInboxPopup>("LivesInboxPopup");

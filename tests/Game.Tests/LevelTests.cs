@@ -22,7 +22,7 @@ public class LevelTests : IDisposable
     public LevelTests()
     {
         Runner.Reset();
-        ForgetProcessState();
+        ProcessState.Forget();
         Device.persistentDataPath = Path.Combine(_folder, "data");
         _server = Start.StartServer(0, Path.Combine(_folder, "server"));
         Start.UseServerPort(_server.Port);
@@ -43,22 +43,6 @@ public class LevelTests : IDisposable
         catch (IOException)
         {
         }
-    }
-
-    // What a new process starts without: the game's plain singletons (server session, storage, account) and the level keys.
-    private static void ForgetProcessState()
-    {
-        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
-        {
-            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-        LevelLoadController.SetMatch3Type(Match3Type.Default);
-        LevelLoadController.SetQuestId(null);
-        LevelLoadController.SetLevelNumber(0);
-        typeof(LevelLoadController).GetField("_levelsBalance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        LevelLoadController.currLevelBalance = null;
-        LevelLoadController.currFieldData = null;
-        Match3Engine.Creator.CreatorFieldAssistant.currentLevel = -1;
     }
 
     private void OnException(Exception e)

@@ -28,7 +28,7 @@ public class StartTests : IDisposable
     public void Dispose()
     {
         Runner.Reset();
-        ForgetProcessState();
+        ProcessState.Forget();
         StopServer();
         Device.persistentDataPath = null;
         try
@@ -54,22 +54,9 @@ public class StartTests : IDisposable
     private void Restart()
     {
         Runner.Reset();
-        ForgetProcessState();
+        ProcessState.Forget();
         Start.UseServerPort(_port);
         Start.Setup();
-    }
-
-    private static void ForgetProcessState()
-    {
-        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
-        {
-            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-        foreach (string field in new[] { "_mStoreController", "_mStoreExtensionProvider" })
-        {
-            typeof(MobileStorePaymentSystem).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-        ResourceManager.ClearCache();
     }
 
     private void StartServer()

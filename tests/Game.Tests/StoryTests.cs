@@ -1,0 +1,199 @@
+/*
+ * The story side of the garden as the game runs it after its start (host/Start with the server stand-in): the quests'
+ * cutscenes and dialogues (J29), the garden tutorials (J30), the debug and cheat panels (J44). Each test copies the
+ * build's Resources and Bundles into a folder of its own (with its own persistent data) and starts the garden.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Assets.Scripts.Core;
+using Assets.Scripts.Quests;
+using Match3Engine;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[Collection("Engine")]
+public class StoryTests : IDisposable
+{
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "story-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly int _port = FreePort();
+    private GameServerStandIn _server;
+
+    public StoryTests()
+    {
+        Runner.Reset();
+        Device.persistentDataPath = Path.Combine(_folder, "data");
+        Copy(Path.Combine(AppContext.BaseDirectory, "Resources"), Path.Combine(_folder, "Resources"));
+        Copy(Path.Combine(AppContext.BaseDirectory, "Bundles"), Path.Combine(_folder, "Bundles"));
+        Restart();
+        _server = GameServerStandIn.Start(_port, Path.Combine(_folder, "Bundles"),
+            System.Text.Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes()), Path.Combine(_folder, "server"));
+    }
+
+    public void Dispose()
+    {
+        Runner.Reset();
+        if (_server != null)
+        {
+            _server.Stop();
+        }
+        Device.persistentDataPath = null;
+        Resources.DataFolder = null;
+        ResourceManager.ClearCache();
+        try
+        {
+            Directory.Delete(_folder, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    // ---- J29 cutscenes and dialogues ----
+
+    // The first start finishes the autostart quest L1_Q1_Welcome, whose onfinish cutscene (ActionsScriptableObjects/Welcome)
+    // shows the gardener's line in the dialogue window, hides it and ends the cutscene; a pause after the line lasts until
+    // the skip button.
+    [Fact]
+    public void J29_TheWelcomeQuestsCutsceneShowsItsDialogueUntilSkipped()
+    {
+        // Here the line waits for the player: a long pause before the text is hidden.
+        string welcome = Path.Combine(_folder, "Resources", "Cutscenes", "Welcome");
+        File.WriteAllText(Path.Combine(welcome, "Pause.json"), "{\"$type\":\"Assets.Scripts.Cutscene.PauseNode\",\"Duration\":30}");
+        File.WriteAllText(Path.Combine(welcome, "Stage1.json"), "{\"$type\":\"Assets.Scripts.Cutscene.ActionStageNode\",\"enable\":true,"
+            + "\"action\":[\"Cutscenes/Welcome/ShowText\",\"Cutscenes/Welcome/Pause\",\"Cutscenes/Welcome/HideText\",\"Cutscenes/Welcome/HideCutScene\"]}");
+        EnterGarden();
+        UICharacterDialogueWindow dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
+        const string line = "Welcome! This old garden needs a caring hand.";
+        Assert.True(Start.PlayUntil(() => dialogue.IsDialoguePanelShown && ((TextMeshProUGUI)dialogue.dialogueTextElement).text == line, 20f),
+            "the welcome dialogue was not shown");
+        Start.Play(3f);
+        Assert.True(dialogue.IsDialoguePanelShown, "the dialogue did not wait for the player");
+
+        dialogue.OnSkipButtonClick();
+        Start.Play(0.3f);
+        Assert.False(dialogue.IsDialoguePanelShown, "the skipped dialogue was not hidden");
+        Assert.True(Start.PlayUntil(() => dialogue.CurrentState == UIBaseWindow.WindowState.Closed, 5f), "the cutscene did not end");
+        Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("L1_Q1_Welcome").Status);
+        Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("quest_1").Status);
+    }
+
+    // ---- J30 garden tutorials ----
+
+    // A won level that unlocks a booster (BoosterSettings: autoReward at the quest's next level) gives one and schedules
+    // its tutorial (ProgressData.ScheduledFUEs); the next level's task window then unlocks it for good (FUEData) and shows
+    // the tutorial in the GameFUE window.
+    [Fact]
+    public void J30_AnUnlockedBoostersTutorialIsScheduledThenShownWithTheNextLevel()
+    {
+        string settings = Path.Combine(_folder, "Bundles", "settings", "Assets", "SettingsBundles", "BoosterSettings.asset");
+        System.Text.Json.Nodes.JsonNode boosters = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(settings));
+        System.Text.Json.Nodes.JsonNode hammer = boosters["boosterItems"].AsArray().First(b => (int)b["type"] == (int)BoosterType.Hammer);
+        hammer["autoReward"] = true;
+        hammer["minLevels"] = System.Text.Json.Nodes.JsonNode.Parse("[{\"match3Type\":2,\"match3TypeKey\":\"quest_1\",\"match3Level\":2}]");
+        File.WriteAllText(settings, boosters.ToJsonString());
+        GameController game = EnterGarden();
+        Start.Play(1f);
+        int hammers = game.GetBoosterCount(BoosterType.Hammer);
+
+        LevelLoadController.SetQuestId("quest_1");
+        LevelLoadController.SetMatch3Type(Match3Type.Additional);
+        LevelLoadController.SetLevelNumber(1);
+        game.CompleteMatch3Level(new System.Collections.Generic.List<Match3Level.LevelReward>());
+        Assert.Equal(hammers + 1, game.GetBoosterCount(BoosterType.Hammer));
+        Assert.True(game.FUE.IsFUEScheduled("unlock_booster_hammer"));
+        Assert.False(StorageController.Instance.data.fueData.IsBoosterUnlocked(BoosterType.Hammer));
+
+        UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").OnStartMatch3ButtonClick(Match3Type.Additional, "quest_1");
+        Start.Play(1f);
+        Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible(), "the booster's tutorial was not shown");
+        Assert.True(StorageController.Instance.data.fueData.IsBoosterUnlocked(BoosterType.Hammer));
+        Assert.False(game.FUE.IsFUEScheduled("unlock_booster_hammer"));
+    }
+
+    // ---- J44 debug and cheat panels ----
+
+    // The test panel's "go to quest" finishes every quest up to the one picked (their levels passed), and the cheat
+    // menu's coins field adds coins; the save made when the game is sent to the background keeps both for the next start.
+    [Fact]
+    public void J44_TheCheatPanelsJumpToAQuestAndAddCoins_AndTheSaveKeepsIt()
+    {
+        GameController game = EnterGarden();
+        Start.Play(1f);
+        GameObject panels = new GameObject("DebugPanels");
+        TestFunctionality test = panels.AddComponent<TestFunctionality>();
+        UIChangeLevelMenu menu = panels.AddComponent<UIChangeLevelMenu>();
+        Blanks.Fill(panels);
+        Start.Play(0.2f);
+        test.match3Key.value = test.match3Key.options.FindIndex(o => o.text == "quest_1");
+        test.GoToQuest();
+        int coins = game.GetCoins() + 250;
+        menu.coinsInput.text = "250";
+        menu.AddCoins();
+        Assert.Equal(coins, game.GetCoins());
+        Assert.Equal(string.Empty, menu.coinsInput.text);
+        Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("quest_1").Status);
+        Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("L1_Q3_Fountain").Status);
+        Runner.SendApplicationPause(true);
+        Start.Play(1f);
+
+        Restart();
+        game = EnterGarden();
+        Assert.Equal(coins, game.GetCoins());
+        Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("quest_1").Status);
+        Assert.Equal(3, game.GetMatch3Level("quest_1", Match3Type.Additional));
+    }
+
+    // ---- helpers ----
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // A new process on the same device: no objects, none of the game's plain singletons, settings read again.
+    private void Restart()
+    {
+        Runner.Reset();
+        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
+        {
+            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        Resources.DataFolder = Path.Combine(_folder, "Resources");
+        ResourceManager.ClearCache();
+        Start.UseServerPort(_port);
+        Start.Setup();
+    }
+
+    private static GameController EnterGarden()
+    {
+        Start.Load("GameStart");
+        Start.Play(1f);
+        Start.Input("UIStartScreenWindow.OnStartButtonClick");
+        Assert.True(Start.PlayUntil(() => GameController.HasInstance && GameController.Instance.IsCompleteLoading, 30f),
+            "the garden was not reached");
+        return GameController.Instance;
+    }
+
+    private static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+        {
+            Directory.CreateDirectory(Path.Combine(to, Path.GetRelativePath(from, dir)));
+        }
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            File.Copy(file, Path.Combine(to, Path.GetRelativePath(from, file)), true);
+        }
+    }
+}
