@@ -216,6 +216,10 @@ public static class GardenScenes
                 currencies.preGeneratedItems.Add(item);
             }
         }
+        if (nameId == "Journal")
+        {
+            BuildJournal(go.GetComponent<UIQuestJournalWindow>());
+        }
         UnityEngine.StandIn.Blanks.Fill(go);
         foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
         {
@@ -232,6 +236,40 @@ public static class GardenScenes
             }
         }
         return go;
+    }
+
+    // The quest journal: the journal, its scroll view and the area list on one object (the list finds the journal
+    // there); an area template with its notification, check mark and quest list, and a quest template; the tweens
+    // their animations play by id.
+    private static void BuildJournal(UIQuestJournalWindow window)
+    {
+        GameObject scroll = Child(window.gameObject, "QuestJournal");
+        scroll.AddComponent<ScrollRect>();
+        window.questJournal = scroll.AddComponent<UIQuestJournal>();
+        window.questJournal.canvasScrollView = scroll.AddComponent<Canvas>();
+        window.areas = window.questJournal.AnimalAreaContainer = scroll.AddComponent<UIAnimalAreaContainer>();
+        GameObject area = Child(scroll, "AreaTemplate");
+        area.SetActive(false);
+        UIAnimalAreaObject areaObject = window.areas.elementTemplate = area.AddComponent<UIAnimalAreaObject>();
+        Tween(area, "close");
+        Child(area, "Notification").AddComponent<UINotification>();
+        areaObject.checkMark = Child(area, "CheckMark").transform;
+        Tween(areaObject.checkMark.gameObject, "open");
+        Tween(areaObject.checkMark.gameObject, "close");
+        areaObject.questsContainer = Child(area, "Quests").AddComponent<UIQuestsContainer>();
+        GameObject quest = Child(areaObject.questsContainer.gameObject, "QuestTemplate");
+        quest.SetActive(false);
+        areaObject.questsContainer.elementTemplate = quest.AddComponent<UIQuestElement>();
+        Tween(quest, "spawn");
+        Tween(quest, "close");
+    }
+
+    private static void Tween(GameObject go, string id)
+    {
+        DOTweenAnimation tween = go.AddComponent<DOTweenAnimation>();
+        tween.id = id;
+        tween.autoPlay = false;
+        tween.duration = 0.3f;
     }
 
     // A tutorial's prefab: one stage, its highlight and the text box's place, the text keyed by the tutorial's name.

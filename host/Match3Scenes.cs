@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Match3Engine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,15 +13,45 @@ public static class Match3Scenes
     {
         // The editor's chosen tool is set by its buttons at run time, not in the scene.
         UnityEngine.StandIn.Blanks.NeverBlank.Add(typeof(Match3Engine.Creator.BaseCreatorAction));
-        SceneManager.Register("Match3Scene", BuildMatch3Scene);
+        // The garden's window is only the one its UI loads: a level scene's currency counters have none.
+        UnityEngine.StandIn.Blanks.NeverBlank.Add(typeof(UIGameWindow));
+        SceneManager.Register("Match3Scene", () =>
+        {
+            BuildMatch3Scene();
+            // The garden's window is put away while the level is loaded and comes back when it is unloaded.
+            UIScenePreloader preloader = new GameObject("UIScenePreloader").AddComponent<UIScenePreloader>();
+            preloader.preloadPrefabs = new UIBaseWindow[0];
+            preloader.preloadInstances = new List<UIBaseWindow>();
+            preloader.unusedWindows = new List<UIBaseWindow> { Resources.Load<GameObject>("UI/Windows/GameUI").GetComponent<UIBaseWindow>() };
+        });
         SceneManager.Register("Match3SceneCreator", BuildCreator);
         SceneManager.Register("Match3SceneTester", () =>
         {
             BuildMatch3Scene();
-            CreatorWindow();
+            // The editor's window with only its button back: no level number field (a blank one would make Start reload
+            // the played level into the editor's field, which is gone).
+            Match3Engine.Creator.UICreatorWindow back = new GameObject("CreatorWindow", typeof(RectTransform)).AddComponent<Match3Engine.Creator.UICreatorWindow>();
+            Action<Scene, LoadSceneMode> unset = null;
+            unset = (scene, mode) =>
+            {
+                back.inputField = null;
+                SceneManager.sceneLoaded -= unset;
+            };
+            SceneManager.sceneLoaded += unset;
         });
 
-        RegisterWindow<UIMatch3TaskWindow>("TasksForLevel", w => w.LevelTaskTemplate = Template<UICollectTaskInfo>(w, "LevelTask"));
+        RegisterWindow<UIMatch3TaskWindow>("TasksForLevel", w =>
+        {
+            w.LevelTaskTemplate = Template<UICollectTaskInfo>(w, "LevelTask");
+            // The boosters offered before the level, each a button named after its type.
+            w.boosterElements = new List<UIBoosterElement>();
+            foreach (BoosterType type in new[] { BoosterType.TwoBombs, BoosterType.DynamiteAndLightning })
+            {
+                UIBoosterElement booster = Child<UIBoosterElement>(w, type.ToString());
+                booster.boosterType = type;
+                w.boosterElements.Add(booster);
+            }
+        });
         RegisterWindow<UIMatch3Window>("Match3Window", null);
         RegisterWindow<UITaskPanelWindow>("TaskPanel", w =>
         {
@@ -42,6 +73,16 @@ public static class Match3Scenes
         RegisterWindow<UIBuyBoosterWindow>("NoobHelp", w => w.gameObject.AddComponent<UINoobHelpWindow>());
         RegisterWindow<UILizardRunAwayWindow>("LizardRunAway", null);
         RegisterWindow<UIMatch3FUEWindow>("Match3FUE", null);
+
+        // The chain explosion's popup: its text, a colour and a scale for each chain length (0 to 5).
+        Resources.RegisterPrefab("UI/Match3/ExplosionChainPopup", () =>
+        {
+            UIExplosionChainPopupTween chain = new GameObject("ExplosionChainPopup", typeof(RectTransform)).AddComponent<UIExplosionChainPopupTween>();
+            Child<TMPro.TextMeshProUGUI>(chain, "Text");
+            chain.colors = new[] { ScriptableObject.CreateInstance<TMPro.TMP_ColorGradient>() };
+            chain.scales = new[] { 1f, 1f, 1f, 1.1f, 1.2f, 1.3f };
+            return chain.gameObject;
+        });
 
         // The boosters' pictures the buy windows show.
         foreach (BoosterType type in Enum.GetValues(typeof(BoosterType)))
@@ -73,13 +114,14 @@ public static class Match3Scenes
         hud.ProgressPanel = Child<UILevelProgressPanel>(hud, "ProgressPanel");
         hud.ProgressPanel.CollectSlotTemplate = Template<UICollectTaskInfo>(hud.ProgressPanel, "CollectSlot");
         hud.ShufflePopup = Template<Transform>(hud, "ShufflePopup");
-        hud.ExplosionChainPopup = Template<UIExplosionChainPopupTween>(hud, "ExplosionChainPopup");
+        hud.ExplosionChainPopup = Resources.Load<GameObject>("UI/Match3/ExplosionChainPopup");
         hud.EnergyBarSlider = Child<EnergyBar>(hud, "EnergyBar");
         hud.EnergyBarSlider.liquid = (RectTransform)Child<Image>(hud.EnergyBarSlider, "Liquid").transform;
         hud.EnergyBarSlider.rainbow = (RectTransform)Child<Animation>(hud.EnergyBarSlider, "Rainbow").transform;
         hud.BoosterPanelTrans = Child<UITweenMoveAnimation>(hud, "BoosterPanel");
         hud.BoosterPanelButton = Child<Button>(hud.BoosterPanelTrans, "BoosterPanelButton");
         hud.BoosterPanelButton.targetGraphic = hud.BoosterPanelButton.gameObject.AddComponent<Image>();
+        hud.BoosterPanelButton.gameObject.AddComponent<BoostersButton>();
         hud.HammerBoosterButton2 = BoosterButton<HammerBoosterButton>(hud, "HammerBooster");
         hud.HammerBoosterButton2.uiButton = hud.HammerBoosterButton2.GetComponent<Assets.Scripts.UI.Match3.UIBoosterButton>();
         hud.SwapBoosterButton = BoosterButton<SwapBoosterButton>(hud, "SwapBooster");

@@ -38,6 +38,8 @@ public class UILevelProgressPanel : MonoBehaviour
 
     public void UpdateLevelData()
     {
+        if (!GameController.HasInstance)
+            return;
         QuestGroup questGroupByQuestName = MonoSingleton<QuestSystem>.Instance.GetQuestGroupByQuestName(Match3Engine.LevelLoadController.QuestId);
 		LevelNumLabel.text = questGroupByQuestName.GetCurrentLevel(Match3Engine.LevelLoadController.QuestId, Match3Engine.LevelLoadController.LevelNumber).ToString();
 		QuestId.gameObject.SetActive(MonoSingleton<GameController>.Instance.GameSettings.IsTest);

@@ -2,7 +2,7 @@
  * The board's moves and their animations. A swap exchanges two chips; if it makes no match (and
  * is not a powerup swap or a forced swap of the swap booster) the chips go back, otherwise it
  * costs a move. Swapping two powerups mixes them, swapping a rainbow fires it at the other chip's
- * colour. The matches themselves are found by the session, which then asks here to collapse a
+ * colour, a bomb swapped with another chip goes off where it lands (as the bot reckons it). The matches themselves are found by the session, which then asks here to collapse a
  * line of 4+ or an L/T shape into a bomb, or a square into a rocket. The rest are fly and shake
  * animations of collected items and blasts; each returns how long it takes. While an animation
  * that changes the board runs, the session's animate or matching counter is raised.
@@ -120,10 +120,11 @@ namespace Match3Engine
 			bool bothPowerups = a.powerup != Chip.PowerupType.None && b.powerup != Chip.PowerupType.None;
 			bool mix = bothPowerups && BoostManager.CanMixPowerups(a, b);
 			bool rainbow = !mix && (a.powerup == Chip.PowerupType.Rainbow || b.powerup == Chip.PowerupType.Rainbow);
+			bool bomb = !mix && !rainbow && (a.powerup == Chip.PowerupType.Bomb || b.powerup == Chip.PowerupType.Bomb);
 			bool matched = slotA.GetComponent<SlotForChip>().MatchAnaliz() != null
 				|| slotB.GetComponent<SlotForChip>().MatchAnaliz() != null;
 
-			if (!forceSwap && !mix && !rainbow && !matched)
+			if (!forceSwap && !mix && !rainbow && !bomb && !matched)
 			{
 				// No match: the chips go back and no move is spent.
 				a.swapping = b.swapping = true;
@@ -146,6 +147,10 @@ namespace Match3Engine
 					Chip r = a.powerup == Chip.PowerupType.Rainbow ? a : b;
 					r.lockDestroy = false;
 					r.DestroyChip();
+				}
+				else if (bomb)
+				{
+					(a.powerup == Chip.PowerupType.Bomb ? a : b).ActivatePowerup();
 				}
 			}
 

@@ -40,6 +40,10 @@ namespace Match3Engine
 			Bomb4 = 25,
 			Rainbow = 26,
 			Acorn = 27,
+			// Level cells naming the builder's pieces that carry no data of their own: a berry
+			// bush is a Berry cell (the berries it gives), a bottle a cell of the bonus it gives.
+			Drill = 28,
+			Bottle = 40,
 
 			// Creator colour letters for the plain chips.
 			R = 0,

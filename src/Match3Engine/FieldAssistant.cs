@@ -1,9 +1,15 @@
 /*
  * Builds and keeps the board. CreateField turns the level's Field data (rows listed from the top)
  * into slots laid out around the origin (y grows upward), then the layers: water, walls,
- * transporters, grass, collectors, flowerbeds, wells, portals, blocks, ground, chips (the starting
- * colours are rolled by Field.FirstChipGeneration, so the board starts without a match), hidden
- * gnomes, honey, lizard holes, ropes and ice. Birth cells get a SlotGenerator; a level without
+ * transporters (each line, streamNum, linked in the order of its steps), grass, collectors,
+ * flowerbeds, wells, portals, blocks, ground, chips (the starting colours are rolled by
+ * Field.FirstChipGeneration, so the board starts without a match), hidden gnomes, honey, lizard
+ * holes, ropes and ice. A cell names its block or fixed piece by its data: a colour bottle by its
+ * bottleCapacity, a block of several cells by its width and height, a riddle box by its
+ * riddleBoxSpawnCount, a coloured item by its coloredItemTargetColors, a lawnmower by its
+ * lawnmowerDirection (a drill: the same with the Drill item), a berry bush by the Berry item, a
+ * bottle by the Bottle item, stones and boxes by oldRock/rock and boxLevel; the item is the cell's
+ * fruit, as the level creator writes it. Birth cells get a SlotGenerator; a level without
  * birth cells gets one on the top slot of every column. The Generate* steps are virtual: the
  * level creator builds the same field its own way.
  *
@@ -12,6 +18,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Match3Engine
@@ -348,6 +355,41 @@ namespace Match3Engine
 				slot.SetTransporter(transporter);
 				allTransporters.Add(transporter);
 			});
+			LinkTransporters();
+			foreach (Transporter transporter in allTransporters)
+			{
+				transporter.Initialize();
+			}
+		}
+
+		/// <summary>
+		/// Links the transporters of each line (streamNum) in the order of their steps
+		/// (streamLen): each hands its chip on to the next one, the last back to the first, which
+		/// is the line's main one that starts the turn after each move.
+		/// </summary>
+		void LinkTransporters()
+		{
+			Dictionary<int, List<Transporter>> lines = new Dictionary<int, List<Transporter>>();
+			foreach (Transporter transporter in allTransporters)
+			{
+				List<Transporter> line;
+				if (!lines.TryGetValue(transporter.TransportId, out line))
+				{
+					line = new List<Transporter>();
+					lines.Add(transporter.TransportId, line);
+				}
+				line.Add(transporter);
+			}
+			foreach (List<Transporter> line in lines.Values)
+			{
+				List<Transporter> steps = line.OrderBy(t => GetCell(t.slot.x, t.slot.y).streamLenght).ToList();
+				for (int i = 0; i < steps.Count; i++)
+				{
+					steps[i].Next = steps[(i + 1) % steps.Count];
+					steps[i].Prev = steps[(i + steps.Count - 1) % steps.Count];
+					steps[i].Main = i == 0;
+				}
+			}
 		}
 
 		public void GenerateJelly()
@@ -492,32 +534,127 @@ namespace Match3Engine
 				{
 					return;
 				}
-				bool stone = cell.oldRock == Match3Level.LevelData.STONE_EMPTY || cell.rock;
-				bool lawnmower = cell.lawnmowerDirection >= 0;
-				bool box = cell.boxLevel > 0 || !string.IsNullOrEmpty(cell.oldBlockFull);
-				if (!stone && !lawnmower && !box)
+				if (cell.riddleBoxSpawnCount > 0 || !string.IsNullOrEmpty(cell.coloredItemTargetColors))
+				{
+					GetNewItem(slot, cell);
+					return;
+				}
+				string blockName = GetBlockName(cell);
+				if (blockName == null)
 				{
 					return;
 				}
-				string blockName = lawnmower ? "Lawnmower" : (stone ? "Stone" : "Block");
+				if (slot.GetChip() != null)
+				{
+					slot.GetChip().HideChip();
+				}
 				GameObject o = ContentAssistant.main.GetItem(blockName, slot.transform.position);
 				o.name = blockName + "_" + slot.x + "x" + slot.y;
 				o.transform.SetParent(slot.transform, true);
 				Block block = o.GetComponent<Block>();
 				block.slot = slot;
 				block.level = Mathf.Max(1, cell.boxLevel);
-				if (lawnmower)
+				if (blockName != "Block" && blockName != "Stone")
+				{
+					block.color = cell.fruit;
+				}
+				field.blocks[slot.x, slot.y] = block.level;
+				slot.SetBlock(block);
+				if (block is Lawnmower)
 				{
 					Lawnmower mower = (Lawnmower)block;
 					mower.direction = (MoveDirection)cell.lawnmowerDirection;
 					mower.activateCount = cell.lawnmowerBottleCount;
 					mower.targetColor = cell.lawnmowerTargetColor;
 					mower.speed = cell.lawnmowerSpeed;
+					mower.destroyExplosionRadius = cell.destroyExplosionRadius;
 				}
-				field.blocks[slot.x, slot.y] = block.level;
-				slot.SetBlock(block);
+				else if (block is BidirectionalDrill)
+				{
+					BidirectionalDrill drill = (BidirectionalDrill)block;
+					drill.viewDirection = (MoveDirection)cell.lawnmowerDirection;
+					drill.activateCount = cell.lawnmowerBottleCount;
+					drill.targetColor = cell.lawnmowerTargetColor;
+					drill.speed = cell.lawnmowerSpeed;
+				}
+				else if (block is MultiBlock)
+				{
+					((MultiBlock)block).width = cell.width;
+					((MultiBlock)block).height = cell.height;
+				}
+				else if (block is ColorBottle)
+				{
+					((ColorBottle)block).Initialize(cell);
+					return;
+				}
 				block.Initialize();
 			});
+		}
+
+		/// <summary>
+		/// The prefab of the block a level cell names: a colour bottle by its capacity, a block of
+		/// several cells by its size (its cell is the top left one), a drill or a lawnmower by its
+		/// direction (a drill's cell is a Drill one), a berry bush or a bottle by the cell's item,
+		/// then stones and boxes; null when the cell has no block.
+		/// </summary>
+		static string GetBlockName(Match3Level.CellData cell)
+		{
+			if (cell.bottleCapacity > 0)
+			{
+				return "ColorBottle";
+			}
+			if (cell.width > 0 && cell.height > 0)
+			{
+				return "MultiBlock";
+			}
+			if (cell.lawnmowerDirection >= 0)
+			{
+				return cell.fruit == (int)Constants.ChipType.Drill ? "BidirectionalDrill" : "Lawnmower";
+			}
+			if (cell.fruit == (int)Constants.ChipType.Berry)
+			{
+				return "BerriesBush";
+			}
+			if (cell.fruit == (int)Constants.ChipType.Bottle)
+			{
+				return "Bottle";
+			}
+			if (cell.oldRock == Match3Level.LevelData.STONE_EMPTY || cell.rock)
+			{
+				return "Stone";
+			}
+			if (cell.boxLevel > 0 || !string.IsNullOrEmpty(cell.oldBlockFull))
+			{
+				return "Block";
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The fixed pieces a cell holds in place of a chip: a riddle box (it stays, neither
+		/// falling, swapped nor matched, and throws the items of its list around) or a coloured
+		/// item (it keeps its slot, which neither swaps nor falls, until its last colour is matched).
+		/// </summary>
+		void GetNewItem(Slot slot, Match3Level.CellData cell)
+		{
+			if (slot.GetChip() != null)
+			{
+				slot.GetChip().HideChip();
+			}
+			if (cell.riddleBoxSpawnCount > 0)
+			{
+				RiddleBox box = (RiddleBox)CreateChip("RiddleBox", slot.x, slot.y, slot.transform.position, cell.fruit, false);
+				box.lockSwap = true;
+				box.lockMatch = true;
+				box.lockGravity = true;
+				box.lockReplace = true;
+				box.Initialize(cell);
+				return;
+			}
+			ColoredItem item = (ColoredItem)CreateChip("ColoredItem", slot.x, slot.y, slot.transform.position, cell.fruit, false);
+			item.Initialize(cell);
+			slot.locked = true;
+			slot.gravity = false;
 		}
 
 		public virtual void GenerateGround()

@@ -178,7 +178,7 @@ namespace Match3Engine
 	        }
 	        else
 	        {
-		        fieldData = LevelLoadController.GetCreatorFieldData(LevelLoadController.LevelNumber);
+		        fieldData = LevelLoadController.GetCreatorFieldData(LevelLoadController.loadedLevelNum);
 	        }
 
 	        Dictionary<string, KeyValuePair<int, int>> dictionary = new Dictionary<string, KeyValuePair<int, int>>();

@@ -33,13 +33,6 @@ namespace DG.Tweening
             return t;
         }
 
-        // Not a DOTween overload: the project calls SetEase(ease, curve) (TweenerTransitions). The curve is used when
-        // the ease is INTERNAL_Custom, the ease otherwise.
-        public static T SetEase<T>(this T t, Ease ease, AnimationCurve animCurve) where T : Tween
-        {
-            return ease == Ease.INTERNAL_Custom ? t.SetEase(animCurve) : t.SetEase(ease);
-        }
-
         // A delay can be set until the tween starts.
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {

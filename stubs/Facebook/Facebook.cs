@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): a sign-in stand-in that answers "not logged in".
 // FB.Init calls back at once and FB.IsInitialized turns true; FB.IsLoggedIn stays false and
 // AccessToken.CurrentAccessToken stays null. Every call that talks to Facebook (log-in, Graph API, app requests,
-// sharing, canvas payments) calls back on the next frame (Runner.Updated) with a failed result: Error set,
+// sharing, canvas payments) calls back on the next frame (Runner.NextFrame) with a failed result: Error set,
 // Cancelled true, RawResult a Graph-style error body, ResultDictionary holding that error. App events and
 // purchases logged are kept (FB.LoggedEvents) and written to the log. Runner.Reset forgets everything.
 using System;
@@ -110,7 +110,6 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        private static readonly List<Action> Pending = new List<Action>();
         private static readonly List<string> Events = new List<string>();
         private static bool _hooked;
 
@@ -200,7 +199,7 @@ namespace Facebook.Unity
             Debug.Log("FB." + what + " (stand-in): not logged in, fails");
             if (callback == null)
                 return;
-            Pending.Add(delegate
+            Runner.NextFrame(delegate
             {
                 callback((T)(IResult)new FailedResult());
             });
@@ -228,32 +227,11 @@ namespace Facebook.Unity
             if (_hooked)
                 return;
             _hooked = true;
-            Runner.Updated += Flush;
             Runner.Resetting += Forget;
-        }
-
-        private static void Flush()
-        {
-            if (Pending.Count == 0)
-                return;
-            Action[] due = Pending.ToArray();
-            Pending.Clear();
-            foreach (Action a in due)
-            {
-                try
-                {
-                    a();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
         }
 
         private static void Forget()
         {
-            Pending.Clear();
             Events.Clear();
             IsInitialized = false;
             AccessToken.CurrentAccessToken = null;

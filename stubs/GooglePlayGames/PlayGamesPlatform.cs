@@ -1,7 +1,7 @@
 // Stand-in for Google Play Games for Unity (GooglePlayGames, GooglePlayGames.BasicApi): a sign-in stand-in that
 // answers "not signed in". PlayGamesPlatform.Activate makes it Social.Active, as the SDK does. Sign-in
 // (localUser.Authenticate) calls back false, reports (ReportProgress, ReportScore) call back false, loads give
-// nothing: all on the next frame (Runner.Updated). localUser.authenticated stays false; the native UIs
+// nothing: all on the next frame (Runner.NextFrame). localUser.authenticated stays false; the native UIs
 // (ShowAchievementsUI, ShowLeaderboardUI) and SignOut only log. Runner.Reset puts the plain platform back.
 using System;
 using System.Collections.Generic;
@@ -97,7 +97,6 @@ namespace GooglePlayGames
         private const string NotSignedIn = "Not signed in to Google Play Games (stand-in)";
 
         private static PlayGamesPlatform _instance;
-        private static readonly List<Action> Due = new List<Action>();
         private static bool _hooked;
 
         private readonly PlayGamesLocalUser _localUser;
@@ -232,7 +231,7 @@ namespace GooglePlayGames
         private static void Later(Action action)
         {
             Hook();
-            Due.Add(action);
+            Runner.NextFrame(action);
         }
 
         private static void Hook()
@@ -240,32 +239,11 @@ namespace GooglePlayGames
             if (_hooked)
                 return;
             _hooked = true;
-            Runner.Updated += Flush;
             Runner.Resetting += Forget;
-        }
-
-        private static void Flush()
-        {
-            if (Due.Count == 0)
-                return;
-            Action[] due = Due.ToArray();
-            Due.Clear();
-            foreach (Action a in due)
-            {
-                try
-                {
-                    a();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
         }
 
         private static void Forget()
         {
-            Due.Clear();
             if (_instance != null && ReferenceEquals(Social.Active, _instance))
                 Social.Active = new Local();
             _instance = null;

@@ -268,7 +268,6 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        private static readonly List<Action> Due = new List<Action>();
         private static readonly List<Product> PendingList = new List<Product>();
         private static bool _hooked;
         private static int _transactionCount;
@@ -300,10 +299,9 @@ namespace UnityEngine.Purchasing
             if (!_hooked)
             {
                 _hooked = true;
-                Runner.Updated += Flush;
                 Runner.Resetting += Forget;
             }
-            Due.Add(action);
+            Runner.NextFrame(action);
         }
 
         internal static void Purchase(IStoreListener listener, Product product)
@@ -373,28 +371,8 @@ namespace UnityEngine.Purchasing
             return Encoding.UTF8.GetString(stream.ToArray());
         }
 
-        private static void Flush()
-        {
-            if (Due.Count == 0)
-                return;
-            Action[] due = Due.ToArray();
-            Due.Clear();
-            foreach (Action a in due)
-            {
-                try
-                {
-                    a();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-        }
-
         private static void Forget()
         {
-            Due.Clear();
             PendingList.Clear();
             _transactionCount = 0;
             TestPaymentApproves = null;

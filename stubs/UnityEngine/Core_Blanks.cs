@@ -1,8 +1,9 @@
 // The Unity stand-in's own helper (not a Unity API) for the missing scene and prefab files: an unset serialized reference
 // of a script gets a blank object of its type (a component on a new child GameObject, a child GameObject, a fresh
-// ScriptableObject or asset), and unset serialized strings, arrays, lists and [Serializable] classes get the empty
-// values Unity's deserializer gives them. A ScriptableObject reference takes the Resources asset named after its type
-// when there is one (so the scene and Resources.Load share it).
+// ScriptableObject or asset; a link back to another script type on its object or a parent gets that script), and unset
+// serialized strings, arrays, lists and [Serializable] classes get the empty values Unity's deserializer gives them. A
+// ScriptableObject reference takes the Resources asset named after its type when there is one (so the scene and
+// Resources.Load share it).
 #pragma warning disable SYSLIB0050 // [Serializable] / [NonSerialized] are Unity's serialization markers here
 using System;
 using System.Collections;
@@ -61,7 +62,7 @@ namespace UnityEngine.StandIn
                     {
                         continue;
                     }
-                    object blank = Make(f.FieldType, f.Name, host, depth);
+                    object blank = Make(f.FieldType, f.Name, host, depth, target);
                     if (blank != null)
                     {
                         f.SetValue(target, blank);
@@ -73,7 +74,7 @@ namespace UnityEngine.StandIn
         // Types the host wants left unset (e.g. references that are runtime state rather than scene wiring).
         public static readonly HashSet<Type> NeverBlank = new HashSet<Type>();
 
-        private static object Make(Type type, string fieldName, Transform host, int depth)
+        private static object Make(Type type, string fieldName, Transform host, int depth, object target)
         {
             if (NeverBlank.Contains(type))
             {
@@ -104,6 +105,16 @@ namespace UnityEngine.StandIn
                     if (concrete == null)
                     {
                         return null;
+                    }
+                    // A part's link back to the script that holds it (another script type, on its object or above) is
+                    // that script, as in the prefab; a fresh blank there would repeat the pair without end.
+                    for (Transform t = host; t != null && target != null && !Cloner.IsStandIn(concrete) && !type.IsInstanceOfType(target); t = t.parent)
+                    {
+                        Component owner = t.GetComponent(type);
+                        if (owner != null)
+                        {
+                            return owner;
+                        }
                     }
                     bool rect = typeof(RectTransform).IsAssignableFrom(concrete) || (host != null && host is RectTransform);
                     GameObject go = NewObject(fieldName, host, rect);
@@ -162,7 +173,7 @@ namespace UnityEngine.StandIn
                     }
                     return o;
                 }
-                if (type.IsClass && !type.IsAbstract && (type.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(type)
+                if (type.IsClass && !type.IsArray && !type.IsAbstract && (type.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(type)
                     && depth <= MaxDepth)
                 {
                     object v = Cloner.NewInstance(type);

@@ -338,6 +338,11 @@ namespace UnityEngine.StandIn
                 result = copy;
                 return true;
             }
+            if (declared.IsArray)
+            {
+                // Unity serializes no array of more dimensions: the copy keeps its own initial value.
+                return false;
+            }
             if (declared.IsGenericType && declared.GetGenericTypeDefinition() == typeof(List<>))
             {
                 Type e = declared.GetGenericArguments()[0];

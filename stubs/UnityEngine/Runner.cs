@@ -1,6 +1,6 @@
 // The Unity stand-in's player loop (the stand-in's own class, not a Unity API): host/ and tests drive frames with it.
 // A frame: Time advances; FixedUpdate steps; Start for new behaviours; Update; invokes and coroutines resume; Updated
-// (tweens); LateUpdate; end-of-frame waits; objects destroyed this frame go away; a scene load asked for runs.
+// (tweens; first the actions NextFrame queued); LateUpdate; end-of-frame waits; objects destroyed this frame go away; a scene load asked for runs.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -12,12 +12,20 @@ namespace UnityEngine.StandIn
         public static event Action Updated;
         public static event Action Resetting;
 
+        private static readonly List<Action> s_NextFrame = new List<Action>();
+
         // Raised for each exception a script message threw (it is logged through Debug.LogException too, as Unity does).
         public static event Action<Exception> ExceptionThrown;
 
         public static bool InFrame
         {
             get { return World.InFrame; }
+        }
+
+        // Runs the action in the Updated step of the next frame (libraries answer their callbacks so); Reset drops it.
+        public static void NextFrame(Action action)
+        {
+            s_NextFrame.Add(action);
         }
 
         internal static void RaiseException(Exception e)
@@ -91,6 +99,7 @@ namespace UnityEngine.StandIn
                 Invokes.Tick();
                 Coroutines.Tick();
 
+                RunNextFrameActions();
                 Action updated = Updated;
                 if (updated != null)
                 {
@@ -166,6 +175,27 @@ namespace UnityEngine.StandIn
             Lifecycle.Broadcast("OnApplicationQuit", null, false);
         }
 
+        private static void RunNextFrameActions()
+        {
+            if (s_NextFrame.Count == 0)
+            {
+                return;
+            }
+            Action[] due = s_NextFrame.ToArray();
+            s_NextFrame.Clear();
+            foreach (Action a in due)
+            {
+                try
+                {
+                    a();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
         // Destroys every object and scene, resets Time, and lets the libraries clear their state (Resetting).
         public static void Reset()
         {
@@ -174,6 +204,7 @@ namespace UnityEngine.StandIn
             World.Clear();
             SceneManager.ResetScenes();
             Time.ResetClock();
+            s_NextFrame.Clear();
             Action h = Resetting;
             if (h != null)
             {

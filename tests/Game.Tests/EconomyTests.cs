@@ -26,17 +26,13 @@ public class EconomyTests : IDisposable
     private const int START_COINS = 100;
     private const int START_STARS = 5;
 
-    private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), "economy-tests-" + Guid.NewGuid().ToString("N"));
+    // The saves these tests write and delete live in a folder of their own.
+    private readonly GameContent _content = new GameContent();
 
     private TestGameServer _server;
 
     public EconomyTests()
     {
-        Runner.Reset();
-        // The saves these tests write and delete live in a folder of their own.
-        Directory.CreateDirectory(_dataFolder);
-        Device.persistentDataPath = _dataFolder;
-        ResourceManager.ClearCache();
         RegisterSettings("http://127.0.0.1:1/");
     }
 
@@ -46,17 +42,7 @@ public class EconomyTests : IDisposable
         {
             _server.Dispose();
         }
-        Runner.Reset();
-        ResourceManager.ClearCache();
-        GlobalStorageController.Instance.LocalStorage.ClearSave();
-        Device.persistentDataPath = null;
-        try
-        {
-            Directory.Delete(_dataFolder, true);
-        }
-        catch (IOException)
-        {
-        }
+        _content.Dispose();
     }
 
     [Fact]
@@ -137,9 +123,6 @@ public class EconomyTests : IDisposable
     [Fact]
     public void APurchaseCountsOnlyWhenTheServerValidatesIt()
     {
-        _server = new TestGameServer();
-        ResourceManager.ClearCache();
-        RegisterSettings(_server.BaseUrl);
         StartServerConnection();
         DepositDTO deposit = new DepositDTO { level = 3, platform = "android", receipt = "receipt-1", gold = 500, iso = "USD", amount = 1.99f };
 
@@ -175,9 +158,6 @@ public class EconomyTests : IDisposable
     [Fact]
     public void ASavesConflictKeepsTheLocalSavesWhenTheServerHasNone()
     {
-        _server = new TestGameServer();
-        ResourceManager.ClearCache();
-        RegisterSettings(_server.BaseUrl);
         StartServerConnection();
         LoadScene("GameStart");
 
@@ -199,9 +179,6 @@ public class EconomyTests : IDisposable
     [Fact]
     public void ASavesConflictTakesTheServerSavesWhenThereAreNoLocalOnes()
     {
-        _server = new TestGameServer();
-        ResourceManager.ClearCache();
-        RegisterSettings(_server.BaseUrl);
         StartServerConnection();
         LoadScene("GameStart");
 
@@ -226,9 +203,6 @@ public class EconomyTests : IDisposable
     [Fact]
     public void AnalyticsEventsReachDevToDevAndTheGameServerTrack()
     {
-        _server = new TestGameServer();
-        ResourceManager.ClearCache();
-        RegisterSettings(_server.BaseUrl);
         StartServerConnection();
 
         Assets.Scripts.Analytics.CommonEventsSender.Reward("coins", "ads", "video", 0, 25);
@@ -277,8 +251,12 @@ public class EconomyTests : IDisposable
         return GameController.Instance;
     }
 
-    private static void StartServerConnection()
+    // The game pointed at a new test server, and its connection objects as the scene has them.
+    private void StartServerConnection()
     {
+        _server = new TestGameServer();
+        ResourceManager.ClearCache();
+        RegisterSettings(_server.BaseUrl);
         GameObject api = new GameObject("GameServerAPI");
         api.AddComponent<GameServerUpdater>();
         api.AddComponent<GameServerAPI>();

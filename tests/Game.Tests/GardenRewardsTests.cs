@@ -2,13 +2,10 @@
 // garden of host/GardenScenes): business buildings (J20), special offers (J23), lives (J24), asking for lives and the
 // lives inbox (J25), the daily bonus (J26), the absence, day and chapter rewards (J27) and mails (J28). Content the
 // project's data lacks (gift packs, the mails catalog, sharing links, a business, offers, some prefabs) is written to
-// a copy of the build's Resources and Bundles folders of each test.
+// the test's copy of the build's content (GameContent).
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using Assets.Scripts.Core;
 using DailyBonus;
 using UnityEngine;
@@ -32,21 +29,12 @@ public class GardenRewardsTests : IDisposable
     private const int KIOSK_INCOME = 15;
     private const int KIOSK_TIME = 60;
 
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "garden-rewards-tests-" + Guid.NewGuid().ToString("N"));
-    private readonly string _bundles;
-    private readonly string _resources;
-    private readonly int _port = FreePort();
-    private GameServerStandIn _server;
+    private readonly GameContent _content = GameContent.OfBuild();
 
     public GardenRewardsTests()
     {
-        Device.persistentDataPath = Path.Combine(_folder, "data");
         // The content these tests need beside the project's: AllGiftsPacks and its gift packs (with their pictures'
         // prefabs), the sharing links and the mails catalog.
-        _bundles = Path.Combine(_folder, "bundles");
-        CopyFolder(Path.Combine(AppContext.BaseDirectory, "Bundles"), _bundles);
-        _resources = Path.Combine(_folder, "Resources");
-        CopyFolder(Path.Combine(AppContext.BaseDirectory, "Resources"), _resources);
         // (An asset the bundle lacks is looked up under Resources: there its references to other assets resolve.)
         WriteResource("Assets/SettingsBundles/AllGiftsPacks", "{\"$type\":\"Gifts.AllGiftsPacks\",\"packs\":[\"Gifts/" + LIVES_PACK +
             "\",\"Gifts/MissingFor3DaysGifts\",\"Gifts/trainingDay1Reward\",\"Gifts/trainingReward\"]}");
@@ -74,18 +62,10 @@ public class GardenRewardsTests : IDisposable
         Restart();
     }
 
-    // A new process on the same device: no objects, none of the game's plain singletons, settings read again.
+    // A new process on the same device, with the absence popup these tests need.
     private void Restart()
     {
-        Runner.Reset();
-        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
-        {
-            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-        Resources.DataFolder = _resources;
-        ResourceManager.ClearCache();
-        Start.UseServerPort(_port);
-        Start.Setup();
+        _content.Restart();
         // The absence popup with one gift to pick under its layout (the garden's prefab has none).
         Resources.RegisterPrefab("UI/Windows/MissingForNDaysPopup", () =>
         {
@@ -100,29 +80,14 @@ public class GardenRewardsTests : IDisposable
 
     public void Dispose()
     {
-        Runner.Reset();
-        Resources.DataFolder = null;
-        ResourceManager.ClearCache();
-        if (_server != null)
-        {
-            _server.Stop();
-        }
-        Device.persistentDataPath = null;
-        try
-        {
-            Directory.Delete(_folder, true);
-        }
-        catch (IOException)
-        {
-        }
+        _content.Dispose();
     }
 
     // J24: a lost heart comes back with time, a coin refill fills the hearts, and infinite lives spare them.
     [Fact]
     public void J24_HeartsRegenerateRefillForCoinsAndInfiniteLivesSpareThem()
     {
-        EnterGarden();
-        GameController game = GameController.Instance;
+        GameController game = GameContent.EnterGarden();
         ProgressData progress = StorageController.Instance.Progress;
         int maxHearts = game.GameSettings.maxHearts;
         Assert.Equal(maxHearts, game.GetHearts());
@@ -174,8 +139,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void HeartsRefillWithoutCoinsOpensTheBankAndAFarRecoveryTimeIsClamped()
     {
-        EnterGarden();
-        GameController game = GameController.Instance;
+        GameController game = GameContent.EnterGarden();
         ProgressData progress = StorageController.Instance.Progress;
         Assert.True(game.TrySubstractCurrency(game.GetCoins(), SoftCurrencyType.Coins));
         Assert.True(game.TrySubstractHeart());
@@ -198,7 +162,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void TheRefillCountdownShowsAgainAfterTheHeartsWereFull()
     {
-        EnterGarden();
+        GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         GameController game = GameController.Instance;
         Assert.True(game.TrySubstractHeart());
@@ -228,7 +192,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void J26_TheDailyBonusIsGivenOnceADayInItsOrder()
     {
-        EnterGarden();
+        GameContent.EnterGarden();
         ProgressData progress = StorageController.Instance.Progress;
         DailyBonusSettings bonuses = DailyBonusController.Instance.LoadBonusData();
         Assert.True(IsOpen("DailyBonusPopup"));
@@ -258,7 +222,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void TheDailyBonusFallsBackAfterMissedDaysAndStartsOverAfterTheLast()
     {
-        EnterGarden();
+        GameContent.EnterGarden();
         ProgressData progress = StorageController.Instance.Progress;
         DailyBonusSettings bonuses = DailyBonusController.Instance.LoadBonusData();
         int today = progress.LastTimeUpdatedDailyBonus;
@@ -297,8 +261,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void J25_LivesAreAskedForAndTakenFromTheInbox()
     {
-        EnterGarden();
-        GameController game = GameController.Instance;
+        GameController game = GameContent.EnterGarden();
         Start.Input("UIGameWindow.OnHeartsButtonClick");
         Assert.True(IsOpen("LivesPopup"));
         Start.Input("UILivesPopup.AskForLives");
@@ -356,7 +319,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void J27_AReturnAfterDaysAwayOffersTheAbsenceGifts()
     {
-        EnterGarden();
+        GameContent.EnterGarden();
         Assert.False(IsOpen("MissingForNDaysPopup"));
         StorageController.Instance.SaveAll();
         Start.Play(1f);
@@ -365,7 +328,7 @@ public class GardenRewardsTests : IDisposable
         GlobalStorageController.Instance.LocalStorage.SaveUserProgress(save);
 
         Restart();
-        EnterGarden(false);
+        GameContent.EnterGarden();
         Assert.True(IsOpen("MissingForNDaysPopup"));
         UIMissingForNDaysPopup popup = UIMainController.Instance.GetWindow<UIMissingForNDaysPopup>("MissingForNDaysPopup");
         Assert.Equal(3, popup.rewardDay);
@@ -390,7 +353,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void TheDayAndChapterRewardActionsGiveTheirPacks()
     {
-        EnterGarden();
+        GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         GameController game = GameController.Instance;
         Assets.Scripts.Quests.Quest quest = Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("L1_Q3_Fountain");
@@ -427,7 +390,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void TheBackButtonOnTheDayRewardGivesThePackAndEndsTheAction()
     {
-        EnterGarden();
+        GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         GameController game = GameController.Instance;
         Assets.Scripts.Cutscene.ActionStage stage = new Assets.Scripts.Cutscene.ActionStage();
@@ -451,7 +414,7 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void J28_AMailLeftByAnActionIsKeptAndReadOnce()
     {
-        EnterGarden();
+        GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         UINotificationsPanel panel = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel;
         Assert.False(panel.mailNotificationElement.gameObject.activeSelf);
@@ -465,7 +428,7 @@ public class GardenRewardsTests : IDisposable
         Start.Play(1f);
 
         Restart();
-        EnterGarden(false);
+        GameContent.EnterGarden();
         Assert.Equal(new[] { "Mail.Welcome.Text" }, MailManager.Instance.mails);
         panel = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel;
         Assert.True(panel.mailNotificationElement.gameObject.activeSelf);
@@ -483,19 +446,20 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void J23_ACoinsOfferFromTheServerIsShownOnceAndBought()
     {
-        File.WriteAllText(Path.Combine(_bundles, "offers.json"), "[" + COINS_OFFER + "]");
+        File.WriteAllText(Path.Combine(_content.BundlesFolder, "offers.json"), "[" + COINS_OFFER + "]");
         RegisterOfferPrefabs();
-        EnterGarden();
+        GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         GameController game = GameController.Instance;
         SpecialOffersController offers = game.SpecialOffers;
         Assert.True(Start.PlayUntil(() => offers.HasByKey("coins_offer"), 10f), "the offer did not arrive");
         Assert.False(offers.ShowSpecialOffer(SpecialOfferLocation.Bank));
+        // The game showed it once the billing was ready (closed by now): it counts as seen. The sale notification opens it.
+        Assert.True(StorageController.Instance.IAPHistory.IsOfferViewed(offers.GetByKey("coins_offer")));
 
         int coins = game.GetCoins();
-        offers.ShowRandomSpecialOffer(SpecialOfferLocation.NoLives);
+        offers.ShowSpecialOffer(offers.GetByKey("coins_offer"));
         Assert.True(IsOpen("SpecialOfferPopup"));
-        Assert.True(StorageController.Instance.IAPHistory.IsOfferViewed(offers.GetByKey("coins_offer")));
         Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
         Assert.False(IsOpen("SpecialOfferPopup"));
         Assert.Equal(coins - 20 + 100, game.GetCoins());
@@ -513,9 +477,9 @@ public class GardenRewardsTests : IDisposable
     {
         string later = COINS_OFFER.Replace("\"coins_offer\"", "\"later_offer\"").Replace("\"lvl\":\"0\"", "\"lvl\":\"50\"");
         string over = COINS_OFFER.Replace("\"coins_offer\"", "\"over_offer\"").Replace("\"end\":\"0\"", "\"end\":\"1000\"");
-        File.WriteAllText(Path.Combine(_bundles, "offers.json"), "[" + COINS_OFFER + "," + later + "," + over + "]");
+        File.WriteAllText(Path.Combine(_content.BundlesFolder, "offers.json"), "[" + COINS_OFFER + "," + later + "," + over + "]");
         RegisterOfferPrefabs();
-        EnterGarden();
+        GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         GameController game = GameController.Instance;
         SpecialOffersController offers = game.SpecialOffers;
@@ -526,7 +490,7 @@ public class GardenRewardsTests : IDisposable
         Assert.False(offers.GetByKey("over_offer").IsAvailableOnLocation(SpecialOfferLocation.NoLives));
 
         Assert.True(game.TrySubstractCurrency(game.GetCoins() - 5, SoftCurrencyType.Coins));
-        offers.ShowRandomSpecialOffer(SpecialOfferLocation.NoLives);
+        offers.ShowSpecialOffer(offers.GetByKey("coins_offer"));
         UIBaseSpecialOfferPopup popup = UIMainController.Instance.GetWindow<UIBaseSpecialOfferPopup>("SpecialOfferPopup");
         Assert.True(popup.IsWindowVisible());
         Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
@@ -540,7 +504,7 @@ public class GardenRewardsTests : IDisposable
     public void J20_ABusinessIsBuiltPaysItsIncomeAndIsKept()
     {
         WriteKiosk();
-        EnterGarden();
+        GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         GameController game = GameController.Instance;
         Business.BuildManager builds = game.BuildManager;
@@ -583,7 +547,7 @@ public class GardenRewardsTests : IDisposable
         Start.Play(1f);
 
         Restart();
-        EnterGarden(false);
+        GameContent.EnterGarden();
         Business.BusinessItem kept = GameController.Instance.BuildManager.GetItemWithName("Kiosk");
         Assert.Equal(Business.BusinessItem.State.Built, kept.state);
         Assert.Equal(started, ((Business.TimedBusinessItem)kept).startTime);
@@ -595,7 +559,7 @@ public class GardenRewardsTests : IDisposable
     public void ABusinessIsNotBuiltWithoutItsPrice()
     {
         WriteKiosk();
-        EnterGarden();
+        GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         GameController game = GameController.Instance;
         Business.BuildManager builds = game.BuildManager;
@@ -617,14 +581,9 @@ public class GardenRewardsTests : IDisposable
             && UIMainController.Instance.GetWindow(window).IsWindowVisible();
     }
 
-    private static string ServerKey()
-    {
-        return System.Text.Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes());
-    }
-
     private void WriteResource(string path, string json)
     {
-        string file = Path.Combine(_resources, path + ".json");
+        string file = Path.Combine(_content.ResourcesFolder, path + ".json");
         Directory.CreateDirectory(Path.GetDirectoryName(file));
         File.WriteAllText(file, json);
     }
@@ -658,7 +617,7 @@ public class GardenRewardsTests : IDisposable
     // (looked up under Resources, where its list's references resolve), and its building's prefab.
     private void WriteKiosk()
     {
-        File.Delete(Path.Combine(_bundles, "settings", "Assets", "SettingsBundles", "BusinessSettings.asset"));
+        File.Delete(Path.Combine(_content.BundlesFolder, "settings", "Assets", "SettingsBundles", "BusinessSettings.asset"));
         WriteResource("Assets/SettingsBundles/BusinessSettings", "{\"$type\":\"Business.BusinessSettings\",\"businessList\":[\"Business/Kiosk\"]}");
         WriteResource("Business/Kiosk", "{\"$type\":\"Business.TimedCurrencyBusinessNode\",\"businessName\":\"Kiosk\",\"maxLvl\":1," +
             "\"price\":" + KIOSK_PRICE + ",\"buildType\":" + (int)Business.BusinessItem.BuildType.Small + ",\"type\":0," +
@@ -706,39 +665,5 @@ public class GardenRewardsTests : IDisposable
         prefab.AddComponent<T>();
         Blanks.Fill(prefab);
         return prefab;
-    }
-
-    // The start screen's button, as a player taps it, then the garden.
-    private void EnterGarden(bool startServer = true)
-    {
-        if (startServer)
-        {
-            _server = GameServerStandIn.Start(_port, _bundles, ServerKey(), Path.Combine(_folder, "server"));
-        }
-        Start.Load("GameStart");
-        Start.Play(1f);
-        Start.Input("UIStartScreenWindow.OnStartButtonClick");
-        Assert.True(Start.PlayUntil(() => GameController.HasInstance && GameController.Instance.IsCompleteLoading, 30f), "the garden was not reached");
-        Start.Play(1f);
-    }
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    private static void CopyFolder(string from, string to)
-    {
-        Directory.CreateDirectory(to);
-        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(to, Path.GetRelativePath(from, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
     }
 }

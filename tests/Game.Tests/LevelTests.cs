@@ -202,6 +202,51 @@ public class LevelTests : IDisposable
     }
 
     [Fact]
+    public void J9_ABoosterBoughtBeforeTheLevelIsOnTheFieldAtItsStartAndSpentByTheFirstMove()
+    {
+        ToGarden();
+        int coins = GameController.Instance.GetCoins();
+        Tap("UIGameWindow.OnStartMatch3ButtonClick quest_1");
+        Assert.True(Until(() => IsOpen("TasksForLevel")), "the level's task window did not open");
+
+        // None in stock: the booster's button offers it for coins, and the bought one is selected.
+        Tap("UIMatch3TaskWindow.OnBoosterButtonClick TwoBombs");
+        Assert.True(Until(() => IsOpen("BuyBooster")), "the buy window did not open");
+        Tap("UIBuyBoosterWindow.ButtonBuyAction");
+        Assert.True(Until(() => IsOpen("TasksForLevel")), "the task window did not come back");
+        Assert.Equal(coins - GameController.Instance.BoostersSettings.GetBoosterPrice(BoosterType.TwoBombs), GameController.Instance.GetCoins());
+        Assert.True(GameController.Instance.IsBoosterSelected(BoosterType.TwoBombs));
+
+        UnityEngine.Random.InitState(1);
+        Tap("UIMatch3TaskWindow.StartLevel");
+        Assert.True(Until(() => Match3Loaded() && Settled() && FieldAssistant.main.allSlots.FindAll(x => x.GetChip() is SwapRocket).Count == 2),
+            "the two rockets were not put on the field");
+        Assert.Equal(1, GameController.Instance.GetBoosterCount(BoosterType.TwoBombs));
+        Swipe(2, 1, Side.Bottom);
+        Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.TwoBombs));
+        AssertTheLevelRanCleanly();
+    }
+
+    [Fact]
+    public void J10_TheHammerClearsTheTappedChipAndIsSpent()
+    {
+        ToGarden();
+        GameController.Instance.AddBooster(BoosterType.Hammer, 1);
+        StartQuestLevel();
+        Chip chip = FieldAssistant.main.GetSlot(0, 0).GetChip();
+
+        Tap("BoostersButton.OnButtonClickAction");
+        Tap("HammerBoosterButton.OnButtonClickAction");
+        ControlAssistant.main.OnPointerClick(FieldAssistant.main.GetSlot(0, 0));
+        Play(2f);
+
+        Assert.True(Gone(chip), "the hammered chip is still there");
+        Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Hammer));
+        Assert.Equal(10, SessionAssistant.MovesCount);
+        AssertTheLevelRanCleanly();
+    }
+
+    [Fact]
     public void J11_AWonLevelIsSavedAndTheQuestMovesOn()
     {
         ToGarden();
@@ -223,8 +268,11 @@ public class LevelTests : IDisposable
         AdditionalMatch3Data saved = JsonUtility.FromJson<SaveUserData>(save).progressData.additionalMatch3Levels.Find(x => x.key == "quest_1");
         Assert.Equal(2, saved.l);
 
-        // The quest goes on with its second level.
+        // The quest goes on with its second level, picked again from the garden's window.
         Assert.Equal(2, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("quest_1").GetMatch3Level());
+        Assert.True(Until(() => IsOpen("GameUI")), "the garden's window did not open again");
+        StartQuestLevel();
+        Assert.Equal("lvl_0002", LevelLoadController.LevelFileName);
         AssertTheLevelRanCleanly();
     }
 
@@ -255,15 +303,10 @@ public class LevelTests : IDisposable
     }
 
     [Fact]
-    public void J42_TheLevelEditorSavesALevelAndLoadsItBack()
+    public void J42_TheLevelEditorSavesALevelLoadsItBackAndPlaysIt()
     {
-        // The editor's levels: the balance list and one st<number>.xml a level, in the streaming assets.
-        string folder = Application.streamingAssetsPath;
-        Directory.CreateDirectory(folder);
-        string balance = Path.Combine(folder, "Match3Levels.xml");
-        string level = Path.Combine(folder, "st901.xml");
-        File.WriteAllText(balance, "<root><LevelGroupData><LevelGroup type=\"Default\" key=\"\"><LevelData>"
-            + "<level file=\"st901\" steps=\"12\" /></LevelData></LevelGroup></LevelGroupData></root>");
+        // The editor's levels: the balance list shipped in the streaming assets and one st<number>.xml a level.
+        string level = Path.Combine(Application.streamingAssetsPath, "st001.xml");
         try
         {
             Start.Load("Match3SceneCreator");
@@ -272,7 +315,7 @@ public class LevelTests : IDisposable
             Assert.Equal(11, editor.field.width);
             editor.field.slots[0, 0] = false;
 
-            Tap("TMP_InputField.Append 901");
+            Tap("TMP_InputField.Append 1");
             Tap("UICreatorWindow.SaveLevel");
             Assert.True(File.Exists(level), "the level was not saved");
             Tap("UICreatorWindow.ClearLevel");
@@ -283,10 +326,26 @@ public class LevelTests : IDisposable
             Assert.True(editor.field.slots[1, 0]);
             Assert.Equal(12, LevelLoadController.currLevelBalance.steps);
             AssertTheLevelRanCleanly();
+
+            // Played in the tester scene: the edited field with the balance's moves, and a move taken.
+            Tap("UICreatorWindow.PlayLevel");
+            Assert.True(Until(() => Match3Loaded() && Settled()), "the tester did not start the level");
+            Assert.Null(FieldAssistant.main.GetSlot(0, 0));
+            Assert.NotNull(FieldAssistant.main.GetSlot(1, 0));
+            Assert.Equal(12, SessionAssistant.MovesCount);
+            Assert.Equal(FieldAssistant.main.allSlots.Count, UnityEngine.Object.FindObjectsOfType<Slot>().Length);
+            SessionAssistant.Move move = ((List<SessionAssistant.Move>)typeof(SessionAssistant).GetMethod("FindMoves", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SessionAssistant.main, null))[0];
+            ControlAssistant.main.OnPointerSwap(FieldAssistant.main.GetSlot(move.fromX, move.fromY),
+                move.toX > move.fromX ? Side.Right : move.toX < move.fromX ? Side.Left : move.toY > move.fromY ? Side.Top : Side.Bottom);
+            Assert.True(Until(() => SessionAssistant.MovesCount == 11 && Settled()), "the move was not taken");
+
+            // Its button goes back to the editor, which opens the played level again.
+            Tap("UICreatorWindow.ToCreator");
+            Assert.True(Until(() => Match3Engine.Creator.CreatorFieldAssistant.main != null && !Match3Loaded()), "the editor did not come back");
+            Assert.False(Match3Engine.Creator.CreatorFieldAssistant.main.field.slots[0, 0]);
         }
         finally
         {
-            File.Delete(balance);
             File.Delete(level);
         }
     }

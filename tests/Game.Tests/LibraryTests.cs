@@ -23,37 +23,23 @@ public class LibraryTests : IDisposable
         "\"productType\":\"nonconsumable\",\"price\":\"4.99\",\"rewards\":[{\"id\":\"BoosterHammer\",\"amount\":\"3\"}," +
         "{\"id\":\"UnlimitedLives\",\"amount\":\"3600\"}]}]}";
 
-    private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), "library-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly GameContent _content = new GameContent();
     private readonly string _resources;
 
     public LibraryTests()
     {
-        Runner.Reset();
-        Directory.CreateDirectory(_dataFolder);
-        Device.persistentDataPath = _dataFolder;
         // The store data and language files these tests read are files of a Resources folder of their own.
-        _resources = Path.Combine(_dataFolder, "Resources");
+        _resources = _content.ResourcesFolder;
         Directory.CreateDirectory(Path.Combine(_resources, "Languages"));
         File.WriteAllText(Path.Combine(_resources, "StoreProductsData.txt"), STORE_PRODUCTS);
         File.WriteAllText(Path.Combine(_resources, "Languages", "EN.xml"), LanguageFile("Settings"));
         Resources.DataFolder = _resources;
-        ResourceManager.ClearCache();
         RegisterSettings();
     }
 
     public void Dispose()
     {
-        Runner.Reset();
-        Resources.DataFolder = null;
-        ResourceManager.ClearCache();
-        Device.persistentDataPath = null;
-        try
-        {
-            Directory.Delete(_dataFolder, true);
-        }
-        catch (IOException)
-        {
-        }
+        _content.Dispose();
     }
 
     [Fact]
@@ -65,7 +51,7 @@ public class LibraryTests : IDisposable
         storage.SaveUserProgress(save);
         storage.SetLastSaveDate(1234L);
 
-        string file = File.ReadAllText(Path.Combine(_dataFolder, StorageController.SAVE_FILENAME));
+        string file = File.ReadAllText(Path.Combine(_content.Data, StorageController.SAVE_FILENAME));
         Assert.DoesNotContain("AllCompletedM3Levels", file);
 
         Runner.Reset();
@@ -78,7 +64,7 @@ public class LibraryTests : IDisposable
     public void ATamperedSaveFileReadsAsNoSave()
     {
         new LocalStorage().SaveUserProgress(new SaveUserData());
-        string path = Path.Combine(_dataFolder, StorageController.SAVE_FILENAME);
+        string path = Path.Combine(_content.Data, StorageController.SAVE_FILENAME);
         char[] text = File.ReadAllText(path).ToCharArray();
         int middle = text.Length / 2;
         text[middle] = text[middle] == 'A' ? 'B' : 'A';

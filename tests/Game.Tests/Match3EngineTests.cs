@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using Core.InputModule.Handlers;
 using Match3Engine;
@@ -52,8 +53,9 @@ public class Match3EngineTests : IDisposable
         _errors.Add(e);
     }
 
-    // rows[y][x], y = 0 is the bottom row; -1 is a cell without slot, -2 a box of level 2.
-    private void StartLevel(int[][] rows)
+    // rows[y][x], y = 0 is the bottom row; -1 is a cell without slot, -2 a box of level 2; edit changes the
+    // cell (x, y).
+    private void StartLevel(int[][] rows, Action<int, int, Match3Level.CellData> edit = null)
     {
         GameObject scene = new GameObject("Match3");
         scene.SetActive(false);
@@ -80,35 +82,11 @@ public class Match3EngineTests : IDisposable
 
         int height = rows.Length;
         int width = rows[0].Length;
-        Match3Level.FieldData data = new Match3Level.FieldData();
-        data.lines = new Match3Level.LineData[height];
-        for (int row = 0; row < height; row++)
-        {
-            int[] cells = rows[height - 1 - row];
-            data.lines[row] = new Match3Level.LineData();
-            data.lines[row].cells = new Match3Level.CellData[width];
-            for (int x = 0; x < width; x++)
-            {
-                Match3Level.CellData cell = new Match3Level.CellData();
-                cell.exists = cells[x] != -1;
-                if (cells[x] == -2)
-                {
-                    cell.boxLevel = 2;
-                    cell.oldBlockFull = Match3Level.LevelData.BOX_EMPTY;
-                }
-                else
-                {
-                    cell.fruit = cells[x];
-                }
-                data.lines[row].cells[x] = cell;
-            }
-        }
-        data.fruits = new Match3Level.Fruit[RefillColours.Length];
+        Match3Level.FieldData data = LevelData(rows, edit);
         ChipSet.Clear();
-        for (int i = 0; i < RefillColours.Length; i++)
+        foreach (int colour in RefillColours)
         {
-            data.fruits[i] = new Match3Level.Fruit { num = RefillColours[i], probability = 100 };
-            ChipSet.AddChip(RefillColours[i], 100, 0);
+            ChipSet.AddChip(colour, 100, 0);
         }
 
         FieldAssistant.main.CreateField(new Field(width, height), data);
@@ -121,6 +99,44 @@ public class Match3EngineTests : IDisposable
         StartRoutine("FindingSolutionsRoutine");
         StartRoutine("ShuffleRoutine");
         Runner.Frame();
+    }
+
+    private static Match3Level.FieldData LevelData(int[][] rows, Action<int, int, Match3Level.CellData> edit)
+    {
+        int height = rows.Length;
+        Match3Level.FieldData data = new Match3Level.FieldData();
+        data.lines = new Match3Level.LineData[height];
+        for (int row = 0; row < height; row++)
+        {
+            int[] cells = rows[height - 1 - row];
+            data.lines[row] = new Match3Level.LineData();
+            data.lines[row].cells = new Match3Level.CellData[cells.Length];
+            for (int x = 0; x < cells.Length; x++)
+            {
+                Match3Level.CellData cell = new Match3Level.CellData();
+                cell.exists = cells[x] != -1;
+                if (cells[x] == -2)
+                {
+                    cell.boxLevel = 2;
+                    cell.oldBlockFull = Match3Level.LevelData.BOX_EMPTY;
+                }
+                else
+                {
+                    cell.fruit = cells[x];
+                }
+                if (edit != null)
+                {
+                    edit(x, height - 1 - row, cell);
+                }
+                data.lines[row].cells[x] = cell;
+            }
+        }
+        data.fruits = new Match3Level.Fruit[RefillColours.Length];
+        for (int i = 0; i < RefillColours.Length; i++)
+        {
+            data.fruits[i] = new Match3Level.Fruit { num = RefillColours[i], probability = 100 };
+        }
+        return data;
     }
 
     private static void StartRoutine(string name)
@@ -467,4 +483,191 @@ public class Match3EngineTests : IDisposable
         }
         AssertNoErrors();
     }
+
+    // The builder's art sheets a colour bottle and a coloured item take their sprites from.
+    private static T SpriteSheets<T>() where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        {
+            Sprite[] sheet = { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+            field.SetValue(asset, field.FieldType.IsArray ? (object)sheet : new List<Sprite>(sheet));
+        }
+        return asset;
+    }
+
+    // Each piece a level cell can name, built in its cell with the cell's data.
+    private static readonly Action<int, int, Match3Level.CellData> Pieces = (x, y, cell) =>
+    {
+        if (y == 3 && x == 0)
+        {
+            cell.bottleCapacity = 5;
+            cell.bottleTargetColors = "1,2";
+        }
+        else if (y == 3 && x < 3)
+        {
+            cell.fruit = x == 1 ? (int)Match3Engine.Constants.ChipType.Bottle : (int)Match3Engine.Constants.ChipType.Berry;
+            cell.boxLevel = x + 1;
+        }
+        else if (y == 3 && x == 3)
+        {
+            cell.width = 2;
+            cell.height = 2;
+            cell.boxLevel = 2;
+        }
+        else if (y == 1 && x == 0)
+        {
+            cell.fruit = (int)Match3Engine.Constants.ChipType.Drill;
+            cell.lawnmowerDirection = (int)MoveDirection.Right;
+            cell.lawnmowerBottleCount = 4;
+            cell.lawnmowerTargetColor = 2;
+        }
+        else if (y == 1 && x == 1)
+        {
+            cell.riddleBoxSpawnCount = 2;
+            cell.riddleBoxItems = new[] { new Match3Level.RiddleBoxItems { itemId = 22, weight = 1f } };
+        }
+        else if (y == 1 && x == 2)
+        {
+            cell.coloredItemTargetColors = "3,1";
+        }
+    };
+
+    private static readonly int[][] PiecesBoard =
+    {
+        new[] { 1, 2, 0, 2, 0 },
+        new[] { 0, 0, 0, 0, 1 },
+        new[] { 0, 1, 2, 0, 0 },
+        new[] { 0, 0, 0, 0, 0 },
+    };
+
+    [Fact]
+    public void CellsNamingEachPieceBuildItWithItsData()
+    {
+        Resources.Register("Match3/ColorBottleResource", () => SpriteSheets<Match3Engine.Builder.Resource.ColorBottleResource>());
+        Resources.Register("Match3/ColoredItemResource", () => SpriteSheets<Match3Engine.Builder.Resource.ColoredItemResource>());
+        ResourceManager.ClearCache();
+        StartLevel(PiecesBoard, Pieces);
+        FieldAssistant fa = FieldAssistant.main;
+
+        ColorBottle colorBottle = (ColorBottle)fa.GetSlot(0, 3).GetBlock();
+        Assert.Equal(new[] { 5f, 1f, 2f }, new[] { colorBottle.Capacity, colorBottle.TargetColor, colorBottle.GetColorCounts() });
+        Assert.Equal(2, ((Bottle)fa.GetSlot(1, 3).GetBlock()).level);
+        Assert.Equal(3, ((BerriesBush)fa.GetSlot(2, 3).GetBlock()).level);
+        MultiBlock multi = (MultiBlock)fa.GetSlot(3, 3).GetBlock();
+        foreach (Vector2 cell in new[] { new Vector2(3, 3), new Vector2(4, 3), new Vector2(3, 2), new Vector2(4, 2) })
+        {
+            Assert.Same(multi, fa.GetSlot((int)cell.x, (int)cell.y).GetBlock());
+            Assert.Equal(2, fa.field.blocks[(int)cell.x, (int)cell.y]);
+            Assert.Null(fa.GetSlot((int)cell.x, (int)cell.y).GetChip());
+        }
+        BidirectionalDrill drill = (BidirectionalDrill)fa.GetSlot(0, 1).GetBlock();
+        Assert.Equal(new[] { (int)MoveDirection.Right, 4, 2 }, new[] { (int)drill.viewDirection, drill.activateCount, drill.targetColor });
+        Assert.IsType<RiddleBox>(ChipAt(1, 1));
+        Assert.True(ChipAt(1, 1).lockGravity && ChipAt(1, 1).lockSwap);
+        ColoredItem item = (ColoredItem)ChipAt(2, 1);
+        Assert.Equal(3, item.id);
+        Assert.True(fa.GetSlot(2, 1).locked);
+        Assert.Equal(2, ChipAt(2, 2).id);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void TransportersPassTheirChipsAlongTheirLineOnAMove()
+    {
+        // Line 1 runs down column 4 from (4, 2); its last cell hands its chip back to the first.
+        StartLevel(Board, (x, y, cell) =>
+        {
+            if (x == 4 && y < 3)
+            {
+                cell.streamNum = 1;
+                cell.streamLenght = 3 - y;
+            }
+        });
+        Chip top = ChipAt(4, 2), middle = ChipAt(4, 1), bottom = ChipAt(4, 0);
+
+        AnimationAssistant.main.SwapChipTo(ChipAt(2, 1), Side.Bottom);
+        Settle();
+
+        Assert.Same(top, ChipAt(4, 1));
+        Assert.Same(middle, ChipAt(4, 0));
+        Assert.Same(bottom, ChipAt(4, 2));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void TheCreatorBuildsTheLevelItLoads()
+    {
+        // The editor's level st902.xml in the streaming assets, beside the balance list it reads first.
+        ProcessState.Forget();
+        string level = Path.Combine(Application.streamingAssetsPath, "st902.xml");
+        int[][] rows =
+        {
+            new[] { 1, 0, 2, 1 },
+            new[] { 2, -2, 1, 0 },
+            new[] { 0, 1, (int)Match3Engine.Constants.ChipType.Bottle, -1 },
+        };
+        Match3Level.FieldData data = LevelData(rows, (x, y, cell) =>
+        {
+            cell.borderRight = x == 0 && y == 0;
+            cell.streamNum = x == 3 && y < 2 ? 1 : 0;
+            cell.streamLenght = cell.streamNum * (y + 1);
+            cell.streamCel = true;
+        });
+        new LevelLoaderXML(new MemoryStream()).Save(new Match3Level.LevelData { levelData = data }, level);
+        try
+        {
+            GameObject scene = new GameObject("Match3Creator");
+            scene.SetActive(false);
+            scene.AddComponent<AudioSource>();
+            scene.AddComponent<AudioSource>();
+            scene.AddComponent<AudioAssistant>();
+            scene.AddComponent<ContentAssistant>();
+            TransporterLinesCore lines = scene.AddComponent<TransporterLinesCore>();
+            scene.AddComponent<Camera>().orthographic = true;
+            scene.AddComponent<FieldCamera>();
+            Blanks.Fill(scene);
+            // The transporter line marks the creator lays over the line's cells (a prefab refers to no board piece).
+            Blanks.NeverBlank.UnionWith(new[] { typeof(Slot), typeof(Transporter) });
+            Resources.RegisterPrefab("Match3Tests/TransporterLine", () =>
+            {
+                GameObject mark = new GameObject("Line", typeof(SpriteRenderer), typeof(CreatorTransporterLine));
+                new GameObject("Step", typeof(TMPro.TextMeshPro)).transform.SetParent(mark.transform);
+                return mark;
+            });
+            foreach (FieldInfo field in typeof(TransporterLinesCore).GetFields())
+            {
+                if (field.FieldType == typeof(GameObject))
+                {
+                    field.SetValue(lines, Resources.Load<GameObject>("Match3Tests/TransporterLine"));
+                }
+            }
+            lines.LineIds = new int[6];
+            lines.LineColors = new Color[6];
+            scene.SetActive(true);
+            Match3Engine.Creator.CreatorFieldAssistant editor = new GameObject("Field").AddComponent<Match3Engine.Creator.CreatorFieldAssistant>();
+            Runner.Frame();
+
+            editor.LoadLevel(902);
+            Runner.Frame();
+
+            Assert.Equal(new[] { 4, 3 }, new[] { editor.field.width, editor.field.height });
+            Assert.False(editor.field.slots[3, 2]);
+            Assert.Equal(new[] { 1, 0, 2, 1 }, new[] { ChipAt(0, 0).id, ChipAt(1, 0).id, ChipAt(2, 0).id, ChipAt(3, 0).id });
+            Assert.Equal(2, editor.GetSlot(1, 1).GetBlock().level);
+            Assert.IsType<Bottle>(editor.GetSlot(2, 2).GetBlock());
+            Assert.True(editor.field.wallsV[0, 0]);
+            Transporter first = editor.GetSlot(3, 0).GetComponentInChildren<Transporter>();
+            Transporter second = editor.GetSlot(3, 1).GetComponentInChildren<Transporter>();
+            Assert.True(first.Main && first.Next == second && second.Next == first, "the transporter line is not linked");
+            Assert.Equal(2, editor.GetSlot(3, 1).GetComponentInChildren<CreatorTransporterLine>().LineStep);
+            AssertNoErrors();
+        }
+        finally
+        {
+            Blanks.NeverBlank.ExceptWith(new[] { typeof(Slot), typeof(Transporter) });
+            File.Delete(level);
+        }
+    }
+
 }

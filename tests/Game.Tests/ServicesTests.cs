@@ -26,24 +26,16 @@ public class ServicesTests : IDisposable
     private const int MAX_HEARTS = 5;
     private const int HEART_RECOVERY_TIME = 1800;
 
-    private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), "services-tests-" + Guid.NewGuid().ToString("N"));
-    private readonly GameServerAccount _previousAccount;
+    private readonly GameContent _content = new GameContent();
     private GameServerStandIn _server;
     private TcpListener _silentServer;
 
     public ServicesTests()
     {
-        Runner.Reset();
-        Directory.CreateDirectory(_dataFolder);
-        Device.persistentDataPath = _dataFolder;
         Device.openedUrls.Clear();
         Device.quitRequested = false;
-        ResourceManager.ClearCache();
         RegisterSettings("http://127.0.0.1:1/");
         StartServerConnection();
-#pragma warning disable CS0618 // GameServer lives for the whole run: its account is put back after each test
-        _previousAccount = GameServer.Instance.GetAccount();
-#pragma warning restore CS0618
     }
 
     public void Dispose()
@@ -51,30 +43,12 @@ public class ServicesTests : IDisposable
         if (_server != null)
         {
             _server.Dispose();
-#pragma warning disable CS0618
-            if (GameServer.Instance.IsOnline() && GameServer.Instance.GetAccount().IsAuthorized(GameServerAuthType.Session))
-#pragma warning restore CS0618
-            {
-                // GameServer lives for the whole run: a check that finds the server gone puts it back offline.
-                GameServer.Instance.CheckServer();
-                Runner.RunUntil(() => !GameServer.Instance.IsOnline(), 10f);
-            }
         }
-        GameServer.Instance.ChangeAccount(_previousAccount);
-        Runner.Reset();
         if (_silentServer != null)
         {
             _silentServer.Stop();
         }
-        ResourceManager.ClearCache();
-        Device.persistentDataPath = null;
-        try
-        {
-            Directory.Delete(_dataFolder, true);
-        }
-        catch (IOException)
-        {
-        }
+        _content.Dispose();
     }
 
     // ---- J33 account linking ----
@@ -126,7 +100,7 @@ public class ServicesTests : IDisposable
 
         window.OnSubmitButtonAction();
         Assert.True(Runner.RunUntil(() => window.mainImage.sprite != null, 10f));
-        Assert.True(File.Exists(Path.Combine(_dataFolder, "zoo_share.png")));
+        Assert.True(File.Exists(Path.Combine(_content.Data, "zoo_share.png")));
         Assert.Equal(Screen.width, window.texture.width);
         Assert.Equal(RenderMode.ScreenSpaceOverlay, canvas.renderMode);
 
@@ -177,7 +151,7 @@ public class ServicesTests : IDisposable
     public void J36_AFacebookCanvasPaymentFailsAndGivesNothing()
     {
         // The special offers are asked from a server that never answers: the mobile store's billing, which the
-        // offers' answer would start once for the whole run, stays unstarted.
+        // offers' answer would start, stays unstarted.
         _silentServer = new TcpListener(IPAddress.Loopback, 0);
         _silentServer.Start();
         ResourceManager.ClearCache();
@@ -551,7 +525,7 @@ public class ServicesTests : IDisposable
 
         Assert.True(Runner.RunUntil(() => _server.Logs.Any(l => l.Body.Contains("garden opened")), 10f));
         Assert.Equal(account.Id, _server.Logs.Last().AccountId);
-        Assert.Contains("garden opened", File.ReadAllText(Path.Combine(_dataFolder, "log.txt")));
+        Assert.Contains("garden opened", File.ReadAllText(Path.Combine(_content.Data, "log.txt")));
     }
 
     // ---- J45 garden life ----
@@ -699,7 +673,7 @@ public class ServicesTests : IDisposable
         {
             return;
         }
-        _server = GameServerStandIn.Start(0, Path.Combine(_dataFolder, "bundles"), Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes()));
+        _server = GameServerStandIn.Start(0, _content.BundlesFolder, Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes()));
         ResourceManager.ClearCache();
         RegisterSettings(_server.BaseUrl);
     }

@@ -1,14 +1,11 @@
 /*
  * The story side of the garden as the game runs it after its start (host/Start with the server stand-in): the quests'
- * cutscenes and dialogues (J29), the garden tutorials (J30), the debug and cheat panels (J44). Each test copies the
- * build's Resources and Bundles into a folder of its own (with its own persistent data) and starts the garden.
+ * cutscenes and dialogues (J29), the garden tutorials (J30), the debug and cheat panels (J44). Each test has its own
+ * copy of the build's content (GameContent) and starts the garden.
  */
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using Match3Engine;
@@ -20,38 +17,11 @@ using Xunit;
 [Collection("Engine")]
 public class StoryTests : IDisposable
 {
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "story-tests-" + Guid.NewGuid().ToString("N"));
-    private readonly int _port = FreePort();
-    private GameServerStandIn _server;
-
-    public StoryTests()
-    {
-        Runner.Reset();
-        Device.persistentDataPath = Path.Combine(_folder, "data");
-        Copy(Path.Combine(AppContext.BaseDirectory, "Resources"), Path.Combine(_folder, "Resources"));
-        Copy(Path.Combine(AppContext.BaseDirectory, "Bundles"), Path.Combine(_folder, "Bundles"));
-        Restart();
-        _server = GameServerStandIn.Start(_port, Path.Combine(_folder, "Bundles"),
-            System.Text.Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes()), Path.Combine(_folder, "server"));
-    }
+    private readonly GameContent _content = GameContent.OfBuild();
 
     public void Dispose()
     {
-        Runner.Reset();
-        if (_server != null)
-        {
-            _server.Stop();
-        }
-        Device.persistentDataPath = null;
-        Resources.DataFolder = null;
-        ResourceManager.ClearCache();
-        try
-        {
-            Directory.Delete(_folder, true);
-        }
-        catch (IOException)
-        {
-        }
+        _content.Dispose();
     }
 
     // ---- J29 cutscenes and dialogues ----
@@ -63,11 +33,11 @@ public class StoryTests : IDisposable
     public void J29_TheWelcomeQuestsCutsceneShowsItsDialogueUntilSkipped()
     {
         // Here the line waits for the player: a long pause before the text is hidden.
-        string welcome = Path.Combine(_folder, "Resources", "Cutscenes", "Welcome");
+        string welcome = Path.Combine(_content.ResourcesFolder, "Cutscenes", "Welcome");
         File.WriteAllText(Path.Combine(welcome, "Pause.json"), "{\"$type\":\"Assets.Scripts.Cutscene.PauseNode\",\"Duration\":30}");
         File.WriteAllText(Path.Combine(welcome, "Stage1.json"), "{\"$type\":\"Assets.Scripts.Cutscene.ActionStageNode\",\"enable\":true,"
             + "\"action\":[\"Cutscenes/Welcome/ShowText\",\"Cutscenes/Welcome/Pause\",\"Cutscenes/Welcome/HideText\",\"Cutscenes/Welcome/HideCutScene\"]}");
-        EnterGarden();
+        GameContent.EnterGarden();
         UICharacterDialogueWindow dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
         const string line = "Welcome! This old garden needs a caring hand.";
         Assert.True(Start.PlayUntil(() => dialogue.IsDialoguePanelShown && ((TextMeshProUGUI)dialogue.dialogueTextElement).text == line, 20f),
@@ -91,14 +61,13 @@ public class StoryTests : IDisposable
     [Fact]
     public void J30_AnUnlockedBoostersTutorialIsScheduledThenShownWithTheNextLevel()
     {
-        string settings = Path.Combine(_folder, "Bundles", "settings", "Assets", "SettingsBundles", "BoosterSettings.asset");
+        string settings = Path.Combine(_content.BundlesFolder, "settings", "Assets", "SettingsBundles", "BoosterSettings.asset");
         System.Text.Json.Nodes.JsonNode boosters = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(settings));
         System.Text.Json.Nodes.JsonNode hammer = boosters["boosterItems"].AsArray().First(b => (int)b["type"] == (int)BoosterType.Hammer);
         hammer["autoReward"] = true;
         hammer["minLevels"] = System.Text.Json.Nodes.JsonNode.Parse("[{\"match3Type\":2,\"match3TypeKey\":\"quest_1\",\"match3Level\":2}]");
         File.WriteAllText(settings, boosters.ToJsonString());
-        GameController game = EnterGarden();
-        Start.Play(1f);
+        GameController game = GameContent.EnterGarden();
         int hammers = game.GetBoosterCount(BoosterType.Hammer);
 
         LevelLoadController.SetQuestId("quest_1");
@@ -123,8 +92,7 @@ public class StoryTests : IDisposable
     [Fact]
     public void J44_TheCheatPanelsJumpToAQuestAndAddCoins_AndTheSaveKeepsIt()
     {
-        GameController game = EnterGarden();
-        Start.Play(1f);
+        GameController game = GameContent.EnterGarden();
         GameObject panels = new GameObject("DebugPanels");
         TestFunctionality test = panels.AddComponent<TestFunctionality>();
         UIChangeLevelMenu menu = panels.AddComponent<UIChangeLevelMenu>();
@@ -142,58 +110,10 @@ public class StoryTests : IDisposable
         Runner.SendApplicationPause(true);
         Start.Play(1f);
 
-        Restart();
-        game = EnterGarden();
+        _content.Restart();
+        game = GameContent.EnterGarden();
         Assert.Equal(coins, game.GetCoins());
         Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("quest_1").Status);
         Assert.Equal(3, game.GetMatch3Level("quest_1", Match3Type.Additional));
-    }
-
-    // ---- helpers ----
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // A new process on the same device: no objects, none of the game's plain singletons, settings read again.
-    private void Restart()
-    {
-        Runner.Reset();
-        foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
-        {
-            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-        Resources.DataFolder = Path.Combine(_folder, "Resources");
-        ResourceManager.ClearCache();
-        Start.UseServerPort(_port);
-        Start.Setup();
-    }
-
-    private static GameController EnterGarden()
-    {
-        Start.Load("GameStart");
-        Start.Play(1f);
-        Start.Input("UIStartScreenWindow.OnStartButtonClick");
-        Assert.True(Start.PlayUntil(() => GameController.HasInstance && GameController.Instance.IsCompleteLoading, 30f),
-            "the garden was not reached");
-        return GameController.Instance;
-    }
-
-    private static void Copy(string from, string to)
-    {
-        Directory.CreateDirectory(to);
-        foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
-        {
-            Directory.CreateDirectory(Path.Combine(to, Path.GetRelativePath(from, dir)));
-        }
-        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-        {
-            File.Copy(file, Path.Combine(to, Path.GetRelativePath(from, file)), true);
-        }
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Marketing milestones reported to the install tracker: sign-in counts, session length, ads,
- * tutorial, level and location progress, Facebook connection and checkout. Each is an event without
- * parameters sent through AnalyticsController.
+ * tutorial, level and location progress, Facebook connection and checkout: the same events as
+ * AdjustEventsSender's, sent to the tracker.
  */
 using Assets.Scripts.Analytics.Core;
 
@@ -11,67 +11,62 @@ namespace Assets.Scripts.Analytics
     {
         public static void Signin2()
         {
-            Send("signin_2");
+            AdjustEventsSender.Signin2(AnalytictsType.TRACKER);
         }
 
         public static void Signin10()
         {
-            Send("signin_10");
+            AdjustEventsSender.Signin10(AnalytictsType.TRACKER);
         }
 
         public static void Signin25()
         {
-            Send("signin_25");
+            AdjustEventsSender.Signin25(AnalytictsType.TRACKER);
         }
 
         public static void TenMinutesSession()
         {
-            Send("ten_minutes_session");
+            AdjustEventsSender.TenMinutesSession(AnalytictsType.TRACKER);
         }
 
         public static void WatchedAd()
         {
-            Send("watched_ad");
+            AdjustEventsSender.WatchedAd(AnalytictsType.TRACKER);
         }
 
         public static void CompleteTutorial()
         {
-            Send("complete_tutorial");
+            AdjustEventsSender.CompleteTutorial(AnalytictsType.TRACKER);
         }
 
         public static void ReachedLvl20()
         {
-            Send("reached_lvl_20");
+            AdjustEventsSender.ReachedLvl20(AnalytictsType.TRACKER);
         }
 
         public static void ReachedLvl40()
         {
-            Send("reached_lvl_40");
+            AdjustEventsSender.ReachedLvl40(AnalytictsType.TRACKER);
         }
 
         public static void CompletedLocation()
         {
-            Send("completed_location");
+            AdjustEventsSender.CompletedLocation(AnalytictsType.TRACKER);
         }
 
         public static void CompletedArea()
         {
-            Send("completed_area");
+            AdjustEventsSender.CompletedArea(AnalytictsType.TRACKER);
         }
 
         public static void FacebookConnect()
         {
-            Send("facebook_connect");
+            AdjustEventsSender.FacebookConnect(AnalytictsType.TRACKER);
         }
 
         public static void InitiateCheckout()
         {
-            Send("initiate_checkout");
-        }
-
-        private static void Send(string eventName)
-        {
-            AnalyticsController.Instance.SendEvent(new EventObject(eventName, AnalytictsType.TRACKER));
+            AdjustEventsSender.InitiateCheckout(AnalytictsType.TRACKER);
         }
     }
 }

@@ -45,7 +45,8 @@ namespace Assets.Scripts.Analytics.Addition
             boostersBought = new Dictionary<BoosterType, int>();
             goals = new List<CollectingTask>();
             tilesRatio = new Dictionary<int, int>();
-            MonoSingleton<GameController>.Instance.OnSoftReset += SoftReset;
+            if (MonoSingleton<GameController>.HasInstance)
+                MonoSingleton<GameController>.Instance.OnSoftReset += SoftReset;
         }
 
         protected void OnDisable()
@@ -153,6 +154,8 @@ namespace Assets.Scripts.Analytics.Addition
 
         public void StartMatch3()
         {
+            if (!MonoSingleton<GameController>.HasInstance)
+                return;
             bundleVersion = ResourceManager.GetGeneralSettings().MajorBundleVersionInt;
             levelVersion = LevelLoadController.currLevelBalance.levelVersion;
             if (!string.IsNullOrEmpty(LevelLoadController.ABGroupId) && LevelLoadController.ABVariant != null)
