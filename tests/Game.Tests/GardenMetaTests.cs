@@ -6,11 +6,7 @@
  * skin, a dog training), then starts the garden.
  */
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using Shop;
@@ -18,43 +14,21 @@ using Training;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static GameContent;
 
 [Collection("Engine")]
 public class GardenMetaTests : IDisposable
 {
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "garden-meta-tests-" + Guid.NewGuid().ToString("N"));
-    private readonly int _port = FreePort();
-    private GameServerStandIn _server;
+    private readonly GameContent _content = GameContent.OfBuild();
 
     public GardenMetaTests()
     {
-        Runner.Reset();
-        Device.persistentDataPath = Path.Combine(_folder, "data");
         WriteContent();
-        Restart();
-        _server = GameServerStandIn.Start(_port, Path.Combine(_folder, "Bundles"),
-            System.Text.Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes()), Path.Combine(_folder, "server"));
     }
 
     public void Dispose()
     {
-        Runner.Reset();
-        if (_server != null)
-        {
-            _server.Stop();
-        }
-        Device.persistentDataPath = null;
-        Resources.DataFolder = null;
-        Match3Engine.LevelLoadController.SetQuestId(null);
-        Match3Engine.LevelLoadController.SetMatch3Type(Match3Engine.Match3Type.Default);
-        ResourceManager.ClearCache();
-        try
-        {
-            Directory.Delete(_folder, true);
-        }
-        catch (IOException)
-        {
-        }
+        _content.Dispose();
     }
 
     // ---- J13 quests, days and chapters ----
@@ -80,7 +54,7 @@ public class GardenMetaTests : IDisposable
         Assert.True(UIMainController.Instance.GetWindow("MaxMatch3LevelPopup").IsWindowVisible());
         Assert.Equal(Quest.State.Available, quests.GetQuestByName("L2_Q5_NewFaces").Status);
 
-        Restart();
+        _content.Restart();
         EnterGarden();
         Assert.Equal("park", QuestSystem.Instance.CurrentChaperId);
         Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("L1_Q4_Pond").Status);
@@ -199,7 +173,7 @@ public class GardenMetaTests : IDisposable
         Assert.Equal("gazebo_roof", saved.CurrentSkin);
         Assert.Equal(Building.State.Built, saved.State);
 
-        Restart();
+        _content.Restart();
         game = EnterGarden();
         gazebo = game.Locations.GetBuildingByName("Gazebo");
         Assert.Equal(Building.State.Built, gazebo.CurrentState);
@@ -236,7 +210,7 @@ public class GardenMetaTests : IDisposable
         Assert.Equal("bench_stone", bench.CurrentSkin);
         Assert.True(bench.SkinOptions["bench_stone"].Purchased);
 
-        Restart();
+        _content.Restart();
         game = EnterGarden();
         bench = game.Locations.GetBuildingByName("Bench");
         Assert.Equal(Building.State.Customizeable, bench.CurrentState);
@@ -350,7 +324,7 @@ public class GardenMetaTests : IDisposable
         Start.Play(1f);
         Assert.Contains(StorageController.Instance.data.areaData.areas, a => a.key == "Garden");
 
-        Restart();
+        _content.Restart();
         game = EnterGarden();
         Assert.True(game.Journal.GetAnimalArea("Garden").Unlocked);
         Assert.True(game.Journal.UnlockAnyAnimalArea());
@@ -384,7 +358,7 @@ public class GardenMetaTests : IDisposable
 
         StorageController.Instance.SaveAll();
         Start.Play(1f);
-        Restart();
+        _content.Restart();
         game = EnterGarden();
         dog = TrainingController.Instance.trainingItems.Single();
         Assert.Equal(1, dog.upgrade.upgrade.currentProgress);
@@ -453,7 +427,7 @@ public class GardenMetaTests : IDisposable
         Assert.Equal(Status.unlocked, bench.SkinOptions["bench_marble"].status);
         Assert.Contains(StorageController.Instance.data.shopData.shopItems, s => s.key == "bench_marble_item" && s.status == Status.bought);
 
-        Restart();
+        _content.Restart();
         game = EnterGarden();
         item = ShopController.Instance.shopItems.Single();
         Assert.Equal(Status.bought, item.status);
@@ -491,36 +465,6 @@ public class GardenMetaTests : IDisposable
 
     // ---- the garden ----
 
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // A new process on the same device: no objects, none of the game's plain singletons, settings read again.
-    private void Restart()
-    {
-        Runner.Reset();
-        ProcessState.Forget();
-        Resources.DataFolder = Path.Combine(_folder, "Resources");
-        Start.UseServerPort(_port);
-        Start.Setup();
-    }
-
-    private static GameController EnterGarden()
-    {
-        Start.Load("GameStart");
-        Start.Play(1f);
-        Start.Input("UIStartScreenWindow.OnStartButtonClick");
-        Assert.True(Start.PlayUntil(() => GameController.HasInstance && GameController.Instance.IsCompleteLoading, 30f),
-            "the garden was not reached");
-        Start.Play(1f);
-        return GameController.Instance;
-    }
-
     // The second start: the first one finished quest L1_Q1_Welcome, and this one's save repair makes the buildings that
     // quest lists (QuestsDatabase) customizable.
     private GameController EnterGardenAgain()
@@ -528,7 +472,7 @@ public class GardenMetaTests : IDisposable
         EnterGarden();
         StorageController.Instance.SaveAll();
         Start.Play(1f);
-        Restart();
+        _content.Restart();
         return EnterGarden();
     }
 
@@ -640,13 +584,9 @@ public class GardenMetaTests : IDisposable
 
     private void WriteContent()
     {
-        string resources = Path.Combine(_folder, "Resources");
-        string bundles = Path.Combine(_folder, "Bundles");
-        Copy(Path.Combine(AppContext.BaseDirectory, "Resources"), resources);
-        Copy(Path.Combine(AppContext.BaseDirectory, "Bundles"), bundles);
-        string settings = Path.Combine(bundles, "settings", "Assets", "SettingsBundles");
+        string settings = "Bundles/settings/Assets/SettingsBundles/";
 
-        Write(settings, "quests.xml",
+        _content.Write(settings + "quests.xml",
             "<quests><animalareas><chapter id=\"training\" locationindex=\"0\"><day><animalarea id=\"Garden\"><quests>"
             + "<quest id=\"L1_Q1_Welcome\" title=\"Quest.L1_Q1_Welcome\" icon=\"quest_garden\" questsOnFinish=\"quest_1\" duration=\"0\" onfinish=\"\" autostart=\"true\" maxLevel=\"0\" />"
             + "<quest id=\"quest_1\" title=\"Quest.quest_1\" icon=\"quest_garden\" questsOnFinish=\"L1_Q3_Fountain\" duration=\"7200\" onfinish=\"\" autostart=\"false\" maxLevel=\"0\" />"
@@ -658,13 +598,13 @@ public class GardenMetaTests : IDisposable
             + "</quests></animalarea></day></chapter><chapter id=\"park\" locationindex=\"0\"><day><animalarea id=\"Park\"><quests>"
             + "<quest id=\"L2_Q5_NewFaces\" title=\"Quest.L2_Q5_NewFaces\" icon=\"quest_garden\" questsOnFinish=\"\" duration=\"0\" onfinish=\"\" autostart=\"false\" maxLevel=\"0\" />"
             + "</quests></animalarea></day></chapter></animalareas></quests>");
-        Write(Path.Combine(settings, "Levels"), "Match3Levels.xml",
+        _content.Write(settings + "Levels/Match3Levels.xml",
             "<root><LevelGroupData>" + LevelGroup("quest_1") + LevelGroup("dog_agility") + "</LevelGroupData></root>");
-        Write(Path.Combine(settings, "Levels"), "ABTestScheme.xml",
+        _content.Write(settings + "Levels/ABTestScheme.xml",
             "<root><LevelGroups><LevelGroup type=\"Additional\" key=\"quest_1\"><ABGroups /></LevelGroup>"
             + "<LevelGroup type=\"Additional\" key=\"dog_agility\"><ABGroups /></LevelGroup></LevelGroups></root>");
 
-        Write(settings, "BuildingsSettings.asset",
+        _content.Write(settings + "BuildingsSettings.asset",
             "{\"$type\":\"BuildingSettingsSpace.BuildingsSettings\",\"building\":["
             + BuildingJson("Fountain", StepJson("fountain_broken", 0, 0, 2), StepJson("fountain_restored", 2, 0, 1)) + ","
             + BuildingJson("Gazebo", StepJson("gazebo_ruin", 0, 0, 1), StepJson("gazebo_frame", 1, 0, 1), StepJson("gazebo_roof", 1, 0, 1),
@@ -673,12 +613,12 @@ public class GardenMetaTests : IDisposable
                 StepJson("bench_gold", 2, 500, 1), StepJson("bench_marble", 2, 0, 0))
             + "]}");
 
-        Write(settings, "QuestsDatabase.asset",
+        _content.Write(settings + "QuestsDatabase.asset",
             "{\"$type\":\"Assets.Scripts.Quests.QuestsDatabase\",\"quests\":["
             + "{\"id\":\"L1_Q1_Welcome\",\"buildings\":[{\"name\":\"Bench\",\"progressSkin\":\"\"}]}"
             + "]}");
 
-        Write(settings, "journal.xml",
+        _content.Write(settings + "journal.xml",
             "<journal><story><photo id=\"story_1\" unlocked=\"false\" textkey=\"Journal.Story1\" />"
             + "<photo id=\"story_2\" unlocked=\"false\" textkey=\"Journal.Story2\" /></story>"
             + "<friends><photo id=\"gardener\" unlocked=\"true\" lockedsprite=\"gardener_locked\" unlockedsprite=\"gardener\" /></friends>"
@@ -688,22 +628,22 @@ public class GardenMetaTests : IDisposable
             + "<fragment id=\"fountain_1900_2\" spritename=\"fragment_2\" width=\"100\" height=\"100\" pointx=\"100\" pointy=\"0\" rotated=\"true\" unlocked=\"false\" />"
             + "</photo></historicalphotos></journal>");
 
-        Write(settings, "ShopSettings.asset",
+        _content.Write(settings + "ShopSettings.asset",
             "{\"$type\":\"Shop.ShopPacksStorage\",\"isOn\":true,\"shopFUEName\":\"open_shop\",\"questIDToUnlockShop\":\"\",\"packs\":[\"Shop/BuildingsPack\"]}");
-        Write(settings, "TrainingSettings.asset",
+        _content.Write(settings + "TrainingSettings.asset",
             "{\"$type\":\"Training.TrainingSettings\",\"isOn\":true,\"questIDToUnlockTraining\":\"\",\"trainings\":[\"Training/DogAgility\"],"
             + "\"useDifferentGroups\":false,\"trainingFUEName\":\"open_training\"}");
-        Write(settings, "AllGiftsPacks.asset", "{\"$type\":\"Gifts.AllGiftsPacks\",\"packs\":[\"Gifts/BenchGift\"]}");
+        _content.Write(settings + "AllGiftsPacks.asset", "{\"$type\":\"Gifts.AllGiftsPacks\",\"packs\":[\"Gifts/BenchGift\"]}");
 
-        Write(Path.Combine(resources, "Shop"), "BuildingsPack.json",
+        _content.Write("Resources/Shop/BuildingsPack.json",
             "{\"$type\":\"Shop.ShopPack\",\"key\":\"buildings\",\"type\":" + (int)ShopPackType.Building + ",\"shopItems\":[\"Shop/BenchMarble\"]}");
-        Write(Path.Combine(resources, "Shop"), "BenchMarble.json",
+        _content.Write("Resources/Shop/BenchMarble.json",
             "{\"$type\":\"Shop.BuildingShopItem\",\"key\":\"bench_marble_item\",\"giftPackName\":\"BenchGift\",\"serializedStatus\":1,"
             + "\"cutsceneObjectName\":\"bench_marble\",\"prices\":[{\"currencyType\":0,\"value\":60}],\"buildingName\":\"Bench\",\"skinName\":\"bench_marble\"}");
-        Write(Path.Combine(resources, "Gifts"), "BenchGift.json", "{\"$type\":\"Gifts.GiftsPack\",\"giftList\":[\"Gifts/BenchGiftHammer\"]}");
-        Write(Path.Combine(resources, "Gifts"), "BenchGiftHammer.json",
+        _content.Write("Resources/Gifts/BenchGift.json", "{\"$type\":\"Gifts.GiftsPack\",\"giftList\":[\"Gifts/BenchGiftHammer\"]}");
+        _content.Write("Resources/Gifts/BenchGiftHammer.json",
             "{\"$type\":\"Gifts.BoosterGift\",\"giftName\":\"Hammer\",\"value\":2,\"boosterType\":" + (int)BoosterType.Hammer + "}");
-        Write(Path.Combine(resources, "Training"), "DogAgility.json",
+        _content.Write("Resources/Training/DogAgility.json",
             "{\"$type\":\"Training.TrainingItem\",\"key\":\"dog_agility\",\"animalName\":\"Dog\",\"animalType\":0,\"status\":1,"
             + "\"cutsceneName\":\"dog_agility\",\"upgrade\":{\"upgrade\":{\"progress\":2,\"match3Type\":" + (int)Match3Engine.Match3Type.Additional
             + ",\"match3TypeKey\":\"dog_agility\"},\"prices\":[{\"currencyType\":0,\"value\":20},{\"currencyType\":0,\"value\":30}]}}");
@@ -725,24 +665,5 @@ public class GardenMetaTests : IDisposable
     {
         return "{\"name\":\"" + name + "\",\"backofficeId\":1,\"stepType\":" + stepType + ",\"status\":" + status
             + ",\"customizationData\":{\"price\":" + price + ",\"sprite\":\"\"}}";
-    }
-
-    private static void Write(string folder, string file, string text)
-    {
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, file), text);
-    }
-
-    private static void Copy(string from, string to)
-    {
-        foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
-        {
-            Directory.CreateDirectory(Path.Combine(to, Path.GetRelativePath(from, dir)));
-        }
-        Directory.CreateDirectory(to);
-        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-        {
-            File.Copy(file, Path.Combine(to, Path.GetRelativePath(from, file)), true);
-        }
     }
 }

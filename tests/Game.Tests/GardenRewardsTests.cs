@@ -11,6 +11,7 @@ using DailyBonus;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static GameContent;
 
 [Collection("Engine")]
 public class GardenRewardsTests : IDisposable
@@ -574,12 +575,6 @@ public class GardenRewardsTests : IDisposable
     }
 
     // ---- helpers ----
-
-    private static bool IsOpen(string window)
-    {
-        return UIMainController.HasInstance() && UIMainController.Instance.HasWindow(window)
-            && UIMainController.Instance.GetWindow(window).IsWindowVisible();
-    }
 
     private void WriteResource(string path, string json)
     {

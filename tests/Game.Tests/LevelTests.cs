@@ -3,139 +3,32 @@
 // the field, swaps played as the input module passes them on, a win and a loss back to the garden.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using Match3Engine;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
+using static GameContent;
 
 [Collection("Engine")]
 public class LevelTests : IDisposable
 {
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "level-tests-" + Guid.NewGuid().ToString("N"));
-    private readonly List<Exception> _errors = new List<Exception>();
-    private readonly GameServerStandIn _server;
-
-    public LevelTests()
-    {
-        Runner.Reset();
-        ProcessState.Forget();
-        Device.persistentDataPath = Path.Combine(_folder, "data");
-        _server = Start.StartServer(0, Path.Combine(_folder, "server"));
-        Start.UseServerPort(_server.Port);
-        Start.Setup();
-        Runner.ExceptionThrown += OnException;
-    }
+    private readonly GameContent _content = GameContent.OfBuild();
 
     public void Dispose()
     {
-        Runner.ExceptionThrown -= OnException;
-        Runner.Reset();
-        _server.Stop();
-        Device.persistentDataPath = null;
-        try
-        {
-            Directory.Delete(_folder, true);
-        }
-        catch (IOException)
-        {
-        }
-    }
-
-    private void OnException(Exception e)
-    {
-        _errors.Add(e);
+        _content.Dispose();
     }
 
     // Nothing the level's own code ran failed (the garden behind it is other tests' business).
     private void AssertTheLevelRanCleanly()
     {
-        Exception error = _errors.Find(e => e.StackTrace != null && (e.StackTrace.Contains("Match3Engine.")
-            || e.StackTrace.Contains("HUDController.") || e.StackTrace.Contains("Match3Window.") || e.StackTrace.Contains("MovesWindow.")));
-        Assert.True(error == null, error == null ? string.Empty : error.ToString());
-    }
-
-    // Frames until done, letting the network (real time) answer between them.
-    private static bool Until(Func<bool> done, float seconds = 30f)
-    {
-        Stopwatch clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds)
-            {
-                return false;
-            }
-            Runner.Frame();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
-
-    private static void Play(float seconds)
-    {
-        for (float t = 0f; t < seconds; t += 1f / 30f)
-        {
-            Runner.Frame();
-        }
-    }
-
-    // A tap as the host takes it from its input: `Type.Method args` on a live component.
-    private static void Tap(string line)
-    {
-        string error = null;
-        Assert.True(Until(() => Start.Tap(line.Split(' '), out error)), line + ": " + error);
-        Play(1f);
-    }
-
-    private static bool IsOpen(string window)
-    {
-        return UIMainController.HasInstance() && UIMainController.Instance.HasWindow(window)
-            && UIMainController.Instance.GetWindow(window).IsWindowVisible();
-    }
-
-    private static bool Match3Loaded()
-    {
-        return SessionAssistant.main != null;
-    }
-
-    private static bool Settled()
-    {
-        return SessionAssistant.main != null && SessionAssistant.logic != null && SessionAssistant.main.CanIFinish();
+        _content.AssertRanCleanly("Match3Engine.", "HUDController.", "Match3Window.", "MovesWindow.");
     }
 
     private static AdditionalMatch3Data QuestLevel()
     {
         return GameController.Instance.GetMatch3Data("quest_1", Match3Type.Additional);
-    }
-
-    // A new player's start: the start screen's button, the log-in and the bundles, then the garden.
-    private void ToGarden()
-    {
-        Start.Load("GameStart");
-        Tap("UIStartScreenWindow.StartGame");
-        Assert.True(Until(() => GameController.HasInstance && SceneLoader.Instance.CurrentSceneName == "CityMajor"
-            && UIMainController.Instance.HasWindow("GameUI")), "the garden was not reached");
-        Play(2f);
-    }
-
-    // The quest's level button, then the task window's play button.
-    private void StartQuestLevel()
-    {
-        Tap("UIGameWindow.OnStartMatch3ButtonClick quest_1");
-        Assert.True(Until(() => IsOpen("TasksForLevel")), "the level's task window did not open");
-        Tap("UIMatch3TaskWindow.StartLevel");
-        Assert.True(Until(() => Match3Loaded() && Settled()), "the level did not start");
-    }
-
-    // A swipe on the slot at (x, y), as the device input adapter passes it on.
-    private static void Swipe(int x, int y, Side side)
-    {
-        Assert.True(Until(Settled), "the board did not settle");
-        ControlAssistant.main.OnPointerSwap(FieldAssistant.main.GetSlot(x, y), side);
-        Play(0.5f);
     }
 
     private static bool Gone(Chip chip)

@@ -3,7 +3,7 @@ using System.Reflection;
 using Match3Engine;
 
 // What a new process starts without: the game's plain singletons (server session, storage, account), the store's
-// controller, the level keys and the cached level balance and settings.
+// controller, the level keys, the HUD's booster state and the cached level balance and settings.
 public static class ProcessState
 {
     public static void Forget()
@@ -23,6 +23,7 @@ public static class ProcessState
         LevelLoadController.currLevelBalance = null;
         LevelLoadController.currFieldData = null;
         Match3Engine.Creator.CreatorFieldAssistant.currentLevel = -1;
+        HUDController.secondary = false;
         ResourceManager.ClearCache();
     }
 }

@@ -3,109 +3,40 @@
 // bundles (with the lost-connection retry) and the garden with its save restored.
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using Assets.Scripts.Quests;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.StandIn;
 using Xunit;
+using static GameContent;
 
 [Collection("Engine")]
 public class StartTests : IDisposable
 {
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
-    private readonly int _port = FreePort();
+    private readonly GameContent _content = GameContent.OfBuild();
     private GameServerStandIn _server;
 
-    public StartTests()
-    {
-        Device.persistentDataPath = Path.Combine(_folder, "data");
-        Restart();
-    }
-
     public void Dispose()
-    {
-        Runner.Reset();
-        ProcessState.Forget();
-        StopServer();
-        Device.persistentDataPath = null;
-        try
-        {
-            Directory.Delete(_folder, true);
-        }
-        catch (IOException)
-        {
-        }
-    }
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // A new process on the same device: no objects, none of the game's plain singletons (server session, storage,
-    // account, the store's controller), settings read again.
-    private void Restart()
-    {
-        Runner.Reset();
-        ProcessState.Forget();
-        Start.UseServerPort(_port);
-        Start.Setup();
-    }
-
-    private void StartServer()
-    {
-        _server = Start.StartServer(_port, Path.Combine(_folder, "server"));
-    }
-
-    private void StopServer()
     {
         if (_server != null)
         {
             _server.Stop();
-            _server = null;
         }
-    }
-
-    private static bool IsOpen(string window)
-    {
-        return UIMainController.HasInstance() && UIMainController.Instance.HasWindow(window)
-            && UIMainController.Instance.GetWindow(window).IsWindowVisible();
-    }
-
-    private static bool InGarden()
-    {
-        return GameController.HasInstance && GameController.Instance.IsCompleteLoading;
-    }
-
-    // The start screen, then its button as a player taps it.
-    private static void PressStart()
-    {
-        Start.Load("GameStart");
-        Start.Play(1f);
-        Start.Input("UIStartScreenWindow.OnStartButtonClick");
+        _content.Dispose();
     }
 
     [Fact]
     public void J1_TheStartButtonLogsInAndReachesTheGarden_OrStartsOfflineWithoutTheServer()
     {
-        StartServer();
         PressStart();
         Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached online");
         Assert.True(GameServer.Instance.IsOnline());
-        GameServerStandIn.Account account = _server.GetAccountByToken(PlayerPrefs.GetString(Constants.GetKeyGameToken()));
+        GameServerStandIn.Account account = _content.Server.GetAccountByToken(PlayerPrefs.GetString(Constants.GetKeyGameToken()));
         Assert.NotNull(account);
         Assert.Equal(account.Id, PlayerPrefs.GetString(Constants.GetKeyGameId()));
         Assert.Equal("CityMajor", SceneManager.GetActiveScene().name);
 
-        StopServer();
-        Restart();
+        _content.Server.Stop();
+        _content.Restart();
         PressStart();
         Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached offline");
         Assert.False(GameServer.Instance.IsOnline());
@@ -115,16 +46,15 @@ public class StartTests : IDisposable
     [Fact]
     public void J2_AnOlderBuildIsAskedToUpdate_SoftlyOrHard()
     {
-        StartServer();
-        _server.LatestVersion = ResourceManager.GetGeneralSettings().GetBuildNumber() + 1;
+        _content.Server.LatestVersion = ResourceManager.GetGeneralSettings().GetBuildNumber() + 1;
         PressStart();
         Assert.True(Start.PlayUntil(() => IsOpen("UpdatePopup"), 10f), "no update popup");
         Assert.Equal(UIUpdatePopup.UpdateType.SoftUpdate, UIMainController.Instance.GetWindow<UIUpdatePopup>("UpdatePopup").updateType);
         Start.Input("UIUpdatePopup.SkipButtonAction");
         Assert.True(Start.PlayUntil(InGarden, 30f), "a soft update was not skippable");
 
-        Restart();
-        _server.LeastVersion = _server.LatestVersion;
+        _content.Restart();
+        _content.Server.LeastVersion = _content.Server.LatestVersion;
         PressStart();
         Assert.True(Start.PlayUntil(() => IsOpen("UpdatePopup"), 10f), "no update popup");
         Assert.Equal(UIUpdatePopup.UpdateType.HardUpdate, UIMainController.Instance.GetWindow<UIUpdatePopup>("UpdatePopup").updateType);
@@ -135,10 +65,11 @@ public class StartTests : IDisposable
     [Fact]
     public void J3_TheBundlesLoadAfterALostConnectionIsRetried()
     {
+        _content.Server.Stop();
         PressStart();
         Assert.True(Start.PlayUntil(() => IsOpen("LostConnection"), 15f), "no lost-connection popup without the server");
 
-        StartServer();
+        _server = Start.StartServer(_content.Server.Port, Path.Combine(_content.Folder, "server"));
         Start.Input("UILostConnectionPopup.OnAcceptButtonClick");
         Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached after the retry");
         foreach (string bundle in new[] { "commonresources", "settings", "uibundle", "characters", "audio", "loc0def" })
@@ -158,7 +89,6 @@ public class StartTests : IDisposable
         GameController.OnGameReady += onReady;
         try
         {
-            StartServer();
             PressStart();
             Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached");
             Assert.True(ready, "OnGameReady was not raised");
@@ -170,7 +100,7 @@ public class StartTests : IDisposable
             Assets.Scripts.Core.StorageController.Instance.SaveAll();
             Start.Play(1f);
 
-            Restart();
+            _content.Restart();
             PressStart();
             Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached again");
             Assert.Equal(coins, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));

@@ -2,111 +2,31 @@
 // against the server stand-in serving a copy of the build's bundles and a copy of its Resources (the tutorial's assets).
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using Assets.Scripts.Core;
 using Match3Engine;
-using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
+using static GameContent;
 
 [Collection("Engine")]
 public class TutorialAndBotTests : IDisposable
 {
     private readonly GameContent _content = GameContent.OfBuild();
-    private readonly List<Exception> _errors = new List<Exception>();
-
-    public TutorialAndBotTests()
-    {
-        Runner.ExceptionThrown += OnException;
-    }
 
     public void Dispose()
     {
-        Runner.ExceptionThrown -= OnException;
         _content.Dispose();
-    }
-
-    private void OnException(Exception e)
-    {
-        _errors.Add(e);
-    }
-
-    private void Write(string path, string text)
-    {
-        Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(_content.Folder, path)));
-        File.WriteAllText(Path.Combine(_content.Folder, path), text);
     }
 
     // Nothing the level's, the tutorial's or the bot's code ran failed.
     private void AssertTheLevelRanCleanly()
     {
-        Exception error = _errors.Find(e => e.StackTrace != null && (e.StackTrace.Contains("Match3Engine.")
-            || e.StackTrace.Contains("HUDController.") || e.StackTrace.Contains("UIMatch3FUEWindow.")));
-        Assert.True(error == null, error == null ? string.Empty : error.ToString());
+        _content.AssertRanCleanly("Match3Engine.", "HUDController.", "UIMatch3FUEWindow.");
     }
 
-    private static bool Until(Func<bool> done, float seconds = 30f)
-    {
-        Stopwatch clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds)
-            {
-                return false;
-            }
-            Runner.Frame();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
-
-    private static void Play(float seconds)
-    {
-        for (float t = 0f; t < seconds; t += 1f / 30f)
-        {
-            Runner.Frame();
-        }
-    }
-
-    private static void Tap(string line)
-    {
-        string error = null;
-        Assert.True(Until(() => Start.Tap(line.Split(' '), out error)), line + ": " + error);
-        Play(1f);
-    }
-
-    private static bool IsOpen(string window)
-    {
-        return UIMainController.HasInstance() && UIMainController.Instance.HasWindow(window)
-            && UIMainController.Instance.GetWindow(window).IsWindowVisible();
-    }
-
-    private static bool Settled()
-    {
-        return SessionAssistant.main != null && SessionAssistant.logic != null && SessionAssistant.main.CanIFinish();
-    }
-
-    // From the start screen to the garden, then the quest's first level from its button and the task window.
-    private void StartQuestLevel()
-    {
-        Start.Load("GameStart");
-        Tap("UIStartScreenWindow.StartGame");
-        Assert.True(Until(() => GameController.HasInstance && SceneLoader.Instance.CurrentSceneName == "CityMajor"
-            && UIMainController.Instance.HasWindow("GameUI")), "the garden was not reached");
-        Play(2f);
-        Tap("UIGameWindow.OnStartMatch3ButtonClick quest_1");
-        Assert.True(Until(() => IsOpen("TasksForLevel")), "the level's task window did not open");
-        Tap("UIMatch3TaskWindow.StartLevel");
-        Assert.True(Until(() => SessionAssistant.main != null && Settled()), "the level did not start");
-    }
-
+    // A swipe (GameContent.Swipe), then the board settled again.
     private static void Swipe(int x, int y, Side side)
     {
-        Assert.True(Until(Settled), "the board did not settle");
-        ControlAssistant.main.OnPointerSwap(FieldAssistant.main.GetSlot(x, y), side);
-        Play(0.5f);
+        GameContent.Swipe(x, y, side);
         Assert.True(Until(Settled), "the board did not settle");
     }
 
@@ -114,15 +34,16 @@ public class TutorialAndBotTests : IDisposable
     public void J31_ALevelsTutorialShowsItsStepLetsOnlyItsMoveAndIsDoneWithTheLevel()
     {
         // The tutorial of quest_1's first level: one step, "swap (2,1) down", that lines up the bottom row's three.
-        Write("Bundles/settings/Assets/SettingsBundles/FUESettings.asset",
+        _content.Write("Bundles/settings/Assets/SettingsBundles/FUESettings.asset",
             "{\"$type\": \"Match3Engine.NewFUE.FUESettings\", \"settings\": [\"FUE/Quest1\"]}");
-        Write("Resources/FUE/Quest1.json", "{\"$type\": \"Match3Engine.NewFUE.FUESettingsItem\", \"key\": \"quest_1_swap\","
+        _content.Write("Resources/FUE/Quest1.json", "{\"$type\": \"Match3Engine.NewFUE.FUESettingsItem\", \"key\": \"quest_1_swap\","
             + " \"steps\": [{\"mechanic\": \"FUE/Quest1Mechanic\", \"condition\": {\"match3Type\": 2, \"match3TypeKey\": \"quest_1\", \"match3Level\": 1}}]}");
-        Write("Resources/FUE/Quest1Mechanic.json", "{\"$type\": \"Match3Engine.NewFUE.FUEMechanic\", \"actions\": [\"FUE/Quest1Swap\"]}");
-        Write("Resources/FUE/Quest1Swap.json", "{\"$type\": \"Match3Engine.NewFUE.FUEMatchSlotsAction\", \"condition\": {\"movesCount\": 1},"
+        _content.Write("Resources/FUE/Quest1Mechanic.json", "{\"$type\": \"Match3Engine.NewFUE.FUEMechanic\", \"actions\": [\"FUE/Quest1Swap\"]}");
+        _content.Write("Resources/FUE/Quest1Swap.json", "{\"$type\": \"Match3Engine.NewFUE.FUEMatchSlotsAction\", \"condition\": {\"movesCount\": 1},"
             + " \"data\": {\"popupTextKey\": \"FUE.SwapDown\", \"popupShownPositions\": [{\"x\": 0, \"y\": -400}], \"popupHidePositions\": {\"x\": 0, \"y\": -1200},"
             + " \"maskProperties\": {\"isOn\": true, \"size\": {\"x\": 135, \"y\": 270}, \"pivot\": {\"x\": 0.5, \"y\": 0.5}, \"opacity\": 1},"
             + " \"centerSlot\": {\"x\": 2, \"y\": 1}, \"nearSlot\": {\"x\": 2, \"y\": 0}, \"availSlots\": [{\"x\": 2, \"y\": 1}, {\"x\": 2, \"y\": 0}]}}");
+        ToGarden();
         StartQuestLevel();
 
         Assert.True(Until(() => IsOpen("Match3FUE")), "the tutorial's window did not open");
@@ -152,6 +73,7 @@ public class TutorialAndBotTests : IDisposable
     [Fact]
     public void J43_TheBotPlaysTheLevelByItselfToItsEnd()
     {
+        ToGarden();
         StartQuestLevel();
 
         // The bot as the test scene holds it: a moves limit for the level, one play, no loops.
