@@ -75,6 +75,13 @@ public static class GardenScenes
         SceneManager.Register("GameStart", BuildGameStart);
         SceneManager.Register("CityMajor", BuildCityMajor);
         Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
+        Resources.RegisterPrefab("Assets/Prefabs/ResBundles/Characters/Passer", () => CharacterPrefab("Passer"));
+        // The passers' data and their walk (settings bundle): the assets the bundle's assets reference by path.
+        foreach (string asset in new[] { "PassersData/Passer", "CharacterActionsScriptableObjects/PasserWalk/Walk", "CharacterActionsScriptableObjects/PasserWalk/GoTo" })
+        {
+            string path = "Assets/SettingsBundles/" + asset;
+            Resources.Register(path, () => AssetBundlesLoader.Instance.GetBundleAsset<ScriptableObject>("settings", path + ".asset"));
+        }
         // The quests' cutscenes (settings bundle, ActionsScriptableObjects/<name>): kept with their stages and actions
         // (sub-assets, referenced by Resources path) under Resources/Cutscenes; the bundle's path answers with them.
         foreach (string cutscene in Cutscenes)
@@ -177,6 +184,21 @@ public static class GardenScenes
 
         new GameObject("DailyBonusController").AddComponent<DailyBonusController>();
         new GameObject("BadgeController").AddComponent<BadgeController>();
+        new GameObject("Passers").AddComponent<PassersController>().dataBaseName = "Passers";
+    }
+
+    // A character of the characters bundle: its animator, movement and idle behaviour, with no art.
+    private static GameObject CharacterPrefab(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<Animator>();
+        go.AddComponent<CharacterSystem.CharacterAnimatorController>();
+        go.AddComponent<MovementController>().extraSpeedMovement = new MovementController.ExtraSpeedMovement();
+        CharacterSystem.BaseCharacter character = go.AddComponent<CharacterSystem.BaseCharacter>();
+        character.characterName = name;
+        character.CharacterAI = go.AddComponent<MainCharacterAI>();
+        character.CharacterAI.characterName = name;
+        return go;
     }
 
     // The garden's navigation points: one object per zone (PathfinderManager.WaypointsZone), its waypoints under it.

@@ -2,8 +2,8 @@
 // account linking after an account conflict (J33), the zoo and level shares (J35), Facebook canvas payments (J36),
 // achievements and the leaderboard while signed out (J37), local, push and Facebook notifications (J38),
 // rewarded-video buttons with no video ready (J39), the settings window (J40), session tracking and logs sent to the
-// server (J41), and the garden's billboards, quit popup, camera and tooltips (J45). The game server is the project's
-// stand-in on a free loopback port.
+// server (J41), and the garden's billboards, quit popup, camera, tooltips and passers (J45). The game server is the
+// project's stand-in on a free loopback port.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -641,6 +641,28 @@ public class ServicesTests : IDisposable
         Assert.False(nextLevelTip.IsWindowVisible());
         Assert.True(levelTip.IsWindowVisible());
         Assert.False(secondLevelTip.IsWindowVisible());
+    }
+
+    [Fact]
+    public void J45_APasserComesIntoTheGardenAndWalksItsWaypoints()
+    {
+        using (GameContent content = GameContent.OfBuild())
+        {
+            GameController game = GameContent.EnterGarden();
+            Assert.True(GameContent.Until(() => game.GetCharacterByName("Passer") != null, 10f), "no passer came");
+            CharacterSystem.BaseCharacter passer = game.GetCharacterByName("Passer");
+            // It sets off from its spawn point and stops on one of the other points its walk names.
+            Assert.True(GameContent.Until(() => passer.MovementController.IsMoving, 5f), "the passer did not set off");
+            Vector3 start = passer.GetPosition();
+            GameContent.Play(0.5f);
+            Assert.NotEqual(start, passer.GetPosition());
+            Assert.True(GameContent.Until(() => !passer.MovementController.IsMoving, 10f), "the passer did not arrive");
+            string target = passer.MovementController.GetLastTargetPointName();
+            Assert.Contains(target, new[] { "MainPoint1", "MainPoint2", "MainPoint3" });
+            Vector3 point = PathfinderManager.Instance.ZonePathfinder(PathfinderManager.WaypointsZone.Main).GetNamedPoint(target);
+            Assert.InRange(Vector3.Distance(point, passer.GetPosition()), 0f, 0.15f);
+            content.AssertRanCleanly("PassersController", "MainCharacterAI", "MovementController", "CharacterSystem.");
+        }
     }
 
     // ---- helpers ----
