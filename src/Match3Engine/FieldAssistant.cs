@@ -369,18 +369,7 @@ namespace Match3Engine
 		/// </summary>
 		void LinkTransporters()
 		{
-			Dictionary<int, List<Transporter>> lines = new Dictionary<int, List<Transporter>>();
-			foreach (Transporter transporter in allTransporters)
-			{
-				List<Transporter> line;
-				if (!lines.TryGetValue(transporter.TransportId, out line))
-				{
-					line = new List<Transporter>();
-					lines.Add(transporter.TransportId, line);
-				}
-				line.Add(transporter);
-			}
-			foreach (List<Transporter> line in lines.Values)
+			foreach (IGrouping<int, Transporter> line in allTransporters.GroupBy(t => t.TransportId))
 			{
 				List<Transporter> steps = line.OrderBy(t => GetCell(t.slot.x, t.slot.y).streamLenght).ToList();
 				for (int i = 0; i < steps.Count; i++)

@@ -33,24 +33,16 @@ public class Match3EngineTests : IDisposable
     // Colours the board starts with; refills use other colours, so they never line up with these.
     private static readonly int[] RefillColours = { 8, 9, 10, 11, 12 };
 
-    private readonly List<Exception> _errors = new List<Exception>();
+    private readonly GameContent _content = new GameContent();
 
     public Match3EngineTests()
     {
-        Runner.Reset();
-        Runner.ExceptionThrown += OnException;
         UnityEngine.Random.InitState(1);
     }
 
     public void Dispose()
     {
-        Runner.ExceptionThrown -= OnException;
-        Runner.Reset();
-    }
-
-    private void OnException(Exception e)
-    {
-        _errors.Add(e);
+        _content.Dispose();
     }
 
     // rows[y][x], y = 0 is the bottom row; -1 is a cell without slot, -2 a box of level 2; edit changes the
@@ -194,7 +186,7 @@ public class Match3EngineTests : IDisposable
 
     private void AssertNoErrors()
     {
-        Assert.True(_errors.Count == 0, _errors.Count == 0 ? string.Empty : _errors[0].ToString());
+        Assert.True(_content.Errors.Count == 0, _content.Errors.Count == 0 ? string.Empty : _content.Errors[0].ToString());
     }
 
     private static readonly int[][] Board =
@@ -599,7 +591,6 @@ public class Match3EngineTests : IDisposable
     public void TheCreatorBuildsTheLevelItLoads()
     {
         // The editor's level st902.xml in the streaming assets, beside the balance list it reads first.
-        ProcessState.Forget();
         string level = Path.Combine(Application.streamingAssetsPath, "st902.xml");
         int[][] rows =
         {
