@@ -66,7 +66,7 @@ public static class GardenScenes
     };
 
     // The cutscenes quests.xml names in onfinish.
-    private static readonly string[] Cutscenes = { "Welcome" };
+    private static readonly string[] Cutscenes = { "Welcome", "Pond" };
 
     public static void Register()
     {
@@ -107,6 +107,8 @@ public static class GardenScenes
             Type type = w.Value;
             Resources.RegisterPrefab("UI/Windows/" + nameId, () => WindowPrefab(nameId, type));
         }
+        GardenRewards.Register();
+        SettingsWindow.Register();
     }
 
     private static void BuildGameStart()
@@ -230,6 +232,7 @@ public static class GardenScenes
             Child(go, "JournalButton").AddComponent<UINotificationJournalIcon>();
             UICurrencyController currencies = Child(go, "Currencies").AddComponent<UICurrencyController>();
             go.GetComponent<UIGameWindow>().currencyController = currencies;
+            GardenRewards.SaleNotifications(go.GetComponent<UIGameWindow>());
             foreach (SoftCurrencyType currency in new[] { SoftCurrencyType.Coins, SoftCurrencyType.Materials, SoftCurrencyType.Food })
             {
                 UICurrencyItem item = Child(currencies.gameObject, currency.ToString()).AddComponent<UICurrencyItem>();

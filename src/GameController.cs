@@ -84,6 +84,8 @@ public class GameController : MonoSingleton<GameController>
 
     public SpecialOffersController SpecialOffers { get; set; }
 
+    public MailSystem MailSystem { get; private set; }
+
     public AnimalAreaController AnimalAreaController { get; set; }
 
     public Business.BuildManager BuildManager { get; set; }
@@ -206,6 +208,7 @@ public class GameController : MonoSingleton<GameController>
         AdvertisementManager.CreateInstance();
         RequestsManager.CreateInstance();
         MailManager.CreateInstance();
+        MailSystem = new MailSystem();
 
         AnimalAreaController = new AnimalAreaController();
         AnimalAreaController.LoadFromQuestSystem(QuestSystem.Instance);

@@ -22,7 +22,7 @@ public class UIMailNotificationElement : MonoBehaviour
         string key = MonoSingleton<MailManager>.Instance.mails[0];
         MailInfo info1 = ResourceManager.GetAllMails().GetMail(key);
 
-        MailPopup.SetModel(key);
+        MailPopup.SetModel(key, MonoSingleton<GameController>.Instance.MailSystem.GetMailById(key).ReceiveAllRewards);
         MailPopup.OpenWindow();
         MonoSingleton<MailManager>.Instance.RemoveMail(key);
     }

@@ -1,8 +1,7 @@
 // The garden's rewards and lives through the game as the host starts it (the start button, the server stand-in, the
 // garden of host/GardenScenes): business buildings (J20), special offers (J23), lives (J24), asking for lives and the
-// lives inbox (J25), the daily bonus (J26), the absence, day and chapter rewards (J27) and mails (J28). Content the
-// project's data lacks (gift packs, the mails catalog, sharing links, a business, offers, some prefabs) is written to
-// the test's copy of the build's content (GameContent).
+// lives inbox (J25), the daily bonus (J26), the absence, day and chapter rewards (J27) and mails (J28), on the content
+// the project ships; only the business (J20) is written to the test's copy of the build's content (GameContent).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,13 +17,7 @@ public class GardenRewardsTests : IDisposable
 {
     private const int START_COINS = 100;
 
-    private const string LIVES_PACK = "GardenLivesGifts";
-    private const string DAY_GIFT_PREFAB = "GardenRewardsTests/DayGift";
-    private const string CHAPTER_GIFT_PREFAB = "GardenRewardsTests/ChapterGift";
-
-    private const string COINS_OFFER = "{\"id\":\"coins_offer\",\"type\":\"coins\",\"asset\":\"StarterPack\",\"location\":\"NoLives\"," +
-        "\"percent\":\"50\",\"lvl\":\"0\",\"purchase\":\"one-time\",\"priority\":\"1\",\"start\":\"0\",\"end\":\"0\"," +
-        "\"previousPrice\":\"40\",\"price\":\"20\",\"rewards\":[{\"id\":\"Coins\",\"amount\":\"100\"}]}";
+    private const string LIVES_PACK = "MissingFor3DaysGifts";
 
     private const int KIOSK_PRICE = 50;
     private const int KIOSK_INCOME = 15;
@@ -34,49 +27,13 @@ public class GardenRewardsTests : IDisposable
 
     public GardenRewardsTests()
     {
-        // The content these tests need beside the project's: AllGiftsPacks and its gift packs (with their pictures'
-        // prefabs), the sharing links and the mails catalog.
-        // (An asset the bundle lacks is looked up under Resources: there its references to other assets resolve.)
-        WriteResource("Assets/SettingsBundles/AllGiftsPacks", "{\"$type\":\"Gifts.AllGiftsPacks\",\"packs\":[\"Gifts/" + LIVES_PACK +
-            "\",\"Gifts/MissingFor3DaysGifts\",\"Gifts/trainingDay1Reward\",\"Gifts/trainingReward\"]}");
-        // The day reward popup's share button reads the sharing links' settings.
-        WriteResource("Assets/SettingsBundles/OpenGraphSharingSettings", "{\"$type\":\"OpenGraphSharingSettings\",\"items\":[]}");
-        WriteResource("Mails", "{\"$type\":\"Mails.Mails\",\"mails\":[]}");
-        WriteResource("Gifts/OneLife", "{\"$type\":\"Gifts.LivesGift\",\"giftName\":\"Lives\",\"value\":1,\"weight\":1,\"prefab\":\"" + DAY_GIFT_PREFAB + "\"}");
-        WriteResource("Gifts/Coins30", "{\"$type\":\"Gifts.CurrencyGift\",\"giftName\":\"Coins\",\"value\":30,\"currencyType\":0,\"weight\":1,\"prefab\":\"" + DAY_GIFT_PREFAB + "\"}");
-        WriteResource("Gifts/Hammer1", "{\"$type\":\"Gifts.BoosterGift\",\"giftName\":\"Hammer\",\"value\":1,\"boosterType\":" + (int)BoosterType.Hammer + ",\"weight\":1,\"prefab\":\"" + DAY_GIFT_PREFAB + "\"}");
-        WriteResource("Gifts/Coins200", "{\"$type\":\"Gifts.CurrencyGift\",\"giftName\":\"Coins\",\"value\":200,\"currencyType\":0,\"weight\":1,\"prefab\":\"" + CHAPTER_GIFT_PREFAB + "\"}");
-        WriteResource("Gifts/" + LIVES_PACK, "{\"$type\":\"Gifts.WeightedGiftsPack\",\"gifts\":{\"_collection\":[\"Gifts/OneLife\"]}}");
-        WriteResource("Gifts/MissingFor3DaysGifts", "{\"$type\":\"Gifts.WeightedGiftsPack\",\"gifts\":{\"_collection\":[\"Gifts/OneLife\"]}}");
-        WriteResource("Gifts/trainingDay1Reward", "{\"$type\":\"Gifts.GiftsPack\",\"giftList\":[\"Gifts/Coins30\",\"Gifts/Hammer1\"]}");
-        WriteResource("Gifts/trainingReward", "{\"$type\":\"Gifts.GiftsPack\",\"giftList\":[\"Gifts/Coins200\"]}");
-        Resources.RegisterPrefab(DAY_GIFT_PREFAB, () => GiftPrefab<UIDayRewardGift>());
-        Resources.RegisterPrefab(CHAPTER_GIFT_PREFAB, () =>
-        {
-            GameObject prefab = GiftPrefab<UIChapterRewardGift>();
-            UIChapterRewardGift gift = prefab.GetComponent<UIChapterRewardGift>();
-            gift.bundleName = "commonresources";
-            gift.fullPath = "Assets/Prefabs/ResBundles/UI/AreasIcons/";
-            gift.chapterSpriteName = "Garden.png";
-            return prefab;
-        });
         Restart();
     }
 
-    // A new process on the same device, with the absence popup these tests need.
+    // A new process on the same device.
     private void Restart()
     {
         _content.Restart();
-        // The absence popup with one gift to pick under its layout (the garden's prefab has none).
-        Resources.RegisterPrefab("UI/Windows/MissingForNDaysPopup", () =>
-        {
-            GameObject prefab = GardenScenes.WindowPrefab("MissingForNDaysPopup", typeof(UIMissingForNDaysPopup));
-            GameObject gift = new GameObject("Gift");
-            gift.transform.SetParent(prefab.GetComponent<UIMissingForNDaysPopup>().layout.transform, false);
-            gift.AddComponent<UIAnimatedGift>();
-            Blanks.Fill(gift);
-            return prefab;
-        });
     }
 
     public void Dispose()
@@ -334,13 +291,15 @@ public class GardenRewardsTests : IDisposable
         UIMissingForNDaysPopup popup = UIMainController.Instance.GetWindow<UIMissingForNDaysPopup>("MissingForNDaysPopup");
         Assert.Equal(3, popup.rewardDay);
         Assert.Equal("MissingFor3DaysGifts", popup.GiftsPack.name);
-        UIAnimatedGift gift = Assert.Single(popup.Gifts);
+        Assert.Equal(3, popup.Gifts.Count);
+        UIAnimatedGift gift = popup.Gifts[0];
         Assert.Same(popup.GiftsPack.GetGift(0), gift.Origin);
         Assert.True(gift.giftButton.interactable);
         Assert.Empty(RequestsManager.Instance.requests);
 
+        // One gift is picked: all of them close.
         gift.giftButton.onClick.Invoke();
-        Assert.False(gift.giftButton.interactable);
+        Assert.DoesNotContain(popup.Gifts, g => g.giftButton.interactable);
         Start.Input("UIAnimatedGift.OnGiftClick");
         Assert.True(Start.PlayUntil(() => !IsOpen("MissingForNDaysPopup"), 10f), "the popup did not close");
         Start.Play(1f);
@@ -349,69 +308,49 @@ public class GardenRewardsTests : IDisposable
         Assert.Equal(0, request.Index);
     }
 
-    // The day and chapter rewards of the quest actions: each popup shows its pack and gives it on closing,
-    // which ends the action.
+    // The day and chapter rewards of the Pond quest's cutscene: completing the training's last day from the journal
+    // shows each popup with its pack, gives it on closing, and the cutscene leaves a mail.
     [Fact]
-    public void TheDayAndChapterRewardActionsGiveTheirPacks()
+    public void J27_TheLastQuestOfTheChapterGivesTheDayAndChapterRewards()
     {
-        GameContent.EnterGarden();
-        Start.Input("UIDailyBonusPopup.CloseWindowAction");
-        GameController game = GameController.Instance;
-        Assets.Scripts.Quests.Quest quest = Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("L1_Q3_Fountain");
-        Assets.Scripts.Cutscene.ActionStage stage = new Assets.Scripts.Cutscene.ActionStage();
-        stage.ParentQuest = quest;
-        Assets.Scripts.Cutscene.ActionStageNode node = new Assets.Scripts.Cutscene.ActionStageNode();
-        node.action.Add(new Assets.Scripts.Cutscene.DailyRewardNode());
-        node.action.Add(new Assets.Scripts.Cutscene.ChapterRewardNode());
-        node.SetActions(stage);
-        Assets.Scripts.Cutscene.ActionBase dayReward = stage.ActionQueue[0];
-        Assets.Scripts.Cutscene.ActionBase chapterReward = stage.ActionQueue[1];
-
+        GameController game = ToPond();
         int coins = game.GetCoins();
         int hammers = StorageController.Instance.Progress.GetBooster(BoosterType.Hammer);
-        dayReward.Start();
+        Start.Input("UIGameWindow.OpenJournal");
+        Start.Input("UIQuestJournal.OnButtonComplete L1_Q4_Pond");
         Assert.True(IsOpen("DayCompletedRewardPopup"));
         UIDayCompletedRewardPopup dayPopup = UIMainController.Instance.GetWindow<UIDayCompletedRewardPopup>("DayCompletedRewardPopup");
-        Assert.Equal("trainingDay1Reward", dayPopup.PackName);
+        Assert.Equal("trainingDay2Reward", dayPopup.PackName);
         Assert.Equal(coins, game.GetCoins());
         Start.Input("UIDayCompletedRewardPopup.CloseWindow");
         Assert.Equal(coins + 30, game.GetCoins());
         Assert.Equal(hammers + 1, StorageController.Instance.Progress.GetBooster(BoosterType.Hammer));
-        Assert.Equal(Assets.Scripts.Cutscene.ActionBase.State.Completed, dayReward.CurrentState);
 
-        chapterReward.Start();
         Assert.True(IsOpen("ChapterCompletedRewardPopup"));
-        Assert.Equal(coins + 30, game.GetCoins());
         Start.Input("UIChapterCompletedRewardPopup.CloseWindow");
         Assert.Equal(coins + 30 + 200, game.GetCoins());
-        Assert.Equal(Assets.Scripts.Cutscene.ActionBase.State.Completed, chapterReward.CurrentState);
+        Assert.Equal(new[] { "welcome_gift" }, MailManager.Instance.mails);
+        Assert.Equal("park", Assets.Scripts.Quests.QuestSystem.Instance.CurrentChaperId);
     }
 
     // The back button on the day reward popup closes it as its button does: the pack is given and the action ends.
     [Fact]
     public void TheBackButtonOnTheDayRewardGivesThePackAndEndsTheAction()
     {
-        GameContent.EnterGarden();
-        Start.Input("UIDailyBonusPopup.CloseWindowAction");
-        GameController game = GameController.Instance;
-        Assets.Scripts.Cutscene.ActionStage stage = new Assets.Scripts.Cutscene.ActionStage();
-        stage.ParentQuest = Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("L1_Q3_Fountain");
-        Assets.Scripts.Cutscene.ActionStageNode node = new Assets.Scripts.Cutscene.ActionStageNode();
-        node.action.Add(new Assets.Scripts.Cutscene.DailyRewardNode());
-        node.SetActions(stage);
-        Assets.Scripts.Cutscene.ActionBase dayReward = stage.ActionQueue[0];
+        GameController game = ToPond();
         int coins = game.GetCoins();
-
-        dayReward.Start();
-        Start.Play(0.5f);
+        Start.Input("UIGameWindow.OpenJournal");
+        Start.Input("UIQuestJournal.OnButtonComplete L1_Q4_Pond");
+        Assert.True(IsOpen("DayCompletedRewardPopup"));
         UIMainController.Instance.CloseAllWindowByEscape();
         Start.Play(0.5f);
         Assert.False(IsOpen("DayCompletedRewardPopup"));
         Assert.Equal(coins + 30, game.GetCoins());
-        Assert.Equal(Assets.Scripts.Cutscene.ActionBase.State.Completed, dayReward.CurrentState);
+        Assert.True(IsOpen("ChapterCompletedRewardPopup"));
     }
 
-    // J28: a quest action leaves a mail; it is kept in the save, shown in the notifications, and read once.
+    // J28: a mail left by the Pond cutscene's action is kept in the save, shown in the notifications, read once, and
+    // its reward is given when it is closed.
     [Fact]
     public void J28_AMailLeftByAnActionIsKeptAndReadOnce()
     {
@@ -420,19 +359,20 @@ public class GardenRewardsTests : IDisposable
         UINotificationsPanel panel = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel;
         Assert.False(panel.mailNotificationElement.gameObject.activeSelf);
 
-        Assets.Scripts.Cutscene.AddMailNode node = new Assets.Scripts.Cutscene.AddMailNode();
-        node.mailName = "Mail.Welcome.Text";
-        node.GetAction(null).Start();
-        Assert.Equal(new[] { "Mail.Welcome.Text" }, MailManager.Instance.mails);
+        ScriptableObject addMail = Resources.Load<ScriptableObject>("Cutscenes/Pond/AddMail");
+        ((Assets.Scripts.Cutscene.AddMailNode)addMail).GetAction(null).Start();
+        Assert.Equal(new[] { "welcome_gift" }, MailManager.Instance.mails);
         Assert.True(panel.mailNotificationElement.gameObject.activeSelf);
         StorageController.Instance.SaveAll();
         Start.Play(1f);
 
         Restart();
-        GameContent.EnterGarden();
-        Assert.Equal(new[] { "Mail.Welcome.Text" }, MailManager.Instance.mails);
+        GameController game = GameContent.EnterGarden();
+        Assert.Equal(new[] { "welcome_gift" }, MailManager.Instance.mails);
         panel = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel;
         Assert.True(panel.mailNotificationElement.gameObject.activeSelf);
+        int coins = game.GetCoins();
+        int hammers = StorageController.Instance.Progress.GetBooster(BoosterType.Hammer);
 
         Start.Input("UIMailNotificationElement.OnGetMailButton");
         Assert.True(IsOpen("MailPopup"));
@@ -440,63 +380,57 @@ public class GardenRewardsTests : IDisposable
         Assert.False(panel.mailNotificationElement.gameObject.activeSelf);
         Start.Input("UIMailPopup.CloseWindow");
         Assert.False(IsOpen("MailPopup"));
+        Assert.Equal(coins + 50, game.GetCoins());
+        Assert.Equal(hammers + 1, StorageController.Instance.Progress.GetBooster(BoosterType.Hammer));
     }
 
-    // J23: the server's offers reach the game; a coins offer shown where the hearts ran out is bought with coins,
-    // and, once seen, it is not offered again.
+    // J23: the server's offers reach the game; a coins offer is refused for want of coins (the bank opens, and the offer
+    // comes back when the bank closes), then bought; the in-app offer shown in the garden is declined by the billing.
     [Fact]
-    public void J23_ACoinsOfferFromTheServerIsShownOnceAndBought()
+    public void J23_ACoinsOfferIsRefusedForWantOfCoinsThenBought_AndTheInAppOfferIsDeclined()
     {
-        File.WriteAllText(Path.Combine(_content.BundlesFolder, "offers.json"), "[" + COINS_OFFER + "]");
-        RegisterOfferPrefabs();
-        GameContent.EnterGarden();
+        GameController game = GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
-        GameController game = GameController.Instance;
         SpecialOffersController offers = game.SpecialOffers;
-        Assert.True(Start.PlayUntil(() => offers.HasByKey("coins_offer"), 10f), "the offer did not arrive");
-        Assert.False(offers.ShowSpecialOffer(SpecialOfferLocation.Bank));
-        // The game showed it once the billing was ready (closed by now): it counts as seen. The sale notification opens it.
-        Assert.True(StorageController.Instance.IAPHistory.IsOfferViewed(offers.GetByKey("coins_offer")));
-
+        Assert.True(Start.PlayUntil(() => offers.HasByKey("coins_offer") && IapController.Instance.IsInitialized(), 10f), "the offers did not arrive");
+        // The coins offer waits for the second level; the in-app one was shown once the billing was ready.
+        Assert.False(offers.GetByKey("coins_offer").IsAvailableOnLocation(SpecialOfferLocation.NoLives));
+        Assert.True(StorageController.Instance.IAPHistory.IsOfferViewed(offers.GetByKey("starter_offer")));
         int coins = game.GetCoins();
-        offers.ShowSpecialOffer(offers.GetByKey("coins_offer"));
+        Start.Input("UISaleNotificationElement.OnIconClick");
         Assert.True(IsOpen("SpecialOfferPopup"));
         Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
-        Assert.False(IsOpen("SpecialOfferPopup"));
-        Assert.Equal(coins - 20 + 100, game.GetCoins());
+        Start.Play(1f);
+        Assert.Equal(coins, game.GetCoins());
+        Assert.Equal(0, StorageController.Instance.IAPHistory.GetDepositsCount());
 
-        // Seen once, the offer is not offered again.
-        Assert.False(offers.ShowSpecialOffer(SpecialOfferLocation.NoLives));
-        offers.ShowRandomSpecialOffer(SpecialOfferLocation.NoLives);
-        Assert.False(IsOpen("SpecialOfferPopup"));
-    }
-
-    // Short of coins, buying the offer sends the player to the bank and spends nothing; an offer for a later level,
-    // or one whose time is over, is not offered.
-    [Fact]
-    public void AnOfferWithoutCoinsOpensTheBankAndUnreachableOffersAreNotShown()
-    {
-        string later = COINS_OFFER.Replace("\"coins_offer\"", "\"later_offer\"").Replace("\"lvl\":\"0\"", "\"lvl\":\"50\"");
-        string over = COINS_OFFER.Replace("\"coins_offer\"", "\"over_offer\"").Replace("\"end\":\"0\"", "\"end\":\"1000\"");
-        File.WriteAllText(Path.Combine(_content.BundlesFolder, "offers.json"), "[" + COINS_OFFER + "," + later + "," + over + "]");
-        RegisterOfferPrefabs();
-        GameContent.EnterGarden();
-        Start.Input("UIDailyBonusPopup.CloseWindowAction");
-        GameController game = GameController.Instance;
-        SpecialOffersController offers = game.SpecialOffers;
-        Assert.True(Start.PlayUntil(() => offers.HasByKey("coins_offer"), 10f), "the offers did not arrive");
-        Assert.True(offers.HasByKey("later_offer") && offers.HasByKey("over_offer"));
-        Assert.False(offers.GetByKey("later_offer").IsAvailableOnLocation(SpecialOfferLocation.NoLives));
-        Assert.True(offers.GetByKey("over_offer").Expired);
-        Assert.False(offers.GetByKey("over_offer").IsAvailableOnLocation(SpecialOfferLocation.NoLives));
-
-        Assert.True(game.TrySubstractCurrency(game.GetCoins() - 5, SoftCurrencyType.Coins));
         offers.ShowSpecialOffer(offers.GetByKey("coins_offer"));
-        UIBaseSpecialOfferPopup popup = UIMainController.Instance.GetWindow<UIBaseSpecialOfferPopup>("SpecialOfferPopup");
-        Assert.True(popup.IsWindowVisible());
         Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
         Assert.True(IsOpen("BankPopup"));
-        Assert.Equal(5, game.GetCoins());
+        Assert.Equal(coins, game.GetCoins());
+        Start.Input("UIBankPopup.CloseWindowAction");
+        Assert.True(IsOpen("SpecialOfferPopup"));
+        game.AddCurrency(100, SoftCurrencyType.Coins);
+        Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
+        Assert.False(IsOpen("SpecialOfferPopup"));
+        Assert.Equal(coins + 100 - 120 + 300, game.GetCoins());
+    }
+
+    // J22: a product's own button in the bank buys that product; the billing stand-in declines it and nothing is given.
+    [Fact]
+    public void J22_ABankProductIsDeclinedByTheBilling()
+    {
+        GameController game = GameContent.EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        Assert.True(Start.PlayUntil(() => IapController.Instance.IsInitialized(), 10f));
+        int coins = game.GetCoins();
+        Start.Input("UIGameWindow.OnCoinsButtonClick");
+        Assert.True(IsOpen("BankPopup"));
+        Start.Input("UIProduct.OnButtonClick");
+        Start.Play(1f);
+        Assert.True(IsOpen("LostConnection"));
+        Assert.Equal(coins, game.GetCoins());
+        Assert.Equal(0, StorageController.Instance.IAPHistory.GetDepositsCount());
     }
 
     // J20: a business bought from the store is built on its zone for its price, pays its income when its time is
@@ -576,36 +510,32 @@ public class GardenRewardsTests : IDisposable
 
     // ---- helpers ----
 
+    // A new player in the garden who has finished the training's first day (the test panel's "go to quest" for the
+    // level quest, then the journal): the Pond quest is open.
+    private static GameController ToPond()
+    {
+        GameController game = GameContent.EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        GameObject panels = new GameObject("DebugPanels");
+        TestFunctionality test = panels.AddComponent<TestFunctionality>();
+        Blanks.Fill(panels);
+        Start.Play(0.2f);
+        test.match3Key.value = test.match3Key.options.FindIndex(o => o.text == "quest_1");
+        test.GoToQuest();
+        foreach (string quest in new[] { "L1_Q2_Bench", "L1_Q3_Fountain" })
+        {
+            Start.Input("UIGameWindow.OpenJournal");
+            Start.Input("UIQuestJournal.OnButtonComplete " + quest);
+        }
+        Assert.Equal(Assets.Scripts.Quests.Quest.State.Available, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("L1_Q4_Pond").Status);
+        return game;
+    }
+
     private void WriteResource(string path, string json)
     {
         string file = Path.Combine(_content.ResourcesFolder, path + ".json");
         Directory.CreateDirectory(Path.GetDirectoryName(file));
         File.WriteAllText(file, json);
-    }
-
-    // The offer popup and its reward pictures, which the uibundle names (no such prefabs are in the data).
-    private static void RegisterOfferPrefabs()
-    {
-        Resources.RegisterPrefab("SpecialOfferPopup", () =>
-        {
-            // The popup's fixed reward places: one here. (Its blank layout group lists the rewards other than coins
-            // as well; with both, a reopened popup would lose its rewards' pictures, so the offers here give coins.)
-            GameObject prefab = GardenScenes.WindowPrefab("SpecialOfferPopup", typeof(UISpecialOfferPopup));
-            foreach (UIElementPlacement placement in prefab.GetComponentsInChildren<UIElementPlacement>(true))
-            {
-                GameObject slot = new GameObject("Slot", typeof(RectTransform));
-                slot.transform.SetParent(placement.transform, false);
-                placement.positions = new[] { slot.GetComponent<RectTransform>() };
-            }
-            return prefab;
-        });
-        Resources.RegisterPrefab("Reward_coins", () =>
-        {
-            GameObject prefab = new GameObject("Reward_coins");
-            prefab.AddComponent<UISpecialOfferReward>();
-            Blanks.Fill(prefab);
-            return prefab;
-        });
     }
 
     // A small business paying coins every minute, bought for coins, in place of the data's empty business list
@@ -652,13 +582,5 @@ public class GardenRewardsTests : IDisposable
         zone.empty = true;
         builds.Init();
         return zone;
-    }
-
-    private static GameObject GiftPrefab<T>() where T : UIBaseGift
-    {
-        GameObject prefab = new GameObject(typeof(T).Name);
-        prefab.AddComponent<T>();
-        Blanks.Fill(prefab);
-        return prefab;
     }
 }
