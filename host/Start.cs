@@ -91,6 +91,13 @@ public static class Start
             return;
         }
         Console.WriteLine("> " + line.Trim());
+        // The player leaves the game (a share sheet, another app) and comes back: `focus false`, `focus true`.
+        if (words[0] == "focus")
+        {
+            Runner.SendApplicationFocus(words.Length < 2 || words[1] == "true");
+            Play(AfterTapSeconds);
+            return;
+        }
         string error = null;
         if (!PlayUntil(() => Tap(words, out error), TapWaitSeconds))
         {

@@ -19,6 +19,7 @@ public class AudioManager : MonoSingleton<AudioManager>
     private void Start()
     {
         SceneLoader.Instance.OnSceneChanged += SceneManager_activeSceneChanged;
+        UpdateAll();
     }
 
     public void UpdateAll()

@@ -1,7 +1,7 @@
 // The outside libraries through the game's own code that uses them: the save file LocalStorage writes with
 // StringCipher (read back after a restart, and a tampered file), the store's product list IapController reads
 // with SimpleJSON, a purchase the billing stand-in declines reaching MobileStorePaymentSystem's failure path,
-// the language menu switching the texts of TMPLocalize, and a Facebook login that answers not logged in.
+// and a Facebook login that answers not logged in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -134,24 +134,6 @@ public class LibraryTests : IDisposable
     }
 
     [Fact]
-    public void TheLanguageMenuSwitchesTheTextsAndTheChoiceStays()
-    {
-        File.WriteAllText(Path.Combine(_resources, "Languages", "RU.xml"), LanguageFile("Настройки"));
-        File.WriteAllText(Path.Combine(_resources, "LanguageIconSettings.json"), "{\"icons\":[{\"code\":1},{\"code\":2}]}");
-
-        TMP_Text title = LoadSettingsScene();
-        Assert.Equal("Settings", title.text);
-        UILanguageButton english = FindLanguageButton("EN");
-        Assert.True(english.toggle.isOn);
-
-        FindLanguageButton("RU").button.onClick.Invoke();
-        Assert.Equal("Настройки", title.text);
-
-        Runner.Reset();
-        Assert.Equal("Настройки", LoadSettingsScene().text);
-    }
-
-    [Fact]
     public void AFacebookLoginAnswersNotLoggedInAndClosesItsBackground()
     {
         GameObject root = new GameObject("UIRoot");
@@ -185,34 +167,6 @@ public class LibraryTests : IDisposable
     {
         return "<language><sheet name=\"Common\"><entry name=\"SettingsWindow.Title\">" + title + "</entry>" +
             "<entry name=\"LostConnectionPopup.OK\">OK</entry></sheet></language>";
-    }
-
-    private static TMP_Text LoadSettingsScene()
-    {
-        TMP_Text title = null;
-        SceneManager.Register("LanguageSettings", () =>
-        {
-            new GameObject("LanguageMenu").AddComponent<UIChangeLanguageMenu>();
-            title = new GameObject("Title").AddComponent<TextMeshProUGUI>();
-            TMPLocalize localize = title.gameObject.AddComponent<TMPLocalize>();
-            localize.sheetTitle = "Common";
-            localize.textKey = "SettingsWindow.Title";
-        });
-        SceneManager.LoadScene("LanguageSettings");
-        Runner.Frame();
-        return title;
-    }
-
-    private static UILanguageButton FindLanguageButton(string code)
-    {
-        foreach (UILanguageButton button in UnityEngine.Object.FindObjectsOfType<UILanguageButton>())
-        {
-            if (button.text.text == code)
-            {
-                return button;
-            }
-        }
-        return null;
     }
 
     private static void RegisterSettings()

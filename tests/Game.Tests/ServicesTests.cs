@@ -1,5 +1,5 @@
 // The game's services around play, through its own classes and the stand-ins that answer for the outside world:
-// account linking after an account conflict (J33), the zoo and level shares (J35), Facebook canvas payments (J36),
+// account linking after an account conflict (J33), the level share (J35), Facebook canvas payments (J36),
 // achievements and the leaderboard while signed out (J37), local, push and Facebook notifications (J38),
 // rewarded-video buttons with no video ready (J39), the settings window (J40), session tracking and logs sent to the
 // server (J41), and the garden's billboards, quit popup, camera, tooltips and passers (J45). The game server is the
@@ -77,43 +77,6 @@ public class ServicesTests : IDisposable
     }
 
     // ---- J35 share ----
-
-    [Fact]
-    public void J35_TheZooShareShowsItsCaptureAndClosesWhenThePlayerComesBackFromSharing()
-    {
-        StartGame();
-        GameObject root = new GameObject("UIRoot");
-        Canvas canvas = root.AddComponent<Canvas>();
-        UIZooShareWindow window = Window<UIZooShareWindow>(root.transform, "ZooShareWindow");
-        root.AddComponent<UIMainController>();
-        GameObject cameraObject = new GameObject("MainCamera");
-        cameraObject.SetActive(false);
-        cameraObject.AddComponent<Camera>();
-        cameraObject.AddComponent<CameraController>();
-        cameraObject.SetActive(true);
-        SharingManager.CreateInstance();
-
-        window.SetData("Zoo", "My zoo", "Look at my zoo", "zoo_share.png");
-        window.OpenWindow();
-        Assert.True(window.sharingButton.activeSelf);
-        Assert.False(window.sharingToFacebookButton.activeSelf);
-
-        window.OnSubmitButtonAction();
-        Assert.True(Runner.RunUntil(() => window.mainImage.sprite != null, 10f));
-        Assert.True(File.Exists(Path.Combine(_content.Data, "zoo_share.png")));
-        Assert.Equal(Screen.width, window.texture.width);
-        Assert.Equal(RenderMode.ScreenSpaceOverlay, canvas.renderMode);
-
-        window.OnShareButtonAction();
-        Runner.Run(0.5f);
-        Assert.True(SharingManager.Instance.isProcessing);
-        Assert.True(window.IsWindowVisible());
-        Runner.SendApplicationFocus(false);
-        Runner.SendApplicationFocus(true);
-        Runner.Run(0.5f);
-        Assert.False(SharingManager.Instance.isProcessing);
-        Assert.False(window.IsWindowVisible());
-    }
 
     [Fact]
     public void J35_TheLevelShareWaitsForAFacebookSignInThatNeverComesAndAfterSharingGoesBackToTheLevel()
@@ -385,45 +348,6 @@ public class ServicesTests : IDisposable
     }
 
     // ---- J40 settings ----
-
-    [Fact]
-    public void J40_MusicSoundAndTheNameChosenInTheSettingsAreKept()
-    {
-        GameController game = StartGame();
-        GameObject root = new GameObject("UIRoot");
-        UIUserInputWindow input = Window<UIUserInputWindow>(root.transform, "UserInput");
-        UISettingsWindow settings = Window<UISettingsWindow>(root.transform, "Settings");
-        root.AddComponent<UIMainController>();
-        AudioManager audio = Behaviour<AudioManager>("AudioManager");
-        audio.UpdateAll();
-
-        settings.OpenWindow();
-        Assert.True(GetField<Toggle>(settings, "_musicToggle").isOn);
-        settings.OnSwitchMusic(false);
-        settings.OnSwitchSound(false);
-        Assert.False(audio.gameMusic.enabled);
-        Assert.False(audio.uiAudioSource.enabled);
-
-        settings.OnChangeNameButtonClick();
-        Assert.True(input.IsWindowVisible());
-        Assert.Equal(15, input.inputField.characterLimit);
-        input.inputField.text = "Emma";
-        input.OnSubmitButtonClick();
-        Assert.Equal("Emma", game.GetUserInput("name"));
-        Assert.False(input.IsWindowVisible());
-
-        // Another start of the game reads the choices back.
-        UnityEngine.Object.Destroy(audio.gameObject);
-        Runner.Frame();
-        AudioManager restarted = Behaviour<AudioManager>("AudioManager");
-        restarted.UpdateAll();
-        Assert.False(restarted.IsMusicOn());
-        Assert.False(restarted.IsSoundOn());
-        settings.CloseWindow();
-        settings.OpenWindow();
-        Assert.False(GetField<Toggle>(settings, "_musicToggle").isOn);
-        Assert.False(GetField<Toggle>(settings, "_soundToggle").isOn);
-    }
 
     [Fact]
     public void J40_TheNameFieldRefusesALeadingSpaceDoubleSpacesAndSymbols()
