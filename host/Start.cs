@@ -141,7 +141,11 @@ public static class Start
         error = null;
         try
         {
-            method.Invoke(target, values);
+            object result = method.Invoke(target, values);
+            if (method.ReturnType != typeof(void))
+            {
+                Console.WriteLine("= " + (target == null ? "" : target.name + ": ") + result);
+            }
         }
         catch (TargetInvocationException e)
         {
