@@ -52,6 +52,7 @@ public static class GardenScenes
         { "TaskPanel", typeof(UITaskPanelWindow) },
         { "UserInput", typeof(UIUserInputWindow) },
         { "RateUsPopup", typeof(UIRateUsPopup) },
+        { "FollowUsPopup", typeof(UIFollowUsPopup) },
         { "CopyIDPopup", typeof(UICopyIDPopup) },
         { "QuitGamePopup", typeof(UIQuitGamePopup) },
         { "ZooShareWindow", typeof(UIZooShareWindow) },
@@ -75,7 +76,7 @@ public static class GardenScenes
         SceneManager.Register("GameStart", BuildGameStart);
         SceneManager.Register("CityMajor", BuildCityMajor);
         Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
-        Resources.RegisterPrefab("Assets/Prefabs/ResBundles/Characters/Passer", () => CharacterPrefab("Passer"));
+        GardenLife.Register();
         // The passers' data and their walk (settings bundle): the assets the bundle's assets reference by path.
         foreach (string asset in new[] { "PassersData/Passer", "CharacterActionsScriptableObjects/PasserWalk/Walk", "CharacterActionsScriptableObjects/PasserWalk/GoTo" })
         {
@@ -185,23 +186,11 @@ public static class GardenScenes
         new GameObject("DailyBonusController").AddComponent<DailyBonusController>();
         new GameObject("BadgeController").AddComponent<BadgeController>();
         new GameObject("Passers").AddComponent<PassersController>().dataBaseName = "Passers";
+        GardenLife.BuildCityMajor();
     }
 
-    // A character of the characters bundle: its animator, movement and idle behaviour, with no art.
-    private static GameObject CharacterPrefab(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<Animator>();
-        go.AddComponent<CharacterSystem.CharacterAnimatorController>();
-        go.AddComponent<MovementController>().extraSpeedMovement = new MovementController.ExtraSpeedMovement();
-        CharacterSystem.BaseCharacter character = go.AddComponent<CharacterSystem.BaseCharacter>();
-        character.characterName = name;
-        character.CharacterAI = go.AddComponent<MainCharacterAI>();
-        character.CharacterAI.characterName = name;
-        return go;
-    }
-
-    // The garden's navigation points: one object per zone (PathfinderManager.WaypointsZone), its waypoints under it.
+    // The garden's navigation points: one object per zone (PathfinderManager.WaypointsZone), its waypoints under it, on
+    // a square (each linked to each, so walkers pass one another).
     private static GameObject BuildWaypoints()
     {
         GameObject root = new GameObject("Waypoints");
@@ -213,7 +202,7 @@ public static class GardenScenes
             {
                 GameObject point = new GameObject(zone + "Point" + i);
                 point.transform.SetParent(z.transform, false);
-                point.transform.localPosition = new Vector3(2f * i, zone == "Main" ? 0f : 5f, 0f);
+                point.transform.localPosition = new Vector3(2f * (i % 2), zone == "Main" ? 0f : 5f, 2f * (i / 2));
             }
         }
         return root;
@@ -237,6 +226,7 @@ public static class GardenScenes
                 item.mainCurrency = true;
                 currencies.preGeneratedItems.Add(item);
             }
+            GardenLife.DialogueBubble(go.GetComponent<UIGameWindow>());
         }
         if (nameId == "Journal")
         {
@@ -311,7 +301,7 @@ public static class GardenScenes
     }
 
     // Art the repo doesn't hold: a blank sprite named after its asset.
-    private static Sprite BlankSprite(string name)
+    internal static Sprite BlankSprite(string name)
     {
         Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
         sprite.name = name.Substring(name.LastIndexOf('/') + 1);

@@ -72,13 +72,27 @@ public sealed class GameContent : IDisposable
         Start.Setup();
     }
 
-    // The start screen's button, as a player taps it, then the garden (settled for a second).
+    // The start screen's button, as a player taps it, then the garden (settled for a second), a new player's welcome
+    // skipped.
     public static GameController EnterGarden()
     {
         PressStart();
         Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached");
         Start.Play(1f);
+        SkipWelcome();
         return GameController.Instance;
+    }
+
+    // A new player's welcome cutscene (the quest L1_Q1_Welcome's, whose line waits for the player) ended with the
+    // dialogue's skip button, and played out.
+    private static void SkipWelcome()
+    {
+        if (IsOpen("CharacterDialogue"))
+        {
+            UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue").OnSkipButtonClick();
+            Assert.True(Until(() => !IsOpen("CharacterDialogue"), 10f), "the welcome was not skipped");
+            Play(1f);
+        }
     }
 
     // The start screen, then its button as a player taps it.
@@ -181,6 +195,7 @@ public sealed class GameContent : IDisposable
         Assert.True(Until(() => GameController.HasInstance && SceneLoader.Instance.CurrentSceneName == "CityMajor"
             && UIMainController.Instance.HasWindow("GameUI")), "the garden was not reached");
         Play(2f);
+        SkipWelcome();
     }
 
     // The quest's level button, then the task window's play button.

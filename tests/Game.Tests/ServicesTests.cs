@@ -2,8 +2,8 @@
 // account linking after an account conflict (J33), the zoo and level shares (J35), Facebook canvas payments (J36),
 // achievements and the leaderboard while signed out (J37), local, push and Facebook notifications (J38),
 // rewarded-video buttons with no video ready (J39), the settings window (J40), session tracking and logs sent to the
-// server (J41), and the garden's billboards, quit popup, camera, tooltips and passers (J45). The game server is the
-// project's stand-in on a free loopback port.
+// server (J41), and the garden's billboards, quit popup, camera, tooltips, passers, birds and gardener (J45). The game
+// server is the project's stand-in on a free loopback port.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -530,117 +530,74 @@ public class ServicesTests : IDisposable
 
     // ---- J45 garden life ----
 
+    // The garden's billboards show the banners its BillboardSettings make available (both left ones the one left banner),
+    // a tapped one asks first and opens its link when accepted; the back button's quit popup ends the game.
     [Fact]
     public void J45_BillboardsShowTheAvailableBannersAndOpenTheirLinkWhenAccepted()
     {
-        StartGame();
-        GameObject root = new GameObject("UIRoot");
-        UIAskAdsPopup ask = Window<UIAskAdsPopup>(root.transform, "OurApplicationsPopup");
-        UIQuitGamePopup quit = Window<UIQuitGamePopup>(root.transform, UIConstants.POPUP_QUIT_GAME);
-        root.AddComponent<UIMainController>();
+        using (GameContent content = GameContent.OfBuild())
+        {
+            GameContent.EnterGarden();
+            BillboardItem[] items = UnityEngine.Object.FindObjectsOfType<BillboardItem>();
+            Assert.Equal(new[] { "Baner_v1", "Baner_v1", "Baner_v3" }, items.Select(b => b.banner.sprite.name).ToArray());
 
-        BillboardSettings billboards = ScriptableObject.CreateInstance<BillboardSettings>();
-        billboards.bannerItems = new List<BillboardData>
-        {
-            new BillboardData { id = "a", isAvailableNow = true, bannerType = BillboardType.Left, sprite = BillboardSprites.Baner_v1, androidLink = "https://store.example/a" },
-            new BillboardData { id = "b", isAvailableNow = false, bannerType = BillboardType.Left, sprite = BillboardSprites.Baner_v2, androidLink = "https://store.example/b" },
-            new BillboardData { id = "c", isAvailableNow = true, bannerType = BillboardType.Left, sprite = BillboardSprites.Baner_v3, androidLink = "https://store.example/c" },
-            new BillboardData { id = "d", isAvailableNow = false, bannerType = BillboardType.Right, sprite = BillboardSprites.Baner_v4, androidLink = "https://store.example/d" },
-        };
-        List<Sprite> sprites = new List<Sprite>();
-        foreach (BillboardSprites name in Enum.GetValues(typeof(BillboardSprites)))
-        {
-            Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
-            sprite.name = name.ToString();
-            sprites.Add(sprite);
+            GameContent.Tap("BillboardItem.OnButtonFollowLinkClick");
+            Assert.True(GameContent.IsOpen("OurApplicationsPopup"));
+            GameContent.Tap("UIAskAdsPopup.OnContinueButtonAction");
+            Assert.Equal(new[] { "https://play.example.com/store/apps/details?id=com.example.puzzle" }, Device.openedUrls.ToArray());
+
+            GameContent.Tap("UIMainController.ShowQuitGameWindow");
+            GameContent.Tap("UIQuitGamePopup.EndGameAction");
+            Assert.True(Device.quitRequested);
         }
-        BillboardItem[] items = new BillboardItem[4];
-        for (int i = 0; i < items.Length; i++)
-        {
-            items[i] = Behaviour<BillboardItem>("Billboard" + i);
-            items[i].billboardType = i < 3 ? BillboardType.Left : BillboardType.Right;
-        }
-        GameObject managerObject = new GameObject("Billboards");
-        managerObject.SetActive(false);
-        BillboardManager manager = managerObject.AddComponent<BillboardManager>();
-        manager.billboardSettings = billboards;
-        manager._billboardItems = new List<BillboardItem>(items);
-        manager._billboardSprites = sprites;
-        managerObject.SetActive(true);
-
-        Assert.Equal(new[] { "Baner_v1", "Baner_v3", "Baner_v1" }, items.Take(3).Select(b => b.banner.sprite.name).ToArray());
-        Assert.False(items[3].gameObject.activeSelf);
-
-        items[1].OnButtonFollowLinkClick();
-        Assert.True(ask.IsWindowVisible());
-        ask.OnContinueButtonAction();
-        Assert.Equal(new[] { "https://store.example/c" }, Device.openedUrls.ToArray());
-
-        quit.OpenPopup(p => { });
-        quit.EndGameAction();
-        Assert.True(Device.quitRequested);
     }
 
+    // The garden's camera keeps its view inside the chapter's limits (GameSettings) and its zoom within the scene's.
     [Fact]
     public void J45_TheGardenCameraStaysInsideItsVisibleAreaAndWithinItsZoomLimits()
     {
-        GameObject root = new GameObject("UIRoot");
-        root.AddComponent<UIMainController>();
-        GameObject cameraObject = new GameObject("Main Camera");
-        cameraObject.SetActive(false);
-        cameraObject.AddComponent<Camera>().orthographic = true;
-        CameraController camera = cameraObject.AddComponent<CameraController>();
-        camera.initialOrthographicSize = camera.defaultOrthographicSize = 10f;
-        camera.minOrthographicSize = 5f;
-        camera.maxOrthographicSize = 15f;
-        camera.defaultLerpValue = 5f;
-        camera.zoomLerpValue = 5f;
-        camera.epsilon = 0.01f;
-        // A diamond: bottom, left, top, right; the camera's own half-size is kept inside it.
-        camera.cameraVisiblePoly = new[] { new Vector2(0, -100), new Vector2(-100, 0), new Vector2(0, 100), new Vector2(100, 0) };
-        cameraObject.SetActive(true);
+        using (GameContent content = GameContent.OfBuild())
+        {
+            GameContent.EnterGarden();
+            CameraController camera = CameraController.Instance;
+            // The limits are a diamond (bottom, left, top, right): the top, less the view's height, stops the camera.
+            camera.MoveCameraToPosition(new Vector2(0, 200));
+            Assert.Equal(0f, camera.GetPosition().x, 3);
+            Assert.Equal(40f - 2f * camera.MainCamera.orthographicSize, camera.GetPosition().y, 3);
 
-        camera.MoveCameraToPosition(new Vector2(0, 200));
-        Assert.Equal(0f, camera.GetPosition().x, 3);
-        Assert.Equal(80f, camera.GetPosition().y, 3);
+            camera.MoveCameraToPosition(new Vector2(1, 1));
+            Assert.True(GameContent.Until(() => camera.GetDistanceToTargetPosition() < 0.05f, 5f), "the camera did not get there");
 
-        camera.MoveCameraToPosition(new Vector2(10, 10));
-        Assert.Equal(new Vector2(10, 10), camera.GetPosition());
-        Runner.Run(3f);
-        Assert.InRange(camera.GetDistanceToTargetPosition(), 0f, 0.05f);
-
-        camera.ZoomCamera(0.1f);
-        Runner.Run(3f);
-        Assert.Equal(15f, camera.MainCamera.orthographicSize, 1);
-        camera.ZoomCameraImmediately(10f);
-        Assert.Equal(5f, camera.MainCamera.orthographicSize);
+            camera.ZoomCamera(0.1f);
+            GameContent.Play(3f);
+            Assert.Equal(camera.maxOrthographicSize, camera.MainCamera.orthographicSize, 1);
+            camera.ZoomCameraImmediately(10f);
+            Assert.Equal(camera.minOrthographicSize, camera.MainCamera.orthographicSize);
+        }
     }
 
+    // A won level back in the garden opens the first tooltip whose condition holds (Tooltips.asset): not the rate-us one
+    // (a main-line level 2), but the follow-us one (any match-3 level).
     [Fact]
     public void J45_BackInTheGardenTheFirstTooltipWhoseConditionHoldsOpens()
     {
-        StartGame();
-        GameObject root = new GameObject("UIRoot");
-        UIBaseWindow facebookTip = Window<UIBaseWindow>(root.transform, "TooltipFacebook");
-        UIBaseWindow nextLevelTip = Window<UIBaseWindow>(root.transform, "TooltipNextLevel");
-        UIBaseWindow levelTip = Window<UIBaseWindow>(root.transform, "TooltipLevel");
-        UIBaseWindow secondLevelTip = Window<UIBaseWindow>(root.transform, "TooltipLevelAgain");
-        root.AddComponent<UIMainController>();
-        StorageController.Instance.Progress.Match3Level = 3;
-        Tooltips.TooltipsController tooltips = Tooltips.TooltipsController.CreateInstance(false);
-        // The tooltip list the settings bundle gives.
-        tooltips.tooltipsDatabase = ScriptableObject.CreateInstance<Tooltips.TooltipDatabase>();
-        tooltips.tooltipsDatabase.tooltips.Add(Tooltip("TooltipFacebook", Tooltips.TooltipData.Condition.Facebook_Logged_True, 3));
-        tooltips.tooltipsDatabase.tooltips.Add(Tooltip("TooltipNextLevel", Tooltips.TooltipData.Condition.Default, 4));
-        tooltips.tooltipsDatabase.tooltips.Add(Tooltip("TooltipLevel", Tooltips.TooltipData.Condition.Default, 3));
-        tooltips.tooltipsDatabase.tooltips.Add(Tooltip("TooltipLevelAgain", Tooltips.TooltipData.Condition.Default, 3));
+        using (GameContent content = GameContent.OfBuild())
+        {
+            GameContent.ToGarden();
+            GameContent.StartQuestLevel();
+            UnityEngine.Random.InitState(1);
+            GameContent.Swipe(2, 1, Match3Engine.Side.Bottom);
+            GameContent.Until(() => Match3Engine.SessionAssistant.logic.IsComplete || GameContent.Settled());
+            if (!Match3Engine.SessionAssistant.logic.IsComplete)
+            {
+                GameContent.Swipe(6, 1, Match3Engine.Side.Bottom);
+            }
+            Assert.True(GameContent.Until(() => GameContent.IsOpen("LevelComplete")), "the level was not won");
+            GameContent.Tap("UILevelCompleteWindow.ButtonLocationAction");
 
-        tooltips.ShowTooltip();
-
-        Assert.False(facebookTip.IsWindowVisible());
-        Assert.False(nextLevelTip.IsWindowVisible());
-        Assert.True(levelTip.IsWindowVisible());
-        Assert.False(secondLevelTip.IsWindowVisible());
+            Assert.True(GameContent.Until(() => GameContent.IsOpen("FollowUsPopup"), 10f), "no tooltip opened");
+            Assert.False(GameContent.IsOpen("RateUsPopup"));
+        }
     }
 
     [Fact]
@@ -651,7 +608,8 @@ public class ServicesTests : IDisposable
             GameController game = GameContent.EnterGarden();
             Assert.True(GameContent.Until(() => game.GetCharacterByName("Passer") != null, 10f), "no passer came");
             CharacterSystem.BaseCharacter passer = game.GetCharacterByName("Passer");
-            // It sets off from its spawn point and stops on one of the other points its walk names.
+            // It sets off from its spawn point for one of the other points its walk names, and stops there (or, when another
+            // walker holds it, on the nearest free waypoint).
             Assert.True(GameContent.Until(() => passer.MovementController.IsMoving, 5f), "the passer did not set off");
             Vector3 start = passer.GetPosition();
             GameContent.Play(0.5f);
@@ -659,9 +617,48 @@ public class ServicesTests : IDisposable
             Assert.True(GameContent.Until(() => !passer.MovementController.IsMoving, 10f), "the passer did not arrive");
             string target = passer.MovementController.GetLastTargetPointName();
             Assert.Contains(target, new[] { "MainPoint1", "MainPoint2", "MainPoint3" });
-            Vector3 point = PathfinderManager.Instance.ZonePathfinder(PathfinderManager.WaypointsZone.Main).GetNamedPoint(target);
-            Assert.InRange(Vector3.Distance(point, passer.GetPosition()), 0f, 0.15f);
+            Assert.True(OnAWaypoint(passer), "the passer stopped between waypoints");
             content.AssertRanCleanly("PassersController", "MainCharacterAI", "MovementController", "CharacterSystem.");
+        }
+    }
+
+    // Two birds (PassersData/Birds) come into the garden; their own AI, started as the garden opens, flies each between the
+    // Birds zone's waypoints (CharacterActionsScriptableObjects/BirdDefaultIdle).
+    [Fact]
+    public void J45_BirdsFlyBetweenTheBirdsZonesWaypoints()
+    {
+        using (GameContent content = GameContent.OfBuild())
+        {
+            GameController game = GameContent.EnterGarden();
+            foreach (string name in new[] { "Bird 0", "Bird 1" })
+            {
+                CharacterSystem.BaseCharacter bird = game.GetCharacterByName(name);
+                Assert.True(GameContent.Until(() => bird.MovementController.IsMoving, 5f), name + " did not fly");
+                Assert.True(GameContent.Until(() => !bird.MovementController.IsMoving, 20f), name + " did not land");
+                Assert.Contains(bird.MovementController.GetLastTargetPointName(), new[] { "BirdsPoint0", "BirdsPoint1", "BirdsPoint2", "BirdsPoint3" });
+                Assert.True(OnAWaypoint(bird), name + " landed between waypoints");
+            }
+            content.AssertRanCleanly("BirdsController", "MainCharacterAI", "MovementController", "CharacterSystem.");
+        }
+    }
+
+    // The gardener the welcome brought in comes back with the save at the next start and idles as his AI says
+    // (CharacterActionsScriptableObjects/GardenerDefaultIdle: a walk to one of the Main zone's points).
+    [Fact]
+    public void J45_TheGardenerComesBackWithTheSaveAndIdles()
+    {
+        using (GameContent content = GameContent.OfBuild())
+        {
+            GameContent.EnterGarden();
+            Runner.SendApplicationPause(true);
+            GameContent.Play(1f);
+
+            content.Restart();
+            CharacterSystem.BaseCharacter gardener = GameContent.EnterGarden().GetCharacterByName("Gardener");
+            Assert.True(GameContent.Until(() => gardener.MovementController.IsMoving, 5f), "the gardener did not walk");
+            Assert.True(GameContent.Until(() => !gardener.MovementController.IsMoving, 10f), "the gardener did not arrive");
+            Assert.Contains(gardener.MovementController.GetLastTargetPointName(), new[] { "MainPoint0", "MainPoint1", "MainPoint2", "MainPoint3" });
+            Assert.True(OnAWaypoint(gardener), "the gardener stopped between waypoints");
         }
     }
 
@@ -713,6 +710,14 @@ public class ServicesTests : IDisposable
 #pragma warning restore CS0618
         Assert.True(account.IsAuthorized(GameServerAuthType.Session));
         return account;
+    }
+
+    /// <summary>Whether the character stands on one of its zone's waypoints.</summary>
+    private static bool OnAWaypoint(CharacterSystem.BaseCharacter character)
+    {
+        PathfinderManager.WaypointsZone zone = character.MovementController.Zone;
+        return Enumerable.Range(0, 4).Any(i => Vector3.Distance(character.GetPosition(),
+            PathfinderManager.Instance.ZonePathfinder(zone).GetNamedPoint(zone + "Point" + i)) <= 0.15f);
     }
 
     private static T Window<T>(Transform root, string windowName) where T : UIBaseWindow

@@ -89,8 +89,7 @@ public class StartTests : IDisposable
         GameController.OnGameReady += onReady;
         try
         {
-            PressStart();
-            Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached");
+            EnterGarden();
             Assert.True(ready, "OnGameReady was not raised");
             Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("L1_Q1_Welcome").Status);
             Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("quest_1").Status);

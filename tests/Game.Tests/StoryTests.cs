@@ -27,30 +27,30 @@ public class StoryTests : IDisposable
     // ---- J29 cutscenes and dialogues ----
 
     // The first start finishes the autostart quest L1_Q1_Welcome, whose onfinish cutscene (ActionsScriptableObjects/Welcome)
-    // shows the gardener's line in the dialogue window, hides it and ends the cutscene; a pause after the line lasts until
-    // the skip button.
+    // brings the gardener in, walking to his point while his line shows in the dialogue window; the line waits for the
+    // player's accept, then the cutscene ends and the gardener's own idle walks him on.
     [Fact]
-    public void J29_TheWelcomeQuestsCutsceneShowsItsDialogueUntilSkipped()
+    public void J29_TheWelcomeCutsceneBringsTheGardenerInAndItsLineWaitsForThePlayer()
     {
-        // Here the line waits for the player: a long pause before the text is hidden.
-        string welcome = Path.Combine(_content.ResourcesFolder, "Cutscenes", "Welcome");
-        File.WriteAllText(Path.Combine(welcome, "Pause.json"), "{\"$type\":\"Assets.Scripts.Cutscene.PauseNode\",\"Duration\":30}");
-        File.WriteAllText(Path.Combine(welcome, "Stage1.json"), "{\"$type\":\"Assets.Scripts.Cutscene.ActionStageNode\",\"enable\":true,"
-            + "\"action\":[\"Cutscenes/Welcome/ShowText\",\"Cutscenes/Welcome/Pause\",\"Cutscenes/Welcome/HideText\",\"Cutscenes/Welcome/HideCutScene\"]}");
-        GameContent.EnterGarden();
+        GameContent.PressStart();
+        Assert.True(Start.PlayUntil(() => GameContent.IsOpen("CharacterDialogue"), 30f), "the welcome dialogue was not shown");
         UICharacterDialogueWindow dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
-        const string line = "Welcome! This old garden needs a caring hand.";
-        Assert.True(Start.PlayUntil(() => dialogue.IsDialoguePanelShown && ((TextMeshProUGUI)dialogue.dialogueTextElement).text == line, 20f),
-            "the welcome dialogue was not shown");
-        Start.Play(3f);
+        Assert.Equal("Welcome! This old garden needs a caring hand.", ((TextMeshProUGUI)dialogue.dialogueTextElement).text);
+        CharacterSystem.BaseCharacter gardener = GameController.Instance.GetCharacterByName("Gardener");
+        Assert.True(gardener.MovementController.IsMoving, "the gardener did not come in");
+        GameContent.Play(5f);
         Assert.True(dialogue.IsDialoguePanelShown, "the dialogue did not wait for the player");
+        // From his place off the waypoints (-4, 0, 0) to MainPoint1 (or the free waypoint nearest to it).
+        Assert.False(gardener.MovementController.IsMoving, "the gardener did not arrive");
+        Assert.Equal("MainPoint1", gardener.MovementController.GetLastTargetPointName());
+        Assert.InRange(Vector3.Distance(new Vector3(-4f, 0f, 0f), gardener.GetPosition()), 3.85f, 10f);
 
-        dialogue.OnSkipButtonClick();
-        Start.Play(0.3f);
-        Assert.False(dialogue.IsDialoguePanelShown, "the skipped dialogue was not hidden");
-        Assert.True(Start.PlayUntil(() => dialogue.CurrentState == UIBaseWindow.WindowState.Closed, 5f), "the cutscene did not end");
+        GameContent.Tap("UICharacterDialogueWindow.AcceptButtonClick");
+        Assert.True(GameContent.Until(() => !GameContent.IsOpen("CharacterDialogue"), 5f), "the cutscene did not end");
         Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("L1_Q1_Welcome").Status);
         Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("quest_1").Status);
+        Assert.True(GameContent.Until(() => gardener.MovementController.GetLastTargetPointName() != "MainPoint1", 10f), "the gardener's idle did not start");
+        _content.AssertRanCleanly("Cutscene.", "MainCharacterAI", "MovementController", "UICharacterDialogueWindow", "UIBubble");
     }
 
     // ---- J30 garden tutorials ----
