@@ -63,6 +63,9 @@ public static class GardenScenes
         { "ReceiveKeys", typeof(UIPopupWindow) },
         { "WaitBackground", typeof(UIWaitBackground) },
         { "BundlesLoadingScreen", typeof(UIBundlesLoadingScreen) },
+        { "AnimalArea", typeof(UIAnimalAreaWindow) },
+        { "Shop", typeof(UISimpleWindow) },
+        { "Training", typeof(UISimpleWindow) },
     };
 
     // The cutscenes quests.xml names in onfinish.
@@ -74,6 +77,7 @@ public static class GardenScenes
         UnityEngine.StandIn.Blanks.NeverBlank.Add(typeof(CameraController));
         SceneManager.Register("GameStart", BuildGameStart);
         SceneManager.Register("CityMajor", BuildCityMajor);
+        GardenMeta.Register();
         Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
         Resources.RegisterPrefab("Assets/Prefabs/ResBundles/Characters/Passer", () => CharacterPrefab("Passer"));
         // The passers' data and their walk (settings bundle): the assets the bundle's assets reference by path.
@@ -158,6 +162,7 @@ public static class GardenScenes
         new GameObject("GameController").AddComponent<GameController>();
 
         GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
         camera.AddComponent<Camera>().orthographic = true;
         camera.AddComponent<PhysicsRaycaster>();
         CameraController cameraController = camera.AddComponent<CameraController>();
@@ -175,7 +180,7 @@ public static class GardenScenes
                 new LocationAssetManager.LocationSpritesAtlas { spriteAtlasName = "training_garden", assets = new List<LocationAssetManager.LocationSprites>() }
             }
         });
-        new GameObject("BuildingZones");
+        GardenMeta.BuildZones(new GameObject("BuildingZones"));
 
         UIScenePreloader preloader = new GameObject("UIScenePreloader").AddComponent<UIScenePreloader>();
         preloader.preloadPrefabs = new[] { Resources.Load<GameObject>("UI/Windows/GameUI").GetComponent<UIBaseWindow>() };
@@ -242,6 +247,7 @@ public static class GardenScenes
         {
             BuildJournal(go.GetComponent<UIQuestJournalWindow>());
         }
+        GardenMeta.BuildWindow(go, nameId);
         UnityEngine.StandIn.Blanks.Fill(go);
         foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
         {
@@ -295,7 +301,7 @@ public static class GardenScenes
     }
 
     // A tutorial's prefab: one stage, its highlight and the text box's place, the text keyed by the tutorial's name.
-    private static GameObject FUEPrefab(string name)
+    public static GameObject FUEPrefab(string name)
     {
         GameObject go = new GameObject(name);
         UIFUEObject fue = go.AddComponent<UIFUEObject>();

@@ -1,7 +1,7 @@
 /*
  * Journal window for one animal area. On open it loads the area's quest pack into the quest
  * container, shows the day label and fills a daily progress bar. On close it shows the game HUD
- * again if that window exists. AnimalArea must be set before opening.
+ * again if that window exists. AnimalArea is the area last chosen in the journal.
  */
 using Assets.Scripts.Quests;
 using TMPro;
@@ -23,6 +23,8 @@ public class UIAnimalAreaWindow : UIBaseJournalWindow
     public override void OpenWindow()
     {
         base.OpenWindow();
+        // The area the player chose in the journal (UIAnimalAreaContainer.OnChoiseArea).
+        AnimalArea = MonoSingleton<GameController>.Instance.AnimalAreaController.activeData;
         UpdateQuests();
     }
 

@@ -275,7 +275,7 @@ namespace Match3Engine
 				return;
 			}
 			Match3Type match3Type = LevelLoadController.Match3Type;
-			if (match3Type != Match3Type.Additional)
+			if (match3Type != Match3Type.Additional && match3Type != Match3Type.Training && match3Type != Match3Type.Business)
 			{
 				return;
 			}

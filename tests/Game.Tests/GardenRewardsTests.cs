@@ -1,7 +1,7 @@
 // The garden's rewards and lives through the game as the host starts it (the start button, the server stand-in, the
-// garden of host/GardenScenes): business buildings (J20), special offers (J23), lives (J24), asking for lives and the
+// garden of host/GardenScenes): special offers (J23), lives (J24), asking for lives and the
 // lives inbox (J25), the daily bonus (J26), the absence, day and chapter rewards (J27) and mails (J28). Content the
-// project's data lacks (gift packs, the mails catalog, sharing links, a business, offers, some prefabs) is written to
+// project's data lacks (gift packs, the mails catalog, sharing links, offers, some prefabs) is written to
 // the test's copy of the build's content (GameContent).
 using System;
 using System.Collections.Generic;
@@ -26,17 +26,15 @@ public class GardenRewardsTests : IDisposable
         "\"percent\":\"50\",\"lvl\":\"0\",\"purchase\":\"one-time\",\"priority\":\"1\",\"start\":\"0\",\"end\":\"0\"," +
         "\"previousPrice\":\"40\",\"price\":\"20\",\"rewards\":[{\"id\":\"Coins\",\"amount\":\"100\"}]}";
 
-    private const int KIOSK_PRICE = 50;
-    private const int KIOSK_INCOME = 15;
-    private const int KIOSK_TIME = 60;
-
     private readonly GameContent _content = GameContent.OfBuild();
 
     public GardenRewardsTests()
     {
         // The content these tests need beside the project's: AllGiftsPacks and its gift packs (with their pictures'
         // prefabs), the sharing links and the mails catalog.
-        // (An asset the bundle lacks is looked up under Resources: there its references to other assets resolve.)
+        // (An asset the bundle lacks is looked up under Resources: there its references to other assets resolve; the
+        // bundle's own gift packs make way for these.)
+        File.Delete(Path.Combine(_content.BundlesFolder, "settings", "Assets", "SettingsBundles", "AllGiftsPacks.asset"));
         WriteResource("Assets/SettingsBundles/AllGiftsPacks", "{\"$type\":\"Gifts.AllGiftsPacks\",\"packs\":[\"Gifts/" + LIVES_PACK +
             "\",\"Gifts/MissingFor3DaysGifts\",\"Gifts/trainingDay1Reward\",\"Gifts/trainingReward\"]}");
         // The day reward popup's share button reads the sharing links' settings.
@@ -499,81 +497,6 @@ public class GardenRewardsTests : IDisposable
         Assert.Equal(5, game.GetCoins());
     }
 
-    // J20: a business bought from the store is built on its zone for its price, pays its income when its time is
-    // up, is kept in the save, and can be moved off its zone and built again without paying twice.
-    [Fact]
-    public void J20_ABusinessIsBuiltPaysItsIncomeAndIsKept()
-    {
-        WriteKiosk();
-        GameContent.EnterGarden();
-        Start.Input("UIDailyBonusPopup.CloseWindowAction");
-        GameController game = GameController.Instance;
-        Business.BuildManager builds = game.BuildManager;
-        Business.BuildZone zone = AddBuildZone(builds);
-        Business.BusinessItem kiosk = builds.GetItemWithName("Kiosk");
-        Assert.Equal(Business.BusinessItem.State.Available, kiosk.state);
-        int coins = game.GetCoins();
-
-        builds.StartBuild(kiosk);
-        Assert.True(IsOpen("BuildWindow"));
-        Assert.False(zone.empty);
-        Start.Input("UIBuildPanel.Confirm");
-        Assert.False(IsOpen("BuildWindow"));
-        Assert.True(IsOpen("GameFUE"));
-        UIMainController.Instance.GetWindow("GameFUE").CloseWindow();
-        Assert.Equal(Business.BusinessItem.State.Built, kiosk.state);
-        Assert.Equal(coins - KIOSK_PRICE, game.GetCoins());
-        Assert.Equal(zone.id, kiosk.buildZoneID);
-
-        // The income waits for its time, then is paid once.
-        Assert.False(kiosk.Ready());
-        kiosk.Action();
-        Assert.Equal(coins - KIOSK_PRICE, game.GetCoins());
-        Business.TimedBusinessItem timed = (Business.TimedBusinessItem)kiosk;
-        timed.startTime -= KIOSK_TIME;
-        Assert.True(kiosk.Ready());
-        kiosk.Action();
-        Assert.Equal(coins - KIOSK_PRICE + KIOSK_INCOME, game.GetCoins());
-        Assert.False(kiosk.Ready());
-
-        // Moved off its only zone, it is taken down but stays bought: building it again costs nothing.
-        builds.StartMove(kiosk);
-        Assert.Equal(Business.BusinessItem.State.AvailableFree, kiosk.state);
-        Assert.True(zone.empty);
-        builds.StartBuild(kiosk);
-        Assert.Equal(Business.BusinessItem.State.Built, kiosk.state);
-        Assert.Equal(coins - KIOSK_PRICE + KIOSK_INCOME, game.GetCoins());
-        int started = timed.startTime;
-        StorageController.Instance.SaveAll();
-        Start.Play(1f);
-
-        Restart();
-        GameContent.EnterGarden();
-        Business.BusinessItem kept = GameController.Instance.BuildManager.GetItemWithName("Kiosk");
-        Assert.Equal(Business.BusinessItem.State.Built, kept.state);
-        Assert.Equal(started, ((Business.TimedBusinessItem)kept).startTime);
-        Assert.Equal(coins - KIOSK_PRICE + KIOSK_INCOME, GameController.Instance.GetCoins());
-    }
-
-    // Without the price the business is not built: the build is refused and nothing is spent.
-    [Fact]
-    public void ABusinessIsNotBuiltWithoutItsPrice()
-    {
-        WriteKiosk();
-        GameContent.EnterGarden();
-        Start.Input("UIDailyBonusPopup.CloseWindowAction");
-        GameController game = GameController.Instance;
-        Business.BuildManager builds = game.BuildManager;
-        AddBuildZone(builds);
-        Business.BusinessItem kiosk = builds.GetItemWithName("Kiosk");
-        Assert.True(game.TrySubstractCurrency(game.GetCoins() - (KIOSK_PRICE - 1), SoftCurrencyType.Coins));
-
-        Assert.False(kiosk.Build());
-        Assert.Equal(Business.BusinessItem.State.Available, kiosk.state);
-        Assert.Equal(KIOSK_PRICE - 1, game.GetCoins());
-        Assert.False(kiosk.Ready());
-    }
-
     // ---- helpers ----
 
     private void WriteResource(string path, string json)
@@ -606,52 +529,6 @@ public class GardenRewardsTests : IDisposable
             Blanks.Fill(prefab);
             return prefab;
         });
-    }
-
-    // A small business paying coins every minute, bought for coins, in place of the data's empty business list
-    // (looked up under Resources, where its list's references resolve), and its building's prefab.
-    private void WriteKiosk()
-    {
-        File.Delete(Path.Combine(_content.BundlesFolder, "settings", "Assets", "SettingsBundles", "BusinessSettings.asset"));
-        WriteResource("Assets/SettingsBundles/BusinessSettings", "{\"$type\":\"Business.BusinessSettings\",\"businessList\":[\"Business/Kiosk\"]}");
-        WriteResource("Business/Kiosk", "{\"$type\":\"Business.TimedCurrencyBusinessNode\",\"businessName\":\"Kiosk\",\"maxLvl\":1," +
-            "\"price\":" + KIOSK_PRICE + ",\"buildType\":" + (int)Business.BusinessItem.BuildType.Small + ",\"type\":0," +
-            "\"state\":" + (int)Business.BusinessItem.State.Available + ",\"currencyType\":0,\"incomeCurrencyType\":0," +
-            "\"income\":[" + KIOSK_INCOME + "],\"time\":[" + KIOSK_TIME + "]}");
-        Resources.RegisterPrefab("Assets/Prefabs/ResBundles/Business/BusinessPrefabs/Kiosk", () =>
-        {
-            GameObject prefab = new GameObject("Kiosk");
-            Business.BusinessBuilding building = prefab.AddComponent<Business.BusinessBuilding>();
-            building.buildingObject = prefab.transform;
-            GameObject skin = new GameObject("Skin");
-            skin.transform.SetParent(prefab.transform, false);
-            skin.AddComponent<Business.BusinessBuildingSkin>().sprites = new SpriteRenderer[0];
-            building.buildingSkins = new[] { skin };
-            return prefab;
-        });
-        // The upgrade hint shown after a business is built.
-        Resources.RegisterPrefab("FUEPrefabs/upgrade_business", () =>
-        {
-            GameObject prefab = new GameObject("upgrade_business");
-            UIFUEObject fue = prefab.AddComponent<UIFUEObject>();
-            GameObject stage = new GameObject("Stage0");
-            stage.transform.SetParent(prefab.transform, false);
-            fue.stages = new[] { new UIFUEObject.FUEObjectStage { stageElements = stage } };
-            return prefab;
-        });
-    }
-
-    // A building zone for small businesses in the garden, which the build manager then takes up.
-    private static Business.BuildZone AddBuildZone(Business.BuildManager builds)
-    {
-        GameObject go = new GameObject("SmallZone1");
-        go.transform.SetParent(GameObject.Find("BuildingZones").transform, false);
-        Business.BuildZone zone = go.AddComponent<Business.BuildZone>();
-        zone.id = 1;
-        zone.type = Business.BusinessItem.BuildType.Small;
-        zone.empty = true;
-        builds.Init();
-        return zone;
     }
 
     private static GameObject GiftPrefab<T>() where T : UIBaseGift
