@@ -64,6 +64,9 @@ public static class GardenScenes
         { "ReceiveKeys", typeof(UIPopupWindow) },
         { "WaitBackground", typeof(UIWaitBackground) },
         { "BundlesLoadingScreen", typeof(UIBundlesLoadingScreen) },
+        { "AnimalArea", typeof(UIAnimalAreaWindow) },
+        { "Shop", typeof(UISimpleWindow) },
+        { "Training", typeof(UISimpleWindow) },
     };
 
     // The cutscenes quests.xml names in onfinish.
@@ -75,6 +78,7 @@ public static class GardenScenes
         UnityEngine.StandIn.Blanks.NeverBlank.Add(typeof(CameraController));
         SceneManager.Register("GameStart", BuildGameStart);
         SceneManager.Register("CityMajor", BuildCityMajor);
+        GardenMeta.Register();
         Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
         GardenLife.Register();
         // The passers' data and their walk (settings bundle): the assets the bundle's assets reference by path.
@@ -161,6 +165,7 @@ public static class GardenScenes
         new GameObject("GameController").AddComponent<GameController>();
 
         GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
         camera.AddComponent<Camera>().orthographic = true;
         camera.AddComponent<PhysicsRaycaster>();
         CameraController cameraController = camera.AddComponent<CameraController>();
@@ -178,7 +183,7 @@ public static class GardenScenes
                 new LocationAssetManager.LocationSpritesAtlas { spriteAtlasName = "training_garden", assets = new List<LocationAssetManager.LocationSprites>() }
             }
         });
-        new GameObject("BuildingZones");
+        GardenMeta.BuildZones(new GameObject("BuildingZones"));
 
         UIScenePreloader preloader = new GameObject("UIScenePreloader").AddComponent<UIScenePreloader>();
         preloader.preloadPrefabs = new[] { Resources.Load<GameObject>("UI/Windows/GameUI").GetComponent<UIBaseWindow>() };
@@ -235,6 +240,7 @@ public static class GardenScenes
         {
             BuildJournal(go.GetComponent<UIQuestJournalWindow>());
         }
+        GardenMeta.BuildWindow(go, nameId);
         UnityEngine.StandIn.Blanks.Fill(go);
         foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
         {
@@ -288,7 +294,7 @@ public static class GardenScenes
     }
 
     // A tutorial's prefab: one stage, its highlight and the text box's place, the text keyed by the tutorial's name.
-    private static GameObject FUEPrefab(string name)
+    public static GameObject FUEPrefab(string name)
     {
         GameObject go = new GameObject(name);
         UIFUEObject fue = go.AddComponent<UIFUEObject>();
