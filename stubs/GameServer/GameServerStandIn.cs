@@ -6,7 +6,9 @@
 // DefaultPort (47615) is the one the project's GeneralSettings data names; Stop() (or Dispose) closes it. serverKey is
 // the text of the key the client signs with (ConstantsNetwork's; the caller passes it, e.g.
 // Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes())). Port, BaseUrl, and settable LatestVersion /
-// LeastVersion / ForceLogs / DebugFlag / QaFlag / AbGroups / OffersJson / StorePublicKey / LogRequests; read access for
+// LeastVersion / ForceLogs / DebugFlag / QaFlag / AbGroups / OffersJson / StorePublicKey / LogRequests (a run sets
+// latestVersion, leastVersion, abGroups and forceLogs in <stateFolder>/settings.json, read before each versions, login and
+// check: {"latestVersion": 101, "leastVersion": 0, "abGroups": ["B"], "forceLogs": true}); read access for
 // tests: AccountIds, GetAccount, GetAccountByToken, GetSaveJson, GetSaveDate, Tracked, Logs, Notifications, Deposits,
 // Requests, GetBundleVersions.
 // State (accounts, sessions, saves, gifts, used purchase orders) is kept in memory and, when stateFolder is given, in
@@ -26,7 +28,8 @@
 //   account logged in from. Anything else is refused with 401. link.login, versions, bundles, offers and log need none;
 //   link.service needs Bearer; the rest take any valid credential.
 // Ops:
-//   link.login   {token?, device, facebook?, gplay?, gamecenter?, ...} -> data {id, token, session, reason, ab}. A known token
+//   link.login   {token?, device, facebook?, gplay?, gamecenter?, ...} -> data {id, token, session, reason, ab}; ab = AbGroups,
+//                by default the ABGroup names of the ABTestScheme.xml files the served bundles hold. A known token
 //                gives its account back (same token, new session); no token gives a new account (or the account a given
 //                service id is linked to); a token this server doesn't know (its state was lost) is taken up as a new,
 //                empty account under that token. A service id linked to another account than the token's answers that
@@ -40,8 +43,10 @@
 //                With a stored save, "previous" must equal its date, else error 100.
 //   state.check  -> data {requests, gifts, isForcedToGetLogs, payments: []}: requests / gifts waiting for the account.
 //   offers       -> data = the JSON array in <bundlesFolder>/offers.json (or OffersJson if set), else [].
-//   gifts.list   {requests?} -> data [{user, requests, time}] sent to the account (its id or a linked service id).
-//   gifts.send   {to: [ids], requests?} -> keeps one entry per recipient from the account.
+//   gifts.list   {requests?} -> data [{user, requests, time}] sent to the account (its id, a linked service id, or the
+//                Facebook user id its linked Facebook token belongs to, as the Facebook stand-in's LocalAccounts answer).
+//   gifts.send   {to: [ids], requests?} -> keeps one entry per recipient from the account (user = its Facebook user id
+//                when it has one, else its id).
 //   gifts.accept {from: [ids], requests?} -> removes the account's entries from those senders.
 //   track, track.offline, log, log.add, notifications.enqueue -> kept (Tracked, Logs, Notifications); track.offline answers
 //                data {session} with the account's current session.
@@ -133,7 +138,7 @@ public sealed class GameServerStandIn : IDisposable
     /// <summary>state.load's debug / qa flags.</summary>
     public bool DebugFlag { get; set; }
     public bool QaFlag { get; set; }
-    /// <summary>A/B test groups given at link.login.</summary>
+    /// <summary>A/B test groups given at link.login (null: the groups the served ABTestScheme.xml names).</summary>
     public string[] AbGroups { get; set; }
     /// <summary>When set, the JSON array "offers" answers (instead of bundlesFolder/offers.json).</summary>
     public string OffersJson { get; set; }
@@ -165,7 +170,6 @@ public sealed class GameServerStandIn : IDisposable
         BundlesFolder = bundlesFolder;
         StateFolder = stateFolder;
         _key = key ?? new byte[0];
-        AbGroups = new string[0];
         LogRequests = true;
     }
 
@@ -178,6 +182,7 @@ public sealed class GameServerStandIn : IDisposable
     {
         GameServerStandIn server = new GameServerStandIn(bundlesFolder, serverKey, stateFolder);
         server.LoadState();
+        server.ApplySettings();
         server.Listen(port);
         return server;
     }
@@ -502,10 +507,12 @@ public sealed class GameServerStandIn : IDisposable
         switch (op)
         {
             case "versions":
+                ApplySettings();
                 return Versions();
             case "offers":
                 return Offers();
             case "link.login":
+                ApplySettings();
                 return Login(text);
             case "log":
                 return Keep(_logs, op, null, text);
@@ -532,6 +539,7 @@ public sealed class GameServerStandIn : IDisposable
             case "state.save":
                 return StoreSave(account, text);
             case "state.check":
+                ApplySettings();
                 return Check(account);
             case "gifts.list":
                 return GiftsList(account, text);
@@ -718,7 +726,7 @@ public sealed class GameServerStandIn : IDisposable
         data["session"] = session;
         data["reason"] = reason ?? "";
         JsonArray ab = new JsonArray();
-        foreach (string g in AbGroups ?? new string[0])
+        foreach (string g in AbGroups ?? SchemeGroups())
         {
             ab.Add(g);
         }
@@ -855,7 +863,7 @@ public sealed class GameServerStandIn : IDisposable
                 string id = NodeText(n);
                 if (!string.IsNullOrEmpty(id))
                 {
-                    _gifts.Add(new Gift { From = account.Id, To = id, Requests = requests, Time = Now() });
+                    _gifts.Add(new Gift { From = FacebookId(account) ?? account.Id, To = id, Requests = requests, Time = Now() });
                 }
             }
             SaveState();
@@ -1095,7 +1103,53 @@ public sealed class GameServerStandIn : IDisposable
 
     private static bool IsFor(Gift g, Account account)
     {
-        return g.To == account.Id || account.Services.Values.Contains(g.To);
+        return g.To == account.Id || account.Services.Values.Contains(g.To) || g.To == FacebookId(account);
+    }
+
+    // The Facebook user id of the account's linked Facebook token (the Graph's answer for that token), or null.
+    private static string FacebookId(Account account)
+    {
+        string token;
+        return account.Services.TryGetValue("facebook", out token) ? Facebook.Unity.StandIn.LocalAccounts.UserIdOf(token) : null;
+    }
+
+    // The A/B groups the served content tests: every ABGroup name in the bundles' ABTestScheme.xml files.
+    private string[] SchemeGroups()
+    {
+        if (string.IsNullOrEmpty(BundlesFolder) || !Directory.Exists(BundlesFolder))
+        {
+            return new string[0];
+        }
+        return Directory.GetFiles(BundlesFolder, "ABTestScheme.xml", SearchOption.AllDirectories)
+            .SelectMany(f => System.Xml.Linq.XDocument.Load(f).Descendants("ABGroup"))
+            .Select(g => (string)g.Attribute("name")).Where(n => !string.IsNullOrEmpty(n)).Distinct().ToArray();
+    }
+
+    // What a run sets in <stateFolder>/settings.json: latestVersion, leastVersion, abGroups, forceLogs.
+    private void ApplySettings()
+    {
+        string path = string.IsNullOrEmpty(StateFolder) ? null : Path.Combine(StateFolder, "settings.json");
+        JsonObject settings = path != null && File.Exists(path) ? ParseObject(File.ReadAllText(path)) : null;
+        if (settings == null)
+        {
+            return;
+        }
+        if (settings["latestVersion"] != null)
+        {
+            LatestVersion = (int)settings["latestVersion"];
+        }
+        if (settings["leastVersion"] != null)
+        {
+            LeastVersion = (int)settings["leastVersion"];
+        }
+        if (settings["forceLogs"] != null)
+        {
+            ForceLogs = (bool)settings["forceLogs"];
+        }
+        if (settings["abGroups"] is JsonArray groups)
+        {
+            AbGroups = groups.Select(NodeText).ToArray();
+        }
     }
 
     private static string NewSecret(int bytes)

@@ -1,10 +1,13 @@
-// Stand-in for Google Play Games for Unity (GooglePlayGames, GooglePlayGames.BasicApi): a sign-in stand-in that
-// answers "not signed in". PlayGamesPlatform.Activate makes it Social.Active, as the SDK does. Sign-in
-// (localUser.Authenticate) calls back false, reports (ReportProgress, ReportScore) call back false, loads give
-// nothing: all on the next frame (Runner.NextFrame). localUser.authenticated stays false; the native UIs
-// (ShowAchievementsUI, ShowLeaderboardUI) and SignOut only log. Runner.Reset puts the plain platform back.
+// Stand-in for Google Play Games for Unity (GooglePlayGames, GooglePlayGames.BasicApi): a sign-in stand-in for the
+// device's local player. PlayGamesPlatform.Activate makes it Social.Active, as the SDK does. Sign-in
+// (localUser.Authenticate) signs the player in as the device's account (id "g" + the device id, name "Player") and calls
+// back true; reports (ReportProgress, ReportScore) are kept (PlayGamesPlatform.Reports: "achievement <id> <progress>",
+// "score <board> <score>"), logged and call back true while signed in (false before); loads give nothing: all on the
+// next frame (Runner.NextFrame). The native UIs (ShowAchievementsUI, ShowLeaderboardUI) log what
+// was kept; SignOut signs out. Runner.Reset forgets the sign-in and the reports and puts the plain platform back.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -26,7 +29,7 @@ namespace GooglePlayGames.BasicApi
 
 namespace GooglePlayGames
 {
-    /// <summary>The signed-in player: never signed in here.</summary>
+    /// <summary>The device's player, once signed in.</summary>
     public class PlayGamesLocalUser : ILocalUser
     {
         private readonly PlayGamesPlatform _platform;
@@ -38,12 +41,12 @@ namespace GooglePlayGames
 
         public string userName
         {
-            get { return ""; }
+            get { return authenticated ? "Player" : ""; }
         }
 
         public string id
         {
-            get { return ""; }
+            get { return authenticated ? "g" + SystemInfo.deviceUniqueIdentifier : ""; }
         }
 
         public bool isFriend
@@ -68,7 +71,7 @@ namespace GooglePlayGames
 
         public bool authenticated
         {
-            get { return false; }
+            get { return _platform.SignedIn; }
         }
 
         public bool underage
@@ -94,10 +97,11 @@ namespace GooglePlayGames
 
     public class PlayGamesPlatform : ISocialPlatform
     {
-        private const string NotSignedIn = "Not signed in to Google Play Games (stand-in)";
-
+        private static readonly List<string> Kept = new List<string>();
         private static PlayGamesPlatform _instance;
         private static bool _hooked;
+
+        internal bool SignedIn;
 
         private readonly PlayGamesLocalUser _localUser;
 
@@ -107,6 +111,12 @@ namespace GooglePlayGames
         }
 
         public static bool DebugLogEnabled { get; set; }
+
+        /// <summary>The achievements and scores reported while signed in, oldest first.</summary>
+        public static IList<string> Reports
+        {
+            get { return Kept; }
+        }
 
         public static PlayGamesPlatform Instance
         {
@@ -139,20 +149,24 @@ namespace GooglePlayGames
 
         public void SignOut()
         {
-            Debug.Log("PlayGamesPlatform.SignOut (stand-in): not signed in");
+            SignedIn = false;
+            Debug.Log("PlayGamesPlatform.SignOut (stand-in)");
         }
 
         public void Authenticate(ILocalUser user, Action<bool> callback)
         {
-            Debug.Log("PlayGamesPlatform (stand-in): sign-in fails");
-            Answer(callback, false);
+            Authenticate(user, (bool ok, string error) => { if (callback != null) callback(ok); });
         }
 
         public void Authenticate(ILocalUser user, Action<bool, string> callback)
         {
-            Debug.Log("PlayGamesPlatform (stand-in): sign-in fails");
-            if (callback != null)
-                Later(delegate { callback(false, NotSignedIn); });
+            Later(delegate
+            {
+                SignedIn = true;
+                Debug.Log("PlayGamesPlatform (stand-in): signed in as " + _localUser.id);
+                if (callback != null)
+                    callback(true, null);
+            });
         }
 
         public void LoadFriends(ILocalUser user, Action<bool> callback)
@@ -167,8 +181,7 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            Debug.Log("PlayGamesPlatform.ReportProgress " + achievementID + " " + progress + " (stand-in): not signed in");
-            Answer(callback, false);
+            Report("achievement " + achievementID + " " + progress, callback);
         }
 
         public void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback)
@@ -188,8 +201,7 @@ namespace GooglePlayGames
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            Debug.Log("PlayGamesPlatform.ReportScore " + score + " to " + board + " (stand-in): not signed in");
-            Answer(callback, false);
+            Report("score " + board + " " + score, callback);
         }
 
         public void LoadScores(string leaderboardID, Action<IScore[]> callback)
@@ -204,12 +216,21 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
-            Debug.Log("PlayGamesPlatform.ShowAchievementsUI (stand-in): not signed in");
+            Debug.Log("PlayGamesPlatform.ShowAchievementsUI (stand-in): " + string.Join("; ", Kept.Where(r => r.StartsWith("achievement"))));
         }
 
         public void ShowLeaderboardUI()
         {
-            Debug.Log("PlayGamesPlatform.ShowLeaderboardUI (stand-in): not signed in");
+            Debug.Log("PlayGamesPlatform.ShowLeaderboardUI (stand-in): " + string.Join("; ", Kept.Where(r => r.StartsWith("score"))));
+        }
+
+        private void Report(string report, Action<bool> callback)
+        {
+            bool kept = SignedIn;
+            if (kept)
+                Kept.Add(report);
+            Debug.Log("PlayGamesPlatform report " + report + " (stand-in): " + (kept ? "kept" : "not signed in"));
+            Answer(callback, kept);
         }
 
         public void LoadScores(ILeaderboard board, Action<bool> callback)
@@ -248,6 +269,7 @@ namespace GooglePlayGames
                 Social.Active = new Local();
             _instance = null;
             DebugLogEnabled = false;
+            Kept.Clear();
         }
     }
 }

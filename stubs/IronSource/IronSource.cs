@@ -1,15 +1,18 @@
-// Stand-in for the ironSource ads SDK (global IronSource, IronSourceEvents, IronSourcePlacement): inert, no ad is
-// ever ready. IronSource.Agent.init keeps the app key (logged); isRewardedVideoAvailable() is false, so
-// showRewardedVideo shows nothing and onRewardedVideoAdRewardedEvent never fires; getAdvertiserId() gives "" as on
-// a platform without an advertising id.
+// Stand-in for the ironSource ads SDK (global IronSource, IronSourceEvents, IronSourcePlacement): an ad network whose
+// rewarded video is always ready once IronSource.Agent.init has its app key. showRewardedVideo "plays" it (logged) and
+// it finishes on the next frame (Runner.NextFrame), raising onRewardedVideoAdRewardedEvent with the placement shown
+// (ironSource's "DefaultRewardedVideo" when none is named). getAdvertiserId() gives "" as on a platform without an
+// advertising id. Runner.Reset makes the agent uninitialized again and drops the event's listeners.
 using System;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 public class IronSource
 {
     private static readonly IronSource TheAgent = new IronSource();
 
     private string _appKey;
+    private bool _hooked;
 
     public static IronSource Agent
     {
@@ -19,22 +22,37 @@ public class IronSource
     public void init(string appKey)
     {
         _appKey = appKey;
-        Debug.Log("IronSource.init (stand-in): app key " + appKey + ", no ads");
+        if (!_hooked)
+        {
+            _hooked = true;
+            Runner.Resetting += () =>
+            {
+                _appKey = null;
+                IronSourceEvents.Forget();
+            };
+        }
+        Debug.Log("IronSource.init (stand-in): app key " + appKey + ", a rewarded video is ready");
     }
 
     public bool isRewardedVideoAvailable()
     {
-        return false;
+        return _appKey != null;
     }
 
     public void showRewardedVideo()
     {
-        Debug.Log("IronSource.showRewardedVideo (stand-in): no video available");
+        showRewardedVideo("DefaultRewardedVideo");
     }
 
     public void showRewardedVideo(string placementName)
     {
-        Debug.Log("IronSource.showRewardedVideo(" + placementName + ") (stand-in): no video available");
+        if (_appKey == null)
+        {
+            Debug.Log("IronSource.showRewardedVideo (stand-in): not initialized, nothing shown");
+            return;
+        }
+        Debug.Log("IronSource.showRewardedVideo(" + placementName + ") (stand-in): playing, rewarded on the next frame");
+        Runner.NextFrame(() => IronSourceEvents.RaiseRewarded(new IronSourcePlacement(placementName)));
     }
 
     public string getAdvertiserId()
@@ -43,7 +61,7 @@ public class IronSource
     }
 }
 
-/// <summary>The placement a rewarded video was shown for (never raised here).</summary>
+/// <summary>The placement a rewarded video was shown for.</summary>
 public class IronSourcePlacement
 {
     private readonly string _placementName;
@@ -62,4 +80,18 @@ public class IronSourcePlacement
 public static class IronSourceEvents
 {
     public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
+
+    internal static void Forget()
+    {
+        onRewardedVideoAdRewardedEvent = null;
+    }
+
+    internal static void RaiseRewarded(IronSourcePlacement placement)
+    {
+        Debug.Log("IronSourceEvents.onRewardedVideoAdRewardedEvent " + placement.getPlacementName() + " (stand-in)");
+        if (onRewardedVideoAdRewardedEvent != null)
+        {
+            onRewardedVideoAdRewardedEvent(placement);
+        }
+    }
 }

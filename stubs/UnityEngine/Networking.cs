@@ -767,7 +767,7 @@ namespace UnityEngine.Networking
 
         public bool isDone { get { Deliver(); return _transfer != null && _transfer.IsDone; } }
         public long responseCode { get { Deliver(); return _transfer != null && _transfer.IsDone ? _transfer.StatusCode : -1; } }
-        public bool isNetworkError { get { Deliver(); return _transfer != null && _transfer.IsDone && _transfer.StatusCode <= 0; } }
+        public bool isNetworkError { get { Deliver(); return _transfer != null && _transfer.IsDone && _transfer.StatusCode <= 0 && _transfer.Error != null; } }
         public bool isHttpError { get { Deliver(); return _transfer != null && _transfer.IsDone && _transfer.StatusCode >= 400; } }
         [Obsolete("UnityWebRequest.isError has been renamed to isNetworkError for clarity.")]
         public bool isError { get { return isNetworkError; } }

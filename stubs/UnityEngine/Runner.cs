@@ -205,6 +205,8 @@ namespace UnityEngine.StandIn
             SceneManager.ResetScenes();
             Time.ResetClock();
             s_NextFrame.Clear();
+            SocialPlatforms.Local.Forget();
+            SocialPlatforms.ActivePlatform.Instance = null;
             Action h = Resetting;
             if (h != null)
             {

@@ -3,7 +3,8 @@
 // the env var GAME_DATA_PATH, else <app base>/persistent; platform Android), Screen, Input (fed by
 // UnityEngine.StandIn.InputFeed), SystemInfo (deviceUniqueIdentifier kept in the data folder), Caching (nothing is
 // cached), AndroidJavaClass / AndroidJavaObject (inert: calls answer default) and the enums they use.
-// The host and tests set the device through UnityEngine.StandIn.Device.
+// The host and tests set the device through UnityEngine.StandIn.Device (machineDataPath: the folder the devices of this
+// machine share, where the sign-in stand-ins keep their local accounts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -516,6 +517,7 @@ namespace UnityEngine.StandIn
     public static class Device
     {
         private static string _persistentDataPath;
+        private static string _machineDataPath;
 
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
@@ -554,6 +556,21 @@ namespace UnityEngine.StandIn
             if (string.IsNullOrEmpty(path)) path = Path.Combine(AppContext.BaseDirectory, "persistent");
             Directory.CreateDirectory(path);
             return path;
+        }
+
+        // The folder every device of this machine shares (the sign-in stand-ins' local accounts); null goes back to the
+        // default (the env var GAME_MACHINE_PATH, else <base dir>/machine).
+        public static string machineDataPath
+        {
+            get
+            {
+                string path = _machineDataPath;
+                if (string.IsNullOrEmpty(path)) path = Environment.GetEnvironmentVariable("GAME_MACHINE_PATH");
+                if (string.IsNullOrEmpty(path)) path = Path.Combine(AppContext.BaseDirectory, "machine");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+            set { _machineDataPath = value; }
         }
 
         internal static string DataFolder()

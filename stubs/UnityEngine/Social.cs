@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: the platform signs in no one (Authenticate answers
-// false, localUser.authenticated stays false), reports answer false, loads give nothing, and the native UIs do nothing.
+// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: the plain platform (Local, as Unity's own) signs the
+// device's player in (Authenticate answers true, localUser.authenticated turns true), keeps the achievements and scores
+// reported while signed in (Local.Reports) and answers true, loads give nothing, and the native UIs do nothing.
 // Social.Active may be replaced (as a social SDK does when it activates).
 using System;
 
@@ -131,8 +132,8 @@ namespace UnityEngine.SocialPlatforms.Impl
     public class LocalUser : UserProfile, ILocalUser
     {
         private IUserProfile[] m_Friends = new IUserProfile[0];
-        private bool m_Authenticated;
         private bool m_Underage;
+        internal bool m_Authenticated;
 
         public void Authenticate(Action<bool> callback) { ActivePlatform.Instance.Authenticate(this, callback); }
         public void Authenticate(Action<bool, string> callback) { ActivePlatform.Instance.Authenticate(this, callback); }
@@ -205,28 +206,50 @@ namespace UnityEngine.SocialPlatforms.Impl
 
 namespace UnityEngine.SocialPlatforms
 {
-    // The platform of the stand-in device: no social service to sign in to.
+    // The platform of the stand-in device: its player signs in, and what is reported while signed in is kept.
     public class Local : ISocialPlatform
     {
         private static readonly Impl.LocalUser s_LocalUser = new Impl.LocalUser();
 
+        /// <summary>The achievements ("achievement id progress") and scores ("score board value") reported, oldest first.</summary>
+        public static readonly System.Collections.Generic.List<string> Reports = new System.Collections.Generic.List<string>();
+
         public ILocalUser localUser { get { return s_LocalUser; } }
 
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) { if (callback != null) callback(new IUserProfile[0]); }
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Report("achievement " + achievementID + " " + progress, callback); }
         public void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback) { if (callback != null) callback(new IAchievementDescription[0]); }
         public void LoadAchievements(Action<IAchievement[]> callback) { if (callback != null) callback(new IAchievement[0]); }
         public IAchievement CreateAchievement() { return new Impl.Achievement(); }
-        public void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
+        public void ReportScore(long score, string board, Action<bool> callback) { Report("score " + board + " " + score, callback); }
         public void LoadScores(string leaderboardID, Action<IScore[]> callback) { if (callback != null) callback(new IScore[0]); }
         public ILeaderboard CreateLeaderboard() { return new Impl.Leaderboard(); }
         public void ShowAchievementsUI() { }
         public void ShowLeaderboardUI() { }
-        public void Authenticate(ILocalUser user, Action<bool> callback) { if (callback != null) callback(false); }
-        public void Authenticate(ILocalUser user, Action<bool, string> callback) { if (callback != null) callback(false, "No social platform on this device"); }
+        public void Authenticate(ILocalUser user, Action<bool> callback) { Authenticate(user, (ok, error) => { if (callback != null) callback(ok); }); }
+        public void Authenticate(ILocalUser user, Action<bool, string> callback)
+        {
+            s_LocalUser.m_Authenticated = true;
+            Debug.Log("Social (stand-in): the local player signed in");
+            if (callback != null) callback(true, null);
+        }
         public void LoadFriends(ILocalUser user, Action<bool> callback) { if (callback != null) callback(false); }
         public void LoadScores(ILeaderboard board, Action<bool> callback) { if (callback != null) callback(false); }
         public bool GetLoading(ILeaderboard board) { return false; }
+
+        internal static void Forget()
+        {
+            s_LocalUser.m_Authenticated = false;
+            Reports.Clear();
+        }
+
+        private static void Report(string report, Action<bool> callback)
+        {
+            bool kept = s_LocalUser.m_Authenticated;
+            if (kept) Reports.Add(report);
+            Debug.Log("Social report " + report + " (stand-in): " + (kept ? "kept" : "not signed in"));
+            if (callback != null) callback(kept);
+        }
     }
 
     internal static class ActivePlatform

@@ -24,6 +24,7 @@ public sealed class GameContent : IDisposable
         ProcessState.Forget();
         Directory.CreateDirectory(Data);
         Device.persistentDataPath = Data;
+        Device.machineDataPath = Path.Combine(Folder, "machine");
         Runner.ExceptionThrown += Errors.Add;
     }
 
@@ -110,6 +111,7 @@ public sealed class GameContent : IDisposable
             Server.Stop();
         }
         Device.persistentDataPath = null;
+        Device.machineDataPath = null;
         Resources.DataFolder = null;
         ProcessState.Forget();
         try

@@ -1,7 +1,7 @@
 // The outside libraries through the game's own code that uses them: the save file LocalStorage writes with
 // StringCipher (read back after a restart, and a tampered file), the store's product list IapController reads
 // with SimpleJSON, a purchase the billing stand-in declines reaching MobileStorePaymentSystem's failure path,
-// the language menu switching the texts of TMPLocalize, and a Facebook login that answers not logged in.
+// the language menu switching the texts of TMPLocalize, and a Facebook sign-in the player cancels.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -152,7 +152,7 @@ public class LibraryTests : IDisposable
     }
 
     [Fact]
-    public void AFacebookLoginAnswersNotLoggedInAndClosesItsBackground()
+    public void AFacebookSignInThePlayerCancelsAnswersNotLoggedInAndClosesItsBackground()
     {
         GameObject root = new GameObject("UIRoot");
         UIFacebookBackGround background = AddClosedWindow<UIFacebookBackGround>(root, "BackForFb");
@@ -163,6 +163,7 @@ public class LibraryTests : IDisposable
 
         FacebookActions.LoginToFbWithInternetChecking();
         Assert.True(background.IsWindowVisible());
+        UnityEngine.Object.FindObjectOfType<Facebook.Unity.FacebookLoginDialog>().Cancel();
 
         Assert.True(Runner.RunUntil(() => answers.Count > 0, 2f));
         Assert.Equal(new[] { false }, answers);
