@@ -59,7 +59,7 @@ public static class GardenScenes
         { "InvitePopup", typeof(UIInvitePopup) },
         { "InviteFriendsPopup", typeof(UIInviteFriendsPopUp) },
         { "BackForFb", typeof(UIFacebookBackGround) },
-        { "FacebookSignIn", typeof(UIPopupWindow) },
+        { "FacebookSignIn", typeof(UIFacebookloginPopUp) },
         { "ReceiveKeys", typeof(UIPopupWindow) },
         { "WaitBackground", typeof(UIWaitBackground) },
         { "BundlesLoadingScreen", typeof(UIBundlesLoadingScreen) },
@@ -107,6 +107,7 @@ public static class GardenScenes
             Type type = w.Value;
             Resources.RegisterPrefab("UI/Windows/" + nameId, () => WindowPrefab(nameId, type));
         }
+        OnlineServices.Register();
     }
 
     private static void BuildGameStart()
@@ -114,9 +115,11 @@ public static class GardenScenes
         SceneLoader sceneLoader = new GameObject("SceneLoader").AddComponent<SceneLoader>();
 
         GameObject api = new GameObject("GameServerAPI");
+        api.transform.SetParent(sceneLoader.transform, false);
         api.AddComponent<GameServerAPI>();
         api.AddComponent<GameServerUpdater>().enabled = false;
         new GameObject("LogsToServer").AddComponent<LogsToServer>();
+        OnlineServices.BuildGameStart(sceneLoader);
 
         GameObject ui = new GameObject("UIMainController");
         ui.AddComponent<Canvas>();
@@ -185,6 +188,7 @@ public static class GardenScenes
         new GameObject("DailyBonusController").AddComponent<DailyBonusController>();
         new GameObject("BadgeController").AddComponent<BadgeController>();
         new GameObject("Passers").AddComponent<PassersController>().dataBaseName = "Passers";
+        OnlineServices.BuildCityMajor();
     }
 
     // A character of the characters bundle: its animator, movement and idle behaviour, with no art.
@@ -242,6 +246,7 @@ public static class GardenScenes
         {
             BuildJournal(go.GetComponent<UIQuestJournalWindow>());
         }
+        OnlineServices.BuildWindow(nameId, go);
         UnityEngine.StandIn.Blanks.Fill(go);
         foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
         {

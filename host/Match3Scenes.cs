@@ -69,7 +69,7 @@ public static class Match3Scenes
         });
         RegisterWindow<UITimeUpWindow>("TimeUp", null);
         RegisterWindow<UIQuitMatch3Window>("QuitMatch3PopUp", null);
-        RegisterWindow<UITryLevelAgainWindow>("TryLevelAgain", null);
+        RegisterWindow<UITryLevelAgainWindow>("TryLevelAgain", OnlineServices.AdButton);
         RegisterWindow<UIBuyBoosterWindow>("NoobHelp", w => w.gameObject.AddComponent<UINoobHelpWindow>());
         RegisterWindow<UILizardRunAwayWindow>("LizardRunAway", null);
         RegisterWindow<UIMatch3FUEWindow>("Match3FUE", null);

@@ -8,7 +8,8 @@ using System.Threading;
 // (`UIStartScreenWindow.OnStartButtonClick`, `UIGameWindow.OnStartMatch3ButtonClick quest_1`) or `wait SECONDS`; the game
 // logs to standard output. The server stand-in starts first, on the port GeneralSettings names (GAME_SERVER_PORT moves
 // it, GAME_OFFLINE=1 leaves it stopped), keeping its state in ./.gameserver; the device's persistent data is ./.gamedata
-// (or GAME_DATA_PATH).
+// (or GAME_DATA_PATH); the machine's local sign-in accounts are kept in ./.gameserver too (or GAME_MACHINE_PATH), so
+// devices run from one folder share them. When the input ends, the game is paused and quit, as Unity does.
 public static class Program
 {
     public static int Main(string[] args)
@@ -16,6 +17,10 @@ public static class Program
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_PATH")))
         {
             UnityEngine.StandIn.Device.persistentDataPath = Path.GetFullPath(".gamedata");
+        }
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_MACHINE_PATH")))
+        {
+            UnityEngine.StandIn.Device.machineDataPath = Path.GetFullPath(".gameserver");
         }
         int port;
         if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out port))
@@ -59,6 +64,7 @@ public static class Program
             }
         }
         Start.Play(Start.SettleSeconds);
+        Start.Quit();
         return 0;
     }
 }

@@ -63,6 +63,16 @@ public static class Start
         }
     }
 
+    // The player leaves the game: Unity tells the scripts it pauses and quits; the process ends a moment later (what the
+    // scripts sent on the way out reaches the network).
+    public static void Quit()
+    {
+        Console.WriteLine("[Host] quit");
+        Runner.SendApplicationPause(true);
+        Runner.SendApplicationQuit();
+        Thread.Sleep(1000);
+    }
+
     // Plays until done answers true or maxSeconds of game time have passed.
     public static bool PlayUntil(Func<bool> done, float maxSeconds)
     {

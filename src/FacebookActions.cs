@@ -87,6 +87,7 @@ public static class FacebookActions
             if (_isLoggedIn)
             {
                 AppUtils.ShowInviteButton();
+                FacebookGetFriendsList();
                 if (OnFbLogin != null)
                 {
                     OnFbLogin(_isLoggedIn);

@@ -4,7 +4,7 @@
  * Android implementation and, when GameController.PushEnabled is set, registers for notifications
  * and cancels all local ones, so the schedule starts empty. ScheduleAllLocalNotifications builds a
  * localized LocalNotification when a heart is pending and passes it through
- * ScheduleLocalNotification.
+ * ScheduleLocalNotification; the game server schedules the same Facebook notification.
  */
 using UnityEngine;
 using Assets.Scripts.Quests;
@@ -74,6 +74,7 @@ public class NotificationsController
 			localNotification.notificationText = Language.Get ("HeartsRecovered.Text", "Notifications");
 			localNotification.scheduledTime = num;
 			this.ScheduleLocalNotification (localNotification);
+			GameServer.Instance.ScheduleFBNotification ("HeartsRecovered", num - DateTimeUtils.GetCurrentTime ());
 		}
 	}
 

@@ -1,8 +1,8 @@
 /*
  * Keeps the game's log. Every message Unity logs is buffered; Flush appends the buffer to
  * log.txt under Application.persistentDataPath (kept to its last MaxFileLines lines).
- * UploadToServer flushes, sends the kept lines to the game server's log operation and hands them
- * to the callback (the support mail adds them to its body).
+ * UploadToServer flushes, has LogsToServer send the recent log to the game server and hands the
+ * kept lines to the callback (the support mail adds them to its body).
  */
 using System;
 using System.Collections.Generic;
@@ -75,10 +75,7 @@ namespace LogSystem
 		{
 			Flush();
 			List<string> lines = ReadLines();
-			if (GameServer.Instance != null)
-			{
-				GameServer.Instance.SendLog(string.Join("\n", lines.ToArray()));
-			}
+			LogsToServer.Instance.SendLog();
 
 			if (callback != null)
 			{

@@ -1,8 +1,8 @@
 /*
  * The garden's economy through the game's own classes: currencies kept by ProgressData and moved
  * by GameController, gift packs and weighted packs applied, a store purchase validated by the game
- * server's answer (and refused without it), a saves conflict resolved each way, analytics events
- * reaching devtodev and the server's track, and rewarded videos that are never ready. The settings
+ * server's answer (and refused without it), a saves conflict resolved each way, and analytics events
+ * reaching devtodev and the server's track. The settings
  * the game loads from Resources are made here in code; the game server is a small HTTP listener
  * on loopback that answers the operations a test needs.
  */
@@ -212,25 +212,6 @@ public class EconomyTests : IDisposable
         string tracked = _server.LastBody("track");
         Assert.Contains("\"reward\"", tracked);
         Assert.Contains("\"amount\":25", tracked);
-    }
-
-    [Fact]
-    public void NoRewardedVideoIsEverReady()
-    {
-        AdvertisementManager ads = AdvertisementManager.CreateInstance(false);
-        bool rewarded = false;
-        ads.OnRewardComplete += type => rewarded = true;
-
-        Assert.True(ads.isFilled);
-        Assert.True(ads.GetTimeLeftByType(PlayType.OnScene) < 0);
-        Assert.False(ads.IsReadyByType(PlayType.OnScene));
-
-        ads.Show(PlayType.OnScene, AdvertisementConstants.PLACEMENT_CINEMA_BUILDING);
-        ads.ForceShow(PlayType.ExtraLife, AdvertisementConstants.PLACEMENT_EXTRA_LIFE);
-        Runner.Run(1f);
-
-        Assert.False(rewarded);
-        Assert.False(ads.AdViewForLivesBeforeLevel);
     }
 
     // ---- helpers ----

@@ -1,9 +1,8 @@
 // The game's services around play, through its own classes and the stand-ins that answer for the outside world:
-// account linking after an account conflict (J33), the zoo and level shares (J35), Facebook canvas payments (J36),
-// achievements and the leaderboard while signed out (J37), local, push and Facebook notifications (J38),
-// rewarded-video buttons with no video ready (J39), the settings window (J40), session tracking and logs sent to the
-// server (J41), and the garden's billboards, quit popup, camera, tooltips and passers (J45). The game server is the
-// project's stand-in on a free loopback port.
+// the zoo and level shares (J35), Facebook canvas payments (J36), achievements while signed out and the no-fail streak
+// (J37), local and push notifications (J38), a business slot's video cooldown (J39), the settings window (J40),
+// session tracking and logs sent to the server (J41), and the garden's billboards, quit popup, camera, tooltips and
+// passers (J45). The game server is the project's stand-in on a free loopback port.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,31 +50,6 @@ public class ServicesTests : IDisposable
         _content.Dispose();
     }
 
-    // ---- J33 account linking ----
-
-    [Fact]
-    public void J33_AnAccountConflictKeptLocallyLinksNoServiceWithoutASignInAndTheNextSaveLogsInAgain()
-    {
-        GameServerAccount account = LogIn();
-        GameServerAccount conflict = new GameServerAccount(account.Id, account.Token, account.Session);
-
-        ResolveResult? result = null;
-        new SavesConflictResolver().ResolveAccountConflictOnStart(account, conflict, "facebook", r => result = r);
-        Assert.True(Runner.RunUntil(() => result.HasValue, 10f));
-
-        // The server holds no save for the other account: the local one is kept and the service is linked to this
-        // account, but with no Facebook sign-in there is no token to link, so the account is unlinked instead.
-        Assert.Equal(ResolveResult.KeepLocalSaves, result.Value);
-        Assert.True(conflict.IsSynchronized());
-        Assert.Equal(AccountLinkingState.NotLinked, account.LinkingState);
-        Runner.Run(0.5f);
-        Assert.DoesNotContain(_server.Requests, r => r.Contains("link.service"));
-
-        GameServer.Instance.UploadSave(new SaveUserData());
-        Assert.True(Runner.RunUntil(() => account.LinkingState == AccountLinkingState.Linked, 10f));
-        Assert.Equal(2, _server.Requests.Count(r => r.Contains("link.login")));
-    }
-
     // ---- J35 share ----
 
     [Fact]
@@ -116,7 +90,7 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void J35_TheLevelShareWaitsForAFacebookSignInThatNeverComesAndAfterSharingGoesBackToTheLevel()
+    public void J35_TheLevelSharePostsToFacebookOnceThePlayerSignsInAndGoesBackToTheLevel()
     {
         StartGame();
         GameObject root = new GameObject("UIRoot");
@@ -131,15 +105,13 @@ public class ServicesTests : IDisposable
         Assert.Equal(64f, window.mainImage.sprite.rect.width);
         Assert.True(window.sharingButton.activeSelf);
 
-        // The post waits for a publish sign-in, which the sign-in stand-in refuses: the window stays as it is.
+        // The post waits for the publish sign-in that the player gives in the sign-in dialog.
         window.OnPostToFacebookButtonAction();
         Runner.Run(2f);
         Assert.True(window.IsWindowVisible());
         Assert.False(levelComplete.IsWindowVisible());
 
-        window.OnShareButtonAction();
-        Runner.Frame();
-        Runner.SendApplicationFocus(true);
+        UnityEngine.Object.FindObjectOfType<Facebook.Unity.FacebookLoginDialog>().SignIn();
         Runner.Run(0.5f);
         Assert.False(window.IsWindowVisible());
         Assert.True(levelComplete.IsWindowVisible());
@@ -180,7 +152,7 @@ public class ServicesTests : IDisposable
     // ---- J37 achievements and leaderboards ----
 
     [Fact]
-    public void J37_AchievementsWhileSignedOutAreMarkedUnreportedOnceAndTheLeaderboardGetsNothing()
+    public void J37_AchievementsWhileSignedOutAreMarkedUnreportedOnce()
     {
         StartGame();
         SocialServices.Init();
@@ -194,14 +166,6 @@ public class ServicesTests : IDisposable
         Assert.Equal(new[] { SocialServices.AchievementIds.RestoreLocation1, SocialServices.AchievementIds.CompleteTutorial },
             completed.Select(a => a.id).ToArray());
         Assert.All(completed, a => Assert.False(a.value));
-
-        bool connectCalledBack = false;
-        GplayServices.InitAndConnect(true, () => connectCalledBack = true);
-        SocialServices.PostLevelToLeaderBoard(7);
-        Runner.Run(0.5f);
-        Assert.True(connectCalledBack);
-        Assert.False(GplayServices.Connected);
-        Assert.NotEqual("true", PlayerPrefs.GetString("IsConnectedToGp"));
     }
 
     [Fact]
@@ -269,26 +233,6 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void J38_AFacebookNotificationIsEnqueuedOnTheServerOnlyForALoggedInAccount()
-    {
-        GameServer.Instance.ChangeAccount(new GameServerAccount("nobody", "no-token"));
-        GameServer.Instance.ScheduleFBNotification("lives_full", 3600);
-        StartServer();
-        Runner.Run(0.5f);
-        Assert.Empty(_server.Notifications);
-
-        GameServerAccount account = LogIn();
-        GameServer.Instance.ScheduleFBNotification("lives_full", 3600);
-        GameServer.Instance.ScheduleFBNotification("come_back");
-
-        Assert.True(Runner.RunUntil(() => _server.Notifications.Length == 2, 10f));
-        Assert.Equal(account.Id, _server.Notifications[0].AccountId);
-        Assert.Contains("\"template\":\"lives_full\"", _server.Notifications[0].Body);
-        Assert.Contains("\"timeout\":3600", _server.Notifications[0].Body);
-        Assert.DoesNotContain("timeout", _server.Notifications[1].Body);
-    }
-
-    [Fact]
     public void J38_ThePushToggleTurnsPushesOffAndOnAndAReceivedTokenReachesTheServer()
     {
         StartGame();
@@ -316,54 +260,6 @@ public class ServicesTests : IDisposable
     }
 
     // ---- J39 rewarded ads ----
-
-    [Fact]
-    public void J39_WithNoVideoReadyTheAdButtonsHideAndAnAcceptedVideoGivesNothing()
-    {
-        StartGame();
-        GameObject root = new GameObject("UIRoot");
-        UIAskAdsPopup ask = Window<UIAskAdsPopup>(root.transform, "AskAdsPopup");
-        root.AddComponent<UIMainController>();
-        AdvertisementManager ads = AdvertisementManager.CreateInstance(false);
-        // The cooldown of each video type, as the settings bundle gives them.
-        ads.settings = ScriptableObject.CreateInstance<AdvertisementSettings>();
-        foreach (PlayType type in Enum.GetValues(typeof(PlayType)))
-        {
-            ads.settings.advertisementSettings.Add(new AdvertisementSettings.AdvertisementSettingsItem { time = 600 });
-        }
-        bool rewarded = false;
-        ads.OnRewardComplete += type => rewarded = true;
-
-        UIAdvertisementButton button = Behaviour<UIAdvertisementButton>("AdButton");
-        AdsItem item = Behaviour<AdsItem>("AdsItem");
-        UIBusinessSlot slot = Behaviour<UIBusinessSlot>("BusinessSlot");
-        slot.SetModel(new UIBusinessSlotData { adsType = PlayType.OnScene, titleKey = "Slot.Title" });
-        Runner.Frame();
-
-        Assert.False(button.button.gameObject.activeSelf);
-        Assert.False(item.pivot.activeSelf);
-        // The slot's video is off cooldown, so it offers it; the network has none to show.
-        Assert.True(slot.getMoneyButton.activeSelf);
-        slot.GetMoney();
-        Assert.True(ask.IsWindowVisible());
-        ask.OnContinueButtonAction();
-        Runner.Run(1f);
-
-        Assert.False(rewarded);
-        Assert.True(ads.GetTimeLeftByType(PlayType.OnScene) < 0);
-        Assert.False(button.button.gameObject.activeSelf);
-
-        // The garden's cinema business is built but has no video to offer: its cloud says so and a tap asks nothing.
-        Business.AdsTimedActionBusiness cinema = new Business.AdsTimedActionBusiness { adsType = PlayType.OnScene };
-        cinema.Init("Cinema", new[] { 0 }, 1, 0, Business.BusinessItem.BuildType.Big, Business.BusinessItem.State.Built,
-            SoftCurrencyType.Coins, Business.BusinessItem.Type.Fun);
-        Assert.Equal(new[] { 600 }, cinema.time);
-        Assert.False(cinema.Ready());
-        Assert.Equal("Not ready!", cinema.GetCloudInfo());
-        cinema.Action();
-        Assert.False(ask.IsWindowVisible());
-        Assert.False(rewarded);
-    }
 
     [Fact]
     public void J39_ASlotOnCooldownCountsDownInsteadOfOfferingItsVideo()
@@ -509,23 +405,6 @@ public class ServicesTests : IDisposable
         Assert.Contains("last line", body);
         Assert.DoesNotContain("first line", body);
         Assert.InRange(body.Length, 19000, 20100);
-    }
-
-    [Fact]
-    public void J41_TheServerAskingForLogsGetsTheGameLogOnItsNextCheck()
-    {
-        StartGame();
-        StartServer();
-        _server.ForceLogs = true;
-        GameServerAccount account = LogIn();
-        LogSystem.LogManager.CreateInstance();
-        Debug.Log("garden opened");
-
-        GameServer.Instance.CheckServer();
-
-        Assert.True(Runner.RunUntil(() => _server.Logs.Any(l => l.Body.Contains("garden opened")), 10f));
-        Assert.Equal(account.Id, _server.Logs.Last().AccountId);
-        Assert.Contains("garden opened", File.ReadAllText(Path.Combine(_content.Data, "log.txt")));
     }
 
     // ---- J45 garden life ----

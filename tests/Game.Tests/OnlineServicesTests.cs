@@ -1,0 +1,190 @@
+// The online services as the host drives them on the shipped content, with the sign-in and ad stand-ins: the Facebook
+// sign-in with its reward, friends and invites (J34), lives asked and sent between two devices of one server (J25), a
+// Facebook account of another game account linked to this one (J33), Google Play sign-in and reports (J37), the
+// notifications of a game that quits (J38), the rewarded videos of the garden (J39), and analytics with the user id and
+// A/B group and the game's log sent when the server asks (J41).
+using System;
+using System.IO;
+using System.Linq;
+using Area730.Notifications;
+using Assets.Scripts.Core;
+using Match3Engine;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static GameContent;
+
+[Collection("Engine")]
+public class OnlineServicesTests : IDisposable
+{
+    private readonly GameContent _content = GameContent.OfBuild();
+
+    public void Dispose()
+    {
+        _content.Dispose();
+    }
+
+    [Fact]
+    public void J34_TheFacebookSignInGivesItsRewardListsFriendsAndSendsInvites()
+    {
+        // A device whose owner never signs in to the game: a friend to invite.
+        OnDevice("friend");
+        ToGarden();
+        OnDevice("player");
+        ToGarden();
+        int coins = GameController.Instance.GetCoins();
+
+        SignInFromTheLivesPopup("SendLives", "Cancel");
+        Assert.False(FacebookActions.IsFacebookLoggedIn());
+        Assert.False(IsOpen("SendLivesPopup"));
+        SignInFromTheLivesPopup("SendLives", "SignIn");
+        Assert.True(Until(() => IsOpen("SendLivesPopup")), "the lives were not offered after the sign-in");
+        Assert.Equal(coins + ResourceManager.GetGameSettings().facebook_login_reward_coins, GameController.Instance.GetCoins());
+        string id = PlayerPrefs.GetString(Constants.GetKeyGameId());
+        Assert.True(Until(() => _content.Server.GetAccount(id).Services.ContainsKey("facebook")), "the server did not link the sign-in");
+
+        Tap("UISendLivesPopup.Close");
+        Tap("UIInvitePopup.Invite");
+        Assert.True(Until(() => IsOpen("InviteFriendsPopup")), "the invite window did not open");
+        UIInviteFriendsPopUp invite = UIMainController.Instance.GetWindow<UIInviteFriendsPopUp>("InviteFriendsPopup");
+        Assert.True(Until(() => invite.FriendsContainer.Count() == 1), "the friend to invite was not listed");
+        Tap("UIInviteFriendsPopUp.InviteFriends");
+        Assert.False(StorageController.Instance.Progress.GetWindowsInfo("InviteFriendsPopup").isNeed);
+    }
+
+    [Fact]
+    public void J25_LivesAskedOnOneDeviceAreSentFromTheOtherAndTakenFromTheInbox()
+    {
+        OnDevice("b");
+        ToGarden();
+        SignInFromTheLivesPopup("SendLives", "SignIn");
+
+        OnDevice("a");
+        ToGarden();
+        Assert.True(GameController.Instance.TrySubstractHeart());
+        int hearts = GameController.Instance.GetHearts();
+        SignInFromTheLivesPopup("AskForLives", "SignIn");
+        Assert.True(Until(() => IsOpen("AskLivesPopup")), "the friends to ask were not shown");
+        Tap("UIAskLivesPopup.AskLives");
+        Assert.True(Until(() => _content.Server.Requests.Count(r => r.Contains("gifts.send")) == 1), "the ask was not sent");
+
+        OnDevice("b");
+        ToGarden();
+        Tap("UIHeartsNotificationElement.OnButtonClick");
+        UILivesInboxPopup inbox = UIMainController.Instance.GetWindow<UILivesInboxPopup>("LivesInboxPopup");
+        Assert.True(Until(() => inbox.RequestsContainer.Count() == 1), "the ask did not reach the inbox");
+        Tap("UILivesInboxPopup.ProcessAll");
+        Assert.True(Until(() => _content.Server.Requests.Count(r => r.Contains("gifts.send")) == 2), "no life was sent");
+
+        OnDevice("a");
+        ToGarden();
+        Tap("UIHeartsNotificationElement.OnButtonClick");
+        inbox = UIMainController.Instance.GetWindow<UILivesInboxPopup>("LivesInboxPopup");
+        Assert.True(Until(() => inbox.RequestsContainer.Count() == 1), "the life did not reach the inbox");
+        Tap("UILivesInboxPopup.ProcessAll");
+        Assert.True(Until(() => GameController.Instance.GetHearts() == hearts + 1), "the life was not taken");
+    }
+
+    [Fact]
+    public void J33_SigningInWithTheFacebookAccountOfAnotherGameAccountLinksItHere()
+    {
+        OnDevice("first");
+        ToGarden();
+        SignInFromTheLivesPopup("SendLives", "SignIn");
+        string first = PlayerPrefs.GetString(Constants.GetKeyGameId());
+        string facebookUser = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
+        Assert.True(Until(() => _content.Server.GetAccount(first).Services.ContainsKey("facebook")), "the first account was not linked");
+
+        OnDevice("second");
+        ToGarden();
+        SignInFromTheLivesPopup("SendLives", "SignIn " + facebookUser);
+        string second = PlayerPrefs.GetString(Constants.GetKeyGameId());
+        Assert.True(Until(() => _content.Server.GetAccount(second).Services.ContainsKey("facebook")), "the sign-in was not linked here");
+        Assert.Contains(_content.Server.Requests, r => r.Contains("link.service -> ok"));
+        Assert.False(_content.Server.GetAccount(first).Services.ContainsKey("facebook"));
+    }
+
+    [Fact]
+    public void J37_SignedInToGooglePlayAWonLevelReachesTheLeaderboard()
+    {
+        ToGarden();
+        Tap("UIGameWindow.OnGpButtonClick");
+        Assert.True(GplayServices.Connected);
+        Assert.Equal("true", PlayerPrefs.GetString("IsConnectedToGp"));
+
+        StartQuestLevel();
+        Swipe(2, 1, Side.Bottom);
+        Swipe(6, 1, Side.Bottom);
+        Tap("UILevelCompleteWindow.ButtonLocationAction");
+        Assert.True(Until(() => GooglePlayGames.PlayGamesPlatform.Reports.Any(r => r.StartsWith("score ") && r.EndsWith(" 1"))), "no score was reported");
+    }
+
+    [Fact]
+    public void J38_AGameThatQuitsWaitingForAHeartSchedulesItsNotifications()
+    {
+        ToGarden();
+        Assert.True(GameController.Instance.TrySubstractHeart());
+        string id = PlayerPrefs.GetString(Constants.GetKeyGameId());
+        Play(1f);
+
+        Start.Quit();
+
+        Notification local = AndroidNotifications.ScheduledNotifications.First();
+        Assert.Equal("Your lives are back", local.Title);
+        Assert.InRange(local.DelayMs, 1700000L, 1800000L);
+        Assert.True(Until(() => _content.Server.Notifications.Any(n => n.AccountId == id && n.Body.Contains("\"template\":\"HeartsRecovered\""))),
+            "the Facebook notification was not asked for");
+    }
+
+    [Fact]
+    public void J39_AWatchedBusinessVideoStartsItsCooldownAndHidesTheAdsItem()
+    {
+        ToGarden();
+        AdsItem item = UnityEngine.Object.FindObjectOfType<AdsItem>();
+        Assert.True(item.pivot.activeSelf);
+
+        Tap("UIBusinessManager.OpenBussiness true");
+        Tap("UIBusinessSlot.GetMoney");
+        Tap("UIAskAdsPopup.OnContinueButtonAction");
+
+        Assert.True(AdvertisementManager.Instance.GetTimeLeftByType(PlayType.OnScene) > 0);
+        UIBusinessSlot slot = UnityEngine.Object.FindObjectOfType<UIBusinessSlot>();
+        Assert.True(slot.counter.gameObject.activeSelf);
+        Assert.False(slot.getMoneyButton.activeSelf);
+        Play(6f);
+        Assert.False(item.pivot.activeSelf);
+    }
+
+    [Fact]
+    public void J41_EventsCarryTheUserAndItsABGroupAndTheLogGoesToTheServerWhenAsked()
+    {
+        ToGarden();
+        string id = PlayerPrefs.GetString(Constants.GetKeyGameId());
+        Assert.True(Until(() => _content.Server.Tracked.Any(t => t.Body.Contains("\"event\":\"location\"") && t.Body.Contains("\"user\":\"" + id + "\""))),
+            "the garden's first event was not tracked with the user");
+        Assert.Equal("B", GameController.Instance.GetABTestGroupId());
+
+        _content.Server.ForceLogs = true;
+        Assert.True(Until(() => _content.Server.Logs.Any(l => l.AccountId == id && l.Body.Contains("SaveAll Complete"))), "the log was not sent");
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "log.txt")));
+    }
+
+    // Another device of the machine, on the same server: the game running quits, and the process starts again with
+    // that data folder.
+    private void OnDevice(string name)
+    {
+        Start.Quit();
+        Runner.Reset();
+        Device.persistentDataPath = Path.Combine(_content.Folder, name);
+        _content.Restart();
+    }
+
+    // The hearts button, the lives popup's action, the sign-in popup's button and the sign-in dialog's answer.
+    private static void SignInFromTheLivesPopup(string action, string answer)
+    {
+        Tap("UIGameWindow.OnHeartsButtonClick");
+        Tap("UILivesPopup." + action);
+        Tap("UIFacebookloginPopUp.FbLoginButtonAction");
+        Tap("FacebookLoginDialog." + answer);
+    }
+}
