@@ -60,7 +60,7 @@ public static class GardenScenes
         { "InvitePopup", typeof(UIInvitePopup) },
         { "InviteFriendsPopup", typeof(UIInviteFriendsPopUp) },
         { "BackForFb", typeof(UIFacebookBackGround) },
-        { "FacebookSignIn", typeof(UIPopupWindow) },
+        { "FacebookSignIn", typeof(UIFacebookloginPopUp) },
         { "ReceiveKeys", typeof(UIPopupWindow) },
         { "WaitBackground", typeof(UIWaitBackground) },
         { "BundlesLoadingScreen", typeof(UIBundlesLoadingScreen) },
@@ -114,6 +114,7 @@ public static class GardenScenes
         }
         GardenRewards.Register();
         SettingsWindow.Register();
+        OnlineServices.Register();
     }
 
     private static void BuildGameStart()
@@ -121,9 +122,11 @@ public static class GardenScenes
         SceneLoader sceneLoader = new GameObject("SceneLoader").AddComponent<SceneLoader>();
 
         GameObject api = new GameObject("GameServerAPI");
+        api.transform.SetParent(sceneLoader.transform, false);
         api.AddComponent<GameServerAPI>();
         api.AddComponent<GameServerUpdater>().enabled = false;
         new GameObject("LogsToServer").AddComponent<LogsToServer>();
+        OnlineServices.BuildGameStart(sceneLoader);
 
         GameObject ui = new GameObject("UIMainController");
         ui.AddComponent<Canvas>();
@@ -194,6 +197,7 @@ public static class GardenScenes
         new GameObject("BadgeController").AddComponent<BadgeController>();
         new GameObject("Passers").AddComponent<PassersController>().dataBaseName = "Passers";
         GardenLife.BuildCityMajor();
+        OnlineServices.BuildCityMajor();
     }
 
     // The garden's navigation points: one object per zone (PathfinderManager.WaypointsZone), its waypoints under it, on
@@ -241,6 +245,7 @@ public static class GardenScenes
             BuildJournal(go.GetComponent<UIQuestJournalWindow>());
         }
         GardenMeta.BuildWindow(go, nameId);
+        OnlineServices.BuildWindow(nameId, go);
         UnityEngine.StandIn.Blanks.Fill(go);
         foreach (Transform child in go.GetComponentsInChildren<Transform>(true))
         {

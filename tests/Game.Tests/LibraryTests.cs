@@ -1,7 +1,7 @@
 // The outside libraries through the game's own code that uses them: the save file LocalStorage writes with
 // StringCipher (read back after a restart, and a tampered file), the store's product list IapController reads
 // with SimpleJSON, a purchase the billing stand-in declines reaching MobileStorePaymentSystem's failure path,
-// and a Facebook login that answers not logged in.
+// and a Facebook sign-in the player cancels.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -134,7 +134,7 @@ public class LibraryTests : IDisposable
     }
 
     [Fact]
-    public void AFacebookLoginAnswersNotLoggedInAndClosesItsBackground()
+    public void AFacebookSignInThePlayerCancelsAnswersNotLoggedInAndClosesItsBackground()
     {
         GameObject root = new GameObject("UIRoot");
         UIFacebookBackGround background = AddClosedWindow<UIFacebookBackGround>(root, "BackForFb");
@@ -145,6 +145,7 @@ public class LibraryTests : IDisposable
 
         FacebookActions.LoginToFbWithInternetChecking();
         Assert.True(background.IsWindowVisible());
+        UnityEngine.Object.FindObjectOfType<Facebook.Unity.FacebookLoginDialog>().Cancel();
 
         Assert.True(Runner.RunUntil(() => answers.Count > 0, 2f));
         Assert.Equal(new[] { false }, answers);
