@@ -237,6 +237,7 @@ public static class GardenScenes
                 item.mainCurrency = true;
                 currencies.preGeneratedItems.Add(item);
             }
+            DebugPanels.BuildTestPanel(go.GetComponent<UIGameWindow>());
         }
         if (nameId == "Journal")
         {

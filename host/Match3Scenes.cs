@@ -25,6 +25,8 @@ public static class Match3Scenes
             preloader.unusedWindows = new List<UIBaseWindow> { Resources.Load<GameObject>("UI/Windows/GameUI").GetComponent<UIBaseWindow>() };
         });
         SceneManager.Register("Match3SceneCreator", BuildCreator);
+        CreatorScenes.Register();
+        DebugPanels.Register();
         SceneManager.Register("Match3SceneTester", () =>
         {
             BuildMatch3Scene();
@@ -136,9 +138,11 @@ public static class Match3Scenes
             hud.currencyController.preGeneratedItems.Add(item);
         }
         hud.currencyController.templateItem = Template<UICurrencyItem>(hud.currencyController, "Currency").GetComponent<UICurrencyItem>();
+        DebugPanels.BuildLevelParts(hud);
     }
 
-    // The level editor: the board the creator's tools edit, and its window with the level number to load, save or play.
+    // The level editor: the board the creator's tools edit, and its window with the level number to load, save or play
+    // (its tools and panels in CreatorScenes).
     private static void BuildCreator()
     {
         GameObject creator = new GameObject("Match3Creator");
@@ -154,8 +158,7 @@ public static class Match3Scenes
         camera.AddComponent<Camera>().orthographic = true;
         camera.AddComponent<FieldCamera>();
 
-        Match3Engine.Creator.UICreatorWindow window = CreatorWindow();
-        window.uiLevelPanel = Child<Match3Engine.Creator.UILevelPanel>(window, "LevelPanel");
+        CreatorScenes.Build(creator, CreatorWindow());
     }
 
     private static Match3Engine.Creator.UICreatorWindow CreatorWindow()

@@ -100,14 +100,17 @@ public static class Start
         Play(AfterTapSeconds);
     }
 
-    // Calls the public method on the first live component of the named type (a component argument is a live object's
-    // name); false (with why) when there is none yet.
+    // Calls the public method on the first live component of the named type, or on the one of the object the path names
+    // (a component argument is a live object's name); false (with why) when there is none yet.
     public static bool Tap(string[] words, out string error)
     {
         int dot = words[0].LastIndexOf('.');
         string typeName = dot > 0 ? words[0].Substring(0, dot) : words[0];
         string methodName = dot > 0 ? words[0].Substring(dot + 1) : "";
         string[] args = words.Skip(1).ToArray();
+        // `Path/To/Object/Type.Method`: the component on that live object (one of several of its type, such as a button).
+        string path = typeName.LastIndexOf('/') > 0 ? typeName.Substring(0, typeName.LastIndexOf('/')) : null;
+        typeName = path == null ? typeName : typeName.Substring(path.Length + 1);
         Type type = FindType(typeName);
         if (type == null)
         {
@@ -125,10 +128,11 @@ public static class Start
         Object target = null;
         if (!method.IsStatic)
         {
-            target = Object.FindObjectsOfType(type).FirstOrDefault();
+            GameObject named = path == null ? null : GameObject.Find(path);
+            target = path == null ? Object.FindObjectsOfType(type).FirstOrDefault() : named == null ? null : named.GetComponent(type);
             if (target == null)
             {
-                error = "no live " + typeName;
+                error = "no live " + typeName + (path == null ? "" : " on " + path);
                 return false;
             }
         }

@@ -796,7 +796,7 @@ public class HUDController : MonoSingleton<HUDController>
 
     public static void ShowBoosterPanel()
     {
-        if (!HUDController.Instance)
+        if (!HUDController.Instance || !GameController.HasInstance)
         {
             return;
         }

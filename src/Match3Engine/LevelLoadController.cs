@@ -503,7 +503,10 @@ namespace Match3Engine
 					{
 						if (LevelLoadController._levelsBalance.groups[i].levels[j].levelId == text)
 						{
-							LevelLoadController._levelsBalance.groups[i].levels[j] = LevelLoadController.currLevelBalance;
+							LevelLoadController._levelsBalance.groups[i].levels[j].capacity = LevelLoadController.currLevelBalance.capacity;
+							LevelLoadController._levelsBalance.groups[i].levels[j].steps = LevelLoadController.currLevelBalance.steps;
+							LevelLoadController._levelsBalance.groups[i].levels[j].time = LevelLoadController.currLevelBalance.time;
+							LevelLoadController.currLevelBalance = LevelLoadController._levelsBalance.groups[i].levels[j];
 							break;
 						}
 					}

@@ -329,7 +329,7 @@ namespace Match3Engine
 				return;
 			IsFirstMoveMaked = true;
 			AnalyticsStartTime = Time.time;
-			if (GameController.Instance)
+			if (GameController.HasInstance)
 			{
 				GameController.Instance.Match3LevelStarted(true);
 				StorageController.Instance.SaveAll(true);

@@ -9,8 +9,9 @@
 // LeastVersion / ForceLogs / DebugFlag / QaFlag / AbGroups / OffersJson / StorePublicKey / LogRequests; read access for
 // tests: AccountIds, GetAccount, GetAccountByToken, GetSaveJson, GetSaveDate, Tracked, Logs, Notifications, Deposits,
 // Requests, GetBundleVersions.
-// State (accounts, sessions, saves, gifts, used purchase orders) is kept in memory and, when stateFolder is given, in
-// <stateFolder>/game-server-state.json (read at start, written after each change). Tracked events, logs and notifications
+// State (accounts, sessions, saves, gifts, used purchase orders, the qa flag that marks testers) is kept in memory and,
+// when stateFolder is given, in <stateFolder>/game-server-state.json (read at start, written after each change; "qa": true
+// there makes state.load answer qa, so the game shows its test panels). Tracked events, logs and notifications
 // are kept in memory for tests. Each request is logged to the console in one line ("[GameServer] POST v2/state.save -> ok").
 //
 // Answers: HTTP 200 with the JSON JsonUtility reads into BaseServerResponce and its subclasses:
@@ -1149,6 +1150,11 @@ public sealed class GameServerStandIn : IDisposable
             {
                 _lastDate = (long)n;
             }
+            n = root["qa"];
+            if (n != null)
+            {
+                QaFlag = (bool)n;
+            }
             JsonArray accounts = root["accounts"] as JsonArray;
             if (accounts != null)
             {
@@ -1217,6 +1223,7 @@ public sealed class GameServerStandIn : IDisposable
         JsonObject root = new JsonObject();
         root["nextId"] = _nextId;
         root["lastDate"] = _lastDate;
+        root["qa"] = QaFlag;
         JsonArray accounts = new JsonArray();
         foreach (Account a in _accounts)
         {

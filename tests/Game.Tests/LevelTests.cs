@@ -196,50 +196,62 @@ public class LevelTests : IDisposable
     }
 
     [Fact]
-    public void J42_TheLevelEditorSavesALevelLoadsItBackAndPlaysIt()
+    public void J42_TheEditorsToolsAndGoalsMakeALevel_SavedUnderAnotherNumber_PlayedToItsEndAndAgain()
     {
         // The editor's levels: the balance list shipped in the streaming assets and one st<number>.xml a level.
-        string level = Path.Combine(Application.streamingAssetsPath, "st001.xml");
+        string list = Path.Combine(Application.streamingAssetsPath, "Match3Levels.xml");
+        string shipped = File.ReadAllText(list);
         try
         {
             Start.Load("Match3SceneCreator");
-            Play(1f);
-            Match3Engine.Creator.CreatorFieldAssistant editor = Match3Engine.Creator.CreatorFieldAssistant.main;
-            Assert.Equal(11, editor.field.width);
-            editor.field.slots[0, 0] = false;
-
-            Tap("TMP_InputField.Append 1");
+            Assert.True(Until(() => AssetBundlesLoader.HasInstance && AssetBundlesLoader.Instance.IsAssetBundleLoaded("settings")), "the editor's start loaded no settings");
+            // A tool picked by its button, then used on a slot: a stone, honey; a goal of ten cherries.
+            Tap("Tools/Stone/Button.Press");
+            Tap("CreatorControlAssistant.DoAction Slot_3x3");
+            Tap("Tools/Honey/Button.Press");
+            Tap("CreatorControlAssistant.DoAction Slot_4x4");
+            Tap("Goals/Goal1/Color/TMP_InputField.Append 0");
+            Tap("Goals/Goal1/Count/TMP_InputField.Append 10");
+            Tap("LevelNumber/TMP_InputField.Append 1");
             Tap("UICreatorWindow.SaveLevel");
-            Assert.True(File.Exists(level), "the level was not saved");
+            Tap("UICreatorWindow.DoModalAction");
             Tap("UICreatorWindow.ClearLevel");
-            Assert.True(editor.field.slots[0, 0]);
             Tap("UICreatorWindow.FastLoadLevel");
+            Match3Engine.Creator.CreatorFieldAssistant editor = Match3Engine.Creator.CreatorFieldAssistant.main;
+            Assert.IsType<Stone>(editor.GetSlot(3, 3).GetBlock());
+            Assert.NotNull(editor.GetSlot(4, 4).GetHoney());
+            Assert.Equal(10, editor.fieldData.goal1.count);
 
-            Assert.False(editor.field.slots[0, 0]);
-            Assert.True(editor.field.slots[1, 0]);
-            Assert.Equal(12, LevelLoadController.currLevelBalance.steps);
+            // Saved as level 2 with 20 moves: the list keeps both levels, each under its own name.
+            Tap("LevelPanel/Moves/TMP_InputField.set_text 20");
+            Tap("LevelNumber/TMP_InputField.set_text 2");
+            Tap("UICreatorWindow.SaveLevel");
+            Match3Level.LevelBalance[] saved = new LevelLoaderXML(list).Load<Match3Level.LevelsBalance>().groups[0].levels;
+            Assert.Equal(new[] { "st001", "st002" }, Array.ConvertAll(saved, l => l.levelId));
+            Assert.Equal(20, saved[1].steps);
             AssertTheLevelRanCleanly();
 
-            // Played in the tester scene: the edited field with the balance's moves, and a move taken.
+            // Played in the tester: the bot of its cheats plays it to its end; the editor comes back and plays it again.
+            UnityEngine.Random.InitState(2);
             Tap("UICreatorWindow.PlayLevel");
-            Assert.True(Until(() => Match3Loaded() && Settled()), "the tester did not start the level");
-            Assert.Null(FieldAssistant.main.GetSlot(0, 0));
-            Assert.NotNull(FieldAssistant.main.GetSlot(1, 0));
-            Assert.Equal(12, SessionAssistant.MovesCount);
-            Assert.Equal(FieldAssistant.main.allSlots.Count, UnityEngine.Object.FindObjectsOfType<Slot>().Length);
-            SessionAssistant.Move move = ((List<SessionAssistant.Move>)typeof(SessionAssistant).GetMethod("FindMoves", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SessionAssistant.main, null))[0];
-            ControlAssistant.main.OnPointerSwap(FieldAssistant.main.GetSlot(move.fromX, move.fromY),
-                move.toX > move.fromX ? Side.Right : move.toX < move.fromX ? Side.Left : move.toY > move.fromY ? Side.Top : Side.Bottom);
-            Assert.True(Until(() => SessionAssistant.MovesCount == 11 && Settled()), "the move was not taken");
-
-            // Its button goes back to the editor, which opens the played level again.
+            Assert.True(Until(Settled), "the tester did not start the level");
+            Assert.Equal(20, SessionAssistant.MovesCount);
+            Assert.IsType<Stone>(FieldAssistant.main.GetSlot(3, 3).GetBlock());
+            CollectingTask task = ((CollectLevelLogic)SessionAssistant.logic).GetTask(0);
+            Tap("Cheats/Bot/Play/Button.Press");
+            Assert.True(Until(() => SessionAssistant.logic == null && FieldAssistant.main.allSlots.Count == 0, 60f), "the bot did not end the level");
+            Assert.True(task.Collected >= task.Need, "the level ended before its goal was met");
             Tap("UICreatorWindow.ToCreator");
-            Assert.True(Until(() => Match3Engine.Creator.CreatorFieldAssistant.main != null && !Match3Loaded()), "the editor did not come back");
-            Assert.False(Match3Engine.Creator.CreatorFieldAssistant.main.field.slots[0, 0]);
+            Tap("UICreatorWindow.PlayLevel");
+            Assert.True(Until(Settled), "the tester did not start the level again");
+            Assert.False(GameController.HasInstance);
+            AssertTheLevelRanCleanly();
         }
         finally
         {
-            File.Delete(level);
+            File.WriteAllText(list, shipped);
+            File.Delete(Path.Combine(Application.streamingAssetsPath, "st001.xml"));
+            File.Delete(Path.Combine(Application.streamingAssetsPath, "st002.xml"));
         }
     }
 }

@@ -608,36 +608,11 @@ public class Match3EngineTests : IDisposable
         new LevelLoaderXML(new MemoryStream()).Save(new Match3Level.LevelData { levelData = data }, level);
         try
         {
-            GameObject scene = new GameObject("Match3Creator");
-            scene.SetActive(false);
-            scene.AddComponent<AudioSource>();
-            scene.AddComponent<AudioSource>();
-            scene.AddComponent<AudioAssistant>();
-            scene.AddComponent<ContentAssistant>();
-            TransporterLinesCore lines = scene.AddComponent<TransporterLinesCore>();
-            scene.AddComponent<Camera>().orthographic = true;
-            scene.AddComponent<FieldCamera>();
-            Blanks.Fill(scene);
-            // The transporter line marks the creator lays over the line's cells (a prefab refers to no board piece).
-            Blanks.NeverBlank.UnionWith(new[] { typeof(Slot), typeof(Transporter) });
-            Resources.RegisterPrefab("Match3Tests/TransporterLine", () =>
-            {
-                GameObject mark = new GameObject("Line", typeof(SpriteRenderer), typeof(CreatorTransporterLine));
-                new GameObject("Step", typeof(TMPro.TextMeshPro)).transform.SetParent(mark.transform);
-                return mark;
-            });
-            foreach (FieldInfo field in typeof(TransporterLinesCore).GetFields())
-            {
-                if (field.FieldType == typeof(GameObject))
-                {
-                    field.SetValue(lines, Resources.Load<GameObject>("Match3Tests/TransporterLine"));
-                }
-            }
-            lines.LineIds = new int[6];
-            lines.LineColors = new Color[6];
-            scene.SetActive(true);
-            Match3Engine.Creator.CreatorFieldAssistant editor = new GameObject("Field").AddComponent<Match3Engine.Creator.CreatorFieldAssistant>();
+            // The editor's scene as the host builds it (its board, window and transporter line marks).
+            Start.Setup();
+            Start.Load("Match3SceneCreator");
             Runner.Frame();
+            Match3Engine.Creator.CreatorFieldAssistant editor = Match3Engine.Creator.CreatorFieldAssistant.main;
 
             editor.LoadLevel(902);
             Runner.Frame();
@@ -656,7 +631,6 @@ public class Match3EngineTests : IDisposable
         }
         finally
         {
-            Blanks.NeverBlank.ExceptWith(new[] { typeof(Slot), typeof(Transporter) });
             File.Delete(level);
         }
     }

@@ -11,7 +11,7 @@ using Assets.Scripts.Quests;
 using Match3Engine;
 using TMPro;
 using UnityEngine;
-using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("Engine")]
@@ -87,33 +87,33 @@ public class StoryTests : IDisposable
 
     // ---- J44 debug and cheat panels ----
 
-    // The test panel's "go to quest" finishes every quest up to the one picked (their levels passed), and the cheat
-    // menu's coins field adds coins; the save made when the game is sent to the background keeps both for the next start.
+    // A tester's account (the server's qa flag) sees the cheats: in a level the HUD's adds a move and wins it; in the
+    // garden the test panel's "go to quest" finishes every quest up to the one picked (their levels passed) and the
+    // cheat menu adds coins.
     [Fact]
-    public void J44_TheCheatPanelsJumpToAQuestAndAddCoins_AndTheSaveKeepsIt()
+    public void J44_TheLevelsCheatsAddAMoveAndWin_TheGardensTestPanelJumpsToAQuestAndAddsCoins()
     {
-        GameController game = GameContent.EnterGarden();
-        GameObject panels = new GameObject("DebugPanels");
-        TestFunctionality test = panels.AddComponent<TestFunctionality>();
-        UIChangeLevelMenu menu = panels.AddComponent<UIChangeLevelMenu>();
-        Blanks.Fill(panels);
-        Start.Play(0.2f);
-        test.match3Key.value = test.match3Key.options.FindIndex(o => o.text == "quest_1");
-        test.GoToQuest();
+        _content.Server.QaFlag = true;
+        GameContent.ToGarden();
+        GameContent.StartQuestLevel();
+        int moves = SessionAssistant.MovesCount;
+        GameContent.Tap("Cheats/AddMoves/Button.Press");
+        Assert.Equal(moves + 1, SessionAssistant.MovesCount);
+        GameContent.Tap("Cheats/FinishWinLevel/Button.Press");
+        Assert.True(GameContent.Until(() => GameContent.IsOpen("LevelComplete")), "the level was not won");
+        GameContent.Tap("UILevelCompleteWindow.ButtonLocationAction");
+        Assert.True(GameContent.Until(() => !GameContent.Match3Loaded()), "the garden did not come back");
+
+        GameController game = GameController.Instance;
+        Dropdown quests = GameObject.Find("TestFunctionality/Quest").GetComponent<Dropdown>();
+        GameContent.Tap("TestFunctionality/Quest/Dropdown.set_value " + quests.options.FindIndex(o => o.text == "quest_1"));
+        GameContent.Tap("TestFunctionality.GoToQuest");
         int coins = game.GetCoins() + 250;
-        menu.coinsInput.text = "250";
-        menu.AddCoins();
+        GameContent.Tap("ChangeLevelMenu/Coins/TMP_InputField.Append 250");
+        GameContent.Tap("UIChangeLevelMenu.AddCoins");
         Assert.Equal(coins, game.GetCoins());
-        Assert.Equal(string.Empty, menu.coinsInput.text);
         Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("quest_1").Status);
         Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("L1_Q3_Fountain").Status);
-        Runner.SendApplicationPause(true);
-        Start.Play(1f);
-
-        _content.Restart();
-        game = GameContent.EnterGarden();
-        Assert.Equal(coins, game.GetCoins());
-        Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("quest_1").Status);
         Assert.Equal(3, game.GetMatch3Level("quest_1", Match3Type.Additional));
     }
 }

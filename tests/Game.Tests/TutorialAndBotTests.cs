@@ -1,4 +1,4 @@
-// Match-3 tutorials (J31) and the auto-play bot (J43) in a quest level started from the garden as LevelTests starts one,
+// Match-3 tutorials (J31) and the screenshot and auto-play bots (J43) in a quest level started from the garden as LevelTests starts one,
 // against the server stand-in serving a copy of the build's bundles and a copy of its Resources (the tutorial's assets).
 using System;
 using System.Collections.Generic;
@@ -71,27 +71,23 @@ public class TutorialAndBotTests : IDisposable
     }
 
     [Fact]
-    public void J43_TheBotPlaysTheLevelByItselfToItsEnd()
+    public void J43_TheLevelsCheatsRunTheScreenshotBotOverTheLevels_ThenTheBotPlaysTheLevelToItsEnd()
     {
+        // A tester's account (the server's qa flag): the level's HUD shows its cheats.
+        _content.Server.QaFlag = true;
         ToGarden();
         StartQuestLevel();
 
-        // The bot as the test scene holds it: a moves limit for the level, one play, no loops.
-        Bot bot = SessionAssistant.main.gameObject.AddComponent<Bot>();
-        bot.LevelsLimits = new List<Bot.LevelLimit> { new Bot.LevelLimit { levelNum = LevelLoadController.loadedLevelNum, movesLimit = 30 } };
-        bot.Loops = 0;
+        // The screenshot bot loads each level of the list in turn (quest_1's two) and takes its picture.
         UnityEngine.Random.InitState(1);
-        bot.Invoke("Work", 0f); // nothing in src/ starts it: its Work is private, called by name as Unity's Invoke can
+        Tap("Cheats/ScreenshotBot/Start/Button.Press");
+        Assert.True(Until(() => LevelLoadController.LevelFileName == "lvl_0002" && Settled()), "the screenshot bot did not reach the last level");
+        Play(3f);
 
-        CollectingTask task = ((CollectLevelLogic)SessionAssistant.logic).GetTask(0);
-        int moves = 30;
-        Assert.True(Until(() =>
-        {
-            moves = SessionAssistant.logic != null ? SessionAssistant.MovesCount : moves;
-            return SessionAssistant.logic == null && FieldAssistant.main.allSlots.Count == 0;
-        }, 60f), "the bot did not end the level");
-        Assert.True(task.Collected >= task.Need, "the bot ended the level before its task was done");
-        Assert.InRange(moves, 1, 29);
+        LevelLogic level = SessionAssistant.logic;
+        Tap("Cheats/Bot/Play/Button.Press");
+        Assert.True(Until(() => SessionAssistant.logic == null && FieldAssistant.main.allSlots.Count == 0, 60f), "the bot did not end the level");
+        Assert.True(level.IsComplete, "the bot ended the level before its tasks were done");
         AssertTheLevelRanCleanly();
     }
 }
