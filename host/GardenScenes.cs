@@ -239,6 +239,7 @@ public static class GardenScenes
                 currencies.preGeneratedItems.Add(item);
             }
             GardenLife.DialogueBubble(go.GetComponent<UIGameWindow>());
+            DebugPanels.BuildTestPanel(go.GetComponent<UIGameWindow>());
         }
         if (nameId == "Journal")
         {

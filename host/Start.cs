@@ -140,9 +140,9 @@ public static class Start
     }
 
     // Calls the public method on the first live component of the named type, or on the one of the live object named
-    // after an @ (`Button.Press@BuyButton`: a button of many; `@PriceButton#2`: the second so named), and prints what it
-    // answers (`GameController.GetCoins`); a component argument is a live object's name; false (with why) when there
-    // is none yet.
+    // after an @ (`Button.Press@BuyButton`: a button of many; `@PriceButton#2`: the second so named; `@Goal1/Color`: the
+    // one under that parent), and prints what it answers (`GameController.GetCoins`); a component argument is a live
+    // object's name; false (with why) when there is none yet.
     public static bool Tap(string[] words, out string error)
     {
         int at = words[0].IndexOf('@');
@@ -172,10 +172,10 @@ public static class Start
             int hash = objectName == null ? -1 : objectName.IndexOf('#');
             string name = hash > 0 ? objectName.Substring(0, hash) : objectName;
             int skip = hash > 0 ? int.Parse(objectName.Substring(hash + 1), CultureInfo.InvariantCulture) - 1 : 0;
-            target = Object.FindObjectsOfType(type).Where(o => name == null || ((Component)o).gameObject.name == name).Skip(skip).FirstOrDefault();
+            target = Object.FindObjectsOfType(type).Where(o => name == null || IsNamed(((Component)o).transform, name)).Skip(skip).FirstOrDefault();
             if (target == null)
             {
-                error = "no live " + typeName;
+                error = "no live " + typeName + (objectName == null ? "" : " on " + objectName);
                 return false;
             }
         }
@@ -197,6 +197,20 @@ public static class Start
         catch (TargetInvocationException e)
         {
             Debug.LogException(e.InnerException);
+        }
+        return true;
+    }
+
+    // Whether the object's name, with its parents' before it, ends with the path (`Color`, `Goal1/Color`).
+    private static bool IsNamed(Transform t, string path)
+    {
+        string[] names = path.Split('/');
+        for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+        {
+            if (t == null || t.name != names[i])
+            {
+                return false;
+            }
         }
         return true;
     }

@@ -7,8 +7,9 @@
 // the text of the key the client signs with (ConstantsNetwork's; the caller passes it, e.g.
 // Encoding.UTF8.GetString(ConstantsNetwork.GetServerKeyBytes())). Port, BaseUrl, and settable LatestVersion /
 // LeastVersion / ForceLogs / DebugFlag / QaFlag / AbGroups / OffersJson / StorePublicKey / LogRequests (a run sets
-// latestVersion, leastVersion, abGroups and forceLogs in <stateFolder>/settings.json, read before each versions, login and
-// check: {"latestVersion": 101, "leastVersion": 0, "abGroups": ["B"], "forceLogs": true}); read access for
+// latestVersion, leastVersion, abGroups, forceLogs and qa in <stateFolder>/settings.json, read before each versions, login,
+// load and check: {"latestVersion": 101, "leastVersion": 0, "abGroups": ["B"], "forceLogs": true, "qa": true}; qa marks
+// testers, so the game shows its test panels); read access for
 // tests: AccountIds, GetAccount, GetAccountByToken, GetSaveJson, GetSaveDate, Tracked, Logs, Notifications, Deposits,
 // Requests, GetBundleVersions.
 // State (accounts, sessions, saves, gifts, used purchase orders) is kept in memory and, when stateFolder is given, in
@@ -1125,7 +1126,7 @@ public sealed class GameServerStandIn : IDisposable
             .Select(g => (string)g.Attribute("name")).Where(n => !string.IsNullOrEmpty(n)).Distinct().ToArray();
     }
 
-    // What a run sets in <stateFolder>/settings.json: latestVersion, leastVersion, abGroups, forceLogs.
+    // What a run sets in <stateFolder>/settings.json: latestVersion, leastVersion, abGroups, forceLogs, qa.
     private void ApplySettings()
     {
         string path = string.IsNullOrEmpty(StateFolder) ? null : Path.Combine(StateFolder, "settings.json");
@@ -1145,6 +1146,10 @@ public sealed class GameServerStandIn : IDisposable
         if (settings["forceLogs"] != null)
         {
             ForceLogs = (bool)settings["forceLogs"];
+        }
+        if (settings["qa"] != null)
+        {
+            QaFlag = (bool)settings["qa"];
         }
         if (settings["abGroups"] is JsonArray groups)
         {
