@@ -2,8 +2,9 @@
  * Paths for the characters of the garden, over the waypoints of the navigation prefab that
  * GameController puts in the scene. The prefab holds one object per zone, named after the zone;
  * the zone's waypoints are the objects under it and are found by their names. Two waypoints are
- * linked when they are at most linkDistance apart. A path search is queued (InsertInQueue) and one
- * search runs per frame: it goes from the waypoint nearest the start to the waypoint nearest the
+ * linked when they are at most linkDistance apart. A path search is queued (InsertInQueue) and all
+ * queued searches run in the next frame, so a walker is moving before the move action that sent it
+ * checks IsMoving: a search goes from the waypoint nearest the start to the waypoint nearest the
  * target and ends on the target itself. The waypoint a path ends on is locked until the walker
  * unlocks it, so two walkers do not stop on the same point (see WaypointsPathfinder); a search
  * may ignore the locks.
@@ -49,7 +50,7 @@ public class PathfinderManager : MonoSingleton<PathfinderManager>
 
     private void Update()
     {
-        if (_requests.Count > 0)
+        while (_requests.Count > 0)
         {
             WaypointsPathfinder.PathRequest request = _requests.Dequeue();
             request.Owner.Process(request);
