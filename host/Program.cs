@@ -59,6 +59,9 @@ public static class Program
             }
         }
         Start.Play(Start.SettleSeconds);
+        // The end of the input is the player closing the game: Unity tells the scripts (OnApplicationQuit), which save.
+        UnityEngine.StandIn.Runner.SendApplicationQuit();
+        Start.Play(1f);
         return 0;
     }
 }

@@ -77,7 +77,8 @@ public static class Start
         return done();
     }
 
-    // A line of input: `wait SECONDS`, or a tap `Type.Method arg...` on a live component (waiting until one is live).
+    // A line of input: `wait SECONDS`, `click OBJECT` (a tap on the scene at a live object), or a tap `Type.Method arg...`
+    // on a live component (waiting until one is live).
     public static void Input(string line)
     {
         string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -91,6 +92,11 @@ public static class Start
             return;
         }
         Console.WriteLine("> " + line.Trim());
+        if (words[0] == "click" && words.Length > 1)
+        {
+            Click(words[1]);
+            return;
+        }
         string error = null;
         if (!PlayUntil(() => Tap(words, out error), TapWaitSeconds))
         {
@@ -100,13 +106,34 @@ public static class Start
         Play(AfterTapSeconds);
     }
 
-    // Calls the public method on the first live component of the named type (a component argument is a live object's
-    // name); false (with why) when there is none yet.
+    // A tap on the scene where the main camera shows the named live object (the mouse button down for a frame).
+    private static void Click(string objectName)
+    {
+        GameObject target = GameObject.Find(objectName);
+        if (target == null || Camera.main == null)
+        {
+            Console.WriteLine("! no live " + objectName + " in view");
+            return;
+        }
+        Vector3 point = Camera.main.WorldToScreenPoint(target.transform.position);
+        InputFeed.PressMouse(0, point);
+        Play(FrameTime);
+        InputFeed.ReleaseMouse(0, point);
+        Play(AfterTapSeconds);
+    }
+
+    // Calls the public method on the first live component of the named type, or on the one of the live object named
+    // after an @ (`Button.Press@BuyButton`: a button of many; `@PriceButton#2`: the second so named), and prints what it
+    // answers (`GameController.GetCoins`); a component argument is a live object's name; false (with why) when there
+    // is none yet.
     public static bool Tap(string[] words, out string error)
     {
-        int dot = words[0].LastIndexOf('.');
-        string typeName = dot > 0 ? words[0].Substring(0, dot) : words[0];
-        string methodName = dot > 0 ? words[0].Substring(dot + 1) : "";
+        int at = words[0].IndexOf('@');
+        string objectName = at > 0 ? words[0].Substring(at + 1) : null;
+        string call = at > 0 ? words[0].Substring(0, at) : words[0];
+        int dot = call.LastIndexOf('.');
+        string typeName = dot > 0 ? call.Substring(0, dot) : call;
+        string methodName = dot > 0 ? call.Substring(dot + 1) : "";
         string[] args = words.Skip(1).ToArray();
         Type type = FindType(typeName);
         if (type == null)
@@ -125,7 +152,10 @@ public static class Start
         Object target = null;
         if (!method.IsStatic)
         {
-            target = Object.FindObjectsOfType(type).FirstOrDefault();
+            int hash = objectName == null ? -1 : objectName.IndexOf('#');
+            string name = hash > 0 ? objectName.Substring(0, hash) : objectName;
+            int skip = hash > 0 ? int.Parse(objectName.Substring(hash + 1), CultureInfo.InvariantCulture) - 1 : 0;
+            target = Object.FindObjectsOfType(type).Where(o => name == null || ((Component)o).gameObject.name == name).Skip(skip).FirstOrDefault();
             if (target == null)
             {
                 error = "no live " + typeName;
@@ -141,7 +171,12 @@ public static class Start
         error = null;
         try
         {
-            method.Invoke(target, values);
+            object result = method.Invoke(target, values);
+            if (method.ReturnType != typeof(void))
+            {
+                // A getter's answer, as a tester reads it off the screen.
+                Console.WriteLine("= " + (result is Object ? ((Object)result).name : result ?? "null"));
+            }
         }
         catch (TargetInvocationException e)
         {
