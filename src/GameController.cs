@@ -311,6 +311,7 @@ public class GameController : MonoSingleton<GameController>
         {
             EventHelper.SafeCall(OnGardenOpenAfterMatch3);
             CompleteLoading();
+            FUE.TryShowScheduledFUE();
         }
     }
 

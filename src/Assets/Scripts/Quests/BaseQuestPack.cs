@@ -122,6 +122,10 @@ namespace Assets.Scripts.Quests
 
         public void Update()
         {
+            foreach (var x in Quests.Values)
+            {
+                x.Update();
+            }
         }
 
         public int GetTotalQuestsCount()
