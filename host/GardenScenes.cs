@@ -66,7 +66,7 @@ public static class GardenScenes
     };
 
     // The cutscenes quests.xml names in onfinish.
-    private static readonly string[] Cutscenes = { "Welcome" };
+    private static readonly string[] Cutscenes = { "Welcome", "Bench", "BenchPaint", "FountainPipes", "Fountain" };
 
     public static void Register()
     {
@@ -74,6 +74,7 @@ public static class GardenScenes
         UnityEngine.StandIn.Blanks.NeverBlank.Add(typeof(CameraController));
         SceneManager.Register("GameStart", BuildGameStart);
         SceneManager.Register("CityMajor", BuildCityMajor);
+        GardenBuildings.Register();
         Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
         Resources.RegisterPrefab("Assets/Prefabs/ResBundles/Characters/Passer", () => CharacterPrefab("Passer"));
         // The passers' data and their walk (settings bundle): the assets the bundle's assets reference by path.
@@ -165,6 +166,7 @@ public static class GardenScenes
         cameraController.minOrthographicSize = cameraController.minOrthographicSizeTouch = 5f;
         cameraController.maxOrthographicSize = cameraController.maxOrthographicSizeTouch = 15f;
         cameraController.defaultLerpValue = cameraController.dragLerpValue = 5f;
+        GardenBuildings.BuildScene();
 
         LocationAssetManager location = new GameObject("LocationAssetManager").AddComponent<LocationAssetManager>();
         location.locationParts.Add(new LocationAssetManager.LocationPart
@@ -238,6 +240,7 @@ public static class GardenScenes
                 currencies.preGeneratedItems.Add(item);
             }
         }
+        GardenBuildings.BuildWindow(go, nameId);
         if (nameId == "Journal")
         {
             BuildJournal(go.GetComponent<UIQuestJournalWindow>());
@@ -295,7 +298,7 @@ public static class GardenScenes
     }
 
     // A tutorial's prefab: one stage, its highlight and the text box's place, the text keyed by the tutorial's name.
-    private static GameObject FUEPrefab(string name)
+    public static GameObject FUEPrefab(string name)
     {
         GameObject go = new GameObject(name);
         UIFUEObject fue = go.AddComponent<UIFUEObject>();

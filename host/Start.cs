@@ -195,6 +195,11 @@ public static class Start
         {
             return text;
         }
+        if (type == typeof(UnityEngine.EventSystems.PointerEventData))
+        {
+            // The pointer of a touch on the tapped object, as the event system hands it on.
+            return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        }
         if (typeof(Component).IsAssignableFrom(type) || type.IsInterface)
         {
             GameObject named = GameObject.Find(text);

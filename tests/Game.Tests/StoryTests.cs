@@ -55,34 +55,41 @@ public class StoryTests : IDisposable
 
     // ---- J30 garden tutorials ----
 
-    // A won level that unlocks a booster (BoosterSettings: autoReward at the quest's next level) gives one and schedules
-    // its tutorial (ProgressData.ScheduledFUEs); the next level's task window then unlocks it for good (FUEData) and shows
-    // the tutorial in the GameFUE window.
+    // Winning the first level of L1_Q2_Hedges unlocks the dynamite (BoosterSettings: autoReward at the quest's second
+    // level): its popup, then back in the garden the tutorial GameFUESettings schedules for that level, kept done in
+    // FUEData; the next level's task window then shows the booster's tutorial and unlocks it for good.
     [Fact]
-    public void J30_AnUnlockedBoostersTutorialIsScheduledThenShownWithTheNextLevel()
+    public void J30_AWonLevelSchedulesGardenTutorials_ShownInTheGameFUEWindow_AndKeptDone()
     {
-        string settings = Path.Combine(_content.BundlesFolder, "settings", "Assets", "SettingsBundles", "BoosterSettings.asset");
-        System.Text.Json.Nodes.JsonNode boosters = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(settings));
-        System.Text.Json.Nodes.JsonNode hammer = boosters["boosterItems"].AsArray().First(b => (int)b["type"] == (int)BoosterType.Hammer);
-        hammer["autoReward"] = true;
-        hammer["minLevels"] = System.Text.Json.Nodes.JsonNode.Parse("[{\"match3Type\":2,\"match3TypeKey\":\"quest_1\",\"match3Level\":2}]");
-        File.WriteAllText(settings, boosters.ToJsonString());
-        GameController game = GameContent.EnterGarden();
-        int hammers = game.GetBoosterCount(BoosterType.Hammer);
+        GameContent.ToGarden();
+        GameContent.Tap("UIGameWindow.OpenJournal");
+        GameContent.Tap("UIQuestJournal.OnButtonComplete L1_Q2_Bench");
+        GameContent.Play(1f);
+        GameContent.Tap("UIGameWindow.OpenJournal");
+        GameContent.Tap("UIQuestJournal.OnButtonComplete L1_Q2_Hedges");
+        GameContent.Tap("UIMatch3TaskWindow.StartLevel");
+        Assert.True(GameContent.Until(() => GameContent.Match3Loaded() && GameContent.Settled()), "the level did not start");
+        UnityEngine.Random.InitState(1);
+        GameContent.Swipe(2, 1, Side.Bottom);
+        GameContent.Until(() => SessionAssistant.logic.IsComplete || GameContent.Settled());
+        if (!SessionAssistant.logic.IsComplete)
+        {
+            GameContent.Swipe(6, 1, Side.Bottom);
+        }
+        Assert.True(GameContent.Until(() => GameContent.IsOpen("LevelComplete")), "the level was not won");
+        GameContent.Tap("UILevelCompleteWindow.ButtonLocationAction");
+        GameContent.Tap("UIBoosterUnlockedWindow.OnContinueButtonClick");
+        Assert.True(GameContent.Until(() => !GameContent.Match3Loaded() && GameContent.IsOpen("GameFUE")), "the garden's tutorial was not shown");
+        GameController game = GameController.Instance;
+        Assert.True(StorageController.Instance.data.fueData.IsFueCompleted("journal_areas"));
+        Assert.True(game.FUE.IsFUEScheduled("unlock_booster_dynamite"));
+        GameContent.Tap("UIGameFUEWindow.CloseWindow");
 
-        LevelLoadController.SetQuestId("quest_1");
-        LevelLoadController.SetMatch3Type(Match3Type.Additional);
-        LevelLoadController.SetLevelNumber(1);
-        game.CompleteMatch3Level(new System.Collections.Generic.List<Match3Level.LevelReward>());
-        Assert.Equal(hammers + 1, game.GetBoosterCount(BoosterType.Hammer));
-        Assert.True(game.FUE.IsFUEScheduled("unlock_booster_hammer"));
-        Assert.False(StorageController.Instance.data.fueData.IsBoosterUnlocked(BoosterType.Hammer));
-
-        UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").OnStartMatch3ButtonClick(Match3Type.Additional, "quest_1");
-        Start.Play(1f);
-        Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible(), "the booster's tutorial was not shown");
-        Assert.True(StorageController.Instance.data.fueData.IsBoosterUnlocked(BoosterType.Hammer));
-        Assert.False(game.FUE.IsFUEScheduled("unlock_booster_hammer"));
+        GameContent.Tap("UIGameWindow.OnStartMatch3ButtonClick L1_Q2_Hedges");
+        Assert.True(GameContent.IsOpen("GameFUE"), "the booster's tutorial was not shown");
+        Assert.NotNull(GameObject.Find("unlock_booster_dynamite(Clone)"));
+        Assert.True(StorageController.Instance.data.fueData.IsBoosterUnlocked(BoosterType.Dynamite));
+        Assert.False(game.FUE.IsFUEScheduled("unlock_booster_dynamite"));
     }
 
     // ---- J44 debug and cheat panels ----
