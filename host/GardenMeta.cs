@@ -23,8 +23,6 @@ public static class GardenMeta
             Resources.RegisterPrefab(BusinessPrefabs + name, () => BusinessPrefab(name));
         }
         Resources.RegisterPrefab(ShopIcons + "ParkLamp", () => new GameObject("ParkLamp"));
-        // The hint that follows a business's build (BusinessSettings.upgradeFUEKey).
-        Resources.RegisterPrefab("FUEPrefabs/upgrade_business", () => GardenScenes.FUEPrefab("upgrade_business"));
     }
 
     // The window prefab's parts named by its nameId (before the stand-in fills the rest with blanks).

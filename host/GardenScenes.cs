@@ -70,7 +70,7 @@ public static class GardenScenes
     };
 
     // The cutscenes quests.xml names in onfinish.
-    private static readonly string[] Cutscenes = { "Welcome", "Pond" };
+    private static readonly string[] Cutscenes = { "Welcome", "Bench", "BenchPaint", "FountainPipes", "Fountain", "Pond" };
 
     public static void Register()
     {
@@ -79,6 +79,7 @@ public static class GardenScenes
         SceneManager.Register("GameStart", BuildGameStart);
         SceneManager.Register("CityMajor", BuildCityMajor);
         GardenMeta.Register();
+        GardenBuildings.Register();
         Resources.RegisterPrefab("Navigations/Waypoints", BuildWaypoints);
         GardenLife.Register();
         // The passers' data and their walk (settings bundle): the assets the bundle's assets reference by path.
@@ -176,6 +177,7 @@ public static class GardenScenes
         cameraController.minOrthographicSize = cameraController.minOrthographicSizeTouch = 5f;
         cameraController.maxOrthographicSize = cameraController.maxOrthographicSizeTouch = 15f;
         cameraController.defaultLerpValue = cameraController.dragLerpValue = 5f;
+        GardenBuildings.BuildScene();
 
         LocationAssetManager location = new GameObject("LocationAssetManager").AddComponent<LocationAssetManager>();
         location.locationParts.Add(new LocationAssetManager.LocationPart
@@ -241,6 +243,7 @@ public static class GardenScenes
             GardenLife.DialogueBubble(go.GetComponent<UIGameWindow>());
             DebugPanels.BuildTestPanel(go.GetComponent<UIGameWindow>());
         }
+        GardenBuildings.BuildWindow(go, nameId);
         if (nameId == "Journal")
         {
             BuildJournal(go.GetComponent<UIQuestJournalWindow>());

@@ -314,6 +314,7 @@ public class GameController : MonoSingleton<GameController>
         {
             EventHelper.SafeCall(OnGardenOpenAfterMatch3);
             CompleteLoading();
+            FUE.TryShowScheduledFUE();
         }
     }
 
