@@ -2,6 +2,8 @@
 // against the server stand-in serving a copy of the build's bundles and a copy of its Resources (the tutorial's assets).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Assets.Scripts.Core;
 using Match3Engine;
 using Xunit;
@@ -78,10 +80,14 @@ public class TutorialAndBotTests : IDisposable
         ToGarden();
         StartQuestLevel();
 
-        // The screenshot bot loads each level of the list in turn (quest_1's two) and takes its picture.
+        // The screenshot bot loads each level of the shipped list in turn and takes its picture.
+        System.Xml.Linq.XElement last = System.Xml.Linq.XDocument.Load(Path.Combine(_content.BundlesFolder,
+            "settings/Assets/SettingsBundles/Levels/Match3Levels.xml")).Descendants("LevelGroup").Last();
         UnityEngine.Random.InitState(1);
         Tap("Button.Press@Cheats/ScreenshotBot/Start");
-        Assert.True(Until(() => LevelLoadController.LevelFileName == "lvl_0002" && Settled()), "the screenshot bot did not reach the last level");
+        Assert.True(Until(() => LevelLoadController.QuestId == (string)last.Attribute("key")
+            && LevelLoadController.LevelFileName == (string)last.Descendants("level").Last().Attribute("file") && Settled(), 120f),
+            "the screenshot bot did not reach the last level");
         Play(3f);
 
         LevelLogic level = SessionAssistant.logic;
