@@ -1,8 +1,8 @@
 /*
  * The board's moves and their animations. A swap exchanges two chips; if it makes no match (and
  * is not a powerup swap or a forced swap of the swap booster) the chips go back, otherwise it
- * costs a move. Swapping two powerups mixes them, swapping a rainbow fires it at the other chip's
- * colour, a bomb swapped with another chip goes off where it lands (as the bot reckons it). The matches themselves are found by the session, which then asks here to collapse a
+ * costs a move and its lines are matched at once. Swapping two powerups mixes them, swapping a
+ * rainbow fires it at the other chip's colour, a bomb swapped with another chip goes off where it lands (as the bot reckons it). The matches themselves are found by the session, which then asks here to collapse a
  * line of 4+ or an L/T shape into a bomb, or a square into a rocket. The rest are fly and shake
  * animations of collected items and blasts; each returns how long it takes. While an animation
  * that changes the board runs, the session's animate or matching counter is raised.
@@ -151,6 +151,19 @@ namespace Match3Engine
 				else if (bomb)
 				{
 					(a.powerup == Chip.PowerupType.Bomb ? a : b).ActivatePowerup();
+				}
+				else
+				{
+					// The swap's own lines are matched at once, before anything that follows the
+					// move (lizards, transporters) changes the board.
+					foreach (Slot slot in new[] { slotA, slotB })
+					{
+						SessionAssistant.Solution solution = slot.GetComponent<SlotForChip>().MatchAnaliz();
+						if (solution != null)
+						{
+							session.MatchSolution(solution);
+						}
+					}
 				}
 			}
 

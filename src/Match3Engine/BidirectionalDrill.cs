@@ -47,6 +47,7 @@ namespace Match3Engine
         void OnDestroy()
         {
             slot.gravity = true;
+            FieldAssistant.main.field.blocks[slot.x, slot.y] = 0;
             FieldAssistant.main.RemoveCachedItem(this);
             SessionAssistant.OnSessionStart -= CreateTask;
             if (_activateTask != null)

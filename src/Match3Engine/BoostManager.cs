@@ -152,7 +152,7 @@ namespace Match3Engine
                 if (counter < pos.Length)
                 {
                     Debug.Log(pos[counter].position);
-                    usedSlots[slot] = FieldAssistant.main.GetNewSimpleChip(slot.x, slot.y, pos[counter].position, chipId);
+                    usedSlots[slot] = FieldAssistant.main.GetNewSimpleChip(slot.x, slot.y, pos[counter].position, chipId, 0, 0, true);
                     SpriteRenderer sr = usedSlots[slot].GetComponentInChildren<SpriteRenderer>();
                     sr.sortingOrder += 50;
                     GameObject part = ContentAssistant.main.GetItem("FlyParticle");

@@ -2,9 +2,10 @@
  * Gravity of one slot: an empty slot that takes part in gravity pulls down the chip of the slot
  * above it. When nothing can come from straight above (a wall, a hole, a block or a fixed chip
  * stops the column and no generator feeds it), it takes a chip from the upper-left or upper-right
- * slot whose own way down is closed, so chips slide around obstacles. Gravity runs only while the
- * session allows it (no swap animation, no matching in progress). Reshading recomputes which
- * columns are fed, after a block or a lock that stopped a column goes away.
+ * slot whose own way down is closed, so chips slide around obstacles; a portal's exit takes its
+ * chips only through the portal. Gravity runs only while the session allows it (no swap
+ * animation, no matching in progress). Reshading recomputes which columns are fed, after a block
+ * or a lock that stopped a column goes away.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -49,8 +50,8 @@ namespace Match3Engine
 		}
 
 		/// <summary>
-		/// Moves one chip into this slot if it is empty and can take one. Returns true if a chip
-		/// started to fall into it.
+		/// Moves one chip into this slot if it is empty, can take one and waits for no carried chip
+		/// (a transporter's). Returns true if a chip started to fall into it.
 		/// </summary>
 		public bool GravityStep()
 		{
@@ -58,7 +59,7 @@ namespace Match3Engine
 			{
 				Awake();
 			}
-			if (!CanTake(_slot) || _slotForChip.chip != null)
+			if (!CanTake(_slot) || _slotForChip.chip != null || _slot.waitChip)
 			{
 				return false;
 			}
@@ -68,9 +69,10 @@ namespace Match3Engine
 				MoveChip(top.GetChip());
 				return true;
 			}
-			if (top != null && IsFed(top))
+			if (top != null && IsFed(top) || IsPortalExit(_slot))
 			{
-				// Something will come from above (a falling chip or a generator): wait for it.
+				// Something will come from above (a falling chip or a generator) or through the
+				// portal: wait for it.
 				return false;
 			}
 			Slot[] sides = { _slot.topLeftSlot, _slot.topRightSlot };
@@ -176,7 +178,20 @@ namespace Match3Engine
 			{
 				return true;
 			}
+			if (IsPortalExit(slot))
+			{
+				return ComputeColumnFed(slot.GetPortal().Connected.slot, visited);
+			}
 			return ComputeColumnFed(slot.topSlot, visited);
+		}
+
+		/// <summary>
+		/// True when the slot is a portal's exit: its chips come through the portal's entrance.
+		/// </summary>
+		static bool IsPortalExit(Slot slot)
+		{
+			Portal portal = slot.GetPortal();
+			return portal != null && !portal.isInput && portal.Connected != null;
 		}
 	}
 }

@@ -336,6 +336,13 @@ namespace UnityEngine.StandIn
                         if (child.m_Done)
                         {
                             c.m_NestedChild = null;
+                            if (nested is CustomYieldInstruction)
+                            {
+                                // A wait instruction is looked at once a frame: one already over resumes on the next frame.
+                                c.m_Wait = WaitFrame;
+                                c.m_ResumeFrame = frame + 1;
+                                return;
+                            }
                             continue;
                         }
                         c.m_Wait = WaitChild;

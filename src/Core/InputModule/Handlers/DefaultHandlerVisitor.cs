@@ -29,6 +29,7 @@ namespace Core.InputModule.Handlers
 
         public void OnSwapRocketClick(SwapRocket rocket)
         {
+            ControlAssistant.main.SetVisitor(SwapRocketHandlerVisitor.GetInstance(rocket));
         }
 
         public void OnActivate()
