@@ -228,6 +228,12 @@ public static class GardenScenes
         if (nameId == "GameUI")
         {
             Child(go, "JournalButton").AddComponent<UINotificationJournalIcon>();
+            // The additional level's button, shown by the window once an animal area is unlocked.
+            UIAdditionalMatch3Button additional = Child(go, "AdditionalMatch3Play").AddComponent<UIAdditionalMatch3Button>();
+            additional.gameObject.SetActive(false);
+            additional.button = additional.gameObject.AddComponent<Button>();
+            additional.button.onClick.AddListener(additional.OnClickButton);
+            go.GetComponent<UIGameWindow>().additionalMatch3Play = additional.gameObject;
             UICurrencyController currencies = Child(go, "Currencies").AddComponent<UICurrencyController>();
             go.GetComponent<UIGameWindow>().currencyController = currencies;
             foreach (SoftCurrencyType currency in new[] { SoftCurrencyType.Coins, SoftCurrencyType.Materials, SoftCurrencyType.Food })

@@ -18,10 +18,11 @@ public static class Match3Scenes
         SceneManager.Register("Match3Scene", () =>
         {
             BuildMatch3Scene();
-            // The garden's window is put away while the level is loaded and comes back when it is unloaded.
+            // The level's own window is the scene's; the garden's window is put away while the level is loaded and
+            // comes back when it is unloaded.
             UIScenePreloader preloader = new GameObject("UIScenePreloader").AddComponent<UIScenePreloader>();
             preloader.preloadPrefabs = new UIBaseWindow[0];
-            preloader.preloadInstances = new List<UIBaseWindow>();
+            preloader.preloadInstances = new List<UIBaseWindow> { UnityEngine.Object.FindObjectOfType<UIMatch3Window>() };
             preloader.unusedWindows = new List<UIBaseWindow> { Resources.Load<GameObject>("UI/Windows/GameUI").GetComponent<UIBaseWindow>() };
         });
         SceneManager.Register("Match3SceneCreator", BuildCreator);
@@ -68,7 +69,11 @@ public static class Match3Scenes
             w.BoosterPrefab = Template<UIBoosterInFail>(w, "Booster");
         });
         RegisterWindow<UITimeUpWindow>("TimeUp", null);
-        RegisterWindow<UIQuitMatch3Window>("QuitMatch3PopUp", null);
+        RegisterWindow<UIQuitMatch3Window>("QuitMatch3PopUp", w =>
+        {
+            w.TaskItemsContainer = Child<RectTransform>(w, "Tasks");
+            w.TaskItemTemplate = Template<UICollectTaskInfo>(w, "TaskItem");
+        });
         RegisterWindow<UITryLevelAgainWindow>("TryLevelAgain", null);
         RegisterWindow<UIBuyBoosterWindow>("NoobHelp", w => w.gameObject.AddComponent<UINoobHelpWindow>());
         RegisterWindow<UILizardRunAwayWindow>("LizardRunAway", null);
@@ -83,6 +88,25 @@ public static class Match3Scenes
             chain.scales = new[] { 1f, 1f, 1f, 1.1f, 1.2f, 1.3f };
             return chain.gameObject;
         });
+
+        // The blank sprite the board pieces' sprite sheets (Resources/Match3/*Resource) name for their art.
+        Resources.Register("Match3/Blank", () => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f)));
+
+        // The swap booster's highlight over the pressed chip and the neighbours it may swap with, one shape for each
+        // mask id (BoosterSwap.GetMaskId): a blank mask picture the controller sets up.
+        for (int shape = 1; shape <= 5; shape++)
+        {
+            string name = "SwapMask" + shape;
+            Resources.RegisterPrefab("UI/Match3/SwapMask/" + name, () =>
+            {
+                UIImageMaskController mask = new GameObject(name, typeof(RectTransform)).AddComponent<UIImageMaskController>();
+                mask.mask = mask.gameObject.AddComponent<Image>();
+                mask.isOn = true;
+                mask.size = new Vector2(135f, 135f);
+                mask.pivot = new Vector2(0.5f, 0.5f);
+                return mask.gameObject;
+            });
+        }
 
         // The boosters' pictures the buy windows show.
         foreach (BoosterType type in Enum.GetValues(typeof(BoosterType)))
@@ -109,8 +133,21 @@ public static class Match3Scenes
         camera.AddComponent<Camera>().orthographic = true;
         camera.AddComponent<FieldCamera>();
 
-        HUDController hud = new GameObject("HUD").AddComponent<HUDController>();
-        hud.gameObject.AddComponent<Canvas>();
+        // The level's window: the HUD, and its settings panel with the sound and music toggles and the quit button.
+        UIMatch3Window window = new GameObject("Match3Window", typeof(RectTransform)).AddComponent<UIMatch3Window>();
+        window.nameId = "Match3Window";
+        window.gameObject.AddComponent<Canvas>();
+        HUDController hud = Child<HUDController>(window, "HUD");
+        UIMatch3SettingsPanel settings = Child<UIMatch3SettingsPanel>(hud, "SettingsPanel");
+        typeof(UIMatch3Window).GetField("_settingsPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(window, settings);
+        hud.SettingsPanelTrans = settings.gameObject.AddComponent<UITweenMoveAnimation>();
+        settings.MuteSoundButton = Child<Toggle>(settings, "Sound");
+        settings.MuteSoundButton.onValueChanged.AddListener(settings.OnButtonMuteEffectAudioClick);
+        settings.MuteMusicButton = Child<Toggle>(settings, "Music");
+        settings.MuteMusicButton.onValueChanged.AddListener(settings.OnButtonMuteMusicClick);
+        hud.QuitButton = Child<Button>(settings, "Quit");
+        hud.QuitButton.onClick.AddListener(settings.OnButtonCloseMatch3Click);
+        hud.ToggleManu = hud.PauseButton = Child<Toggle>(hud, "SettingsButton");
         hud.ProgressPanel = Child<UILevelProgressPanel>(hud, "ProgressPanel");
         hud.ProgressPanel.CollectSlotTemplate = Template<UICollectTaskInfo>(hud.ProgressPanel, "CollectSlot");
         hud.ShufflePopup = Template<Transform>(hud, "ShufflePopup");

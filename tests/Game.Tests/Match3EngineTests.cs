@@ -476,18 +476,6 @@ public class Match3EngineTests : IDisposable
         AssertNoErrors();
     }
 
-    // The builder's art sheets a colour bottle and a coloured item take their sprites from.
-    private static T SpriteSheets<T>() where T : ScriptableObject
-    {
-        T asset = ScriptableObject.CreateInstance<T>();
-        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-        {
-            Sprite[] sheet = { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-            field.SetValue(asset, field.FieldType.IsArray ? (object)sheet : new List<Sprite>(sheet));
-        }
-        return asset;
-    }
-
     // Each piece a level cell can name, built in its cell with the cell's data.
     private static readonly Action<int, int, Match3Level.CellData> Pieces = (x, y, cell) =>
     {
@@ -536,9 +524,7 @@ public class Match3EngineTests : IDisposable
     [Fact]
     public void CellsNamingEachPieceBuildItWithItsData()
     {
-        Resources.Register("Match3/ColorBottleResource", () => SpriteSheets<Match3Engine.Builder.Resource.ColorBottleResource>());
-        Resources.Register("Match3/ColoredItemResource", () => SpriteSheets<Match3Engine.Builder.Resource.ColoredItemResource>());
-        ResourceManager.ClearCache();
+        Start.Setup(); // the host's blank art for the builder's sprite sheets (Resources/Match3/*Resource)
         StartLevel(PiecesBoard, Pieces);
         FieldAssistant fa = FieldAssistant.main;
 

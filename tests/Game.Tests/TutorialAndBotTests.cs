@@ -1,5 +1,5 @@
-// Match-3 tutorials (J31) and the auto-play bot (J43) in a quest level started from the garden as LevelTests starts one,
-// against the server stand-in serving a copy of the build's bundles and a copy of its Resources (the tutorial's assets).
+// Match-3 tutorials (J31) and the auto-play bot (J43) in quest levels started from the garden as LevelTests starts one,
+// on the shipped content (the tutorial of quest_pieces' first level).
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Core;
@@ -33,40 +33,35 @@ public class TutorialAndBotTests : IDisposable
     [Fact]
     public void J31_ALevelsTutorialShowsItsStepLetsOnlyItsMoveAndIsDoneWithTheLevel()
     {
-        // The tutorial of quest_1's first level: one step, "swap (2,1) down", that lines up the bottom row's three.
-        _content.Write("Bundles/settings/Assets/SettingsBundles/FUESettings.asset",
-            "{\"$type\": \"Match3Engine.NewFUE.FUESettings\", \"settings\": [\"FUE/Quest1\"]}");
-        _content.Write("Resources/FUE/Quest1.json", "{\"$type\": \"Match3Engine.NewFUE.FUESettingsItem\", \"key\": \"quest_1_swap\","
-            + " \"steps\": [{\"mechanic\": \"FUE/Quest1Mechanic\", \"condition\": {\"match3Type\": 2, \"match3TypeKey\": \"quest_1\", \"match3Level\": 1}}]}");
-        _content.Write("Resources/FUE/Quest1Mechanic.json", "{\"$type\": \"Match3Engine.NewFUE.FUEMechanic\", \"actions\": [\"FUE/Quest1Swap\"]}");
-        _content.Write("Resources/FUE/Quest1Swap.json", "{\"$type\": \"Match3Engine.NewFUE.FUEMatchSlotsAction\", \"condition\": {\"movesCount\": 1},"
-            + " \"data\": {\"popupTextKey\": \"FUE.SwapDown\", \"popupShownPositions\": [{\"x\": 0, \"y\": -400}], \"popupHidePositions\": {\"x\": 0, \"y\": -1200},"
-            + " \"maskProperties\": {\"isOn\": true, \"size\": {\"x\": 135, \"y\": 270}, \"pivot\": {\"x\": 0.5, \"y\": 0.5}, \"opacity\": 1},"
-            + " \"centerSlot\": {\"x\": 2, \"y\": 1}, \"nearSlot\": {\"x\": 2, \"y\": 0}, \"availSlots\": [{\"x\": 2, \"y\": 1}, {\"x\": 2, \"y\": 0}]}}");
+        // quest_pieces' first level teaches the rocket: one step, "swap (2,2) left", that closes a square of four.
         ToGarden();
-        StartQuestLevel();
-
+        Tap("UIGameWindow.OnStartMatch3ButtonClick quest_pieces");
+        UnityEngine.Random.InitState(1);
+        Tap("UIMatch3TaskWindow.StartLevel");
         Assert.True(Until(() => IsOpen("Match3FUE")), "the tutorial's window did not open");
         UIMatch3FUEWindow window = UIMainController.Instance.GetWindow<UIMatch3FUEWindow>("Match3FUE");
-        Assert.Equal("FUE.SwapDown", window.textElement.text);
+        Assert.StartsWith("Swap to close the square", window.textElement.text);
         Assert.True(Match3Engine.FUEController.isFueInProgress);
 
         // Another swap is refused while the step waits; its own swap is played and ends the step.
-        UnityEngine.Random.InitState(1);
-        Swipe(6, 1, Side.Bottom);
+        Swipe(5, 1, Side.Bottom);
         Assert.Equal(10, SessionAssistant.MovesCount);
-        Swipe(2, 1, Side.Bottom);
+        Swipe(2, 2, Side.Left);
         Assert.Equal(9, SessionAssistant.MovesCount);
         Assert.True(Until(() => !Match3Engine.FUEController.isFueInProgress && !IsOpen("Match3FUE")), "the tutorial did not end");
-        Assert.False(MonoSingleton<StorageController>.Instance.data.fueData.IsFueCompleted("quest_1_swap"));
+        Assert.False(MonoSingleton<StorageController>.Instance.data.fueData.IsFueCompleted("quest_pieces_rocket"));
 
-        // The tutorial is marked done when the level is won.
-        if (!SessionAssistant.logic.IsComplete)
-        {
-            Swipe(6, 1, Side.Bottom);
-        }
+        // The rest of the level (J8): a wall between two chips refuses their swap; the bomb's blast breaks the stone,
+        // the box and the block of four cells; the line over the jelly clears it and wins the level.
+        Swipe(5, 6, Side.Right);
+        Assert.Equal(9, SessionAssistant.MovesCount);
+        Swipe(2, 5, Side.Bottom);
+        Assert.True(Until(() => Settled() && FieldAssistant.main.GetSlot(1, 5).GetBlock() == null), "the bomb did not break the stone");
+        Assert.Null(FieldAssistant.main.GetSlot(1, 3).GetBlock());
+        Assert.Null(FieldAssistant.main.GetSlot(4, 4).GetBlock());
+        Swipe(5, 1, Side.Bottom);
         Assert.True(Until(() => IsOpen("LevelComplete")), "the level was not won");
-        Assert.True(MonoSingleton<StorageController>.Instance.data.fueData.IsFueCompleted("quest_1_swap"));
+        Assert.True(MonoSingleton<StorageController>.Instance.data.fueData.IsFueCompleted("quest_pieces_rocket"));
         AssertTheLevelRanCleanly();
     }
 
