@@ -127,6 +127,12 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		_applyProgress = false;
 		GameSettings gameSettings = MonoSingleton<GameController>.Instance.GameSettings;
 		sharingButton.SetActive(gameSettings.sharingSettings.enableMatch3Share);
+		if (gameSettings.sharingSettings.enableMatch3Share)
+		{
+			// The won board, the picture the level's share shows and posts.
+			StartCoroutine(MonoSingleton<SharingManager>.Instance.GetScreenShot(MonoSingleton<SharingManager>.Instance.settings.GetItem(SharingManager.SharingType.Match3).imagePath,
+				MonoSingleton<FieldCamera>.Instance.Camera, true, result => texture = result));
+		}
 		PlayEmmaAnimation();
 		HUDController.HideHUD();
 		HUDController.ShowInventory();
@@ -298,6 +304,8 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 	public void OnShareButtonClick()
 	{
 		UIMatch3ShareWindow window = UIMainController.Instance.GetWindow<UIMatch3ShareWindow>("Match3ShareWindow");
+		SharingItem item = MonoSingleton<SharingManager>.Instance.settings.GetItem(SharingManager.SharingType.Match3);
+		window.SetData(Language.Get(item.title, "Facebook"), Language.Get(item.subject, "Facebook"), Language.Get(item.body, "Facebook"), item.imagePath);
 		window.texture = texture;
 		SwitchWindow("Match3ShareWindow");
 	}
