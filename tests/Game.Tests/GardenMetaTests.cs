@@ -1,16 +1,11 @@
 /*
- * The garden's meta jobs as the game runs them after its start (host/Start with the server stand-in): quests, days and
- * chapters. Each test copies the build's Resources and Bundles into a folder of its own and writes the quest chain it
- * walks, then starts the garden.
+ * The garden's meta jobs as the host plays them on the shipped content (host/Start with the server stand-in): quests,
+ * days and chapters, from the journal.
  */
 using System;
-using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
-using Shop;
-using Training;
-using UnityEngine;
-using UnityEngine.StandIn;
+using Match3Engine;
 using Xunit;
 using static GameContent;
 
@@ -19,11 +14,6 @@ public class GardenMetaTests : IDisposable
 {
     private readonly GameContent _content = GameContent.OfBuild();
 
-    public GardenMetaTests()
-    {
-        WriteContent();
-    }
-
     public void Dispose()
     {
         _content.Dispose();
@@ -31,25 +21,54 @@ public class GardenMetaTests : IDisposable
 
     // ---- J13 quests, days and chapters ----
 
+    // The shipped chain: quest_1's two levels (the first won by its swipes, the second by the tester's cheat), the
+    // fountain's quest to the next day, the pond's (its cutscene's reward popups closed) to the park chapter, then the cap.
     [Fact]
     public void J13_QuestsAreCompletedFromTheJournal_TheNextOnesOpen_TheDayAndChapterMoveOn_UpToTheCap()
     {
+        _content.Server.QaFlag = true;
         EnterGarden();
         QuestSystem quests = QuestSystem.Instance;
+        Quest quest1 = quests.GetQuestByName("quest_1");
+
+        // A quest whose levels are not all won opens its next level instead of completing.
         CompleteFromJournal("quest_1");
-        Assert.Equal(Quest.State.Complete, quests.GetQuestByName("quest_1").Status);
-        Assert.Contains(StorageController.Instance.data.questData.quests, q => q.Name == "quest_1" && q.s == Quest.State.Complete);
+        Assert.True(IsOpen("TasksForLevel"));
+        Assert.Equal("quest_1", LevelLoadController.QuestId);
+        Assert.Equal("lvl_0001", LevelLoadController.LevelFileName);
+        WinLevel(() =>
+        {
+            UnityEngine.Random.InitState(1);
+            Swipe(2, 1, Side.Bottom);
+            Until(() => SessionAssistant.logic.IsComplete || Settled());
+            if (!SessionAssistant.logic.IsComplete)
+            {
+                Swipe(6, 1, Side.Bottom);
+            }
+        });
+        Assert.Equal(Quest.State.Available, quest1.Status);
+        CompleteFromJournal("quest_1");
+        Assert.Equal("lvl_0002", LevelLoadController.LevelFileName);
+        Assert.Equal(Quest.State.Available, quest1.Status);
+        Assert.Equal(1, quests.GetCurrentChapter().CurrentDayId);
+        WinLevel(() => Tap("Button.Press@Cheats/FinishWinLevel"));
+        Assert.Equal(Quest.State.Complete, quest1.Status);
+        Assert.Contains(Saved().quests, q => q.Name == "quest_1" && q.s == Quest.State.Complete);
         Assert.Equal(Quest.State.Available, quests.GetQuestByName("L1_Q3_Fountain").Status);
 
         CompleteFromJournal("L1_Q3_Fountain");
         Assert.Equal(2, quests.GetCurrentChapter().CurrentDayId);
+        Assert.Equal(2, Saved().currentDay);
+        Assert.Equal(Quest.State.Available, quests.GetQuestByName("L1_Q4_Pond").Status);
         CompleteFromJournal("L1_Q4_Pond");
+        Tap("UIDayCompletedRewardPopup.CloseWindow");
+        Tap("UIChapterCompletedRewardPopup.CloseWindow");
         Assert.Equal("park", quests.CurrentChaperId);
-        Assert.Equal("park", StorageController.Instance.data.questData.currentChapter);
+        Assert.Equal("park", Saved().currentChapter);
 
         // The last quest of the content is the cap: its popup opens and the quest stays open.
         CompleteFromJournal("L2_Q5_NewFaces");
-        Assert.True(UIMainController.Instance.GetWindow("MaxMatch3LevelPopup").IsWindowVisible());
+        Assert.True(IsOpen("MaxMatch3LevelPopup"));
         Assert.Equal(Quest.State.Available, quests.GetQuestByName("L2_Q5_NewFaces").Status);
 
         _content.Restart();
@@ -59,53 +78,26 @@ public class GardenMetaTests : IDisposable
         Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("L2_Q5_NewFaces").Status);
     }
 
-    [Fact]
-    public void AQuestWhoseLevelsAreNotWonStartsItsLevelFromTheJournalInsteadOfCompleting()
-    {
-        EnterGarden();
-        CompleteFromJournal("dog_agility");
-        Assert.True(UIMainController.Instance.GetWindow("TasksForLevel").IsWindowVisible());
-        Assert.Equal("dog_agility", Match3Engine.LevelLoadController.QuestId);
-        Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("dog_agility").Status);
-        Assert.Equal(1, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
-    }
-
     private static void CompleteFromJournal(string quest)
     {
-        Start.Input("UIGameWindow.OpenJournal");
-        Assert.True(UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
-        Start.Input("UIQuestJournal.OnButtonComplete " + quest);
+        Tap("UIGameWindow.OpenJournal");
+        Assert.True(IsOpen("Journal"));
+        Tap("UIQuestJournal.OnButtonComplete " + quest);
     }
 
-    // ---- content ----
-
-    private void WriteContent()
+    // The task window's play button, the moves, then the level's window back to the garden.
+    private static void WinLevel(Action moves)
     {
-        string settings = "Bundles/settings/Assets/SettingsBundles/";
-
-        _content.Write(settings + "quests.xml",
-            "<quests><animalareas><chapter id=\"training\" locationindex=\"0\"><day><animalarea id=\"Garden\"><quests>"
-            + "<quest id=\"L1_Q1_Welcome\" title=\"Quest.L1_Q1_Welcome\" icon=\"quest_garden\" questsOnFinish=\"quest_1\" duration=\"0\" onfinish=\"\" autostart=\"true\" maxLevel=\"0\" />"
-            + "<quest id=\"quest_1\" title=\"Quest.quest_1\" icon=\"quest_garden\" questsOnFinish=\"L1_Q3_Fountain\" duration=\"0\" onfinish=\"\" autostart=\"false\" maxLevel=\"0\" />"
-            + "<quest id=\"L1_Q3_Fountain\" title=\"Quest.L1_Q3_Fountain\" icon=\"quest_garden\" questsOnFinish=\"NEXTDAY,L1_Q4_Pond\" duration=\"0\" onfinish=\"\" autostart=\"false\" maxLevel=\"0\" />"
-            // The dog training's levels: a quest group of their own that no quest leads to.
-            + "<quest id=\"dog_agility\" title=\"Quest.dog_agility\" icon=\"quest_garden\" questsOnFinish=\"\" duration=\"0\" onfinish=\"\" autostart=\"false\" maxLevel=\"2\" />"
-            + "</quests></animalarea></day><day><animalarea id=\"Pond\"><quests>"
-            + "<quest id=\"L1_Q4_Pond\" title=\"Quest.L1_Q4_Pond\" icon=\"quest_garden\" questsOnFinish=\"NEXTDAY,L2_Q5_NewFaces\" duration=\"0\" onfinish=\"\" autostart=\"false\" maxLevel=\"0\" />"
-            + "</quests></animalarea></day></chapter><chapter id=\"park\" locationindex=\"0\"><day><animalarea id=\"Park\"><quests>"
-            + "<quest id=\"L2_Q5_NewFaces\" title=\"Quest.L2_Q5_NewFaces\" icon=\"quest_garden\" questsOnFinish=\"\" duration=\"0\" onfinish=\"\" autostart=\"false\" maxLevel=\"0\" />"
-            + "</quests></animalarea></day></chapter></animalareas></quests>");
-        _content.Write(settings + "Levels/Match3Levels.xml",
-            "<root><LevelGroupData>" + LevelGroup("quest_1") + LevelGroup("dog_agility") + "</LevelGroupData></root>");
-        _content.Write(settings + "Levels/ABTestScheme.xml",
-            "<root><LevelGroups><LevelGroup type=\"Additional\" key=\"quest_1\"><ABGroups /></LevelGroup>"
-            + "<LevelGroup type=\"Additional\" key=\"dog_agility\"><ABGroups /></LevelGroup></LevelGroups></root>");
+        Tap("UIMatch3TaskWindow.StartLevel");
+        Assert.True(Until(() => Match3Loaded() && Settled()), "the level did not start");
+        moves();
+        Assert.True(Until(() => IsOpen("LevelComplete")), "the level was not won");
+        Tap("UILevelCompleteWindow.ButtonLocationAction");
+        Assert.True(Until(() => !Match3Loaded() && InGarden()), "the garden did not come back");
     }
 
-    private static string LevelGroup(string key)
+    private static QuestData Saved()
     {
-        return "<LevelGroup type=\"Additional\" key=\"" + key + "\"><LevelData>"
-            + "<level file=\"lvl_0001\" steps=\"10\" coins=\"20\"><levelRewards /></level>"
-            + "<level file=\"lvl_0002\" steps=\"2\" coins=\"20\"><levelRewards /></level></LevelData></LevelGroup>";
+        return StorageController.Instance.data.questData;
     }
 }

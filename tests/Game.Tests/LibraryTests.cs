@@ -15,27 +15,8 @@ using Xunit;
 [Collection("Engine")]
 public class LibraryTests : IDisposable
 {
-    private const string STORE_PRODUCTS =
-        "{\"ProductsData\":[" +
-        "{\"productKey\":\"coins_small\",\"gpProductId\":\"gp.coins_small\",\"iosProductId\":\"ios.coins_small\"," +
-        "\"productType\":\"consumable\",\"price\":\"1.99\",\"rewards\":[{\"id\":\"Coins\",\"amount\":\"500\"}]}," +
-        "{\"productKey\":\"lives_pack\",\"gpProductId\":\"gp.lives_pack\",\"iosProductId\":\"ios.lives_pack\"," +
-        "\"productType\":\"nonconsumable\",\"price\":\"4.99\",\"rewards\":[{\"id\":\"BoosterHammer\",\"amount\":\"3\"}," +
-        "{\"id\":\"UnlimitedLives\",\"amount\":\"3600\"}]}]}";
-
-    private readonly GameContent _content = new GameContent();
-    private readonly string _resources;
-
-    public LibraryTests()
-    {
-        // The store data and language files these tests read are files of a Resources folder of their own.
-        _resources = _content.ResourcesFolder;
-        Directory.CreateDirectory(Path.Combine(_resources, "Languages"));
-        File.WriteAllText(Path.Combine(_resources, "StoreProductsData.txt"), STORE_PRODUCTS);
-        File.WriteAllText(Path.Combine(_resources, "Languages", "EN.xml"), LanguageFile("Settings"));
-        Resources.DataFolder = _resources;
-        RegisterSettings();
-    }
+    // The build's content (the store's product list and language files of src/Resources) and a server stand-in of its own.
+    private readonly GameContent _content = GameContent.OfBuild();
 
     public void Dispose()
     {
@@ -78,19 +59,18 @@ public class LibraryTests : IDisposable
     {
         List<IAPProduct> products = IapController.Instance.GetAvaliableProducts();
 
-        Assert.Equal(new[] { "coins_small", "lives_pack" }, products.ConvertAll(p => p.Key));
+        Assert.Equal(new[] { "coins_100", "coins_550", "starter_pack" }, products.ConvertAll(p => p.Key));
         IAPMobileProduct coins = (IAPMobileProduct)products[0];
-        Assert.Equal("gp.coins_small", coins.GPKey);
+        Assert.Equal("com.example.game.coins_100", coins.GPKey);
         Assert.Equal(UnityEngine.Purchasing.ProductType.Consumable, coins.ProductType);
-        Assert.Equal(1.99f, coins.PriceUSD);
-        Assert.Equal(500, coins.GetTotalCoinsValue());
+        Assert.Equal(0.99f, coins.PriceUSD);
+        Assert.Equal(100, coins.GetTotalCoinsValue());
 
-        IAPMobileProduct lives = (IAPMobileProduct)IapController.Instance.ProductsStorage.GetItemByProductKey("lives_pack");
-        Assert.Same(products[1], lives);
-        Assert.Equal(UnityEngine.Purchasing.ProductType.NonConsumable, lives.ProductType);
-        Assert.Equal(0, lives.GetTotalCoinsValue());
-        Assert.IsType<BoosterReward>(lives.RewardsList.Rewards[0]);
-        Assert.IsType<UnlimitedLivesReward>(lives.RewardsList.Rewards[1]);
+        IAPMobileProduct starter = (IAPMobileProduct)IapController.Instance.ProductsStorage.GetItemByProductKey("starter_pack");
+        Assert.Same(products[2], starter);
+        Assert.Equal(300, starter.GetTotalCoinsValue());
+        Assert.IsType<BoosterReward>(starter.RewardsList.Rewards[1]);
+        Assert.IsType<UnlimitedLivesReward>(starter.RewardsList.Rewards[2]);
     }
 
     [Fact]
@@ -162,30 +142,5 @@ public class LibraryTests : IDisposable
         go.SetActive(false);
         go.transform.SetParent(root.transform, false);
         return go.AddComponent<T>();
-    }
-
-    private static string LanguageFile(string title)
-    {
-        return "<language><sheet name=\"Common\"><entry name=\"SettingsWindow.Title\">" + title + "</entry>" +
-            "<entry name=\"LostConnectionPopup.OK\">OK</entry></sheet></language>";
-    }
-
-    private static void RegisterSettings()
-    {
-        GeneralSettings general = ScriptableObject.CreateInstance<GeneralSettings>();
-        general.serverBaseUrls = new[] { "http://127.0.0.1:1/", "http://127.0.0.1:1/", "http://127.0.0.1:1/" };
-        general.environment = GeneralSettings.Environment.Office;
-        general.androidVersionCode = "1";
-        Resources.Register("GeneralSettings", () => general);
-
-        GameSettings game = ScriptableObject.CreateInstance<GameSettings>();
-        game.maxHearts = 5;
-        Resources.Register("GameSettings", () => game);
-
-        Sprite icon = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
-        CurrencySettings currency = ScriptableObject.CreateInstance<CurrencySettings>();
-        currency.availableCurrency.Add(new CurrencySettings.CurrencySettingsItem { type = SoftCurrencyType.Coins, startValue = 100, sprite = icon });
-        Resources.Register("CurrencySettings", () => currency);
-        Resources.Register("Match3Settings", () => ScriptableObject.CreateInstance<Match3Settings>());
     }
 }
