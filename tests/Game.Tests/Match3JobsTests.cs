@@ -4,6 +4,7 @@
 using System;
 using Match3Engine;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static GameContent;
 
@@ -35,7 +36,15 @@ public class Match3JobsTests : IDisposable
             new GameObject("Match3TestStarter").AddComponent<Match3TestStarter>().OnStartMatch3ButtonClick(Match3Type.Additional, "quest_pieces", level);
         }
         Assert.True(Until(() => IsOpen("TasksForLevel")), "the level's task window did not open");
-        UnityEngine.Random.InitState(1);
+        // The board's random chips from seed 1, set as the level's scene loads: the garden's gardener draws numbers until
+        // then, as many as his walk is at.
+        Action<Scene, LoadSceneMode> seed = null;
+        seed = (scene, mode) =>
+        {
+            SceneManager.sceneLoaded -= seed;
+            UnityEngine.Random.InitState(1);
+        };
+        SceneManager.sceneLoaded += seed;
         Tap("UIMatch3TaskWindow.StartLevel");
         Assert.True(Until(() => Match3Loaded() && Settled()), "the level did not start");
         Assert.Equal(level, LevelLoadController.LevelNumber);

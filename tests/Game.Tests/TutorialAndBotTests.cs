@@ -85,6 +85,11 @@ public class TutorialAndBotTests : IDisposable
             "the screenshot bot did not reach the last level");
         Play(3f);
 
+        // The walk left quest_pieces' first level's tutorial waiting for its swap (and barring the quit) over the later
+        // levels, as the build runs tutorials under the bots too: the bot plays quest_1's level after a new start.
+        _content.Restart();
+        ToGarden();
+        StartQuestLevel();
         LevelLogic level = SessionAssistant.logic;
         Tap("Button.Press@Cheats/Bot/Play");
         Assert.True(Until(() => SessionAssistant.logic == null && FieldAssistant.main.allSlots.Count == 0, 60f), "the bot did not end the level");
