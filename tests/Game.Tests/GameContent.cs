@@ -219,6 +219,19 @@ public sealed class GameContent : IDisposable
         return SessionAssistant.main != null && SessionAssistant.logic != null && SessionAssistant.main.CanIFinish();
     }
 
+    // lvl_0001 won on its started board (seed 1): the line of three, then the second line if the refill made none.
+    public static void WinTheFirstLevel()
+    {
+        UnityEngine.Random.InitState(1);
+        Swipe(2, 1, Side.Bottom);
+        Until(() => SessionAssistant.logic.IsComplete || Settled());
+        if (!SessionAssistant.logic.IsComplete)
+        {
+            Swipe(6, 1, Side.Bottom);
+        }
+        Assert.True(Until(() => IsOpen("LevelComplete")), "the level was not won");
+    }
+
     // A swipe on the slot at (x, y), as the device input adapter passes it on.
     public static void Swipe(int x, int y, Side side)
     {

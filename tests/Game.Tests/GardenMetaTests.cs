@@ -36,16 +36,7 @@ public class GardenMetaTests : IDisposable
         Assert.True(IsOpen("TasksForLevel"));
         Assert.Equal("quest_1", LevelLoadController.QuestId);
         Assert.Equal("lvl_0001", LevelLoadController.LevelFileName);
-        WinLevel(() =>
-        {
-            UnityEngine.Random.InitState(1);
-            Swipe(2, 1, Side.Bottom);
-            Until(() => SessionAssistant.logic.IsComplete || Settled());
-            if (!SessionAssistant.logic.IsComplete)
-            {
-                Swipe(6, 1, Side.Bottom);
-            }
-        });
+        WinLevel(WinTheFirstLevel);
         Assert.Equal(Quest.State.Available, quest1.Status);
         CompleteFromJournal("quest_1");
         Assert.Equal("lvl_0002", LevelLoadController.LevelFileName);

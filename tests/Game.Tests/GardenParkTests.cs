@@ -264,14 +264,7 @@ public class GardenParkTests : IDisposable
     {
         Tap("UIMatch3TaskWindow.StartLevel");
         Assert.True(Until(() => Match3Loaded() && Settled()), "the level did not start");
-        UnityEngine.Random.InitState(1);
-        Swipe(2, 1, Side.Bottom);
-        Until(() => SessionAssistant.logic.IsComplete || Settled());
-        if (!SessionAssistant.logic.IsComplete)
-        {
-            Swipe(6, 1, Side.Bottom);
-        }
-        Assert.True(Until(() => IsOpen("LevelComplete")), "the level was not won");
+        WinTheFirstLevel();
         Tap("UILevelCompleteWindow.ButtonLocationAction");
         Assert.True(Until(() => !Match3Loaded() && GameController.Instance.IsCompleteLoading), "the garden did not come back");
         Play(1f);

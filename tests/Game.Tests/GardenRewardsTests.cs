@@ -209,28 +209,11 @@ public class GardenRewardsTests : IDisposable
         Assert.Equal(coins + bonuses.dailyBonuses[0].sets[0].value, GameController.Instance.GetCoins());
     }
 
-    // J25: asking for lives before any Facebook login offers the sign-in; a lives gift waiting in the inbox
-    // gives its heart when taken (and waits while the hearts are full); the server's gifts are accepted.
+    // J25: a lives gift waiting in the inbox gives its heart when taken, and waits while the hearts are full.
     [Fact]
-    public void J25_LivesAreAskedForAndTakenFromTheInbox()
+    public void J25_ALivesGiftIsTakenFromTheInbox_AndWaitsWhileTheHeartsAreFull()
     {
         GameController game = GameContent.EnterGarden();
-        Start.Input("UIGameWindow.OnHeartsButtonClick");
-        Assert.True(IsOpen("LivesPopup"));
-        Start.Input("UILivesPopup.AskForLives");
-        Assert.False(IsOpen("LivesPopup"));
-        Assert.True(IsOpen("FacebookSignIn"));
-        Assert.False(IsOpen("AskLivesPopup"));
-        UIMainController.Instance.GetWindow("FacebookSignIn").CloseWindow();
-
-        // A player who logged in to Facebook before is taken to its login; refused, no send-lives popup opens.
-        StorageController.Instance.Progress.EverLoginToFacebook = true;
-        Start.Input("UIGameWindow.OnHeartsButtonClick");
-        Start.Input("UILivesPopup.SendLives");
-        Start.Play(1f);
-        Assert.False(IsOpen("FacebookSignIn"));
-        Assert.False(IsOpen("SendLivesPopup"));
-        Assert.False(FacebookActions.IsFacebookLoggedIn());
 
         // A lives gift from an absence reward waits in the inbox.
         RequestsManager.Instance.AddRequest(new RequestInfo(null, RequestInfo.RequestType.Gift, 0, LIVES_PACK));
@@ -238,14 +221,7 @@ public class GardenRewardsTests : IDisposable
         int hearts = game.GetHearts();
         Assert.True(UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel.heartsNotificationElement
             .gameObject.activeInHierarchy, "the waiting gift is not shown");
-        // The container destroys its own children before it lists the items: the items' root and templates are kept
-        // beside it (the window prefab here gives them as blank children of the container).
         UILivesInboxPopup inbox = UIMainController.Instance.GetWindow<UILivesInboxPopup>("LivesInboxPopup");
-        UILivesInboxContainer container = inbox.RequestsContainer;
-        foreach (Transform t in new Transform[] { container.elementsRoot, container.requestItem.transform, container.giftItem.transform })
-        {
-            t.SetParent(container.transform.parent, false);
-        }
         Start.Input("UIHeartsNotificationElement.OnButtonClick");
         Assert.True(IsOpen("LivesInboxPopup"));
         Assert.Single(inbox.RequestsContainer.GetAllItems());

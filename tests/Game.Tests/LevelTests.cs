@@ -145,14 +145,7 @@ public class LevelTests : IDisposable
         ToGarden();
         StartQuestLevel();
 
-        UnityEngine.Random.InitState(1);
-        Swipe(2, 1, Side.Bottom);
-        Until(() => SessionAssistant.logic.IsComplete || Settled());
-        if (!SessionAssistant.logic.IsComplete)
-        {
-            Swipe(6, 1, Side.Bottom);
-        }
-        Assert.True(Until(() => IsOpen("LevelComplete")), "the level was not won");
+        WinTheFirstLevel();
         Tap("UILevelCompleteWindow.ButtonLocationAction");
         Assert.True(Until(() => !Match3Loaded()), "the garden did not come back");
 

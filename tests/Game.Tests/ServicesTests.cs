@@ -55,29 +55,27 @@ public class ServicesTests : IDisposable
     [Fact]
     public void J35_TheLevelSharePostsToFacebookOnceThePlayerSignsInAndGoesBackToTheLevel()
     {
-        StartGame();
-        GameObject root = new GameObject("UIRoot");
-        UIMatch3ShareWindow window = Window<UIMatch3ShareWindow>(root.transform, "Match3ShareWindow");
-        UIBaseWindow levelComplete = Window<UIBaseWindow>(root.transform, "LevelComplete");
-        root.AddComponent<UIMainController>();
-        SharingManager.CreateInstance();
-        window.SetData("Level 3", "Level 3", "I won level 3", "level_share.png", new Texture2D(64, 32));
+        using (GameContent content = GameContent.OfBuild())
+        {
+            GameContent.ToGarden();
+            GameContent.StartQuestLevel();
+            GameContent.WinTheFirstLevel();
+            GameContent.Play(1f);
+            GameContent.Tap("UILevelCompleteWindow.OnShareButtonClick");
+            UIMatch3ShareWindow window = UIMainController.Instance.GetWindow<UIMatch3ShareWindow>("Match3ShareWindow");
+            Assert.True(window.IsWindowVisible());
+            Assert.NotNull(window.texture);
+            Assert.True(window.sharingButton.activeSelf);
 
-        window.OpenWindow();
-        Assert.Equal("Level 3", window.titleText.text);
-        Assert.Equal(64f, window.mainImage.sprite.rect.width);
-        Assert.True(window.sharingButton.activeSelf);
-
-        // The post waits for the publish sign-in that the player gives in the sign-in dialog.
-        window.OnPostToFacebookButtonAction();
-        Runner.Run(2f);
-        Assert.True(window.IsWindowVisible());
-        Assert.False(levelComplete.IsWindowVisible());
-
-        UnityEngine.Object.FindObjectOfType<Facebook.Unity.FacebookLoginDialog>().SignIn();
-        Runner.Run(0.5f);
-        Assert.False(window.IsWindowVisible());
-        Assert.True(levelComplete.IsWindowVisible());
+            // The post waits for the publish sign-in that the player gives in the sign-in dialog.
+            GameContent.Tap("UIMatch3ShareWindow.OnPostToFacebookButtonAction");
+            GameContent.Play(2f);
+            Assert.True(window.IsWindowVisible());
+            Assert.False(GameContent.IsOpen("LevelComplete"));
+            GameContent.Tap("FacebookLoginDialog.SignIn");
+            Assert.True(GameContent.Until(() => !window.IsWindowVisible() && GameContent.IsOpen("LevelComplete")),
+                "the share did not go back to the level's window");
+        }
     }
 
     // ---- J36 Facebook canvas payments ----
@@ -388,14 +386,7 @@ public class ServicesTests : IDisposable
         {
             GameContent.ToGarden();
             GameContent.StartQuestLevel();
-            UnityEngine.Random.InitState(1);
-            GameContent.Swipe(2, 1, Match3Engine.Side.Bottom);
-            GameContent.Until(() => Match3Engine.SessionAssistant.logic.IsComplete || GameContent.Settled());
-            if (!Match3Engine.SessionAssistant.logic.IsComplete)
-            {
-                GameContent.Swipe(6, 1, Match3Engine.Side.Bottom);
-            }
-            Assert.True(GameContent.Until(() => GameContent.IsOpen("LevelComplete")), "the level was not won");
+            GameContent.WinTheFirstLevel();
             GameContent.Tap("UILevelCompleteWindow.ButtonLocationAction");
 
             Assert.True(GameContent.Until(() => GameContent.IsOpen("FollowUsPopup"), 10f), "no tooltip opened");

@@ -69,14 +69,7 @@ public class StoryTests : IDisposable
         GameContent.Tap("UIQuestJournal.OnButtonComplete L1_Q2_Hedges");
         GameContent.Tap("UIMatch3TaskWindow.StartLevel");
         Assert.True(GameContent.Until(() => GameContent.Match3Loaded() && GameContent.Settled()), "the level did not start");
-        UnityEngine.Random.InitState(1);
-        GameContent.Swipe(2, 1, Side.Bottom);
-        GameContent.Until(() => SessionAssistant.logic.IsComplete || GameContent.Settled());
-        if (!SessionAssistant.logic.IsComplete)
-        {
-            GameContent.Swipe(6, 1, Side.Bottom);
-        }
-        Assert.True(GameContent.Until(() => GameContent.IsOpen("LevelComplete")), "the level was not won");
+        GameContent.WinTheFirstLevel();
         GameContent.Tap("UILevelCompleteWindow.ButtonLocationAction");
         GameContent.Tap("UIBoosterUnlockedWindow.OnContinueButtonClick");
         Assert.True(GameContent.Until(() => !GameContent.Match3Loaded() && GameContent.IsOpen("GameFUE")), "the garden's tutorial was not shown");
