@@ -300,7 +300,6 @@ public class GardenRewardsTests : IDisposable
         Assert.True(IsOpen("ChapterCompletedRewardPopup"));
         Start.Input("UIChapterCompletedRewardPopup.CloseWindow");
         Assert.Equal(coins + 30 + 200, game.GetCoins());
-        Assert.Equal(new[] { "welcome_gift" }, MailManager.Instance.mails);
         Assert.Equal("park", Assets.Scripts.Quests.QuestSystem.Instance.CurrentChaperId);
     }
 
@@ -325,13 +324,13 @@ public class GardenRewardsTests : IDisposable
     [Fact]
     public void J28_AMailLeftByAnActionIsKeptAndReadOnce()
     {
-        GameContent.EnterGarden();
-        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        ToPond();
         UINotificationsPanel panel = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel;
         Assert.False(panel.mailNotificationElement.gameObject.activeSelf);
-
-        ScriptableObject addMail = Resources.Load<ScriptableObject>("Cutscenes/Pond/AddMail");
-        ((Assets.Scripts.Cutscene.AddMailNode)addMail).GetAction(null).Start();
+        Start.Input("UIGameWindow.OpenJournal");
+        Start.Input("UIQuestJournal.OnButtonComplete L1_Q4_Pond");
+        Start.Input("UIDayCompletedRewardPopup.CloseWindow");
+        Start.Input("UIChapterCompletedRewardPopup.CloseWindow");
         Assert.Equal(new[] { "welcome_gift" }, MailManager.Instance.mails);
         Assert.True(panel.mailNotificationElement.gameObject.activeSelf);
         StorageController.Instance.SaveAll();
@@ -406,18 +405,16 @@ public class GardenRewardsTests : IDisposable
 
     // ---- helpers ----
 
-    // A new player in the garden who has finished the training's first day (the test panel's "go to quest" for the
-    // level quest, then the journal): the Pond quest is open.
-    private static GameController ToPond()
+    // A tester in the garden who has finished the training's first day (the test panel's "go to quest" for the level
+    // quest, then the journal): the Pond quest is open.
+    private GameController ToPond()
     {
+        _content.Server.QaFlag = true;
         GameController game = GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
-        GameObject panels = new GameObject("DebugPanels");
-        TestFunctionality test = panels.AddComponent<TestFunctionality>();
-        Blanks.Fill(panels);
-        Start.Play(0.2f);
-        test.match3Key.value = test.match3Key.options.FindIndex(o => o.text == "quest_1");
-        test.GoToQuest();
+        TestFunctionality test = UnityEngine.Object.FindObjectOfType<TestFunctionality>();
+        Start.Input("Dropdown.set_value@TestFunctionality/Quest " + test.match3Key.options.FindIndex(o => o.text == "quest_1"));
+        Start.Input("TestFunctionality.GoToQuest");
         foreach (string quest in new[] { "L1_Q2_Bench", "L1_Q3_Fountain" })
         {
             Start.Input("UIGameWindow.OpenJournal");

@@ -2,6 +2,7 @@
 // quest_pieces' levels (J8), the in-level swap booster and a tapped rocket (J10), the level's own window: quit from its
 // settings panel, the back button, continue for coins without the coins (J12).
 using System;
+using System.Linq;
 using Match3Engine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -156,6 +157,8 @@ public class Match3JobsTests : IDisposable
 
         PlayToWin("5 4 Right", "6 1 Bottom");
         Assert.Equal(1, Task(11).Collected);
+        // A won level with hidden elements unlocks a fragment of the journal's old photo.
+        Assert.Single(GameController.Instance.Journal.GetAllHistoricalPhotos().Single().GetUnlockedFragments());
         AssertTheLevelRanCleanly();
     }
 

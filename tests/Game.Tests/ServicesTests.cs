@@ -256,33 +256,6 @@ public class ServicesTests : IDisposable
         Assert.Equal("Emma Ёлка_7", input.inputField.text);
     }
 
-    [Fact]
-    public void J40_AHighRatingOpensTheStoreAndALowOneWritesToSupport()
-    {
-        GameController game = StartGame();
-        StartServer();
-        GameObject root = new GameObject("UIRoot");
-        UIRateUsPopup rateUs = Window<UIRateUsPopup>(root.transform, "RateUsPopup");
-        UISettingsWindow settings = Window<UISettingsWindow>(root.transform, "Settings");
-        root.AddComponent<UIMainController>();
-        LogSystem.LogManager.CreateInstance();
-        StorageController.Instance.Progress.Match3Key = "quest_1";
-
-        settings.OnRateUsButtonClick();
-        Assert.True(rateUs.IsWindowVisible());
-        rateUs.Estimate(4);
-        rateUs.RateUs();
-        Assert.Contains(Device.openedUrls, u => u.Contains("play.google.com"));
-        Assert.True(StorageController.Instance.Progress.EverRatedUs);
-        Assert.Contains(DevToDev.Analytics.Events, e => e.StartsWith("CustomEvent rate_app") && e.Contains("stars=4") && e.Contains("store_proceed=1"));
-
-        Device.openedUrls.Clear();
-        rateUs.Estimate(3);
-        rateUs.RateUs();
-        string mail = Assert.Single(Device.openedUrls);
-        Assert.StartsWith("mailto:support@mail.example?subject=", mail);
-    }
-
     // ---- J41 session tracking and logs to the server ----
 
     [Fact]

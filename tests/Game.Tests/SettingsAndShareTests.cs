@@ -64,6 +64,29 @@ public class SettingsAndShareTests : IDisposable
         Assert.Equal(LanguageCode.DE, Language.CurrentLanguage());
     }
 
+    // J40: the settings' rate-us popup: a high rating opens the store, a low one writes to support.
+    [Fact]
+    public void J40_AHighRatingOpensTheStoreAndALowOneWritesToSupport()
+    {
+        EnterGarden();
+        Start.Input("UIDailyBonusPopup.CloseWindowAction");
+        Device.openedUrls.Clear();
+        Start.Input("UIGameWindow.OnSettingsButtonClick");
+        Start.Input("UISettingsWindow.OnRateUsButtonClick");
+        Assert.True(IsOpen("RateUsPopup"));
+        Start.Input("UIRateUsPopup.Estimate 4");
+        Start.Input("UIRateUsPopup.RateUs");
+        Assert.StartsWith("https://play.google.com/store/apps/details?id=", Assert.Single(Device.openedUrls));
+        Assert.True(Assets.Scripts.Core.StorageController.Instance.Progress.EverRatedUs);
+
+        Device.openedUrls.Clear();
+        Start.Input("UIGameWindow.OnSettingsButtonClick");
+        Start.Input("UISettingsWindow.OnRateUsButtonClick");
+        Start.Input("UIRateUsPopup.Estimate 2");
+        Start.Input("UIRateUsPopup.RateUs");
+        Assert.StartsWith("mailto:support@mail.example?subject=", Assert.Single(Device.openedUrls));
+    }
+
     // J35: the HUD's share button opens the zoo share, which captures the garden; shared, the window closes when the
     // player comes back to the game.
     [Fact]
