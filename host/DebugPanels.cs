@@ -88,8 +88,6 @@ public static class DebugPanels
 
     private static GameObject Child(GameObject parent, string name)
     {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go;
+        return GardenScenes.Child(parent, name, true);
     }
 }

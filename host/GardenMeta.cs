@@ -1,10 +1,10 @@
 using System;
 using Business;
-using DG.Tweening;
 using Shop;
 using Training;
 using UnityEngine;
 using UnityEngine.UI;
+using static GardenScenes;
 
 // The garden's meta parts as their prefabs and scene objects hold them: the journal's photo, friend and business-store
 // tabs, the animal area, shop and training windows (the garden's window opens them as its children, by name: their
@@ -183,33 +183,11 @@ public static class GardenMeta
         return bar.AddComponent<UIProgressBar>();
     }
 
-    private static void Tween(GameObject go, string id)
-    {
-        DOTweenAnimation tween = go.AddComponent<DOTweenAnimation>();
-        tween.id = id;
-        tween.autoPlay = false;
-        tween.duration = 0.3f;
-    }
-
-    private static Sprite BlankSprite(string name)
-    {
-        Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
-        sprite.name = name;
-        return sprite;
-    }
-
     // An element template, saved inactive under its container.
     private static T Template<T>(GameObject parent, string name, bool rect = false) where T : Component
     {
         GameObject go = Child(parent, name, rect);
         go.SetActive(false);
         return go.AddComponent<T>();
-    }
-
-    private static GameObject Child(GameObject parent, string name, bool rect = false)
-    {
-        GameObject go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
     }
 }

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using static GardenScenes;
 
 // The garden's reward, mail, offer and bank prefabs as their prefab files hold them: the gifts' pictures
 // (UI/Gifts/<class>, which the gift assets of Resources/Gifts name), the absence popup with its gifts to pick, the special
@@ -106,12 +107,5 @@ public static class GardenRewards
             }
         }
         return prefab;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
     }
 }

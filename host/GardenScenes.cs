@@ -300,7 +300,7 @@ public static class GardenScenes
         Tween(quest, "close");
     }
 
-    private static void Tween(GameObject go, string id)
+    internal static void Tween(GameObject go, string id)
     {
         DOTweenAnimation tween = go.AddComponent<DOTweenAnimation>();
         tween.id = id;
@@ -332,9 +332,9 @@ public static class GardenScenes
         return sprite;
     }
 
-    private static GameObject Child(GameObject parent, string name)
+    internal static GameObject Child(GameObject parent, string name, bool rect = false)
     {
-        GameObject go = new GameObject(name);
+        GameObject go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         return go;
     }

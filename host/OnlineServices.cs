@@ -115,8 +115,6 @@ public static class OnlineServices
 
     private static GameObject Under(GameObject parent, string name)
     {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go;
+        return GardenScenes.Child(parent, name, true);
     }
 }

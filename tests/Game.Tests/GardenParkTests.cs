@@ -145,8 +145,7 @@ public class GardenParkTests : IDisposable
         ToGarden();
         GameController game = GameController.Instance;
         int coins = game.GetCoins();
-        Tap("UIGameWindow.SwitchChildWindow Shop");
-        Tap("UIShopTypeContainer.UpdateContainer");
+        OpenShop();
         Tap("Button.Press@PriceButton#1");
         Assert.True(IsOpen("CustomizeBuildingShop"));
         Tap("UICustomizeBuildingShopWindow.OnAcceptButtonClick");
@@ -176,8 +175,7 @@ public class GardenParkTests : IDisposable
         ToGarden();
         GameController game = GameController.Instance;
         int coins = game.GetCoins();
-        Tap("UIGameWindow.SwitchChildWindow Shop");
-        Tap("UIShopTypeContainer.UpdateContainer");
+        OpenShop();
         Tap("Button.Press@PriceButton#1");
         Tap("UICustomizeBuildingShopWindow.OnDeclineButtonClick");
         UIMainController.Instance.GetWindow<UICustomizeBuildingShopWindow>("CustomizeBuildingShop").OnAcceptButtonClick();
@@ -252,6 +250,12 @@ public class GardenParkTests : IDisposable
     }
 
     // The training window, its animal's tab chosen.
+    private static void OpenShop()
+    {
+        Tap("UIGameWindow.SwitchChildWindow Shop");
+        Tap("UIShopTypeContainer.UpdateContainer");
+    }
+
     private static void OpenTraining()
     {
         Tap("UIGameWindow.SwitchChildWindow Training");
