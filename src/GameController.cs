@@ -782,6 +782,11 @@ public class GameController : MonoSingleton<GameController>
             if (uiGameWindow != null)
             {
                 uiGameWindow.UpdateMatch3Button();
+                // Back from a level: the bottom elements that its task window hid.
+                if (arg0 == SceneNames.Match3Scene)
+                {
+                    uiGameWindow.ShowBottomElements();
+                }
             }
 
             CameraController cameraController = CameraController.Instance;

@@ -307,7 +307,8 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		SharingItem item = MonoSingleton<SharingManager>.Instance.settings.GetItem(SharingManager.SharingType.Match3);
 		window.SetData(Language.Get(item.title, "Facebook"), Language.Get(item.subject, "Facebook"), Language.Get(item.body, "Facebook"), item.imagePath);
 		window.texture = texture;
-		SwitchWindow("Match3ShareWindow");
+		// Opened over this window, which keeps its rewards (OnDisable clears them) until the player leaves it.
+		window.OpenWindow();
 	}
 
 	private void DeleteAllCoins()

@@ -68,8 +68,15 @@ public class OnlineServicesTests : IDisposable
         Tap("UIAskLivesPopup.AskLives");
         Assert.True(Until(() => _content.Server.Requests.Count(r => r.Contains("gifts.send")) == 1), "the ask was not sent");
 
+        // Each inbox is reached from the garden back after a level: a lost one here, a won one on the other device.
         OnDevice("b");
         ToGarden();
+        StartQuestLevel();
+        Swipe(2, 1, Side.Bottom);
+        Tap("UIMatch3Window.TryCloseWindowByEscapeButton");
+        Tap("UIQuitMatch3Window.ButtonCloseAction");
+        Tap("UITryLevelAgainWindow.ButtonCloseAction");
+        Assert.True(Until(() => !Match3Loaded() && InGarden()), "the garden did not come back");
         Tap("UIHeartsNotificationElement.OnButtonClick");
         UILivesInboxPopup inbox = UIMainController.Instance.GetWindow<UILivesInboxPopup>("LivesInboxPopup");
         Assert.True(Until(() => inbox.RequestsContainer.Count() == 1), "the ask did not reach the inbox");
@@ -78,6 +85,10 @@ public class OnlineServicesTests : IDisposable
 
         OnDevice("a");
         ToGarden();
+        StartQuestLevel();
+        WinTheFirstLevel();
+        Tap("UILevelCompleteWindow.ButtonLocationAction");
+        Assert.True(Until(() => !Match3Loaded() && InGarden()), "the garden did not come back");
         Tap("UIHeartsNotificationElement.OnButtonClick");
         inbox = UIMainController.Instance.GetWindow<UILivesInboxPopup>("LivesInboxPopup");
         Assert.True(Until(() => inbox.RequestsContainer.Count() == 1), "the life did not reach the inbox");

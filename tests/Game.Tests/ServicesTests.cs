@@ -71,10 +71,14 @@ public class ServicesTests : IDisposable
             GameContent.Tap("UIMatch3ShareWindow.OnPostToFacebookButtonAction");
             GameContent.Play(2f);
             Assert.True(window.IsWindowVisible());
-            Assert.False(GameContent.IsOpen("LevelComplete"));
             GameContent.Tap("FacebookLoginDialog.SignIn");
             Assert.True(GameContent.Until(() => !window.IsWindowVisible() && GameContent.IsOpen("LevelComplete")),
                 "the share did not go back to the level's window");
+
+            // The shared win pays what the win pays unshared (lvl_0001 won on this board: 28 coins).
+            int coins = GameController.Instance.GetCoins();
+            GameContent.Tap("UILevelCompleteWindow.ButtonLocationAction");
+            Assert.Equal(coins + 28, GameController.Instance.GetCoins());
         }
     }
 
