@@ -95,6 +95,7 @@ public static class GardenMeta
         UIStoryPhotosContainer stories = Child(go, "StoryPhotos").AddComponent<UIStoryPhotosContainer>();
         UIStoryPhoto story = stories.elementTemplate = Template<UIStoryPhoto>(stories.gameObject, "StoryPhoto");
         story.photoImage = Child(story.gameObject, "StoryImage").AddComponent<Image>();
+        story.textElement = Child(story.gameObject, "StoryText").AddComponent<TMPro.TextMeshProUGUI>();
         UIJournalFriendsContainer friends = Child(go, "Friends").AddComponent<UIJournalFriendsContainer>();
         UIJournalFriend friend = friends.elementTemplate = Template<UIJournalFriend>(friends.gameObject, "Friend");
         friend.textElement = Child(friend.gameObject, "FriendName").AddComponent<TMPro.TextMeshProUGUI>();

@@ -37,6 +37,7 @@ public class SaveUserData
     public ABTestData abData = new ABTestData();
     public ShopData shopData = new ShopData();
     public TrainingData trainingData = new TrainingData();
+    public JournalData journalData = new JournalData();
     public SessionsData SHBlock = new SessionsData();
     public AnalyticsData analyticsData = new AnalyticsData();
 
@@ -60,6 +61,7 @@ public class SaveUserData
         abData.Update();
         shopData.Update();
         trainingData.Update();
+        journalData.Update();
         SHBlock.Update();
         analyticsData.Update();
     }
@@ -84,6 +86,7 @@ public class SaveUserData
         abData.Apply();
         shopData.Apply();
         trainingData.Apply();
+        journalData.Apply();
         SHBlock.Apply();
         analyticsData.Apply();
     }

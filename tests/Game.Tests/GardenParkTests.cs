@@ -23,8 +23,8 @@ public class GardenParkTests : IDisposable
     }
 
     // J17: the journal's photos and friends are locked until the trained dog's cutscene opens its page, a story photo
-    // and the park; a hidden-element win's fragment shows on the historical photo, the last one the whole picture; the
-    // chosen area's page shows its day.
+    // and the park; a hidden-element win's fragment shows on the historical photo, the last one the whole picture; a
+    // restart keeps them, the pages with their texts; the chosen area's page shows its day.
     [Fact]
     public void J17_TheDogsCutsceneOpensJournalPages_FragmentsBuildTheOldPhoto_AndTheAreaPageOpens()
     {
@@ -36,7 +36,7 @@ public class GardenParkTests : IDisposable
         UIStoryPhoto story = UnityEngine.Object.FindObjectsOfType<UIStoryPhoto>().Single(p => p.Origin.Id == "story_1");
         UIJournalFriend dog = UnityEngine.Object.FindObjectsOfType<UIJournalFriend>().Single(f => f.Origin.Id == "dog");
         Assert.True(story.goLocked.activeSelf);
-        Assert.Equal("JournalFriends.Unavailable.Name", dog.textElement.text);
+        Assert.Equal("Not met yet", dog.textElement.text);
         Assert.False(journal.GetAnimalArea("Park").Unlocked);
 
         Tap("UIQuestJournalWindow.CloseWindow");
@@ -47,16 +47,27 @@ public class GardenParkTests : IDisposable
         Tap("UIJournalFriendsContainer.UpdateContainer");
         Assert.False(story.goLocked.activeSelf);
         Assert.Equal("story_1", story.photoImage.sprite.name);
-        Assert.Equal("JournalFriends.dog.Name", dog.textElement.text);
+        Assert.Equal("Dog", dog.textElement.text);
         Assert.True(journal.GetAnimalArea("Park").Unlocked);
 
-        // What a won level with hidden elements does (LevelLogic), fragment by fragment.
+        // What a won level with hidden elements does (LevelLogic), fragment by fragment; a restart keeps the journal.
         Tap("UIHistoricalPhotosContainer.UpdateContainer");
-        UIHistoricalPhoto photo = UnityEngine.Object.FindObjectOfType<UIHistoricalPhoto>();
-        Assert.True(photo.goLock.activeSelf);
+        Assert.True(UnityEngine.Object.FindObjectOfType<UIHistoricalPhoto>().goLock.activeSelf);
         PhotoFragment first = journal.GetRandomPhotoFragment();
         journal.UnlockPhotoFragment(first);
+        Runner.SendApplicationQuit();
+        _content.Restart();
+        ToGarden();
+        journal = GameController.Instance.Journal;
+        Tap("UIGameWindow.OpenJournal");
+        Tap("UIStoryPhotosContainer.UpdateContainer");
+        Tap("UIJournalFriendsContainer.UpdateContainer");
+        story = UnityEngine.Object.FindObjectsOfType<UIStoryPhoto>().Single(p => p.Origin.Id == "story_1");
+        Assert.False(story.goLocked.activeSelf);
+        Assert.Equal("The dog learned its first tricks in the garden.", story.textElement.text);
+        Assert.Equal("Dog", UnityEngine.Object.FindObjectsOfType<UIJournalFriend>().Single(f => f.Origin.Id == "dog").textElement.text);
         Tap("UIHistoricalPhotosContainer.UpdateContainer");
+        UIHistoricalPhoto photo = UnityEngine.Object.FindObjectOfType<UIHistoricalPhoto>();
         Assert.False(photo.goLock.activeSelf);
         Assert.Equal(first.SpriteName, photo.fragmentsContainer.GetAllItems().Values.Single().fragmentImage.sprite.name);
         journal.UnlockPhotoFragment(journal.GetRandomPhotoFragment());
