@@ -18,8 +18,8 @@ public static class CreatorScenes
     public static void Register()
     {
         // The mark a transporter line lays over each of its cells: its colour and its step number (its slot and its
-        // neighbours are the board's, set when it is laid).
-        UnityEngine.StandIn.Blanks.NeverBlank.UnionWith(new[] { typeof(Slot), typeof(Transporter) });
+        // neighbours are the board's, set when it is laid). The link tool's first portal is the one it is given.
+        UnityEngine.StandIn.Blanks.NeverBlank.UnionWith(new[] { typeof(Slot), typeof(Transporter), typeof(Portal) });
         Resources.RegisterPrefab(TransporterLinePrefab, () =>
         {
             GameObject mark = new GameObject("TransporterLine", typeof(SpriteRenderer), typeof(CreatorTransporterLine));

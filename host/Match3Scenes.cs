@@ -91,6 +91,9 @@ public static class Match3Scenes
             return chain.gameObject;
         });
 
+        // A goal's slot on the level's progress panel (its icon and counters).
+        Resources.RegisterPrefab("UI/Match3/CollectSlot", () => new GameObject("CollectSlot", typeof(RectTransform), typeof(UICollectTaskInfo)));
+
         // The blank sprite the board pieces' sprite sheets (Resources/Match3/*Resource) name for their art.
         Resources.Register("Match3/Blank", () => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f)));
 
@@ -150,8 +153,12 @@ public static class Match3Scenes
         hud.QuitButton = Child<Button>(settings, "Quit");
         hud.QuitButton.onClick.AddListener(settings.OnButtonCloseMatch3Click);
         hud.ToggleManu = hud.PauseButton = Child<Toggle>(hud, "SettingsButton");
+        // The level's progress: the moves and the time left each in its own group (a level shows one), and the goals' slots.
         hud.ProgressPanel = Child<UILevelProgressPanel>(hud, "ProgressPanel");
-        hud.ProgressPanel.CollectSlotTemplate = Template<UICollectTaskInfo>(hud.ProgressPanel, "CollectSlot");
+        hud.ProgressPanel.MovesCountLabel = Child<TMPro.TextMeshProUGUI>(Child<RectTransform>(hud.ProgressPanel, "Moves"), "MovesCountLabel");
+        hud.ProgressPanel.TimeLeftLabel = Child<TMPro.TextMeshProUGUI>(Child<RectTransform>(hud.ProgressPanel, "Time"), "TimeLeftLabel");
+        hud.ProgressPanel.CollectSlotsContainer = Child<RectTransform>(hud.ProgressPanel, "Goals");
+        hud.ProgressPanel.CollectSlotTemplate = Resources.Load<GameObject>("UI/Match3/CollectSlot");
         hud.ShufflePopup = Template<Transform>(hud, "ShufflePopup");
         hud.ExplosionChainPopup = Resources.Load<GameObject>("UI/Match3/ExplosionChainPopup");
         hud.EnergyBarSlider = Child<EnergyBar>(hud, "EnergyBar");

@@ -85,12 +85,20 @@ public class LevelTests : IDisposable
         Assert.True(Until(Settled), "the board did not settle");
 
         Assert.True(Gone(a) && Gone(b) && Gone(moved), "the line of three was not cleared");
-        Assert.True(((CollectLevelLogic)SessionAssistant.logic).GetTask(0).Collected >= 3, "the cleared chips were not collected");
+        CollectingTask task = ((CollectLevelLogic)SessionAssistant.logic).GetTask(0);
+        Assert.True(task.Collected >= 3, "the cleared chips were not collected");
         foreach (Slot slot in FieldAssistant.main.allSlots)
         {
             Assert.NotNull(slot.GetChip());
         }
         Assert.Equal(9, SessionAssistant.MovesCount);
+        // The HUD's panel counts the moves (a moves level hides only the time) and the goal's slot its chips.
+        UILevelProgressPanel panel = HUDController.Instance.ProgressPanel;
+        Assert.True(panel.MovesCountLabel.isActiveAndEnabled && !panel.TimeLeftLabel.isActiveAndEnabled, "the panel does not show the moves alone");
+        Assert.Equal("9", panel.MovesCountLabel.text);
+        UICollectTaskInfo goal = panel.GetSlot(task.TargetId);
+        Assert.True(goal.isActiveAndEnabled, "the goal has no slot on the panel");
+        Assert.Equal(task.Collected, goal.Count);
         AssertTheLevelRanCleanly();
     }
 
@@ -203,6 +211,16 @@ public class LevelTests : IDisposable
             Tap("CreatorControlAssistant.DoAction Slot_3x3");
             Tap("Button.Press@Tools/Honey");
             Tap("CreatorControlAssistant.DoAction Slot_4x4");
+            // A portal pair (a second tap turns the exit into an entrance), linked by the link tool.
+            Match3Engine.Creator.CreatorFieldAssistant editor = Match3Engine.Creator.CreatorFieldAssistant.main;
+            Tap("Button.Press@Tools/Portal");
+            Tap("CreatorControlAssistant.DoAction Slot_1x1");
+            Tap("CreatorControlAssistant.DoAction Slot_5x5");
+            Tap("CreatorControlAssistant.DoAction Slot_5x5");
+            Tap("Button.Press@Tools/PortalLink");
+            Tap("CreatorControlAssistant.DoAction Slot_1x1");
+            Tap("CreatorControlAssistant.DoAction Slot_5x5");
+            Assert.NotNull(editor.GetSlot(1, 1).GetComponentInChildren<Portal>().Connected);
             Tap("TMP_InputField.Append@Goals/Goal1/Color 0");
             Tap("TMP_InputField.Append@Goals/Goal1/Count 10");
             Tap("TMP_InputField.Append@LevelNumber 1");
@@ -210,10 +228,10 @@ public class LevelTests : IDisposable
             Tap("UICreatorWindow.DoModalAction");
             Tap("UICreatorWindow.ClearLevel");
             Tap("UICreatorWindow.FastLoadLevel");
-            Match3Engine.Creator.CreatorFieldAssistant editor = Match3Engine.Creator.CreatorFieldAssistant.main;
             Assert.IsType<Stone>(editor.GetSlot(3, 3).GetBlock());
             Assert.NotNull(editor.GetSlot(4, 4).GetHoney());
             Assert.Equal(10, editor.fieldData.goal1.count);
+            Assert.Equal("-1", editor.GetSlot(5, 5).GetComponentInChildren<TMPro.TextMeshPro>().text);
 
             // Saved as level 2 with 20 moves: the list keeps both levels, each under its own name.
             Tap("TMP_InputField.set_text@LevelPanel/Moves 20");
@@ -230,6 +248,7 @@ public class LevelTests : IDisposable
             Assert.True(Until(Settled), "the tester did not start the level");
             Assert.Equal(20, SessionAssistant.MovesCount);
             Assert.IsType<Stone>(FieldAssistant.main.GetSlot(3, 3).GetBlock());
+            Assert.Same(FieldAssistant.main.GetSlot(1, 1).GetComponentInChildren<Portal>(), FieldAssistant.main.GetSlot(5, 5).GetComponentInChildren<Portal>().Connected);
             CollectingTask task = ((CollectLevelLogic)SessionAssistant.logic).GetTask(0);
             Tap("Button.Press@Cheats/Bot/Play");
             Assert.True(Until(() => SessionAssistant.logic == null && FieldAssistant.main.allSlots.Count == 0, 60f), "the bot did not end the level");
