@@ -45,7 +45,7 @@ public static class Match3Scenes
 
         RegisterWindow<UIMatch3TaskWindow>("TasksForLevel", w =>
         {
-            w.LevelTaskTemplate = Template<UICollectTaskInfo>(w, "LevelTask");
+            w.LevelTaskTemplate = Resources.Load<GameObject>("UI/Match3/CollectSlot");
             // The boosters offered before the level, each a button named after its type.
             w.boosterElements = new List<UIBoosterElement>();
             foreach (BoosterType type in new[] { BoosterType.TwoBombs, BoosterType.DynamiteAndLightning })
@@ -59,7 +59,7 @@ public static class Match3Scenes
         RegisterWindow<UITaskPanelWindow>("TaskPanel", w =>
         {
             w.gameObject.AddComponent<UITweenMoveAnimation>();
-            w.TaskInfoTemplate = Template<UICollectTaskInfo>(w, "TaskInfo");
+            w.TaskInfoTemplate = Resources.Load<GameObject>("UI/Match3/CollectSlot");
         });
         RegisterWindow<UILevelCompleteWindow>("LevelComplete", w => w.bonusItems = new[]
         {
@@ -67,14 +67,14 @@ public static class Match3Scenes
         });
         RegisterWindow<UIOutOfMovesWindow>("OutOfMoves", w =>
         {
-            w.TaskItemTemplate = Template<UICollectTaskInfo>(w, "TaskItem");
+            w.TaskItemTemplate = Resources.Load<GameObject>("UI/Match3/CollectSlot");
             w.BoosterPrefab = Template<UIBoosterInFail>(w, "Booster");
         });
         RegisterWindow<UITimeUpWindow>("TimeUp", null);
         RegisterWindow<UIQuitMatch3Window>("QuitMatch3PopUp", w =>
         {
             w.TaskItemsContainer = Child<RectTransform>(w, "Tasks");
-            w.TaskItemTemplate = Template<UICollectTaskInfo>(w, "TaskItem");
+            w.TaskItemTemplate = Resources.Load<GameObject>("UI/Match3/CollectSlot");
         });
         RegisterWindow<UITryLevelAgainWindow>("TryLevelAgain", OnlineServices.AdButton);
         RegisterWindow<UIBuyBoosterWindow>("NoobHelp", w => w.gameObject.AddComponent<UINoobHelpWindow>());
@@ -91,7 +91,7 @@ public static class Match3Scenes
             return chain.gameObject;
         });
 
-        // A goal's slot on the level's progress panel (its icon and counters).
+        // A goal's slot (its icon and counters) on the level's progress panel and in the windows that list the goals.
         Resources.RegisterPrefab("UI/Match3/CollectSlot", () => new GameObject("CollectSlot", typeof(RectTransform), typeof(UICollectTaskInfo)));
 
         // The blank sprite the board pieces' sprite sheets (Resources/Match3/*Resource) name for their art.

@@ -213,6 +213,7 @@ public class Match3JobsTests : IDisposable
 
         Tap("UIMatch3Window.TryCloseWindowByEscapeButton");
         Assert.True(Until(() => IsOpen("QuitMatch3PopUp")), "the back button did not ask to quit");
+        Assert.True(UnityEngine.Object.FindObjectOfType<UIQuitMatch3Window>().TaskItemsContainer.GetComponentInChildren<UICollectTaskInfo>() != null, "the quit window shows no goal");
         Tap("UIQuitMatch3Window.ButtonPlayAction");
         Tap("UIMatch3SettingsPanel.OnButtonCloseMatch3Click");
         Assert.True(Until(() => IsOpen("QuitMatch3PopUp")), "the settings panel did not ask to quit");
