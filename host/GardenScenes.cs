@@ -145,6 +145,7 @@ public static class GardenScenes
         select.autoPlay = false;
         select.duration = 0.3f;
         select.onComplete.AddListener(() => startScreen.SwitchWindow("SceneLoadingScreen"));
+        select.onComplete.AddListener(startScreen.CloseWindow);
         select.onComplete.AddListener(startScreen.StartGame);
         Window<UISceneLoadingScreen>(ui, "SceneLoadingScreen", false).hintTextKeys = new[] { "LoadingScreen.Hint1" };
         Window<UILostConnectionPopup>(ui, "LostConnection", false);

@@ -11,7 +11,8 @@
  * virtual SwitchState.
  *
  * A window nested under another window is its child: SwitchWindow asks the parent to show that
- * child and hide the others; a window without a parent closes itself and opens the named one.
+ * child and hide the others; a window without a parent closes itself (a screen shown from the start
+ * stays) and opens the named one.
  * OpenWindowInQueue waits for the window on top to close before opening. Escape reaches the top
  * window through TryCloseWindowByEscapeButton unless PreventWindowEscape is set. An action set with
  * SetActionOnClose runs once when the window has completely closed.
@@ -270,7 +271,12 @@ public class UIBaseWindow : MonoBehaviour
 			return;
 		}
 
-		CloseWindow();
+		// A screen shown as it is (never opened, such as the garden's HUD) stays under the window it
+		// opens, as it stays when all windows close.
+		if (_phase != Phase.None)
+		{
+			CloseWindow();
+		}
 		OpenWindowByName(windowName);
 	}
 

@@ -228,6 +228,7 @@ public class UIGameWindow : UISimpleWindow, ILocalize
 		window.onCaptureScreenShot = (UnityAction)Delegate.Combine(window.onCaptureScreenShot, onCaptureScreenShot);
 		SwitchWindow("ZooShareWindow");
 		HideHUD();
+		window.SetActionOnClose(ShowHUD);
 	}
 
 	public void OnGpButtonClick()

@@ -171,11 +171,15 @@ public class UIMainController : MonoSingleton<UIMainController>
 		return window;
 	}
 
+	/// <summary>
+	/// Closes every open window but a garden tutorial (UIGameFUEWindow): its steps open the journal
+	/// through here and go on over it, and close it themselves.
+	/// </summary>
 	public void CloseAllWindow()
 	{
 		foreach (UIBaseWindow window in GetOpenedWindowsFromTop())
 		{
-			if (window.IsWindowVisible())
+			if (window.IsWindowVisible() && !(window is UIGameFUEWindow))
 			{
 				window.CloseWindow();
 			}
@@ -184,7 +188,8 @@ public class UIMainController : MonoSingleton<UIMainController>
 
 	/// <summary>
 	/// Escape goes to the top open window, which decides what it means (by default it closes);
-	/// a window that prevents escape keeps it. With no open window the quit game popup opens.
+	/// a window that prevents escape, or is still opening (the loading screen a scene load waits
+	/// for), keeps it. With no open window the quit game popup opens.
 	/// </summary>
 	public void CloseAllWindowByEscape()
 	{
@@ -195,7 +200,7 @@ public class UIMainController : MonoSingleton<UIMainController>
 				continue;
 			}
 
-			if (!window.IsEscapePrevented)
+			if (!window.IsEscapePrevented && window.IsWindowCompletelyOpen())
 			{
 				window.TryCloseWindowByEscapeButton();
 			}

@@ -104,6 +104,35 @@ public class OnlineServicesTests : IDisposable
         Assert.False(_content.Server.GetAccount(first).Services.ContainsKey("facebook"));
     }
 
+    // J33 and J32's reload: the first account's save differs (a won level); the second device takes it in the garden,
+    // which reloads with it in the same run, and its saves go on.
+    [Fact]
+    public void J33_TheOtherAccountsSaveTakenInTheGardenIsShownInTheSameRun()
+    {
+        OnDevice("first");
+        ToGarden();
+        SignInFromTheLivesPopup("SendLives", "SignIn");
+        Tap("UISendLivesPopup.Close");
+        StartQuestLevel();
+        WinTheFirstLevel();
+        Tap("UILevelCompleteWindow.ButtonLocationAction");
+        Assert.True(Until(() => !Match3Loaded() && InGarden()), "the garden was not back");
+        string first = PlayerPrefs.GetString(Constants.GetKeyGameId());
+        string facebookUser = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
+        int coins = GameController.Instance.GetCoins();
+
+        OnDevice("second");
+        ToGarden();
+        SignInFromTheLivesPopup("SendLives", "SignIn " + facebookUser);
+        Assert.True(Until(() => IsOpen("SavesResolverWindow")), "the saves were not offered");
+        string date = _content.Server.GetSaveDate(first);
+        Tap("UISavesResolver.SelectServerSaves");
+        Tap("Button.Press@selectButton");
+        Assert.True(Until(() => InGarden() && GameController.Instance.GetCoins() == coins), "the chosen save was not shown");
+        Assert.Equal(first, PlayerPrefs.GetString(Constants.GetKeyGameId()));
+        Assert.True(Until(() => _content.Server.GetSaveDate(first) != date), "the saves did not go on");
+    }
+
     [Fact]
     public void J37_SignedInToGooglePlayAWonLevelReachesTheLeaderboard()
     {

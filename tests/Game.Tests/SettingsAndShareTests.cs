@@ -88,7 +88,7 @@ public class SettingsAndShareTests : IDisposable
     }
 
     // J35: the HUD's share button opens the zoo share, which captures the garden; shared, the window closes when the
-    // player comes back to the game.
+    // player comes back to the game, and the garden's window and HUD are back.
     [Fact]
     public void J35_TheZooShareCapturesTheGardenAndClosesWhenThePlayerComesBack()
     {
@@ -108,5 +108,7 @@ public class SettingsAndShareTests : IDisposable
         Start.Input("focus true");
         Assert.False(SharingManager.Instance.isProcessing);
         Assert.False(IsOpen("ZooShareWindow"));
+        Assert.True(IsOpen("GameUI"), "the garden's window did not come back");
+        Assert.True(UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").notificationsPanel.gameObject.activeSelf, "its HUD did not come back");
     }
 }

@@ -57,7 +57,8 @@ public class StoryTests : IDisposable
 
     // Winning the first level of L1_Q2_Hedges unlocks the dynamite (BoosterSettings: autoReward at the quest's second
     // level): its popup, then back in the garden the tutorial GameFUESettings schedules for that level, kept done in
-    // FUEData; the next level's task window then shows the booster's tutorial and unlocks it for good.
+    // FUEData, walked over the journal; the next level's task window then shows the booster's tutorial and unlocks it for
+    // good.
     [Fact]
     public void J30_AWonLevelSchedulesGardenTutorials_ShownInTheGameFUEWindow_AndKeptDone()
     {
@@ -76,7 +77,18 @@ public class StoryTests : IDisposable
         GameController game = GameController.Instance;
         Assert.True(StorageController.Instance.data.fueData.IsFueCompleted("journal_areas"));
         Assert.True(game.FUE.IsFUEScheduled("unlock_booster_dynamite"));
-        GameContent.Tap("UIGameFUEWindow.CloseWindow");
+        // Its four stages over the journal, which the back button leaves open until the last one.
+        GameContent.Tap("UIFUEObjectAnimalAreas.OnJournalButtonClick");
+        Assert.True(GameContent.IsOpen("Journal") && GameContent.IsOpen("GameFUE"), "the tutorial did not stay over the journal");
+        UIMainController.Instance.CloseAllWindowByEscape();
+        Assert.True(GameContent.IsOpen("Journal"));
+        GameContent.Tap("UIFUEObjectAnimalAreas.OnAnimalAreaTabClick");
+        GameContent.Tap("UIFUEObjectAnimalAreas.OnChoiseAreaClick");
+        Assert.True(UnityEngine.Object.FindObjectOfType<UIFUEObjectAnimalAreas>().stages[3].stageElements.activeSelf);
+        GameContent.Tap("UIFUEObjectAnimalAreas.OnStartQuestButtonClick");
+        Assert.False(GameContent.IsOpen("GameFUE"));
+        UIMainController.Instance.CloseAllWindowByEscape();
+        Assert.False(GameContent.IsOpen("Journal"));
 
         GameContent.Tap("UIGameWindow.OnStartMatch3ButtonClick L1_Q2_Hedges");
         Assert.True(GameContent.IsOpen("GameFUE"), "the booster's tutorial was not shown");
