@@ -70,7 +70,7 @@ public static class GardenScenes
     };
 
     // The cutscenes quests.xml names in onfinish.
-    private static readonly string[] Cutscenes = { "Welcome", "Bench", "BenchPaint", "FountainPipes", "Fountain", "Pond" };
+    private static readonly string[] Cutscenes = { "Welcome", "Bench", "BenchPaint", "FountainPipes", "FountainBuilt", "Fountain", "Pond" };
 
     public static void Register()
     {

@@ -2,8 +2,9 @@
  * Saves the quest state as compact entries and replays it onto the quest system after loading.
  * Update records the current chapter and day and every quest that is not Locked, storing each name
  * as an id through the string-to-number library. Apply first rebuilds quest relations, then
- * restores each saved status. For completed quests it makes their follow-up quests available, and
- * it finally restores chapter and day.
+ * restores each saved status. For completed quests it makes their follow-up quests available, a
+ * timed build's timer is restarted from its saved end time and building, and it finally restores
+ * chapter and day.
  */
 using System.Collections.Generic;
 using Assets.Scripts.Quests;
@@ -17,6 +18,8 @@ public class QuestData : BaseData
     {
         public string n;
         public Quest.State s;
+        public int e;
+        public string b;
 
         /// <summary>
         /// Converts between the readable quest key and the short id kept in n, so only n goes into
@@ -59,6 +62,8 @@ public class QuestData : BaseData
             SQuest quest = new SQuest();
             quest.Name = v.Value.Id;
             quest.s = v.Value.Status;
+            quest.e = v.Value.GetEndTime();
+            quest.b = v.Value.TimedBuilding;
             quests.Add(quest);
         }
     }
@@ -85,6 +90,12 @@ public class QuestData : BaseData
                     if (dict.ContainsKey(c))
                         dict[c].MakeAvailable(false);
                 }
+            }
+            // A timed build still running or waiting for its tap goes on from its saved end time.
+            if (!string.IsNullOrEmpty(q.b))
+            {
+                quest.TimedBuilding = q.b;
+                quest.RestartTimer(q.e);
             }
         }
 

@@ -1,5 +1,6 @@
 // The garden's buildings as the host plays them on the shipped content: quests restore them step by step (J15), a
-// timed step is sped up for coins (J14), a customizable building gets its skins bought and changed (J16).
+// timed step is sped up for coins (J14) and ends by the building's tap, a customizable building gets its skins bought
+// and changed (J16).
 using System;
 using System.Linq;
 using Assets.Scripts.Core;
@@ -18,7 +19,7 @@ public class GardenBuildingsTests : IDisposable
     }
 
     [Fact]
-    public void J15_QuestsRestoreTheBuildingsStepByStep_ATimedStepRunsOut_AndTheSaveKeepsThem()
+    public void J15_QuestsRestoreTheBuildingsStepByStep_ATimedStepKeepsItsTimerOverARestart_RunsOut_AndTheSaveKeepsThem()
     {
         ToGarden();
         Building bench = Find("Bench");
@@ -35,20 +36,36 @@ public class GardenBuildingsTests : IDisposable
         Building fountain = Find("Fountain");
         Assert.Equal(Building.State.Building, fountain.CurrentState);
         Assert.Equal("fountain_pipes", ActiveSkin(fountain));
-        // Its hour is up (as after time away): the timer ends by itself and the fountain waits for its tap.
-        QuestSystem.Instance.GetQuestByName("L1_Q2_FountainPipes").RestartTimer(DateTimeUtils.GetCurrentTime() - 1);
+        int end = QuestSystem.Instance.GetQuestByName("L1_Q2_FountainPipes").GetEndTime();
+
+        // A restart mid-build: the save keeps the timer, its icon shows the time left.
+        _content.Restart();
+        ToGarden();
+        fountain = Find("Fountain");
+        Quest pipes = QuestSystem.Instance.GetQuestByName("L1_Q2_FountainPipes");
+        Assert.Equal(Building.State.Building, fountain.CurrentState);
+        Assert.Same(pipes, fountain.Parent);
+        Assert.Equal(end, pipes.GetEndTime());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIBuildingIconBuildingState>());
+        // Its hour is up (as after time away): the timer ends by itself and the fountain waits for its tap, which
+        // completes the group's next quest: its cutscene finishes the build.
+        pipes.RestartTimer(DateTimeUtils.GetCurrentTime() - 1);
         Play(0.5f);
         Assert.Equal(Building.State.WaitingForButton, fountain.CurrentState);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIBuildingIconWaitingForButtonState>());
+        Tap("UIBuildingIconWaitingForButtonState.OnIconClick");
+        Assert.Equal(Building.State.Built, fountain.CurrentState);
+        Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("L1_Q2_FountainBuilt").Status);
+        _content.AssertRanCleanly("UIBuildingIcon");
 
         _content.Restart();
         ToGarden();
         Assert.Equal(Building.State.Customizeable, Find("Bench").CurrentState);
         Assert.Equal("bench_wood", ActiveSkin(Find("Bench")));
+        Assert.Equal(Building.State.Built, Find("Fountain").CurrentState);
     }
 
     [Fact]
-    public void J14_ATimedBuildIsSpedUpFromItsIcon_ForCoinsByTimeLeft_AndWithoutThemTheBankOpens()
+    public void J14_ATimedBuildIsSpedUpFromItsIcon_ForCoinsByTimeLeft_AndWithoutThemTheBankOpens_ThenEndsByItsTap()
     {
         ToGarden();
         Complete("L1_Q2_Bench");
@@ -82,6 +99,10 @@ public class GardenBuildingsTests : IDisposable
         Assert.False(pipes.TimerActive);
         Assert.Equal(Building.State.WaitingForButton, fountain.CurrentState);
         Assert.False(popup.IsWindowVisible());
+        // The fountain's tap finishes the build.
+        Tap("BuildingInteract.OnClick@Fountain touch");
+        Assert.Equal(Building.State.Built, fountain.CurrentState);
+        Assert.Equal("fountain_pipes", ActiveSkin(fountain));
     }
 
     [Fact]

@@ -22,7 +22,8 @@ public class GardenMetaTests : IDisposable
     // ---- J13 quests, days and chapters ----
 
     // The shipped chain: quest_1's two levels (the first won by its swipes, the second by the tester's cheat), the
-    // fountain's quest to the next day, the pond's (its cutscene's reward popups closed) to the park chapter, then the cap.
+    // fountain's quest, the day's last, once the test panel has done the day's others, to the next day, the pond's (its
+    // cutscene's reward popups closed) to the park chapter, then the cap.
     [Fact]
     public void J13_QuestsAreCompletedFromTheJournal_TheNextOnesOpen_TheDayAndChapterMoveOn_UpToTheCap()
     {
@@ -45,6 +46,11 @@ public class GardenMetaTests : IDisposable
         WinLevel(() => Tap("Button.Press@Cheats/FinishWinLevel"));
         Assert.Equal(Quest.State.Complete, quest1.Status);
         Assert.Contains(Saved().quests, q => q.Name == "quest_1" && q.s == Quest.State.Complete);
+        Assert.Equal(Quest.State.Locked, quests.GetQuestByName("L1_Q3_Fountain").Status);
+        TestFunctionality panel = UnityEngine.Object.FindObjectOfType<TestFunctionality>();
+        Tap("Dropdown.set_value@TestFunctionality/Quest " + panel.match3Key.options.FindIndex(o => o.text == "L1_Q2_Hedges"));
+        Tap("TestFunctionality.GoToQuest");
+        Assert.Equal(1, quests.GetCurrentChapter().CurrentDayId);
         Assert.Equal(Quest.State.Available, quests.GetQuestByName("L1_Q3_Fountain").Status);
 
         CompleteFromJournal("L1_Q3_Fountain");

@@ -405,21 +405,18 @@ public class GardenRewardsTests : IDisposable
 
     // ---- helpers ----
 
-    // A tester in the garden who has finished the training's first day (the test panel's "go to quest" for the level
-    // quest, then the journal): the Pond quest is open.
+    // A tester in the garden who has finished the training's first day (the test panel's "go to quest" for the quest
+    // before its last, then the journal): the Pond quest is open.
     private GameController ToPond()
     {
         _content.Server.QaFlag = true;
         GameController game = GameContent.EnterGarden();
         Start.Input("UIDailyBonusPopup.CloseWindowAction");
         TestFunctionality test = UnityEngine.Object.FindObjectOfType<TestFunctionality>();
-        Start.Input("Dropdown.set_value@TestFunctionality/Quest " + test.match3Key.options.FindIndex(o => o.text == "quest_1"));
+        Start.Input("Dropdown.set_value@TestFunctionality/Quest " + test.match3Key.options.FindIndex(o => o.text == "L1_Q2_Hedges"));
         Start.Input("TestFunctionality.GoToQuest");
-        foreach (string quest in new[] { "L1_Q2_Bench", "L1_Q3_Fountain" })
-        {
-            Start.Input("UIGameWindow.OpenJournal");
-            Start.Input("UIQuestJournal.OnButtonComplete " + quest);
-        }
+        Start.Input("UIGameWindow.OpenJournal");
+        Start.Input("UIQuestJournal.OnButtonComplete L1_Q3_Fountain");
         Assert.Equal(Assets.Scripts.Quests.Quest.State.Available, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("L1_Q4_Pond").Status);
         return game;
     }

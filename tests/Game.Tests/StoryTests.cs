@@ -106,7 +106,7 @@ public class StoryTests : IDisposable
 
         GameController game = GameController.Instance;
         Dropdown quests = GameObject.Find("TestFunctionality/Quest").GetComponent<Dropdown>();
-        GameContent.Tap("Dropdown.set_value@TestFunctionality/Quest " + quests.options.FindIndex(o => o.text == "quest_1"));
+        GameContent.Tap("Dropdown.set_value@TestFunctionality/Quest " + quests.options.FindIndex(o => o.text == "L1_Q2_Hedges"));
         GameContent.Tap("TestFunctionality.GoToQuest");
         int coins = game.GetCoins() + 250;
         GameContent.Tap("TMP_InputField.Append@ChangeLevelMenu/Coins 250");

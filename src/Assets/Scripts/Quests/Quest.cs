@@ -98,7 +98,7 @@ namespace Assets.Scripts.Quests
             MonoSingleton<GameController>.Instance.UpdateJournalIcon();
             ActionManager.OnQueueFinished -= OnFinishActionQueue;
 
-		    if (QuestSystem.Instance.AllQuestGroups.ContainsKey(this.GroupId))
+		    if (QuestSystem.Instance.AllQuestGroups.ContainsKey(this.GroupId) && !TimerActive)
 		    {
 		        var group = QuestSystem.Instance.AllQuestGroups[this.GroupId];
 		        var availableQuest = group.GetAvalailableQuest();
