@@ -22,12 +22,14 @@ public static class OnlineServices
         Resources.RegisterPrefab("UI/Business/BusinessSlot", () => new GameObject("BusinessSlot", typeof(RectTransform), typeof(UIBusinessSlot)));
     }
 
-    // GameStart: the game's log and the controllers the start finds there (kept with the scene loader across scenes).
+    // GameStart: the game's log and the controllers the start finds there (kept with the scene loader across scenes), and
+    // Entry, whose Start signs in to Google Play again.
     public static void BuildGameStart(SceneLoader sceneLoader)
     {
         Under(sceneLoader.gameObject, "LogManager").AddComponent<LogSystem.LogManager>();
         Under(sceneLoader.gameObject, "PushNotificationController").AddComponent<PushNotificationController>();
         new GameObject("AnalyticsController").AddComponent<AnalyticsController>();
+        new GameObject("Entry").AddComponent<Entry>();
     }
 
     // CityMajor: an ads item (shown while a video is ready) and the business ads panel with its settings.
