@@ -3,8 +3,9 @@
  * out, the next one is available only when the settings' time for the type has passed. The moment
  * each type becomes available again is kept in advertisements (saved by AdvertisementData, as
  * unix time). A video is ready when its type is off cooldown and the network has a video. When the
- * network reports a watched video, the type's cooldown starts and OnRewardComplete is raised for
- * the type that was shown; the reward pack of the rewarded-video popup is the AdsGifts pack.
+ * network reports a watched video, the type's cooldown starts, the type's reward in the settings
+ * is paid and OnRewardComplete is raised for the type that was shown; the reward pack of the
+ * rewarded-video popup is the AdsGifts pack.
  */
 using System;
 using System.Collections.Generic;
@@ -175,6 +176,13 @@ public class AdvertisementManager : MonoSingleton<AdvertisementManager>
         if (playType == PlayType.ExtraLife)
         {
             AdViewForLivesBeforeLevel = true;
+        }
+
+        // The type's reward from the settings (LevelFail's is none: its video replays the level).
+        if (settings != null && (int)playType < settings.advertisementSettings.Count)
+        {
+            AdvertisementSettings.AdvertisementSettingsItem reward = settings.advertisementSettings[(int)playType];
+            BaseReward.CreateRewardByType(reward.type, reward.value).ReceiveReward();
         }
 
         if (OnRewardComplete != null)
