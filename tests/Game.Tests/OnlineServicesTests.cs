@@ -112,6 +112,11 @@ public class OnlineServicesTests : IDisposable
         Assert.True(GplayServices.Connected);
         Assert.Equal("true", PlayerPrefs.GetString("IsConnectedToGp"));
 
+        // The next start signs in silently (Entry in GameStart).
+        _content.Restart();
+        Assert.False(GplayServices.Connected);
+        ToGarden();
+        Assert.True(GplayServices.Connected);
         StartQuestLevel();
         Swipe(2, 1, Side.Bottom);
         Swipe(6, 1, Side.Bottom);
@@ -137,17 +142,24 @@ public class OnlineServicesTests : IDisposable
     }
 
     [Fact]
-    public void J39_AWatchedBusinessVideoStartsItsCooldownAndHidesTheAdsItem()
+    public void J39_AWatchedBusinessVideoPaysItsRewardStartsItsCooldownAndHidesTheAdsItem()
     {
         ToGarden();
         AdsItem item = UnityEngine.Object.FindObjectOfType<AdsItem>();
         Assert.True(item.pivot.activeSelf);
 
+        int coins = GameController.Instance.GetCoins();
         Tap("UIBusinessManager.OpenBussiness true");
         Tap("UIBusinessSlot.GetMoney");
+        Assert.Equal("Watch a short video for a reward?", UIMainController.Instance.GetWindow<UIAskAdsPopup>("AskAdsPopup").context.text);
         Tap("UIAskAdsPopup.OnContinueButtonAction");
 
+        Assert.Equal(coins + 20, GameController.Instance.GetCoins());
         Assert.True(AdvertisementManager.Instance.GetTimeLeftByType(PlayType.OnScene) > 0);
+        // A second video is refused until the cooldown ends.
+        Tap("UIBusinessSlot.GetMoney");
+        Tap("UIAskAdsPopup.OnContinueButtonAction");
+        Assert.Equal(coins + 20, GameController.Instance.GetCoins());
         UIBusinessSlot slot = UnityEngine.Object.FindObjectOfType<UIBusinessSlot>();
         Assert.True(slot.counter.gameObject.activeSelf);
         Assert.False(slot.getMoneyButton.activeSelf);
