@@ -68,7 +68,7 @@ public class GardenParkTests : IDisposable
         Tap("UIAnimalAreaObject.OnChoise true");
         Tap("UIQuestJournalWindow.SwitchWindow AnimalArea");
         Assert.True(IsOpen("AnimalArea"));
-        Assert.Equal("Day.Garden", UIMainController.Instance.GetWindow<UIAnimalAreaWindow>("AnimalArea").DayNumberText.text);
+        Assert.Equal("In the garden", UIMainController.Instance.GetWindow<UIAnimalAreaWindow>("AnimalArea").DayNumberText.text);
     }
 
     // J18: a step is refused without its price; the training's level is played and won, the next step bought, the
