@@ -157,7 +157,8 @@ public class AdvertisementManager : MonoSingleton<AdvertisementManager>
 
     private void OnVideoRewarded(string placement)
     {
-        int cooldown = settings != null && (int)playType < settings.advertisementSettings.Count ? settings.GetTime(playType) : 0;
+        bool typeHasSettings = settings != null && (int)playType < settings.advertisementSettings.Count;
+        int cooldown = typeHasSettings ? settings.GetTime(playType) : 0;
         int index = advertisements.FindIndex(x => x.playType == playType);
         AdvertisementData.SAdvertisement entry = new AdvertisementData.SAdvertisement
         {
@@ -179,7 +180,7 @@ public class AdvertisementManager : MonoSingleton<AdvertisementManager>
         }
 
         // The type's reward from the settings (LevelFail's is none: its video replays the level).
-        if (settings != null && (int)playType < settings.advertisementSettings.Count)
+        if (typeHasSettings)
         {
             AdvertisementSettings.AdvertisementSettingsItem reward = settings.advertisementSettings[(int)playType];
             BaseReward.CreateRewardByType(reward.type, reward.value).ReceiveReward();
