@@ -132,6 +132,7 @@ public static class Match3Scenes
         match3.AddComponent<AnimationAssistant>();
         match3.AddComponent<ControlAssistant>();
         match3.AddComponent<SessionAssistant>();
+        match3.AddComponent<BoostManager>();
         match3.AddComponent<LevelLoadController>().AutoLoad = true;
 
         GameObject camera = new GameObject("FieldCamera");

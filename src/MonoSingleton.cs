@@ -1,6 +1,7 @@
 /*
  * Base class for the game's scene singletons. Instance returns the registered instance, else finds
- * one in the loaded scenes, else creates a GameObject named after T with T added to it. Init runs
+ * one in the loaded scenes, else creates a GameObject named after T with T added to it, kept across
+ * scene loads (DontDestroyOnLoad) as the game's code expects of its singletons. Init runs
  * once per instance, on its Awake or on the first access through Instance, whichever comes first;
  * subclasses override it (calling base.Init) instead of Awake. A second instance that wakes while
  * one is registered removes itself. OnDestroy clears the registration, so HasInstance turns false
@@ -27,7 +28,7 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 				}
 				else
 				{
-					CreateInstance(false);
+					CreateInstance(true);
 				}
 			}
 

@@ -36,6 +36,28 @@ public class LevelTests : IDisposable
         return chip == null || chip.parentSlot == null;
     }
 
+    // The editor started from its scene, given the path of its levels' list: the balance list shipped in the streaming
+    // assets, with one st<number>.xml a level. The shipped list comes back and the levels the editor saved go, as it ends.
+    private void InTheEditor(Action<string> use, params string[] savedLevels)
+    {
+        string list = Path.Combine(Application.streamingAssetsPath, "Match3Levels.xml");
+        string shipped = File.ReadAllText(list);
+        try
+        {
+            Start.Load("Match3SceneCreator");
+            Assert.True(Until(() => AssetBundlesLoader.HasInstance && AssetBundlesLoader.Instance.IsAssetBundleLoaded("settings")), "the editor's start loaded no settings");
+            use(list);
+        }
+        finally
+        {
+            File.WriteAllText(list, shipped);
+            foreach (string level in savedLevels)
+            {
+                File.Delete(Path.Combine(Application.streamingAssetsPath, level + ".xml"));
+            }
+        }
+    }
+
     private static int ColourAt(int x, int y)
     {
         Chip chip = FieldAssistant.main.GetSlot(x, y).GetChip();
@@ -199,13 +221,8 @@ public class LevelTests : IDisposable
     [Fact]
     public void J42_TheEditorsToolsAndGoalsMakeALevel_SavedUnderAnotherNumber_PlayedToItsEndAndAgain()
     {
-        // The editor's levels: the balance list shipped in the streaming assets and one st<number>.xml a level.
-        string list = Path.Combine(Application.streamingAssetsPath, "Match3Levels.xml");
-        string shipped = File.ReadAllText(list);
-        try
+        InTheEditor(list =>
         {
-            Start.Load("Match3SceneCreator");
-            Assert.True(Until(() => AssetBundlesLoader.HasInstance && AssetBundlesLoader.Instance.IsAssetBundleLoaded("settings")), "the editor's start loaded no settings");
             // A tool picked by its button, then used on a slot: a stone, honey; a goal of ten cherries.
             Tap("Button.Press@Tools/Stone");
             Tap("CreatorControlAssistant.DoAction Slot_3x3");
@@ -258,12 +275,30 @@ public class LevelTests : IDisposable
             Assert.True(Until(Settled), "the tester did not start the level again");
             Assert.False(GameController.HasInstance);
             AssertTheLevelRanCleanly();
-        }
-        finally
+        }, "st001", "st002");
+    }
+
+    [Fact]
+    public void J42_AChipToggledOffInTheEditorLeavesItsBoard_AndTheSavedLevelAgrees()
+    {
+        InTheEditor(list =>
         {
-            File.WriteAllText(list, shipped);
-            File.Delete(Path.Combine(Application.streamingAssetsPath, "st001.xml"));
-            File.Delete(Path.Combine(Application.streamingAssetsPath, "st002.xml"));
-        }
+            Match3Engine.Creator.CreatorFieldAssistant editor = Match3Engine.Creator.CreatorFieldAssistant.main;
+            // Green on two slots, then the green tool's second tap on the first takes its piece off at once.
+            Tap("Button.Press@Tools/ChipG");
+            Tap("CreatorControlAssistant.DoAction Slot_3x3");
+            Tap("CreatorControlAssistant.DoAction Slot_4x3");
+            Tap("CreatorControlAssistant.DoAction Slot_3x3");
+            Assert.Null(editor.GetSlot(3, 3).GetComponentInChildren<Chip>());
+            Assert.Equal(1, ColourAt(4, 3));
+
+            Tap("TMP_InputField.Append@LevelNumber 3");
+            Tap("UICreatorWindow.SaveLevel");
+            Tap("UICreatorWindow.DoModalAction");
+            Tap("UICreatorWindow.ClearLevel");
+            Tap("UICreatorWindow.FastLoadLevel");
+            Assert.Equal(new[] { -1, 1 }, new[] { ColourAt(3, 3), ColourAt(4, 3) });
+            AssertTheLevelRanCleanly();
+        }, "st003");
     }
 }

@@ -37,8 +37,12 @@ public class Match3JobsTests : IDisposable
             new GameObject("Match3TestStarter").AddComponent<Match3TestStarter>().OnStartMatch3ButtonClick(Match3Type.Additional, "quest_pieces", level);
         }
         Assert.True(Until(() => IsOpen("TasksForLevel")), "the level's task window did not open");
-        // The board's random chips from seed 1, set as the level's scene loads: the garden's gardener draws numbers until
-        // then, as many as his walk is at.
+        // The board's random chips from seed 1, set as the level's scene loads. The garden's characters draw from the same
+        // numbers as they pick their next actions, at a pace the garden's frames set: they stand by while the level plays.
+        foreach (MainCharacterAI ai in UnityEngine.Object.FindObjectsOfType<MainCharacterAI>())
+        {
+            ai.enabled = false;
+        }
         Action<Scene, LoadSceneMode> seed = null;
         seed = (scene, mode) =>
         {
@@ -101,6 +105,19 @@ public class Match3JobsTests : IDisposable
         Assert.True(Until(() => Task(13).Collected == 2), "the two berry bushes gave no berries");
         PlayToWin("4 2 Top", "2 1 Bottom", "6 1 Bottom");
         Assert.Equal(0, Count<BerriesBush>() + Count<Bottle>() + Count<ColoredItem>());
+        AssertTheLevelRanCleanly();
+    }
+
+    [Fact]
+    public void J8_AMatchBesideTheRiddleBoxThrowsItsItem()
+    {
+        StartPiecesLevel(2);
+        Swipe(4, 2, Side.Top); // the line of three at (4..6, 3), beside the box at (6, 4)
+        Assert.True(Until(() => Count<Bomb>() == 1), "the riddle box threw nothing");
+        Play(2f);
+        Assert.True(Until(Settled), "the board did not settle");
+        Assert.Equal(1, Count<Bomb>()); // one item (its spawn count) in the move
+        Assert.IsType<RiddleBox>(FieldAssistant.main.GetSlot(6, 4).GetChip());
         AssertTheLevelRanCleanly();
     }
 

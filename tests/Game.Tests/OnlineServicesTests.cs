@@ -116,7 +116,8 @@ public class OnlineServicesTests : IDisposable
     }
 
     // J33 and J32's reload: the first account's save differs (a won level); the second device takes it in the garden,
-    // which reloads with it in the same run, and its saves go on.
+    // which reloads with it in the same run (its quests kept alive, so nothing throws), its saves go on and its
+    // additional-level button opens its level.
     [Fact]
     public void J33_TheOtherAccountsSaveTakenInTheGardenIsShownInTheSameRun()
     {
@@ -142,6 +143,9 @@ public class OnlineServicesTests : IDisposable
         Assert.True(Until(() => InGarden() && GameController.Instance.GetCoins() == coins), "the chosen save was not shown");
         Assert.Equal(first, PlayerPrefs.GetString(Constants.GetKeyGameId()));
         Assert.True(Until(() => _content.Server.GetSaveDate(first) != date), "the saves did not go on");
+        Tap("UIAdditionalMatch3Button.OnClickButton");
+        Assert.True(Until(() => IsOpen("TasksForLevel")), "the additional level did not open");
+        _content.AssertRanCleanly("QuestSystem", "UIAdditionalMatch3Button");
     }
 
     [Fact]
