@@ -41,10 +41,9 @@ public class ActionAddCharacterWithBox : ActionBase
 		var box = UnityEngine.Object.Instantiate(boxPrefab);
 		box.transform.position = new Vector3(characterPosition.x, characterPosition.y, characterPosition.z);
 		
-		if (direction == -1)
-			return;
+		if (direction != -1)
+			box.transform.rotation = Quaternion.Euler(0f, MovementController.GetAngleFromDirection(direction), 0f);
 
-		box.transform.rotation = Quaternion.Euler(0f, MovementController.GetAngleFromDirection(direction), 0f);
 		spawnBox = box.GetComponent<SpawnBox>();
 		spawnBox.OnComplete += AddCharacter;
 	}
