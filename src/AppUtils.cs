@@ -2,8 +2,8 @@
  * Static helpers for links, device details and the support email. SendEmailToSupport collects
  * progress data, and GetReportIssueMail fills the localized template with the user ID, OS, model,
  * game version, RAM, advertising ID, coins and progress. The log lines returned by LogManager are
- * added, and then SendEmail opens an escaped mailto URI. No email is opened when no LogManager
- * instance exists, because the send happens only inside the upload callback.
+ * added, and then SendEmail opens an escaped mailto URI. When no LogManager instance exists,
+ * the email opens without any log lines.
  */
 using System;
 using System.Text;
@@ -65,6 +65,10 @@ public static class AppUtils
 				SendEmail(email, subject, body);
 			});
 		}
+		else
+		{
+			SendEmail(email, subject, body);
+		}
 	}
 
 	public static void SendEmail(string email, string subject, string body)
@@ -108,6 +112,7 @@ public static class AppUtils
         {
             AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get", i);
             string packageNew = appInfo.Get<string>("packageName");
+            appInfo.Dispose();
             if (packageNew.CompareTo(package) == 0)
                 return true;
         }
