@@ -273,7 +273,7 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
                 t = LoadAssetFromBundle<T>(bundleName, fullPath);
             }
 
-            if (!useAssetCache)
+            if (!useAssetCache || t == null)
             {
                 return t;
             }
@@ -475,10 +475,10 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
         if(ResourceManager.GetGeneralSettings().DebugMode)
             Debug.Log("Load Asset Bundle " + bundleName);
 
-		_bundlesLoadingWWW.Add (bundleName, null);
-
         string bundleURL = GetBundleURL(bundleName);
         int bundleVersion = GetBundleFullVersion(bundleName);
+
+		_bundlesLoadingWWW.Add (bundleName, null);
 
 		using (WWW www = WWW.LoadFromCacheOrDownload(bundleURL, bundleVersion))
 		{
@@ -516,6 +516,9 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
 
 				yield return null;
 			}
+
+			if (string.IsNullOrEmpty(error))
+				error = www.error;
 
 			if(ResourceManager.GetGeneralSettings().DebugMode)
 				Debug.Log(allLoadTime + " " + bundleName);
