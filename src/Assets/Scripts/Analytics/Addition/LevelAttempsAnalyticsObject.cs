@@ -117,7 +117,7 @@ namespace Assets.Scripts.Analytics.Addition
             }
             else
             {
-                boostersBought.Add(type, GameController.Instance.GetBoosterCount(type));
+                boostersBought.Add(type, boosterCount);
             }
         }
 
