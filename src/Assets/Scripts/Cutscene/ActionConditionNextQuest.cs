@@ -14,6 +14,7 @@ namespace Assets.Scripts.Cutscene
 		public override void Update()
 		{
 			List<Quest> nextQuests = QuestSystem.Instance.GetCurrentChapter().GetCurrentDay().GetAvailableQuests();
+			_state = false;
 			foreach (Quest q in nextQuests)
 			{
 				_state = false;
