@@ -76,10 +76,10 @@ namespace Assets.Scripts.Cutscene {
 
                     switch (lastKey) {
                         case "targetx":
-                            Target.x = (float)Convert.ToDouble(lastValue);
+                            Target.x = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "targety":
-                            Target.z = (float)Convert.ToDouble(lastValue);
+                            Target.z = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "character":
                             CharacterName = lastValue;
@@ -88,10 +88,10 @@ namespace Assets.Scripts.Cutscene {
                             DirectionToLookAfter = Convert.ToInt32(lastValue);
                             break;
                         case "time":
-                            Time = Convert.ToInt32(lastValue);
+                            Time = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "speed":
-                            Speed = Convert.ToInt32(lastValue);
+                            Speed = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(lastValue);
