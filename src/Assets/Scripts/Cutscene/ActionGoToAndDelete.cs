@@ -27,7 +27,7 @@ namespace Assets.Scripts.Cutscene
             BaseCharacter Character = GameController.Instance.GetCharacterByName(CharacterName);
             if (Character == null)
             {
-                Debug.LogErrorFormat("ActionIdleEnable: do not found character by name. Name {0}, Quest: {1}", new object[] { CharacterName, ParentQuest.Id });
+                Debug.LogErrorFormat("ActionIdleEnable: do not found character by name. Name {0}, Quest: {1}", new object[] { CharacterName, ParentQuest == null ? null : ParentQuest.Id });
                 Finish();
                 return;
             }
@@ -78,16 +78,16 @@ namespace Assets.Scripts.Cutscene
 
                     switch (lastKey) {
                         case "targetx":
-                            Target.x = (float)Convert.ToDouble(lastValue);
+                            Target.x = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "targety":
-                            Target.z = (float)Convert.ToDouble(lastValue);
+                            Target.z = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "character":
                             CharacterName = lastValue;
                             break;                        
                         case "speed":
-                            Speed = Convert.ToInt32(lastValue);
+                            Speed = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(lastValue);
