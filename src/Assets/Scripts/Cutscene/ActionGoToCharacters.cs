@@ -21,7 +21,8 @@ namespace Assets.Scripts.Cutscene
             Dictionary<String, BaseCharacter> AllCharacters = GameController.Instance.GetAllCharacters();
             foreach (GoToCharacterData item in characterDatas)
             {
-                BaseCharacter character = AllCharacters[item.CharacterName];
+                BaseCharacter character;
+                if (!AllCharacters.TryGetValue(item.CharacterName, out character)) { continue; }
                 _characters.Add(character);
                 character.MovementController.MoveToTarget(item.Target, item.Speed, item.DirectionToLookAfter, false);
             }
