@@ -85,10 +85,10 @@ namespace Assets.Scripts.Cutscene {
                             DirectionToLookAfter = Convert.ToInt32(lastValue);
                             break;
                         case "time":
-                            Time = Convert.ToInt32(lastValue);
+                            Time = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "speed":
-                            Speed = Convert.ToInt32(lastValue);
+                            Speed = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(lastValue);
