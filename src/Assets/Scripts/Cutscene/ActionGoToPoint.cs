@@ -1,6 +1,7 @@
 namespace Assets.Scripts.Cutscene {
     using System;
     using Assets.Scripts.Quests;
+    using System.Globalization;
     using System.Xml;
     using UnityEngine;
     using CharacterSystem;
@@ -23,7 +24,14 @@ namespace Assets.Scripts.Cutscene {
                 ParentStage.ActionOwner.TryRenameCharacterName(ref CharacterName);
             }
 
-            _characterMoveController = GameController.Instance.GetCharacterByName(CharacterName).MovementController;
+            var character = GameController.Instance.GetCharacterByName(CharacterName);
+            if (character == null) {
+                Debug.LogErrorFormat("Character {0} not found", CharacterName);
+                Finish();
+                return;
+            }
+
+            _characterMoveController = character.MovementController;
             _characterMoveController.MoveToTarget(Target, Speed, DirectionToLookAfter, false);
         }
 
@@ -32,7 +40,7 @@ namespace Assets.Scripts.Cutscene {
         }
 
         public override void Update() {
-            if (!_characterMoveController.IsMoving) {
+            if (_characterMoveController == null || !_characterMoveController.IsMoving) {
                 Finish();
             }
         }
@@ -65,10 +73,10 @@ namespace Assets.Scripts.Cutscene {
                             DirectionToLookAfter = Convert.ToInt32(lastValue);
                             break;
                         case "time":
-                            Time = Convert.ToInt32(lastValue);
+                            Time = Convert.ToSingle(lastValue, CultureInfo.InvariantCulture);
                             break;
                         case "speed":
-                            Speed = Convert.ToInt32(lastValue);
+                            Speed = Convert.ToSingle(lastValue, CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(lastValue);
