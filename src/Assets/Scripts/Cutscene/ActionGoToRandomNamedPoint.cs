@@ -2,6 +2,7 @@ namespace Assets.Scripts.Cutscene {
     using System;
     using Assets.Scripts.Quests;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Xml;
     using UnityEngine;
     using CharacterSystem;
@@ -85,10 +86,10 @@ namespace Assets.Scripts.Cutscene {
                             DirectionToLookAfter = Convert.ToInt32(lastValue);
                             break;
                         case "time":
-                            Time = Convert.ToInt32(lastValue);
+                            Time = Convert.ToSingle(lastValue, CultureInfo.InvariantCulture);
                             break;
                         case "speed":
-                            Speed = Convert.ToInt32(lastValue);
+                            Speed = Convert.ToSingle(lastValue, CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(lastValue);
