@@ -79,10 +79,10 @@ namespace Assets.Scripts.Cutscene {
                             DirectionToLookAfter = Convert.ToInt32(lastValue);
                             break;
                         case "time":
-                            Time = Convert.ToInt32(lastValue);
+                            Time = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "speed":
-                            Speed = Convert.ToInt32(lastValue);
+                            Speed = Convert.ToSingle(lastValue, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(lastValue);
@@ -95,17 +95,17 @@ namespace Assets.Scripts.Cutscene {
                             // x
                             subtree.ReadToFollowing("x");
                             subtree.Read();
-                            temp.x = (float)Convert.ToDouble(subtree.Value);
+                            temp.x = Convert.ToSingle(subtree.Value, System.Globalization.CultureInfo.InvariantCulture);
 
                             // y
                             subtree.ReadToFollowing("y");
                             subtree.Read();
-                            temp.y = (float)Convert.ToDouble(subtree.Value);
+                            temp.y = Convert.ToSingle(subtree.Value, System.Globalization.CultureInfo.InvariantCulture);
 
                             // z
                             subtree.ReadToFollowing("z");
                             subtree.Read();
-                            temp.z = (float)Convert.ToDouble(subtree.Value);
+                            temp.z = Convert.ToSingle(subtree.Value, System.Globalization.CultureInfo.InvariantCulture);
 
                             points.Add(temp);
                             break;
