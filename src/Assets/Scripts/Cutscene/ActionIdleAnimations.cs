@@ -20,7 +20,14 @@ namespace Assets.Scripts.Cutscene
 			base.Start();
 
 			DoNotWaitForFinish = true;
-			var controller = GameController.Instance.GetCharacterByName(Character).CharacterAI;
+			var character = GameController.Instance.GetCharacterByName(Character);
+			if (character == null)
+			{
+				Debug.LogWarningFormat("Character {0} not found", Character);
+				Finish();
+				return;
+			}
+			var controller = character.CharacterAI;
 
 			foreach (var item in ToAdd)
 			{
