@@ -101,13 +101,13 @@ namespace Assets.Scripts.Cutscene
 							characterPrefabName = value;
 							break;
 						case "positionx":
-							characterPosition.x = System.Convert.ToSingle (value);
+							characterPosition.x = System.Convert.ToSingle (value, System.Globalization.CultureInfo.InvariantCulture);
 							break;
 						case "positiony":
-							characterPosition.z = System.Convert.ToSingle (value);
+							characterPosition.z = System.Convert.ToSingle (value, System.Globalization.CultureInfo.InvariantCulture);
 							break;
                         case "positionUp":
-							characterPosition.y = System.Convert.ToSingle (value);
+							characterPosition.y = System.Convert.ToSingle (value, System.Globalization.CultureInfo.InvariantCulture);
 							break;
 						case "donotwaitforfinish":
 							DoNotWaitForFinish = System.Convert.ToBoolean (value);

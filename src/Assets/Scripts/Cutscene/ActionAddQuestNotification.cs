@@ -76,7 +76,7 @@ namespace Assets.Scripts.Cutscene
 							newQuestName = value;
 							break;
 						case "duration":
-							duration = System.Convert.ToSingle(value);
+							duration = System.Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
 							break;
 						case "animationtype":
 							animationType = (AnimationType)System.Enum.Parse(typeof(AnimationType), value, true);

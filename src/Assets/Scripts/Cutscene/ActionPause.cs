@@ -70,7 +70,7 @@ namespace Assets.Scripts.Cutscene
                                 WaitForAnyKey = Convert.ToBoolean(value);
                                 break;
                             case "duration":
-                                Duration = Convert.ToSingle(value);
+                                Duration = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             default:
                                 Debug.LogErrorFormat("Unknown parameter: {0}:{1}", name, value);

@@ -93,7 +93,7 @@ namespace Assets.Scripts.Cutscene
                             CharacterName = xmlValue;
                             break;
                         case "duration":
-                            Duration = Convert.ToSingle( xmlValue );
+                            Duration = Convert.ToSingle( xmlValue, System.Globalization.CultureInfo.InvariantCulture );
                             break;
 						case "donotwaitforfinish":
 							DoNotWaitForFinish = Convert.ToBoolean( xmlValue );
