@@ -381,7 +381,7 @@ namespace Assets.Scripts.Cutscene
                                     conditional = new ActionConditionAnimatorBool();
                                     break;
                                 case Constants.ConditionConstants.BUILDING_CURRENT_SKIN:
-                                    conditional = new ActionConditionAnimatorBool();
+                                    conditional = new ActionConditionBuildingCurrentSkin();
                                     break;
                                 default:
                                     {
