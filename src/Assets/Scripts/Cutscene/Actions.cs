@@ -45,6 +45,7 @@ namespace Assets.Scripts.Cutscene
     {
       ActionProgressMap actionProgressMap = new ActionProgressMap();
 
+      actionProgressMap.DoNotWaitForFinish = DoNotWaitForFinish;
       actionProgressMap.isEndDay = isEndDay;
 
       return actionProgressMap;
@@ -320,7 +321,7 @@ namespace Assets.Scripts.Cutscene
   public class ShowRandomBubbleTextNode : ActionNode
   {
     [XmlAttribute("type")]
-    public override string Type { get { return "showbubbletext"; } protected set {} }
+    public override string Type { get { return "randomshowbubbletext"; } protected set {} }
     [XmlElement("character")]
     public string CharacterName;
     [XmlElement("text")]
@@ -412,7 +413,7 @@ namespace Assets.Scripts.Cutscene
   public class StopNode : ActionNode
   {
     [XmlAttribute("type")]
-    public override string Type { get { return "goto"; } protected set {} }
+    public override string Type { get { return "stop"; } protected set {} }
     [XmlElement("character")]
     public string CharacterName;
     [XmlElement("directiontolookafter")]
