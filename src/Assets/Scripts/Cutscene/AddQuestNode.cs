@@ -8,7 +8,7 @@ namespace Assets.Scripts.Cutscene
     public class AddQuestNode : ActionNode
     {
         [XmlElement("newquestname")]
-        string newQuestName = string.Empty;
+        public string newQuestName = string.Empty;
 
         [XmlAttribute("type")]
         public override string Type
