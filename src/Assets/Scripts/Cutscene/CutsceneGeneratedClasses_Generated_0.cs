@@ -44,7 +44,10 @@ namespace Assets.Scripts.Cutscene
 		public override void Update()
 		{
 			if (this.character == null)
+			{
+				Finish();
 				return;
+			}
 
 			if(this.character.AnimController.isSetAnimationEnd)
 			{
@@ -77,7 +80,7 @@ namespace Assets.Scripts.Cutscene
 						case "animation": this.Animation = value; break;
 						case "playcount": this.PlayCount = Convert.ToInt32(value); break;
 						case "playinreverse": this.PlayInReverse = Convert.ToBoolean(value); break;
-						case "time": this.Time = Convert.ToInt32(value); break;
+						case "time": this.Time = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture); break;
 						case "donotwaitforfinish": this.DoNotWaitForFinish = Convert.ToBoolean(value); break;
 						}
 					}
@@ -637,6 +640,10 @@ namespace Assets.Scripts.Cutscene
 				StorageController.Instance.SaveAll(false);
 				this.Finish();
 			}
+			else
+			{
+				this.Finish();
+			}
 		}
 		
 		BuildingSkinOption GetDefaultCustomizeSkin()
@@ -752,6 +759,10 @@ namespace Assets.Scripts.Cutscene
 				UIMainController.Instance
 					.GetWindow<UIGameWindow>("GameUI")
 					.OpenCustomizeShopBuildingWindow(building, OnCustomizationWindowClosed, true);
+			}
+			else
+			{
+				Finish();
 			}
 		}
 
@@ -975,8 +986,11 @@ namespace Assets.Scripts.Cutscene
 		{
 			var building = Building;
 			
-			building.CurrentSkin = CurrentSkin;
-			building.ChangeCustomizeSkin(CurrentSkin, BuildingTransitionType.None);
+			if (building != null)
+			{
+				building.CurrentSkin = CurrentSkin;
+				building.ChangeCustomizeSkin(CurrentSkin, BuildingTransitionType.None);
+			}
 		}
 	}
 
@@ -1066,11 +1080,11 @@ namespace Assets.Scripts.Cutscene
 						value = subtree.Value;
 						switch(tag)
 						{
-						case "targetx": this.Target.x = Convert.ToSingle(value); break;
-						case "targety": this.Target.y = Convert.ToSingle(value); break;
+						case "targetx": this.Target.x = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture); break;
+						case "targety": this.Target.y = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture); break;
 						case "charactertofollow": this.CharacterToFollow = value; break;
 						case "detachcamera": this.DetachCamera = Convert.ToBoolean(value); break;
-						case "time": Speed = Convert.ToInt32(value); break;
+						case "time": Speed = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture); break;
 						case "donotwaitforfinish": DoNotWaitForFinish = Convert.ToBoolean(value); break;
 						}
 					}
@@ -1144,7 +1158,7 @@ namespace Assets.Scripts.Cutscene
 						value = subtree.Value;
 						switch(tag)
 						{
-						case "zoomvalue": zoomValue = Convert.ToSingle(value); break;
+						case "zoomvalue": zoomValue = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture); break;
 						case "immediately": immediately = Convert.ToBoolean(value); break;
 							case "donotwaitforfinish": DoNotWaitForFinish = Convert.ToBoolean(value); break;
 						}
