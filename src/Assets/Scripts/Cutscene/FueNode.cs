@@ -47,7 +47,7 @@ namespace Assets.Scripts.Cutscene {
         {
             get
             {
-                return "showfue";
+                return "hidefue";
             }
             protected set
             {
