@@ -235,6 +235,7 @@ namespace Assets.Scripts.Quests
 				    var building = locations.GetBuildingByName(TimedBuilding);
 				    if (building == null)
 				    {
+					    TimerActive = false;
 					    Complete();
                     }
 				    else {
