@@ -109,7 +109,7 @@ namespace Assets.Scripts.Quests
 
         public Chapter GetCurrentChapter()
         {
-            if (Chapters.ContainsKey(CurrentChaperId))
+            if (CurrentChaperId != null && Chapters.ContainsKey(CurrentChaperId))
             {
                 return Chapters[CurrentChaperId];
             }
