@@ -158,7 +158,7 @@ namespace Assets.Scripts.Server
 					int requests = this._checkRespone.data.requests;
 					int gifts = this._checkRespone.data.gifts;
 					int messagesCount = requests + gifts;
-					if (messagesCount > 0 && this.UpdateMessangesCount != null)
+					if (this.UpdateMessangesCount != null)
 					{
 						messagesCount += MonoSingleton<RequestsManager>.Instance.requests.Count;
 						this.UpdateMessangesCount(messagesCount);
