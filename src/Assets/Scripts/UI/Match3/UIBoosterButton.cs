@@ -32,7 +32,7 @@
 
                 if (plusIcon)
                 {
-                    plusIcon.SetActive(true);
+                    plusIcon.SetActive(count <= 0);
                 }
 
                 if (count > 0)
@@ -61,6 +61,10 @@
                     {
                         highlight.gameObject.SetActive(true);
                         highlight.color = Color.white;
+                        if (_highlightSq != null)
+                        {
+                            _highlightSq.Kill();
+                        }
                         _highlightSq = DOTween.Sequence();
                         _highlightSq.Append(highlight.DOColor(new Color(1f, 1f, 1f, 0f), 0.8f).SetEase(Ease.Linear));
                         _highlightSq.Append(highlight.DOColor(Color.white, 0.8f).SetEase(Ease.Linear));
