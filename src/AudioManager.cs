@@ -121,6 +121,9 @@ public class AudioManager : MonoSingleton<AudioManager>
         }
         
 
+        if (!audioContainer)
+            return;
+
         var audioData = audioContainer.GetAudioData(clipName);
         PlaySceneSound(audioData.clip, audioData.volumeScale);
     }
@@ -136,6 +139,9 @@ public class AudioManager : MonoSingleton<AudioManager>
         if (!AssetBundlesLoader.Instance.IsAssetBundleLoaded("audio"))
             return;
 
+        if (audioContainerName == null)
+            return;
+
         AudioContainer audioContainer;
         if (!audioContainers.TryGetValue(audioContainerName, out audioContainer))
         {
@@ -146,7 +152,7 @@ public class AudioManager : MonoSingleton<AudioManager>
                 audioContainers.Add(audioContainerName, audioContainer);
         }
 
-        if (!string.IsNullOrEmpty(clipName))
+        if (audioContainer && !string.IsNullOrEmpty(clipName))
         {
             var audioData = audioContainer.GetAudioData(clipName);
             PlayUISound(audioData.clip, audioData.volumeScale);
