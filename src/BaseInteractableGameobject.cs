@@ -101,6 +101,7 @@ public abstract class BaseInteractableGameobject : MonoBehaviour, IPointerEvents
         if (_pressCoroutine != null)
         {
             StopCoroutine(_pressCoroutine);
+            _pressCoroutine = null;
             OnBreakPress(_pressPointerData);
         }
     }
@@ -115,6 +116,7 @@ public abstract class BaseInteractableGameobject : MonoBehaviour, IPointerEvents
         }
 
         OnPointerPress(_pressPointerData);
+        _pressCoroutine = null;
         OnBreakPress(_pressPointerData);
     }
 
