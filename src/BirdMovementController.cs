@@ -28,10 +28,11 @@ using System.Collections.Generic;
 				float z = point.z;
 
 				int addSteps = 0;
+				int insertAt = Path.IndexOf(point) + 1;
 				while (angle > 0) {
 					x = stretchX * angle * Mathf.Cos(angle) / Mathf.PI + point2.x;
 					z = stretchZ * angle * Mathf.Sin(angle) / Mathf.PI + point2.z;
-					Path.Insert(addSteps + 1, new Vector3(x, y, z));
+					Path.Insert(insertAt + addSteps, new Vector3(x, y, z));
 
 					angle -= deltaAngle;
 
@@ -39,10 +40,11 @@ using System.Collections.Generic;
 				}
 
 				float maxDistance = 50;
-				for (int p = 0; p < Path.Count; p++) {
+				for (int p = 0; p < Path.Count - 1; p++) {
 					float path = Vector3.Distance(_transform.position, Path[p]);
 					if (path > maxDistance) {
 						Path.Remove(Path[p]);
+						p--;
 					} else {
 						break;
 					}
