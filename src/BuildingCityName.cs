@@ -18,9 +18,14 @@ public class BuildingCityName : MonoBehaviour
         UpdateName();
     }
 
+    void OnDestroy()
+    {
+        if (GameController.HasInstance)
+            GameController.Instance.OnUserInputChange -= UpdateName;
+    }
+
     public void UpdateName()
     {
-        GameController.Instance.OnUserInputChange -= UpdateName;
         try
         { 
             UserData.UserInput input = Assets.Scripts.Core.StorageController.Instance.data.userData.userInputs.Find(x => x.key == "cityname");
