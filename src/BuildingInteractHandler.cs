@@ -13,7 +13,7 @@ public class BuildingInteractHandler : InteractableObject3D
     public override void OnClick(PointerEventData eventData)
     {
         base.OnClick(eventData);
-        if (onClick != null || ActionManager.Instance.IsRunning)
+        if (onClick != null && !ActionManager.Instance.IsRunning)
         {
             onClick.Invoke();
         }
