@@ -10,11 +10,22 @@ public class BuildingSkinFadeComponent : BuildingSkinComponent {
 	private bool _value;
 	public override void ForceSetSkin(bool value) {
 		_value = value;
+		if(value) {
+			SetSkin(value, BuildingTransitionType.None);
+			return;
+		}
 		base.ForceSetSkin(value);
 	}
 	public override void SetSkin(bool value, BuildingTransitionType type) {
 		_value = value;
 		if(value) {
+			for(int i = 0; i < renderers.Length; i++) {
+				SpriteRenderer shown = renderers[i].GetComponent<SpriteRenderer>();
+				shown.DOKill();
+				Color opaque = shown.color;
+				opaque.a = 1;
+				shown.color = opaque;
+			}
 			OnComplete();
 			return;
 		}
@@ -22,7 +33,7 @@ public class BuildingSkinFadeComponent : BuildingSkinComponent {
 		Color col = new Color(1,1,1,0);
 		for(int i = 0; i < renderers.Length; i++) {
 			SpriteRenderer render = renderers[i].GetComponent<SpriteRenderer>();
-			TweenerCore<Color, Color, ColorOptions> tween = DOTween.To(() => render.color, x => render.color = x, col, duration).SetEase(ease);
+			TweenerCore<Color, Color, ColorOptions> tween = DOTween.To(() => render.color, x => render.color = x, col, duration).SetEase(ease).SetTarget(render);
 			if(i == 0)
 				tween.OnComplete(OnComplete);
 			tween.Play();

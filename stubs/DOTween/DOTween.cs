@@ -1,5 +1,6 @@
-// Stand-in for DOTween's static entry points: DG.Tweening.DOTween (Init, To, ToAlpha, Sequence, Restart, settings),
+// Stand-in for DOTween's static entry points: DG.Tweening.DOTween (Init, To, ToAlpha, Sequence, Restart, Kill, settings),
 // DOVirtual.DelayedCall and IDOTweenInit. Tweens made here start playing on the next frame of the player loop.
+using System;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Core;
 using DG.Tweening.Plugins.Options;
@@ -175,6 +176,17 @@ namespace DG.Tweening
             Sequence s = new Sequence();
             Setup(s);
             return s;
+        }
+
+        // Kills the running tweens whose target or id is the given object.
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            Func<Tween, bool> kill = t =>
+            {
+                TweenManager.Kill(t, complete);
+                return true;
+            };
+            return TweenManager.Filtered(targetOrId, null, kill) + TweenManager.Filtered(null, targetOrId, kill);
         }
 
         public static int Restart(object target, object id, bool includeDelay = true, float changeDelayTo = -1f)

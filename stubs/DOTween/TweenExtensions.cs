@@ -1,5 +1,5 @@
 // Stand-in for DOTween's TweenExtensions: controlling a tween (Play, Pause, TogglePause, Kill, Complete), asking about
-// it (IsPlaying, Duration) and waiting for it in a coroutine (WaitForCompletion). A null or killed tween is ignored,
+// it (IsActive, IsPlaying, Duration) and waiting for it in a coroutine (WaitForCompletion). A null or killed tween is ignored,
 // as in DOTween's safe mode; a tween nested in a Sequence is driven by the Sequence.
 using UnityEngine;
 
@@ -67,6 +67,11 @@ namespace DG.Tweening
             {
                 TweenManager.Complete(t, withCallbacks);
             }
+        }
+
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.active;
         }
 
         public static bool IsPlaying(this Tween t)

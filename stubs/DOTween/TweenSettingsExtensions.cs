@@ -1,4 +1,4 @@
-// Stand-in for DOTween's TweenSettingsExtensions: chainable settings (SetEase, SetDelay, SetLoops, OnStart,
+// Stand-in for DOTween's TweenSettingsExtensions: chainable settings (SetEase, SetDelay, SetLoops, SetTarget, OnStart,
 // OnComplete) and Sequence building (Append, Join, AppendInterval, PrependInterval, AppendCallback).
 using UnityEngine;
 
@@ -53,6 +53,16 @@ namespace DG.Tweening
                 return t;
             }
             t.loops = loops < -1 ? -1 : (loops == 0 ? 1 : loops);
+            return t;
+        }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t == null || !t.active)
+            {
+                return t;
+            }
+            t.target = target;
             return t;
         }
 
