@@ -145,7 +145,7 @@ public class BuildingTemplateTransitionAnimation : BuildingTransitionAnimation
     {
         if (_useDelayControlCurve)
         {
-            return _delay * _delayControlCurve.Evaluate(index / (_cachedGameObjects.Length - 2.0f));
+            return _delay * _delayControlCurve.Evaluate(index / Mathf.Max(1.0f, _cachedGameObjects.Length - 2.0f));
         }
         else
         {
@@ -157,7 +157,7 @@ public class BuildingTemplateTransitionAnimation : BuildingTransitionAnimation
     {
         if (_useDurationControlCurve)
         {
-            return _durationControlCurve.Evaluate(index / (_cachedGameObjects.Length - 1.0f));
+            return _durationControlCurve.Evaluate(index / Mathf.Max(1.0f, _cachedGameObjects.Length - 1.0f));
         }
         else
         {
