@@ -16,7 +16,7 @@ public abstract class BuildingTransitionAnimation : MonoBehaviour
         if (this.targetState != newState)
             return false;   
 
-        if (this.targetSkinName != newSkinName)
+        if (!string.IsNullOrEmpty(this.targetSkinName) && this.targetSkinName != newSkinName)
             return false;      
 
         return string.IsNullOrEmpty(this.targetSkinName) || this.targetSkinName.Equals(newSkinName);
