@@ -9,7 +9,9 @@ public class BuildingTransitionPlayable : BuildingTransitionAnimation
     {
         AnimationClipPlayable playable = AnimationClipPlayable.Create(clip);
 
-        var animator = gameObject.AddComponent<Animator>();
+        var animator = gameObject.GetComponent<Animator>();
+        if (animator == null)
+            animator = gameObject.AddComponent<Animator>();
         animator.applyRootMotion = true;
         animator.Play(playable);
     }
