@@ -60,6 +60,7 @@ namespace Business
 		{
 		    if (param.CallbackType == PopupCallbackType.Accepted)
 		    {
+		        MonoSingleton<AdvertisementManager>.Instance.OnRewardComplete -= OnRewardedComplete;
 		        MonoSingleton<AdvertisementManager>.Instance.OnRewardComplete += OnRewardedComplete;
 		        if (MonoSingleton<AdvertisementManager>.Instance.settings.Source == AdvertisementSource.Supersonic)
 		        {			            
