@@ -77,7 +77,7 @@ namespace CharacterSystem {
 		}
 
 		public void SetRotation(Vector3 rot) {
-			_transform.rotation = new Quaternion(rot.x, rot.y, rot.z, 0);
+			_transform.rotation = Quaternion.Euler(rot);
 		}
 	}
 }
