@@ -146,7 +146,10 @@ namespace CharacterSystem {
 		}
 
 		private void Init() {
-			_animator = GetComponent<Animator>() ?? transform.root.GetComponentInChildren<Animator>();
+			_animator = GetComponent<Animator>();
+			if (_animator == null) {
+				_animator = transform.root.GetComponentInChildren<Animator>();
+			}
 			parameters = Animator.parameters;
 		}
 	}
