@@ -28,6 +28,7 @@ namespace Core.InputModule.DeviceImplementation
                         _adapter.OnPointerMove(_touche.fingerId, _touche.position);
                         break;
                     case TouchPhase.Ended:
+                    case TouchPhase.Canceled:
                         _adapter.OnPointerUp(_touche.fingerId, _touche.position);
                         break;
                 }
