@@ -135,5 +135,9 @@ public class EnergyBottle : MonoBehaviour
         {
             OnBottleUnfill(this);
         }
+        if (Liquid < _liquidFactor)
+        {
+            StartCoroutine(FilledRoutine());
+        }
     }
 }
