@@ -251,6 +251,7 @@ public class GameController : MonoSingleton<GameController>
         }
         else
         {
+            FacebookActions.OnFbLogin -= OnFbLogin;
             FacebookActions.OnFbLogin += OnFbLogin;
         }
 
@@ -483,12 +484,12 @@ public class GameController : MonoSingleton<GameController>
             }
             else
             {
-                if (StorageController.Instance.data.analyticsData.analyticsStats.lastEntryTime > 600)
+                if (DateTimeUtils.GetCurrentTime() - StorageController.Instance.data.analyticsData.analyticsStats.lastEntryTime > 600)
                 {
                     StorageController.Instance.data.analyticsData.analyticsStats.checkEntryTime = 0;
                 }
 
-                StartCoroutine(TrackTenMinutesTimerEvent(600 - StorageController.Instance.data.analyticsData.analyticsStats.checkEntryTime));
+                StartCoroutine("TrackTenMinutesTimerEvent", (float)(600 - StorageController.Instance.data.analyticsData.analyticsStats.checkEntryTime));
                 this.lastEnterTime = DateTimeUtils.GetCurrentTime();
             }
         }
@@ -632,6 +633,7 @@ public class GameController : MonoSingleton<GameController>
                     if (building == null)
                     {
                         Debug.Log(questInfo.id + " " + buildingInfo.name);
+                        continue;
                     }
 
                     if (!string.IsNullOrEmpty(buildingInfo.progressSkin))
@@ -908,8 +910,11 @@ public class GameController : MonoSingleton<GameController>
 
         if (ABTestGroups.Count > 0)
         {
-            groupId = ABTestGroups[UnityEngine.Random.Range(0, ABTestGroups.Count)];
-            abData.groupId = groupId;
+            if (!ABTestGroups.Contains(groupId))
+            {
+                groupId = ABTestGroups[UnityEngine.Random.Range(0, ABTestGroups.Count)];
+                abData.groupId = groupId;
+            }
         }
         else
         {
@@ -1164,7 +1169,7 @@ public class GameController : MonoSingleton<GameController>
 
         if (lastPlayedQuest == null || nextLevelNubmer >= lastPlayedQuest.MaxLevel)
         {
-            var quest = QuestSystem.Instance.AllQuests.Values.First(x => x.Status == Quest.State.Available);
+            var quest = QuestSystem.Instance.AllQuests.Values.FirstOrDefault(x => x.Status == Quest.State.Available);
             if (quest != null)
             {
                 return new KeyValuePair<string, int>(quest.Id, 1);
@@ -1687,7 +1692,7 @@ public class GameController : MonoSingleton<GameController>
     {
         character = null;
         CreateCharacterInScene(characterPrefabName, instanceName, position, rotation, idleEnabled);
-        character = GetCharacterByName(characterPrefabName);
+        character = GetCharacterByName(instanceName);
     }
 
     /// <summary>

@@ -33,6 +33,7 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
         }
         else
         {
+            FacebookActions.OnFbLogin -= OnFbLogin;
             FacebookActions.OnFbLogin += OnFbLogin;
         }
     }
