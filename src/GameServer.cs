@@ -293,6 +293,7 @@ public class GameServer
 
 		if (_conflictResolver.CurrentResolveStatus == ResolveStatus.ResolvingSavesOnMismatch) {
 			_conflictResolver.ResolveSaveConflictOnMismatch( account, (x) => {});
+			return;
 		}
 		
 		var postData = GetUploadSavePostData(account, data);
@@ -572,6 +573,7 @@ public class GameServer
 		else
 		{
 			account.InProgressSaveRequestBody = request;
+			account.DelayedSaveRequestBody = null;
 			return JsonUtility.ToJson(request);
 		}
 
