@@ -26,7 +26,7 @@ public class GameServerAPI : MonoSingleton<GameServerAPI>
 		}
 		headers.Add("Content-Type", "application/json");
 
-		WWW www = new WWW(url, body, headers);
+		using (WWW www = new WWW(url, body, headers)) {
 
 		yield return www;
 
@@ -39,6 +39,7 @@ public class GameServerAPI : MonoSingleton<GameServerAPI>
 			TResp resp = JsonUtility.FromJson<TResp>(Encoding.UTF8.GetString(www.bytes));
 			gsRequest.callback(resp);
 			}
+		}
 		}
 	}
 }

@@ -115,6 +115,7 @@ namespace Assets.Scripts.Server
 			byte[] body = Encoding.UTF8.GetBytes(json.ToString());
 			WWW request = new WWW(url, body);
 			yield return request;
+			request.Dispose();
 			yield break;
 		}
 
@@ -396,6 +397,7 @@ namespace Assets.Scripts.Server
 				}
 				callBack(response, request.error);
 			}
+			request.Dispose();
 			yield break;
 		}
 
@@ -413,6 +415,7 @@ namespace Assets.Scripts.Server
 				}
 				callBack(response, request.error);
 			}
+			request.Dispose();
 			yield break;
 		}
 
