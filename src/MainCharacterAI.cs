@@ -386,6 +386,8 @@ public class MainCharacterAI : MonoBehaviour, IActionOwner
                         LoadDefaultActions();
                     }
                 }
+
+                return;
             }
 
             if (!actionStage.IsRunning)
