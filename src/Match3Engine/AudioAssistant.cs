@@ -11,6 +11,8 @@ namespace Match3Engine
         public static AudioAssistant main;
 
         AudioSource music, sfx;
+        Coroutine fadeMusicRoutine;
+        float fadeMusicVolume;
 
         public AudioClip menuMusic;
         public AudioClip fieldMusic;
@@ -201,13 +203,21 @@ namespace Match3Engine
         {
             if (main && !main.music.mute)
             {
-                main.StartCoroutine(main.FadeMusicRoutine(muteDuration, muteSpeed, unmuteSpeed, unmuteDelay));
+                if (main.fadeMusicRoutine != null)
+                {
+                    main.StopCoroutine(main.fadeMusicRoutine);
+                }
+                else
+                {
+                    main.fadeMusicVolume = main.music.volume;
+                }
+                main.fadeMusicRoutine = main.StartCoroutine(main.FadeMusicRoutine(muteDuration, muteSpeed, unmuteSpeed, unmuteDelay));
             }
         }
 
         private System.Collections.IEnumerator FadeMusicRoutine(float muteDuration, float muteSpeed, float unmuteSpeed, float unmuteDelay)
         {
-            float musicVolume = music.volume;
+            float musicVolume = fadeMusicVolume;
 
             while (music.volume > 0)
             {
@@ -225,6 +235,7 @@ namespace Match3Engine
             }
 
             music.volume = musicVolume;
+            fadeMusicRoutine = null;
         }
 
         public static void ShotIfReady(string clip)
