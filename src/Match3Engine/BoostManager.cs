@@ -139,6 +139,10 @@ namespace Match3Engine
                         i++;
                     }
                 }
+                else
+                {
+                    break;
+                }
             }
 
             SessionAssistant.main.matching++;
