@@ -159,6 +159,10 @@ namespace Match3Engine {
 
 					// 4) Find Best Move
 					SessionAssistant.Move bestMove;
+					if (moves.Count == 0) {
+						yield return 0;
+						continue;
+					}
 					bestMove = FindBestMove(moves);
 
 					//5) Perform Move
