@@ -179,17 +179,17 @@ namespace Match3Engine
         #region Check
         public virtual bool IsPlayBumpDownAnimation(Animation anim)
         {
-            return animation.IsPlaying(animations.BumpDownAnimation.name);
+            return animations.BumpDownAnimation && anim.IsPlaying(animations.BumpDownAnimation.name);
         }
 
         public virtual bool IsPlayIdleAnimation(Animation anim)
         {
-            return animation.IsPlaying(animations.IdleAnimation.name);
+            return animations.IdleAnimation && anim.IsPlaying(animations.IdleAnimation.name);
         }
 
         public virtual bool IsPlayHintAnimation(Animation anim)
         {
-            return animation.IsPlaying(animations.HintAnimation.name);
+            return animations.HintAnimation && anim.IsPlaying(animations.HintAnimation.name);
         }
         #endregion
     }
