@@ -57,9 +57,9 @@ namespace Match3Engine
                 {
                     if (!string.IsNullOrEmpty(cell.oldMud) || cell.coins > 0)
                     {
-                        if (cell.oldMud.IndexOf("DOUBLE_DIAMONDS") != -1)
+                        if (!string.IsNullOrEmpty(cell.oldMud) && cell.oldMud.IndexOf("DOUBLE_DIAMONDS") != -1)
                             gemsCount += 2;
-                        else if (cell.oldMud.IndexOf("DIAMONDS") != -1)
+                        else if (!string.IsNullOrEmpty(cell.oldMud) && cell.oldMud.IndexOf("DIAMONDS") != -1)
                             gemsCount += 1;
 
                         if (cell.coins > 0)
