@@ -101,7 +101,7 @@ namespace Match3Engine
 
 		private void Awake()
 		{
-			bottleImpl = bottleImpl ?? GetComponent<LiquidBottle>();
+			if (bottleImpl == null) bottleImpl = GetComponent<LiquidBottle>();
 			_targetColorIndex = -1;
 			TargetColor = -1;
 			FieldAssistant.main.CacheItem(this);
@@ -255,6 +255,8 @@ namespace Match3Engine
 				ReserveCapacity(-ReservedCapacity);
 				_activateTask.OnUpdate -= OnTaskUpdate;
 				RemoveTask();
+				_activateTask.Dispose();
+				_activateTask = null;
 				CreateTask();
 			}
 			else
