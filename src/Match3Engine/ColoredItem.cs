@@ -99,7 +99,7 @@ namespace Match3Engine
 	    private IEnumerator DestroyFlowerRoutine()
 		{
 		    matching = true;
-		    CollectColor();
+		    CollectFlower();
 		    for (int i = 0; i < parts.Length; i++)
 		    {
 			    parts[i].color = new Color(1f,1f,1f,0f);
