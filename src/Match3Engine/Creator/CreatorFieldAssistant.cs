@@ -711,6 +711,10 @@ namespace Match3Engine.Creator
                             }
                         }
                     }
+                    if (lineObject == null)
+                    {
+                        continue;
+                    }
                     CreatorTransporterLine lineCreator = Instantiate(lineObject,
                         linest[k][l].slot.transform.position,
                         linest[k][l].slot.transform.rotation,
