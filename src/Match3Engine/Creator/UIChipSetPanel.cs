@@ -17,7 +17,7 @@ namespace Match3Engine.Creator
             List<Match3Level.Fruit> fruits = new List<Match3Level.Fruit>();
             for (int i = 0; i < panels.Length; i++)
             {
-                int probability = int.Parse(panels[i].probabilityInputField.text);
+                int.TryParse(panels[i].probabilityInputField.text, out int probability);
                 int type = (int)panels[i].colorType;
                 if (probability > 0)
                 {
@@ -40,11 +40,11 @@ namespace Match3Engine.Creator
             UIChipPanel[] panels = GetComponentsInChildren<UIChipPanel>();
             foreach (UIChipPanel panel in panels)
                 panel.probabilityInputField.text = "0";
-            int k = 0;
             foreach (Match3Level.Fruit fruit in data.fruits)
             {
-                panels[k].probabilityInputField.text = fruit.probability.ToString();
-                k++;
+                UIChipPanel target = panels.FirstOrDefault(p => (int)p.colorType == fruit.num);
+                if (target != null)
+                    target.probabilityInputField.text = fruit.probability.ToString();
             }
         }
     }
