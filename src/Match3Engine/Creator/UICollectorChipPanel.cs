@@ -78,6 +78,8 @@ namespace Match3Engine.Creator
                 case CollectTaskType.First:
                     if (data.goal1 == null)
                     {
+                        colorInputField.text = string.Empty;
+                        countInputField.text = string.Empty;
                         return;
                     }
                     colorInputField.text = data.goal1.colorId.ToString();
@@ -86,6 +88,8 @@ namespace Match3Engine.Creator
                 case CollectTaskType.Second:
                     if (data.goal2 == null)
                     {
+                        colorInputField.text = string.Empty;
+                        countInputField.text = string.Empty;
                         return;
                     }
                     colorInputField.text = data.goal2.colorId.ToString();
@@ -94,6 +98,8 @@ namespace Match3Engine.Creator
                 case CollectTaskType.Third:
                     if (data.goal3 == null)
                     {
+                        colorInputField.text = string.Empty;
+                        countInputField.text = string.Empty;
                         return;
                     }
                     colorInputField.text = data.goal3.colorId.ToString();
