@@ -63,14 +63,13 @@ namespace Match3Engine {
                 var fruits = FieldAssistant.main.fieldData.fruits;
                 this.Id = fruits[UnityEngine.Random.Range(0, fruits.Length)].num;
             }
+            if (Id > 10) {
+                this.Id = UnityEngine.Random.Range(0, 6);
+            }
             chip.id = Id;
 
             foreach (var handle in handles) {
-                if (Id > 10) {
-                    this.Id = UnityEngine.Random.Range(0, 6);
-                } else {
-                    handle.color = colors[Id];
-                }
+                handle.color = colors[Id];
             }
         }
         
