@@ -10,7 +10,7 @@ namespace Match3Engine.Explosions {
 
         public MapExplosion(int[,] explosionMap, int[,] impulseMap) {
             this._explosionMap = explosionMap;
-            this._impulseMap = null;
+            this._impulseMap = impulseMap;
         }
 
         public virtual IEnumerator Do(Bomb context) {
