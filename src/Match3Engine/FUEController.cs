@@ -94,6 +94,12 @@ namespace Match3Engine
 
         private void OnDestroy()
         {
+            if (fueInProgress == this)
+            {
+                fueInProgress = null;
+                isFueInProgress = false;
+            }
+
             // The tutorial popup is closed whenever this controller is destroyed.
             if (popup)
             {
