@@ -146,6 +146,7 @@ namespace Match3Engine.FlowerbedImpl
 		private IEnumerator Spawn(Flowerbed context)
 		{
 			_animating = true;
+			_gravityDelay = Utils.WaitFor(SessionAssistant.main.CanIGravity, 0.25f);
 			yield return _gravityDelay;
 			SessionAssistant.main.animate++;
 			SessionAssistant.main.matching++;
@@ -160,7 +161,7 @@ namespace Match3Engine.FlowerbedImpl
 				_allTargetSlots.RemoveAt(index);
 				Chip newChip = FieldAssistant.main.GetNewSimpleChip(context.slot.x, context.slot.y, context.transform.position, context.id, 0, 0, true);
 				if(newChip.ArtRootComponent == null)
-					newChip.ArtRootComponent.SetLayer("Particles");
+					newChip.GetComponentInChildren<SpriteRenderer>().sortingLayerName = "Particles";
 				else
 					newChip.ArtRootComponent.SetLayer("Particles");
 				float flyDuration = AnimationAssistant.main.CollectElemFlyTo(newChip.transform, s.transform.position, 
@@ -183,7 +184,8 @@ namespace Match3Engine.FlowerbedImpl
 			foreach (var t in _spawnTargetTable)
 			{
 				t.Key.SetChip(t.Value);
-				t.Value.ArtRootComponent.SetLayer("Default");
+				if (t.Value.ArtRootComponent == null) t.Value.GetComponentInChildren<SpriteRenderer>().sortingLayerName = "Default";
+				else t.Value.ArtRootComponent.SetLayer("Default");
 				t.Key.locked = false;
 			}
 			
@@ -294,6 +296,7 @@ namespace Match3Engine.FlowerbedImpl
         {
             _animating = true;
             yield return new UnityEngine.WaitForEndOfFrame();
+            _gravityDelay = Utils.WaitFor(SessionAssistant.main.CanIGravity, 0.25f);
             yield return _gravityDelay;
             SessionAssistant.main.matching++;
             SessionAssistant.main.animate++;
