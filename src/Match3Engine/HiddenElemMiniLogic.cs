@@ -106,6 +106,7 @@ namespace Match3Engine
             if (gnome == null) return;
 
             FieldAssistant.main.RemoveCachedItem(gnome);
+            _collectedCount++;
 
             LevelLogic l = SessionAssistant.logic;
             var item = new CollectItemData();
@@ -115,7 +116,7 @@ namespace Match3Engine
 
             if (!l.Collect(item))
             {
-                Destroy(gnome);
+                Destroy(gnome.gameObject);
             }
         }
 
