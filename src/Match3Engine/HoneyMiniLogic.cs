@@ -59,6 +59,7 @@ namespace Match3Engine
                 if (SessionAssistant.logic.IsComplete)
                 {
                     yield return 0;
+                    continue;
                 }
 
                 if (SessionAssistant.MovesCount <= 0)
