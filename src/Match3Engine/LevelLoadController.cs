@@ -333,7 +333,7 @@ namespace Match3Engine
 
 		public static string GetFileName(int levelNum, string levelKey)
 		{
-		    Match3Level.LevelBalanceGroup levelBalanceGroup = LevelLoadController.GetLevelsBalance().groups.First((Match3Level.LevelBalanceGroup x) => x.key == levelKey);
+		    Match3Level.LevelBalanceGroup levelBalanceGroup = LevelLoadController.GetLevelsBalance().groups.FirstOrDefault((Match3Level.LevelBalanceGroup x) => x.key == levelKey);
 			if (levelBalanceGroup != null && levelNum <= levelBalanceGroup.levels.Length)
 			{
 				return levelBalanceGroup.levels[levelNum - 1].levelId;
@@ -367,6 +367,7 @@ namespace Match3Engine
 			}
 			LevelLoadController.LevelFileName = LevelLoadController.GetFileName(levelNum, levelKey);
 			LevelLoadController.ABVariant = null;
+			LevelLoadController.ABGroupId = null;
 			string abtestGroupId = MonoSingleton<GameController>.HasInstance ? MonoSingleton<GameController>.Instance.GetABTestGroupId() : string.Empty;
 			if (!string.IsNullOrEmpty(abtestGroupId))
 			{
