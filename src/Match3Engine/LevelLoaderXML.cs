@@ -38,8 +38,12 @@ namespace Match3Engine
                 _inputStream = new FileStream(_filename, FileMode.Open);
             }
             
-            T ret = (T)serializer.Deserialize(_inputStream);
-            _inputStream.Close();
+            T ret;
+            try {
+                ret = (T)serializer.Deserialize(_inputStream);
+            } finally {
+                _inputStream.Close();
+            }
             return ret;
         }
         
