@@ -145,8 +145,8 @@ namespace Match3Engine
 		public virtual void Initialize(Match3Level.FieldData fd)
 		{
 			isMoney = -1;
-			this._share = LevelLoadController.currLevelBalance.share;
-			this._levelID = LevelLoadController.currLevelBalance.levelId;
+			this._share = LevelLoadController.currLevelBalance != null && LevelLoadController.currLevelBalance.share;
+			this._levelID = LevelLoadController.currLevelBalance != null ? LevelLoadController.currLevelBalance.levelId : string.Empty;
 			this._levelKey = LevelLoadController.QuestId;
 			this._levelType = LevelLoadController.Match3Type;
 			_energyBottle = gameObject.AddComponent<EnergyBottle>();
@@ -384,7 +384,8 @@ namespace Match3Engine
 		{
 			if (IsComplete)
 			{
-				CollectCoinsFromBombs(chipBeh.transform, !(chipBeh is Rainbow) ? coinsForBombsMap[(chipBeh as Bomb).Radius] : 3);
+				if (chipBeh is Rainbow || chipBeh is Bomb)
+					CollectCoinsFromBombs(chipBeh.transform, !(chipBeh is Rainbow) ? coinsForBombsMap[(chipBeh as Bomb).Radius] : 3);
 				return;
 			}
 			if (chipBeh is Rainbow)
@@ -556,7 +557,7 @@ namespace Match3Engine
 					MonoSingleton<Achievements>.Instance.TrackUseBooster(BoosterType.Lightning);
 
 				if (bundle.HammerCount > 0)
-					MonoSingleton<Achievements>.Instance.TrackUseBooster(BoosterType.Lightning);
+					MonoSingleton<Achievements>.Instance.TrackUseBooster(BoosterType.Hammer);
 
 				for (int i = 0; i < bundle.BombsCount; i++)
 					FieldAssistant.main.ReplaceRandomChipToPowerup(1, true);
@@ -608,6 +609,7 @@ namespace Match3Engine
 					lizMin.MoveLizardsDown((goods as ReturnLizards).Count);
 					if(!lizMin.IsFailed)
 						SessionAssistant.main.ContinueSession();
+					return true;
 				}
 			}
 			--_continuePlayCount;
@@ -736,7 +738,7 @@ namespace Match3Engine
 				StorageController.Instance.SaveAll(true);
 			}
 			Match3Level.LevelReward coins = this.rewards.Find(x => x.type == SoftCurrencyType.Coins);
-			this._rewardForLevelComplete = coins.count;
+			this._rewardForLevelComplete = coins != null ? coins.count : 0;
 			this.СollectedCoinsCount = this._rewardForLevelComplete;
 			this.СollectedCoinsCountBomb = _movesCount;
 			HUDController.ResetProgress();
@@ -782,7 +784,8 @@ namespace Match3Engine
 					MonoSingleton<GameController>.Instance.Journal.UnlockPhotoFragment(photoFragment);
 				}
 			}
-			coins.count = this.СollectedCoinsCount;
+			if (coins != null)
+				coins.count = this.СollectedCoinsCount;
 			if (LevelLoadController.Match3Type == Match3Type.Training)
 				MonoSingleton<TrainingController>.Instance.TryIncreaseCurrentTrainingItemProgress();
 			if (LevelLoadController.Match3Type == Match3Type.Business)
