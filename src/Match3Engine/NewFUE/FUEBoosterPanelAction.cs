@@ -35,6 +35,7 @@ namespace Match3Engine.NewFUE
             clickEvent = () =>
             {
                 condition.isFinished = true;
+                HUDController.Instance.BoosterPanelButton.onClick.RemoveListener(clickEvent);
                 clickEvent = null;
             };
             HUDController.Instance.BoosterPanelButton.onClick.AddListener(clickEvent);
