@@ -45,7 +45,7 @@ namespace Match3Engine.NewFUE
             SetAllColliders(false);
             Bomb pumpkin = GetPumpkinPowerup();
 
-            yield return new WaitUntil(() => pumpkin);
+            yield return new WaitUntil(() => (pumpkin = GetPumpkinPowerup()) != null);
 
             centerSlot = new SceneSlot(pumpkin.GetChip().parentSlot.slot);
 
