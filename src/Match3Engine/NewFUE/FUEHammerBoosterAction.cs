@@ -57,6 +57,7 @@ namespace Match3Engine.NewFUE
             onClick = () =>
             {
                 condition.isFinished = true;
+                HUDController.Instance.HammerBoosterButton2.uiButton.buttonRef.onClick.RemoveListener(onClick);
                 onClick = null;
             };
             HUDController.Instance.HammerBoosterButton2.uiButton.buttonRef.onClick.AddListener(onClick);
