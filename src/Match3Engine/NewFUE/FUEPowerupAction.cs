@@ -75,7 +75,7 @@ namespace Match3Engine.NewFUE
                 }
             }
 
-            replaceChips = new List<ReplaceChip>();
+            if (replaceChips == null) replaceChips = new List<ReplaceChip>();
         }
 
         protected virtual void SetAvailColliders(bool state)
