@@ -25,7 +25,7 @@ namespace Match3Engine.NewFUE
 
         public override IEnumerator PlayAction()
         {
-            UnityAction clickEvent;
+            UnityAction clickEvent = null;
             BoosterType = BoosterType.Swap;
 
             ControlAssistant.LockInput();
@@ -53,6 +53,7 @@ namespace Match3Engine.NewFUE
             clickEvent = () => 
             {
                 condition.isFinished = true;
+                HUDController.Instance.SwapBoosterButton.uiButton.buttonRef.onClick.RemoveListener(clickEvent);
                 clickEvent = null;
             };
             HUDController.Instance.SwapBoosterButton.uiButton.buttonRef.onClick.AddListener(clickEvent);
