@@ -44,10 +44,12 @@ namespace Match3Engine.NewFUE
             if (centerSlot.Slot[Side.Top] && !SessionAssistant.IsSlotLocked(centerSlot.Slot[Side.Top], false))
             {
                 nearSlot = new SceneSlot(centerSlot.Slot[Side.Top]);
+                side = Side.Top;
             }
             else if (centerSlot.Slot[Side.Bottom] && !SessionAssistant.IsSlotLocked(centerSlot.Slot[Side.Bottom], false))
             {
                 nearSlot = new SceneSlot(centerSlot.Slot[Side.Bottom]);
+                side = Side.Bottom;
             }
 
             HUDController.DisableButtons();
