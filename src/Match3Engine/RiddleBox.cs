@@ -101,14 +101,21 @@ namespace Match3Engine
             SessionAssistant.main.matching++;
 
             ChipSetItem item = _chipSet.GetRandomItem();
+            var checkedSlots = new HashSet<Slot>();
             
             while(_targetsTable.Count < _spawnItemCount)
             {
-                Slot slot = FieldAssistant.main.GetRandomSlot(s => !_targetsTable.ContainsKey(s),
+                Slot slot = FieldAssistant.main.GetRandomSlot(s => !_targetsTable.ContainsKey(s) && !checkedSlots.Contains(s),
                         s => SessionAssistant.CanReplaceChip(s, true, false));
+
+                if(slot == null)
+                {
+                    break;
+                }
 
                 if(slot != null)
                 {
+                    checkedSlots.Add(slot);
                     var chip = slot.GetChip();
                     if(chip == null || ChipSet.HasChip(chip.id) || !SessionAssistant.logic.CollectionItem(chip.id))
                     {
