@@ -602,7 +602,7 @@ namespace Match3Engine
 			if (field.chips [fromX, fromY] == field.chips [toX, toY]) {
 				return false;
 			}
-			if (field.wallsV [fromX, fromY]) {
+			if (fromY == toY ? field.wallsV [Mathf.Min (fromX, toX), fromY] : field.wallsH [fromX, Mathf.Min (fromY, toY)]) {
 				return false;
 			}
 			if (field.lockchip [fromX, fromY] > 0) {
@@ -1284,6 +1284,7 @@ namespace Match3Engine
 						}
 						MatchSolution (bestSolution);
 					} else {
+						counter = 0;
 						yield return null;
 					}
 				} else {
