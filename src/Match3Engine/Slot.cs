@@ -290,7 +290,7 @@ namespace Match3Engine
 					FieldAssistant.main.field.chips[x, y] = c.id;
 					if (c.ArtRootComponent != null || (bool)c.GetComponent<SimpleChip>())
 					{
-						if (!c.ArtRootComponent.gameObject.activeSelf)
+						if (c.ArtRootComponent != null && !c.ArtRootComponent.gameObject.activeSelf)
 						{
 							c.ArtRootComponent.gameObject.SetActive(true);
 						}
