@@ -206,6 +206,7 @@ namespace Match3Engine
                 _chip.lockMatch = _defChipLockMatch;
                 _chip.lockReplace = _defChipLockReplace;
                 _chip.shell = null;
+				if (_chip.id != 20) {
 				SpriteRenderer[] renderers = _chip.GetComponentsInChildren<SpriteRenderer>();
 				foreach (SpriteRenderer renderer in renderers)
 				{
@@ -219,6 +220,7 @@ namespace Match3Engine
 					{
 						psr.sortingOrder -= 40;
 					}
+				}
 				}
 				gameObject.SetActive(false);
 					Animation anim = _chip.GetComponentInChildren<Animation>();
