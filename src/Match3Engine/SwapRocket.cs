@@ -215,7 +215,7 @@ namespace Match3Engine
                 destroing = _activated;
                 // Takes away one move a second after firing; a swap-side activation never reaches
                 // this.
-                StartCoroutine(MovesCount());
+                SessionAssistant.main.StartCoroutine(MovesCount());
                 this.isFinish = isFinish;
                 StartCoroutine(DestroyLine());
             }
