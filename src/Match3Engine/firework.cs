@@ -228,7 +228,7 @@ namespace Match3Engine
         }
         private void SetRocketDestinationList(ref List<Slot> destList, Dictionary<int, List<Slot>> targetList, List<CollectingTask> collecting, int rocketAmount)
         {
-            for (int i = 0; i < collecting.Count; i++)
+            for (int i = 0; i < collecting.Count && destList.Count < rocketAmount; i++)
             {
                 int targetId = collecting[i].TargetId;
                 if (targetList.ContainsKey(targetId))
