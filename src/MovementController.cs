@@ -280,9 +280,11 @@ public class MovementController : MonoBehaviour
         {
             return;
         }
-        // Snaps the rotation but leaves _isRotate as it is, so an unfinished lerp in Update keeps
-        // turning toward the older _newRotation.
+        // Snaps the rotation and ends any unfinished lerp in Update, so the agent does not turn
+        // back toward the older _newRotation.
         _transform.rotation = Quaternion.Euler(0f, GetAngleFromDirection(direction), 0f);
+        _newRotation = _transform.rotation;
+        _isRotate = false;
     }
 
     public float GetCurrentSpeed()
