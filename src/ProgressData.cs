@@ -281,12 +281,16 @@ public class ProgressData : BaseData {
     }
 
     /// <summary>
-    /// Re-applies the serialized state first, so Currency is overwritten from Currencys and the
-    /// result is the coin value last stored there by Update or a load.
+    /// Reads Currencys without changing Currency, so the result is the coin value last stored
+    /// there by Update or a load; without a stored entry the current value is returned.
     /// </summary>
     public int SavedCoins {
         get {
-            this.Apply();
+            foreach (var data in Currencys) {
+                if (data.type == SoftCurrencyType.Coins) {
+                    return data.value;
+                }
+            }
             return GetCurrency(SoftCurrencyType.Coins);
         }
     }
