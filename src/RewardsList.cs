@@ -202,7 +202,10 @@ public class RandomCoinsReward : BaseReward
     private int _maxCoins;
 
     public RandomCoinsReward(int amount) : base(amount)
-    {}
+    {
+        _minCoins = amount;
+        _maxCoins = amount;
+    }
 
     public override string GetUIPrefabName()
     {
