@@ -237,6 +237,7 @@ public class SceneLoader : MonoSingleton<SceneLoader>
 
 	public void StartFacebook()
 	{
+		FacebookActions.OnFbLogin -= FbLoginCallBack;
 		FacebookActions.OnFbLogin += FbLoginCallBack;
 		FacebookActions.LoginToFbWithInternetChecking(FacebookActions.FbLoginRewardedType.None);
 	}
