@@ -108,9 +108,10 @@ public class ScreenshotBot : MonoBehaviour
                 LevelLoadController.LoadLevel(level);
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
-
+            Debug.LogException(e);
+            yield break;
         }
 
         yield return new WaitForSeconds(settings.delayBetweenScreens);
