@@ -176,6 +176,7 @@ public class SharingManager : MonoSingleton<SharingManager>
         Destroy( rt );
 
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy( screenShot );
         File.WriteAllBytes( fullpath, bytes );
 
         camera.enabled = enableCamera;
