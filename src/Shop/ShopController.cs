@@ -134,7 +134,7 @@ namespace Shop
             {
                 BuildingShopItem buildingShopItem = item as BuildingShopItem;
                 Building building = GameController.Instance.Locations.GetBuildingByName(buildingShopItem.buildingName);
-                if (item.status == Status.bought)
+                if (item.status == Status.bought && building.SkinOptions.ContainsKey(buildingShopItem.skinName))
                 {
                     BuildingSkinOption option = building.SkinOptions[buildingShopItem.skinName];
                     option.status = Status.unlocked;
