@@ -57,6 +57,7 @@ namespace Shop
             boughtButtonText.text = Origin.LocalizedBoughtText;
             UnityEngine.Events.UnityAction onClickAction =
                 () => Origin.BoughtAction();
+            boughtButton.onClick.RemoveAllListeners();
             boughtButton.onClick.AddListener(onClickAction);
             }
 
