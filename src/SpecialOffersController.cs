@@ -26,7 +26,7 @@ public class SpecialOffersController
 
     public bool HasByKey(string key)
     {
-        return _specialOffers.ContainsKey(key);
+        return _specialOffers != null && _specialOffers.ContainsKey(key);
     }
 
     public void UpdateSpecialOfferNotificationOnDefaultLocation()
@@ -98,7 +98,11 @@ public class SpecialOffersController
 
         foreach (SpecialOffer offer in offers)
         {
-            GetSpecialOfferSO(offer).AddToBank(offer);
+            SpecialOfferSO so = GetSpecialOfferSO(offer);
+            if (so)
+            {
+                so.AddToBank(offer);
+            }
         }
     }
 
@@ -286,8 +290,11 @@ public class SpecialOffersController
         if (offerForShow != null)
         {
             SpecialOfferSO so = GetSpecialOfferSO(offerForShow);
-            so.ShowNotificationItem(offerForShow);
-            return true;
+            if (so)
+            {
+                so.ShowNotificationItem(offerForShow);
+                return true;
+            }
         }
         
         return false;
