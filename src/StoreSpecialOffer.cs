@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Assets.Scripts.Core;
 using SimpleJSON;
 
@@ -16,7 +17,7 @@ public class StoreSpecialOffer : SpecialOffer, ISpecialOfferProduct
         ProductKey = (string)json["productKey"]["key"];
         StoreKey = (string)json["productKey"][ConstantsNetwork.GetPlatformType()];
         PreviousProductKey = (string)json["previousProductKey"]["key"];
-        Price = Convert.ToSingle((string)json["productKey"]["$" + ConstantsNetwork.GetPlatformType()]);
+        Price = Convert.ToSingle((string)json["productKey"]["$" + ConstantsNetwork.GetPlatformType()], CultureInfo.InvariantCulture);
     }
 
     public override string GetLocalizedOldPriceText()
