@@ -61,7 +61,7 @@ public class TestFunctionality : MonoSingleton<TestFunctionality>
         }
         else
         {
-            levelId = int.Parse(this.match3Level.text);
+            int.TryParse(this.match3Level.text, out levelId);
             string key = this.match3Key.options[this.match3Key.value].text;
             questID = key;
         }
