@@ -41,7 +41,7 @@ public class TextStyleComponent : MonoBehaviour
         {
             // Includes this object's own text and skips inactive children.
             TMP_Text[] allText = GetComponentsInChildren<TMP_Text>();
-            for (int i = 0; i < allText.Length;i++)
+            for (int i = 0; _cachedStyle != null && i < allText.Length;i++)
             {
                 _cachedStyle.ApplyStyle(allText[i]);
             }
