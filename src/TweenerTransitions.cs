@@ -240,7 +240,7 @@ public class TweenScaleScriptableAnimation : TweenScriptableAnimation
 
 	public override void Reset(CachedGameObject cgo)
 	{
-	    var lsToSmall = cgo.gameObject.transform.localScale * multiplierScale;
+	    var lsToSmall = cgo.startScale * multiplierScale;
 		if (_movementType == MovementType.To)
 		{
 			cgo.gameObject.transform.localScale = cgo.startScale;
@@ -275,7 +275,7 @@ public class TweenThreeAxisScaleScriptableAnimation : TweenScriptableAnimation
 
     public override void Reset(CachedGameObject cgo)
     {
-        var lsToSmall = cgo.gameObject.transform.localScale;
+        var lsToSmall = _scale;
         if (_movementType == MovementType.To)
         {
             cgo.gameObject.transform.localScale = cgo.startScale;
