@@ -21,6 +21,7 @@ public class UIAdvertisementGift : MonoBehaviour
 	private UIPopupWindow popup;
 
 	private static bool wasUsed;
+	private bool usedHere;
 
 	private void OnEnable()
 	{
@@ -39,6 +40,11 @@ public class UIAdvertisementGift : MonoBehaviour
 	private void OnDisable()
 	{
 		onSend = null;
+		if (usedHere)
+		{
+			wasUsed = false;
+			usedHere = false;
+		}
 	}
 
 	public void OnCloseWindow()
@@ -57,6 +63,7 @@ public class UIAdvertisementGift : MonoBehaviour
 		{
 			animController.Play("Open");
 			wasUsed = true;
+			usedHere = true;
 			StartCoroutine(SendReward());
 		}
 	}
