@@ -69,6 +69,13 @@ public class UIAdvertisementPopup : UIPopupWindow
 	public override void OpenWindow()
 	{
 		base.OpenWindow();
+		if (giftClick != null)
+		{
+			Gifts.ForEach(delegate(UIAnimatedGift x)
+			{
+				x.giftButton.onClick.RemoveListener(giftClick);
+			});
+		}
 		// The delegate is created before InitGift runs, because InitGift adds it as every gift's
 		// click listener. Any single click then turns off interaction on all gifts.
 		giftClick = delegate
@@ -76,7 +83,7 @@ public class UIAdvertisementPopup : UIPopupWindow
 			Gifts.ForEach(delegate(UIAnimatedGift x)
 			{
 				EnableGift(x, state: false);
-				giftClick = null;
+				x.giftButton.onClick.RemoveListener(giftClick);
 			});
 		};
 		Gifts.ForEach(delegate(UIAnimatedGift x)
