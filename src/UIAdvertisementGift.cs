@@ -62,6 +62,7 @@ public class UIAdvertisementGift : MonoBehaviour
 		if (!wasUsed)
 		{
 			animController.Play("Open");
+			animController.Update(0);
 			wasUsed = true;
 			usedHere = true;
 			StartCoroutine(SendReward());
