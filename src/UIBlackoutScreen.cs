@@ -27,21 +27,23 @@ public class UIBlackoutScreen : MonoBehaviour
 			textElement.text = string.Empty;
 		}
         
+		DOTween.Kill(this);
 		topBlind.anchorMin = new Vector2(0f, 1f);
-		DOTween.To(() => topBlind.anchorMin, (v2) => topBlind.anchorMin = v2, new Vector2(0f, 0.45f), animDuration);
+		DOTween.To(() => topBlind.anchorMin, (v2) => topBlind.anchorMin = v2, new Vector2(0f, 0.45f), animDuration).SetTarget(this);
 
         bottomBlind.anchorMax = new Vector2(1f, 0f);
-		_topTweener = DOTween.To(() => bottomBlind.anchorMax, (v2) => bottomBlind.anchorMax = v2, new Vector2(1f, 0.55f), animDuration);
+		_topTweener = DOTween.To(() => bottomBlind.anchorMax, (v2) => bottomBlind.anchorMax = v2, new Vector2(1f, 0.55f), animDuration).SetTarget(this);
 		_topTweener.OnComplete(ShowTextElement);
 	}
 
 	public void Hide()
     {
        textElement.gameObject.SetActive(false);
+       DOTween.Kill(this);
 
-       DOTween.To(() => topBlind.anchorMin, (v2) => topBlind.anchorMin = v2, new Vector2(0f, 1f), animDuration);
+       DOTween.To(() => topBlind.anchorMin, (v2) => topBlind.anchorMin = v2, new Vector2(0f, 1f), animDuration).SetTarget(this);
 	
-       _topTweener = DOTween.To(() => bottomBlind.anchorMax, (v2) => bottomBlind.anchorMax = v2, new Vector2(1f, 0f), animDuration);
+       _topTweener = DOTween.To(() => bottomBlind.anchorMax, (v2) => bottomBlind.anchorMax = v2, new Vector2(1f, 0f), animDuration).SetTarget(this);
 	   _topTweener.OnComplete(SetGameObjectNotActive);
     }
 
