@@ -9,6 +9,7 @@ public class UIChangeCanvasRendererMode : MonoBehaviour
 	protected Canvas m_Canvas;
 	protected RenderMode m_Mode;
 	protected string m_SortingLayerName;
+	protected int m_SortingOrder;
 
 
     protected void Awake()
@@ -22,6 +23,7 @@ public class UIChangeCanvasRendererMode : MonoBehaviour
 		
 		m_Mode = m_Canvas.renderMode;
 		m_SortingLayerName = m_Canvas.sortingLayerName;
+		m_SortingOrder = m_Canvas.sortingOrder;
 		
         m_Canvas.renderMode = RenderMode.ScreenSpaceCamera;
 		m_Canvas.worldCamera = canvasCamera;
@@ -38,7 +40,7 @@ public class UIChangeCanvasRendererMode : MonoBehaviour
         }
 
         m_Canvas.renderMode = m_Mode;
-        m_Canvas.sortingOrder = 0;
+        m_Canvas.sortingOrder = m_SortingOrder;
         m_Canvas.sortingLayerName = sortingLayerName;
         m_Canvas.sortingLayerName = m_SortingLayerName;
     }
