@@ -124,6 +124,10 @@ public class UICharacterDialogueWindow : UIBaseWindow
         var textMesh = (TextMeshProUGUI)dialogueTextElement;
         // The full text is assigned up front and only its visible count is tweened from zero, so
         // wrapping and layout stay the same during the reveal.
+        if (dialogueTweeneer != null && dialogueTweeneer.IsActive())
+        {
+            dialogueTweeneer.Kill();
+        }
         textMesh.text = dialogueText;
         textMesh.maxVisibleCharacters = 0;
         dialogueTweeneer = textMesh.DOMaxVisibleCharacters(dialogueText.Length, time);
