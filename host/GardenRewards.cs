@@ -47,12 +47,15 @@ public static class GardenRewards
         }
     }
 
-    // The HUD's notification panel and its sale notices, which the container puts under its elements' root (beside it:
-    // the container destroys its own children when it lists a notice).
+    // The HUD's notification panel and its sale notices, which the container puts under its elements' root. Each notice
+    // is made from its offer's prefab, so the container's template is a hidden blank.
     public static void SaleNotifications(UIGameWindow window)
     {
         window.notificationsPanel = Child(window.gameObject, "NotificationsPanel").AddComponent<UINotificationsPanel>();
         UISaleNotificationContainer sales = Child(window.notificationsPanel.gameObject, "SaleNotifications").AddComponent<UISaleNotificationContainer>();
+        GameObject template = Child(sales.gameObject, "Template");
+        template.SetActive(false);
+        sales.elementTemplate = template.AddComponent<UISaleNotificationElement>();
         window.notificationsPanel.saleNotificationContainer = sales;
         GameObject root = new GameObject("Elements", typeof(RectTransform));
         root.transform.SetParent(window.notificationsPanel.transform, false);

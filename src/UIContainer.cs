@@ -102,7 +102,7 @@ public abstract class UIContainer<T, TOrigin> : MonoBehaviour where T : UIObject
 
     protected virtual void DestroyAllInstances()
     {
-        foreach (Transform child in GetComponent<Transform>())
+        foreach (var child in _elements.Values)
         {
             child.gameObject.SetActive(false);
             Destroy(child.gameObject);
