@@ -86,6 +86,15 @@ public class UICurrencyController : MonoBehaviour
         GameController.Instance.OnCurrencyChanged += OnCurrencyChanged;
     }
 
+    private void OnEnable()
+    {
+        if (isGenerated && GameController.HasInstance)
+        {
+            GameController.Instance.OnCurrencyChanged -= OnCurrencyChanged;
+            GameController.Instance.OnCurrencyChanged += OnCurrencyChanged;
+        }
+    }
+
     private void OnDisable()
     {
         if (GameController.HasInstance)
