@@ -15,6 +15,6 @@ public class UIElementPlacement : MonoBehaviour
         }
         
         Debug.LogException(new ArgumentOutOfRangeException(string.Format("Wrong position index - {0}.", i)));
-        return new RectTransform();
+        return null;
     }
 }
