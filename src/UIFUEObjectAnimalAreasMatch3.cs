@@ -19,6 +19,7 @@ public class UIFUEObjectAnimalAreasMatch3 : UIFUEObject
         SwitchStage(1);
         _journalWindow = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
         UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").OpenJournal();
+        _graphicRaycaster = _journalWindow.GetComponentInParent<GraphicRaycaster>();
         lastStage = true;
     }
 
