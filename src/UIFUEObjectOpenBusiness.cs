@@ -92,6 +92,10 @@ public class UIFUEObjectOpenBusiness : UIFUEObject
         // Setting enable ends both anchor coroutines on their next frame, even when no business
         // window was found.
         enable = true;
+        if (_journalWindow != null)
+        {
+            _journalWindow.PreventWindowEscape(false);
+        }
         _fueWindow.CloseWindow();
     }
 
