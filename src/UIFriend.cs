@@ -12,6 +12,21 @@ public class UIFriend : UIObject<Friend>
     public List<GameObject> activeStatus = new List<GameObject>();
     public List<GameObject> inActiveStatus = new List<GameObject>();
     public bool Active = true;
+    private Texture2D loadedTexture;
+    private Sprite loadedSprite;
+
+    private void ReleaseImage()
+    {
+        if (loadedSprite != null) Destroy(loadedSprite);
+        if (loadedTexture != null) Destroy(loadedTexture);
+        loadedSprite = null;
+        loadedTexture = null;
+    }
+
+    private void OnDestroy()
+    {
+        ReleaseImage();
+    }
 
     protected override void OnOriginSet()
     {
@@ -63,12 +78,18 @@ public class UIFriend : UIObject<Friend>
             if (req.responseCode == 404 || req.responseCode == 403)
             {
                 Debug.LogFormat("Error: {0}", req.responseCode);
+                req.Dispose();
                 yield break;
             }
             
             var texture = new Texture2D(192, 192, TextureFormat.DXT1, false);
             texture.LoadImage(req.downloadHandler.data);
-            iconImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            ReleaseImage();
+            loadedTexture = texture;
+            loadedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            iconImage.sprite = loadedSprite;
         }
+
+        req.Dispose();
     }
 }
