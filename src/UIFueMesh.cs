@@ -18,6 +18,8 @@ public class UIFueMesh : BaseMeshEffect
 
 	public override void ModifyMesh(VertexHelper vh)
 	{
+		if (!IsActive())
+			return;
 		Vector3 min = corners[0];
 		Vector3 max = corners[0];
 		for (int i = 0; i < corners.Length; i++)
