@@ -498,7 +498,7 @@ public class UIGameWindow : UISimpleWindow, ILocalize
 			vector,
 			localPosition2
 		};
-		Transform rewardedCoinsAnimation = currencyItem.transform;
+		Transform rewardedCoinsAnimation = currencyItem.rewardedAnimation;
 		rewardedCoinsAnimation.gameObject.SetActive(true);
 		rewardedCoinsAnimation.DOLocalPath(path, 1f, PathType.CatmullRom).SetDelay(1f).OnComplete(delegate
 		{
