@@ -97,7 +97,10 @@ public class UIGiftOfferPopup : UIBaseSpecialOfferPopup
 
             var rewards = _specialOffer.RewardsList.Rewards.Where(x => !(x is CoinsReward)).ToList();
 
-            _rewards = new UISpecialOfferReward[rewards.Count];
+            if (_rewardElementsPlacement == null)
+            {
+                _rewards = new UISpecialOfferReward[rewards.Count];
+            }
 
             var i = 0;
             foreach (var reward in rewards)
