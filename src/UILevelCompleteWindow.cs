@@ -183,6 +183,7 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 
 	public void TestPlayAnimationCoins()
 	{
+		RefreshWindow();
 		if (_currentPlayAnimationsCoroutine != null)
 		{
 			_currentPlayAnimationsCoroutine = StartCoroutine(PlayAnimationCoins());
@@ -395,7 +396,9 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		boomParticle.gameObject.SetActive(true);
 		lastUICurrencyItem.ToggleActionAnimationPlay(play: true);
 		_startedTweens.Add(templateReward.text.DOFade(1f, fadeDuration));
-		yield return templateReward.currencyImage.DOFade(1f, fadeDuration).WaitForCompletion();
+		Tween imageFade = templateReward.currencyImage.DOFade(1f, fadeDuration);
+		_startedTweens.Add(imageFade);
+		yield return imageFade.WaitForCompletion();
 		int curCount = currentLevelFinishData.GetAmount();
 		int prevValue = MonoSingleton<GameController>.Instance.GetCoins();
 		int spawnedCoinsCount = Mathf.Clamp(curCount, 0, maxCointsCount);
@@ -407,6 +410,7 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		float tempDistance = Vector3.Distance(path[0], path[1]);
 		Vector2 currencyCoinsItemSize = ((RectTransform)lastUICurrencyItem.GetIconTransform()).sizeDelta;
 		Sequence coinsSequence = DOTween.Sequence();
+		_startedTweens.Add(coinsSequence);
 		float flyDuration = tempDistance / speedCoinFall;
 		float setMainTextDuration = delayBetweenCoins * (float)(spawnedCoinsCount - 1);
 		for (int i = 0; i < spawnedCoinsCount; i++)
