@@ -170,6 +170,7 @@ public class UILivesInboxPopup : UIPopupWindow {
 
                             MonoSingleton<GameController>.Instance.AddHearts(1);
                             RequestsContainer.Remove(info);
+                            CheckForClose();
                         }
                         else
                         {
@@ -185,9 +186,9 @@ public class UILivesInboxPopup : UIPopupWindow {
                 {
                     if (succes)
                     {
-                        CheckForClose();
                         SimpleMonoSingleton<MessagesManager>.Instance.CloseRequest(new List<string>() { info.Origin.Sender.Id, });
                         RequestsContainer.Remove(info);
+                        CheckForClose();
                     }
                 });
             }
