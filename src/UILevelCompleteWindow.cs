@@ -131,7 +131,14 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		{
 			// The won board, the picture the level's share shows and posts.
 			StartCoroutine(MonoSingleton<SharingManager>.Instance.GetScreenShot(MonoSingleton<SharingManager>.Instance.settings.GetItem(SharingManager.SharingType.Match3).imagePath,
-				MonoSingleton<FieldCamera>.Instance.Camera, true, result => texture = result));
+				MonoSingleton<FieldCamera>.Instance.Camera, true, result =>
+				{
+					if (texture != null)
+					{
+						Destroy(texture);
+					}
+					texture = result;
+				}));
 		}
 		PlayEmmaAnimation();
 		HUDController.HideHUD();

@@ -16,6 +16,8 @@ public class UILocationCompletPopup : UIPopupWindow {
 
     private Action _onCloseAction;
 
+    private Sprite _capturedSprite;
+
     [ContextMenu("OpenWindow")]
     public override void OpenWindow()
     {
@@ -61,7 +63,13 @@ public class UILocationCompletPopup : UIPopupWindow {
         Texture2D savedScreen = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         savedScreen.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         savedScreen.Apply();
-        this.contentImage.sprite = Sprite.Create(savedScreen, new Rect(0, 0, savedScreen.width, savedScreen.height), new Vector2(0.5f, 0.5f));
+        if (_capturedSprite != null)
+        {
+            Destroy(_capturedSprite.texture);
+            Destroy(_capturedSprite);
+        }
+        _capturedSprite = Sprite.Create(savedScreen, new Rect(0, 0, savedScreen.width, savedScreen.height), new Vector2(0.5f, 0.5f));
+        this.contentImage.sprite = _capturedSprite;
         RenderTexture.active = null;
         Camera.main.targetTexture = null;
         Destroy(rt);

@@ -96,6 +96,10 @@ public class UIZooShareWindow : UIShareWindow
 		// captured image in the texture field, and the image is saved to path.
 		yield return StartCoroutine(MonoSingleton<SharingManager>.Instance.GetScreenShot(path, CameraController.Instance.MainCamera, true, (result) =>
 			                                                                                                                               {
+				if (texture != null)
+				{
+					Destroy(texture);
+				}
 				texture = result;
 			}));
 		
