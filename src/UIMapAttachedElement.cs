@@ -63,7 +63,7 @@ public class UIMapAttachedElement : MonoBehaviour
             var bordersRect = bordersRectTransform.rect;
             var rect = elementRectTransform.rect;
             
-            float x = Mathf.Clamp(rectTransform.anchoredPosition.x, bordersRectTransform.offsetMin.x, bordersRect.width + bordersRectTransform.offsetMax.x - rect.width);
+            float x = Mathf.Clamp(rectTransform.anchoredPosition.x, bordersRectTransform.offsetMin.x, bordersRect.width - bordersRectTransform.offsetMax.x - rect.width);
             float y = Mathf.Clamp(rectTransform.anchoredPosition.y, bordersRectTransform.offsetMin.y, bordersRect.height - bordersRectTransform.offsetMax.y - rect.height);
             
             rectTransform.anchoredPosition = new Vector2(x, y);
