@@ -1,6 +1,6 @@
 /*
  * Fills the level results window with a title and three coin bonus amounts. Init must be called on
- * each show, and it only ever hides items: a zero amount deactivates that item, while every item
+ * each show, and it first activates every item: a zero amount then deactivates that item, while every item
  * still gets the coin type and its number as text.
  */
 using UnityEngine;
@@ -36,6 +36,7 @@ public class UIMatch3ToScreenWindow : UIBaseWindow
         titleText.text = text;
 
         // The check is exact equality on the float. A bonus of 0.5 stays visible and shows "0.5".
+        levelBonus.gameObject.SetActive(true);
         if (levelBonusCount == 0)
         {
             levelBonus.gameObject.SetActive(false);
@@ -44,6 +45,7 @@ public class UIMatch3ToScreenWindow : UIBaseWindow
         levelBonus.SetType(SoftCurrencyType.Coins);
         levelBonus.SetText(levelBonusCount.ToString());
 
+        moveBonus.gameObject.SetActive(true);
         if (moveBonusCount == 0)
         {
             moveBonus.gameObject.SetActive(false);
@@ -52,6 +54,7 @@ public class UIMatch3ToScreenWindow : UIBaseWindow
         moveBonus.SetType(SoftCurrencyType.Coins);
         moveBonus.SetText(moveBonusCount.ToString());
 
+        timerBonus.gameObject.SetActive(true);
         if (timerBonusCount == 0)
         {
             timerBonus.gameObject.SetActive(false);
