@@ -74,8 +74,13 @@ public class UINotificationController : UINotificationBaseController
     public override void AddNotifier(UINotificationNames.Names name, int value = 1, string specialID = "")
     {
         // Before every update the MainJournal value is reset to the current day's available quest
-        // count, whichever node is being updated.
-        _notificationsList.Find(n => n.name == UINotificationNames.Names.MainJournal).value = MonoSingleton<QuestSystem>.Instance.GetCurrentChapter().GetCurrentDay().GetAvailableQuestsCount();
+        // count plus what its menus hold, whichever node is being updated.
+        Notifier mainJournal = _notificationsList.Find(n => n.name == UINotificationNames.Names.MainJournal);
+        mainJournal.value = MonoSingleton<QuestSystem>.Instance.GetCurrentChapter().GetCurrentDay().GetAvailableQuestsCount();
+        foreach (Notifier menu in _notificationsList.FindAll(n => n.parent == mainJournal))
+        {
+            mainJournal.value += menu.value;
+        }
         if (name == UINotificationNames.Names.AreasNode)
         {
             // Area badges are dropped for locked areas, so a locked area's node keeps whatever
