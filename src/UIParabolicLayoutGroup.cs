@@ -170,7 +170,7 @@ public class UIParabolicLayoutGroup : LayoutGroup
 
 						if (curveRotation)
 						{
-							rectChildren[i].localEulerAngles = new Vector3(0, 0, Mathf.Acos(rectChildren[i].localPosition.x / curveScale) * Mathf.Rad2Deg - 90f);
+							rectChildren[i].localEulerAngles = new Vector3(0, 0, Mathf.Acos(Mathf.Clamp(rectChildren[i].localPosition.x / curveScale, -1f, 1f)) * Mathf.Rad2Deg - 90f);
 						}
                     }
                     else
