@@ -19,6 +19,7 @@ public class UIQuestJournal : MonoBehaviour
 
     private BaseQuestPack _lastPack = null;
     protected int _prevQuestsDifference = 0; // NO NEED to Save in DB
+    private Dictionary<BaseQuestPack, int> _prevQuestsDifferences = new Dictionary<BaseQuestPack, int>(); // NO NEED to Save in DB
 
     private void OnEnable()
     {
@@ -74,7 +75,10 @@ public class UIQuestJournal : MonoBehaviour
             }
 
             int needQuestsDifference = pack.GetTotalQuestsCount() - pack.GetCompletedQuestsCount();
+            int prevDifference;
+            _prevQuestsDifference = _prevQuestsDifferences.TryGetValue(pack, out prevDifference) ? prevDifference : 0;
             bool needAnimation = PreviosQuestCompleted(needQuestsDifference);
+            _prevQuestsDifferences[pack] = _prevQuestsDifference;
             uiObject.questsContainer.UpdateAllTexts();
             uiObject.questsContainer.AddAvialableQuests(needAnimation);
             uiObject.questsContainer.RemoveCompletedQuests();
