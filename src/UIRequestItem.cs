@@ -14,6 +14,9 @@ public class UIRequestItem : UIObject<RequestInfo>
     public GameObject  waitIcon;
 
     public UILivesInboxContainer InboxContainer { get; set; }
+
+    private Texture2D loadedTexture;
+    private Sprite loadedSprite;
     
     protected override void OnOriginSet()
     {
@@ -49,12 +52,30 @@ public class UIRequestItem : UIObject<RequestInfo>
             if (req.responseCode == 404L || req.responseCode == 403L)
             {
                 Debug.LogFormat("Error: {0}", req.responseCode);
+                req.Dispose();
                 yield break;
             }
+            ReleaseLoadedImage();
             Texture2D texture = new Texture2D(128, 128, TextureFormat.DXT1, false);
             texture.LoadImage(req.downloadHandler.data);
-            iconImage.sprite = Sprite.Create(texture, new Rect(0f, 0f, (float) texture.width, (float) texture.height), new Vector2(0.5f, 0.5f));
+            loadedTexture = texture;
+            loadedSprite = Sprite.Create(texture, new Rect(0f, 0f, (float) texture.width, (float) texture.height), new Vector2(0.5f, 0.5f));
+            iconImage.sprite = loadedSprite;
         }
+        req.Dispose();
+    }
+
+    private void ReleaseLoadedImage()
+    {
+        if (loadedSprite != null) Destroy(loadedSprite);
+        if (loadedTexture != null) Destroy(loadedTexture);
+        loadedSprite = null;
+        loadedTexture = null;
+    }
+
+    private void OnDestroy()
+    {
+        ReleaseLoadedImage();
     }
 
     public void SetInteractable(bool value)
