@@ -136,7 +136,16 @@ public class UISceneLoadingScreen : UIBaseWindow
             progressBar.value = value;
         }
 
-        lastTextElement.text = _currentLoadingMode.GetProgressText();
+        string progressText = _currentLoadingMode.GetProgressText();
+        if (!string.IsNullOrEmpty(progressText))
+        {
+            KillLoadingTween();
+            lastTextElement.text = progressText;
+        }
+        else if (_loadingTextTween == null)
+        {
+            AnimateLoadingText();
+        }
     }
 
     private void AnimateLoadingText()
