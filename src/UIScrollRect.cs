@@ -175,6 +175,7 @@ public class UIScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     {
         if (i >= 0 && i < size)
         {
+            current = i;
             delta = i * tabWidth;
         }
     }
@@ -183,6 +184,7 @@ public class UIScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     {
         if (i >= 0 && i < size)
         {
+            current = i;
             delta = i * tabWidth;
         }
 
