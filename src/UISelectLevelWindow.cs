@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -9,6 +10,8 @@ public class UISelectLevelWindow : UIBaseWindow {
     public int LevelsCount;
     public GameObject LevelButtonTemplate;
     public Transform ChildsContainer;
+
+    private readonly List<GameObject> createdButtons = new List<GameObject>();
     
     public override void OpenWindow() {
         StartCoroutine(WaitToLevelLoaderInit());
@@ -21,8 +24,14 @@ public class UISelectLevelWindow : UIBaseWindow {
             yield return 0;
         }
 
+        foreach(GameObject oldButton in createdButtons) {
+            Destroy(oldButton);
+        }
+        createdButtons.Clear();
+
         for(int i = 0; i < LevelsCount; i++) {
             GameObject lvlButton = Instantiate(LevelButtonTemplate);
+            createdButtons.Add(lvlButton);
             lvlButton.transform.parent = ChildsContainer;
             lvlButton.GetComponent<Button>().onClick.AddListener(GetAction(i));
             lvlButton.GetComponentInChildren<TMP_Text>().text = i.ToString();
