@@ -62,6 +62,7 @@ public class UISettingsWindow : UIBaseWindow, ILocalize
 
 		_musicToggle.isOn = MonoSingleton<AudioManager>.Instance.IsMusicOn();
 		_soundToggle.isOn = MonoSingleton<AudioManager>.Instance.IsSoundOn();
+		UpdatePushButton();
 
 		UpdateLanguageCodeText();
 		UpdateFacebookButton();
@@ -70,7 +71,7 @@ public class UISettingsWindow : UIBaseWindow, ILocalize
 
 	public override void CloseWindow()
 	{
-		if (_fbCallBackIsSetted && !FacebookActions.IsFacebookLoggedIn())
+		if (_fbCallBackIsSetted)
 		{
 			_fbCallBackIsSetted = false;
 			FacebookActions.OnFbLogin -= FbLoginCallBack;
@@ -95,7 +96,7 @@ public class UISettingsWindow : UIBaseWindow, ILocalize
 
 	private void OnDestroy()
 	{
-		if (_fbCallBackIsSetted && !FacebookActions.IsFacebookLoggedIn())
+		if (_fbCallBackIsSetted)
 		{
 			_fbCallBackIsSetted = false;
 			FacebookActions.OnFbLogin -= FbLoginCallBack;
@@ -112,6 +113,7 @@ public class UISettingsWindow : UIBaseWindow, ILocalize
 		}
 		else
 		{
+			FacebookActions.OnFbLogin -= FbLoginCallBack;
 			FacebookActions.OnFbLogin += FbLoginCallBack;
 			_fbCallBackIsSetted = true;
 			FacebookActions.LoginToFbWithInternetChecking(FacebookActions.FbLoginRewardedType.None);
