@@ -172,12 +172,15 @@ public class UISpecialOfferPopup : UIBaseSpecialOfferPopup
 
             var filteredRewards = _specialOffer.RewardsList.Rewards.Where(x => !(x is CoinsReward)).ToList();
 
-            _rewards = new UISpecialOfferReward[filteredRewards.Count];
+            if (_rewardElementsPlacement == null)
+            {
+                _rewards = new UISpecialOfferReward[filteredRewards.Count];
+            }
 
             int index = 0;
             foreach (var reward in filteredRewards)
             {
-                if (_usePlusPrefab)
+                if (_usePlusPrefab && index > 0)
                 {
                     var plusPrefabName = string.Format(_specialOfferSO.rewardPrefabNameTemplate, "plus");
                     var plusPrefab = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<GameObject>(
