@@ -14,7 +14,7 @@ public class UISpecialOfferLivesReward : UISpecialOfferReward
         if (amount >= 0)
         {
             TimeSpan timeSpan = new TimeSpan(0, 0, amount);
-            if (timeSpan.Hours == 0)
+            if ((int)timeSpan.TotalHours == 0)
             {
                 string textFormat = Language.Get("TimerFormat.OnlyMinutes", "Common");
                 _rewardTextElement.text = string.Format(textFormat, timeSpan.Minutes);
@@ -22,7 +22,7 @@ public class UISpecialOfferLivesReward : UISpecialOfferReward
             else
             {
                 string textFormat = Language.Get("TimerFormat.OnlyHours", "Common");
-                _rewardTextElement.text = string.Format(textFormat, timeSpan.Hours);
+                _rewardTextElement.text = string.Format(textFormat, (int)timeSpan.TotalHours);
             }
         }
     }
