@@ -49,6 +49,7 @@ public class UITaskPanelWindow : UIBaseWindow {
                 if(se.CanDoEmotion(id)) {
                     defaultEmotion.HideAll();
                     se.DoEmotion(id);
+                    for(int j = i + 1; j < specialEmotions.Count; j++) specialEmotions[j].Hide();
                     return;
                 } else se.Hide();
             }
