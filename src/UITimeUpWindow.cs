@@ -72,6 +72,8 @@ public class UITimeUpWindow : UIBaseWindow {
 
             if(_actualDeal.time > 0){
                 MovesInBonusCount.text = "+" + string.Format(Language.Get("TimeUpWindow.Time", "Match3"), _actualDeal.time);
+            } else {
+                MovesInBonusCount.text = string.Empty;
             }
 
             foreach(var b in _boostersData.Where(b => b.Value > 0)) {
