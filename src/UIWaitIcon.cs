@@ -31,4 +31,9 @@ public class UIWaitIcon : MonoBehaviour
     {
         sequence.TogglePause();
     }
+
+    void OnDestroy()
+    {
+        sequence.Kill();
+    }
 }
