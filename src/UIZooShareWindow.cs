@@ -87,6 +87,7 @@ public class UIZooShareWindow : UIShareWindow
 		// capture. Switching to camera space puts the UI into the main camera's image.
 		canvas.renderMode = RenderMode.ScreenSpaceCamera;
 		canvas.worldCamera = CameraController.Instance.MainCamera;
+		int previousSortingOrder = canvas.sortingOrder;
 		canvas.sortingOrder = maxCameraSortOrder;
 		
 		// Lets outside code change the scene just before the capture.
@@ -103,9 +104,10 @@ public class UIZooShareWindow : UIShareWindow
 				texture = result;
 			}));
 		
-		// Only the render mode is restored. The world camera and sorting order set above stay as
-		// they are.
+		// The render mode and sorting order are restored. The world camera set above stays as
+		// it is.
 		canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+		canvas.sortingOrder = previousSortingOrder;
 		
 		// The sprite covers the whole texture, with its pivot at the centre and 100 pixels per
 		// unit. For example, a 1080x1920 capture becomes a sprite 10.8 by 19.2 units.
