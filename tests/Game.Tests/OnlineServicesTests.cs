@@ -82,6 +82,7 @@ public class OnlineServicesTests : IDisposable
         Assert.True(Until(() => inbox.RequestsContainer.Count() == 1), "the ask did not reach the inbox");
         Tap("UILivesInboxPopup.ProcessAll");
         Assert.True(Until(() => _content.Server.Requests.Count(r => r.Contains("gifts.send")) == 2), "no life was sent");
+        Assert.True(Until(() => !IsOpen("LivesInboxPopup")), "the empty inbox stayed open after the send");
 
         OnDevice("a");
         ToGarden();
@@ -94,6 +95,7 @@ public class OnlineServicesTests : IDisposable
         Assert.True(Until(() => inbox.RequestsContainer.Count() == 1), "the life did not reach the inbox");
         Tap("UILivesInboxPopup.ProcessAll");
         Assert.True(Until(() => GameController.Instance.GetHearts() == hearts + 1), "the life was not taken");
+        Assert.True(Until(() => !IsOpen("LivesInboxPopup")), "the empty inbox stayed open after the life was taken");
     }
 
     [Fact]
@@ -135,8 +137,17 @@ public class OnlineServicesTests : IDisposable
 
         OnDevice("second");
         ToGarden();
-        SignInFromTheLivesPopup("SendLives", "SignIn " + facebookUser);
+        // Coins earned once the sign-in's reward is saved, while the saves are compared, are not reset to the save.
+        Tap("UIGameWindow.OnHeartsButtonClick");
+        Tap("UILivesPopup.SendLives");
+        Tap("UIFacebookloginPopUp.FbLoginButtonAction");
+        string error = null;
+        Assert.True(Until(() => Start.Tap(new[] { "FacebookLoginDialog.SignIn", facebookUser }, out error)), error);
+        Assert.True(Until(() => StorageController.Instance.Progress.GiveFBGift), "the sign-in's reward was not given");
+        GameController.Instance.AddCurrency(25, SoftCurrencyType.Coins);
+        int unsaved = GameController.Instance.GetCoins();
         Assert.True(Until(() => IsOpen("SavesResolverWindow")), "the saves were not offered");
+        Assert.Equal(unsaved, GameController.Instance.GetCoins());
         string date = _content.Server.GetSaveDate(first);
         Tap("UISavesResolver.SelectServerSaves");
         Tap("Button.Press@selectButton");

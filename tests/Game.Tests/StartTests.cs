@@ -3,6 +3,8 @@
 // bundles (with the lost-connection retry) and the garden with its save restored.
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Assets.Scripts.Quests;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -79,6 +81,34 @@ public class StartTests : IDisposable
         Assert.Equal(1f, SceneLoader.Instance.GetBundlesLoadingProgressValue());
         Assert.NotNull(ResourceManager.GetGameSettings());
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "bundles_11.json")));
+    }
+
+    // J3 after the list: the connection lost during a bundle's download (the garden's, asked for after the first ones;
+    // the server stops answering, then drops what waits) asks for the retry instead of counting the bundle as loaded;
+    // back online, the retry loads it.
+    [Fact]
+    public void J3_ABundleWhoseDownloadIsLostAfterTheListIsServedIsRetried()
+    {
+        string error;
+        Start.Load("GameStart");
+        Start.Play(1f);
+        Assert.True(Start.Tap(new[] { "UIStartScreenWindow.OnStartButtonClick" }, out error), error);
+        Assert.True(Start.PlayUntil(() => AssetBundlesLoader.HasInstance && AssetBundlesLoader.Instance.IsServerContainsBundle("loc0def"), 30f),
+            "the bundle list was not served");
+        _content.Server.Stop();
+        TcpListener unanswering = new TcpListener(IPAddress.Loopback, _content.Server.Port);
+        unanswering.Start();
+        bool asked = Start.PlayUntil(() => GameController.HasInstance && GameController.Instance.Locations != null
+            && GameController.Instance.Locations.GetLoadingProgressString() == "0/1", 30f);
+        unanswering.Stop();
+        Assert.True(asked, "the garden's bundle was not asked for");
+        Assert.True(Start.PlayUntil(() => IsOpen("LostConnection"), 30f), "no lost-connection popup for the lost bundle");
+        Assert.False(AssetBundlesLoader.Instance.IsAssetBundleLoaded("loc0def"), "the lost bundle counted as loaded");
+
+        _server = Start.StartServer(_content.Server.Port, Path.Combine(_content.Folder, "server"));
+        Start.Input("UILostConnectionPopup.OnAcceptButtonClick");
+        Assert.True(Start.PlayUntil(InGarden, 30f), "the garden was not reached after the retry");
+        Assert.True(AssetBundlesLoader.Instance.IsAssetBundleLoaded("loc0def"), "the bundle was not loaded by the retry");
     }
 
     [Fact]
