@@ -3,6 +3,7 @@
 // daily bonus (J26), the absence, day and chapter rewards (J27) and mails (J28), on the content the project ships.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Assets.Scripts.Core;
 using DailyBonus;
@@ -354,36 +355,50 @@ public class GardenRewardsTests : IDisposable
         Assert.Equal(hammers + 1, StorageController.Instance.Progress.GetBooster(BoosterType.Hammer));
     }
 
-    // J23: the server's offers reach the game; a coins offer is refused for want of coins (the bank opens, and the offer
-    // comes back when the bank closes), then bought; the in-app offer shown in the garden is declined by the billing.
+    // J23: the server's offers reach the game (a German device reads their prices as the server writes them); a coins
+    // offer is refused for want of coins (the bank opens, and the offer comes back when the bank closes), then bought; the
+    // in-app offer shown in the garden is declined by the billing.
     [Fact]
     public void J23_ACoinsOfferIsRefusedForWantOfCoinsThenBought_AndTheInAppOfferIsDeclined()
     {
-        GameController game = GameContent.EnterGarden();
-        Start.Input("UIDailyBonusPopup.CloseWindowAction");
-        SpecialOffersController offers = game.SpecialOffers;
-        Assert.True(Start.PlayUntil(() => offers.HasByKey("coins_offer") && IapController.Instance.IsInitialized(), 10f), "the offers did not arrive");
-        // The coins offer waits for the second level; the in-app one was shown once the billing was ready.
-        Assert.False(offers.GetByKey("coins_offer").IsAvailableOnLocation(SpecialOfferLocation.NoLives));
-        Assert.True(StorageController.Instance.IAPHistory.IsOfferViewed(offers.GetByKey("starter_offer")));
-        int coins = game.GetCoins();
-        Start.Input("UISaleNotificationElement.OnIconClick");
-        Assert.True(IsOpen("SpecialOfferPopup"));
-        Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
-        Start.Play(1f);
-        Assert.Equal(coins, game.GetCoins());
-        Assert.Equal(0, StorageController.Instance.IAPHistory.GetDepositsCount());
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            GameController game = GameContent.EnterGarden();
+            Start.Input("UIDailyBonusPopup.CloseWindowAction");
+            SpecialOffersController offers = game.SpecialOffers;
+            Assert.True(Start.PlayUntil(() => offers.HasByKey("coins_offer") && IapController.Instance.IsInitialized(), 10f), "the offers did not arrive");
+            Assert.Equal(2.99f, ((StoreSpecialOffer)offers.GetByKey("starter_offer")).GetUSDPrice());
+            // The coins offer waits for the second level; the in-app one was shown once the billing was ready.
+            Assert.False(offers.GetByKey("coins_offer").IsAvailableOnLocation(SpecialOfferLocation.NoLives));
+            Assert.True(StorageController.Instance.IAPHistory.IsOfferViewed(offers.GetByKey("starter_offer")));
+            int coins = game.GetCoins();
+            Start.Input("UISaleNotificationElement.OnIconClick");
+            Assert.True(IsOpen("SpecialOfferPopup"));
+            Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
+            Start.Play(1f);
+            Assert.Equal(coins, game.GetCoins());
+            Assert.Equal(0, StorageController.Instance.IAPHistory.GetDepositsCount());
 
-        offers.ShowSpecialOffer(offers.GetByKey("coins_offer"));
-        Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
-        Assert.True(IsOpen("BankPopup"));
-        Assert.Equal(coins, game.GetCoins());
-        Start.Input("UIBankPopup.CloseWindowAction");
-        Assert.True(IsOpen("SpecialOfferPopup"));
-        game.AddCurrency(100, SoftCurrencyType.Coins);
-        Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
-        Assert.False(IsOpen("SpecialOfferPopup"));
-        Assert.Equal(coins + 100 - 120 + 300, game.GetCoins());
+            offers.ShowSpecialOffer(offers.GetByKey("coins_offer"));
+            // The popup shows the second offer's rewards only, the first offer's gone from its slots.
+            UISpecialOfferPopup popup = UIMainController.Instance.GetWindow<UISpecialOfferPopup>("SpecialOfferPopup");
+            Assert.Equal(offers.GetByKey("coins_offer").RewardsList.Rewards.Count, popup.GetComponentsInChildren<UISpecialOfferReward>(true).Length);
+            Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
+            Assert.True(IsOpen("BankPopup"));
+            Assert.Equal(coins, game.GetCoins());
+            Start.Input("UIBankPopup.CloseWindowAction");
+            Assert.True(IsOpen("SpecialOfferPopup"));
+            game.AddCurrency(100, SoftCurrencyType.Coins);
+            Start.Input("UISpecialOfferPopup.OnBuyButtonClick");
+            Assert.False(IsOpen("SpecialOfferPopup"));
+            Assert.Equal(coins + 100 - 120 + 300, game.GetCoins());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     // J22: a product's own button in the bank buys that product; the billing stand-in declines it and nothing is given.

@@ -205,6 +205,10 @@ public class Match3JobsTests : IDisposable
     public void J10_ATappedRocketIsSelectedAndTheNextTapFiresIt()
     {
         StartPiecesLevel(1);
+        // The wall on the right of (5, 5) stands between it and (6, 5), not between it and the chip below.
+        Assert.True(FieldAssistant.main.field.wallsV[5, 5]);
+        Assert.False(SessionAssistant.CanMakeSwap(5, 5, 6, 5));
+        Assert.True(SessionAssistant.CanMakeSwap(5, 5, 5, 4));
         Assert.True(Until(() => IsOpen("Match3FUE")), "the tutorial did not open");
         Swipe(2, 2, Side.Left);
         Assert.True(Until(() => Settled() && !Match3Engine.FUEController.isFueInProgress), "the square made no rocket");
