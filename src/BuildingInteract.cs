@@ -51,7 +51,7 @@ public class BuildingInteract : InteractableObject3D
             return;
         if (targetBuilding.Parent != null && targetBuilding.Parent.IsCustomizable() && !dragging)
         {
-            if (eventData.delta.magnitude > 10f)
+            if (eventData.delta.magnitude > Constants.BUILDING_DRAGGING_DISTANCE)
             {
                 var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
 
@@ -59,14 +59,14 @@ public class BuildingInteract : InteractableObject3D
 
                 dragging = true;
             }
-            else if (pressDuration > 1.15f)
+            else if (pressDuration > Constants.BUILDING_END_PRESS_DURATION)
             {
                 var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
                 gameUI.iconsContainer.HidePressArrow(this);
 
                 targetBuilding.Parent.StartBuildingCustomize();
             }
-            else if (pressDuration > 0.25f)
+            else if (pressDuration > Constants.BUILDING_START_PRESS_DURATION)
             {
                 var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
                 gameUI.iconsContainer.ShowPressArrow(this);

@@ -24,13 +24,13 @@ public class BuildingInteractHandler : InteractableObject3D
         base.OnPress(eventData, pressDuration);
         if (ActionManager.Instance.IsRunning || onPress == null || !handlePressEvent) return;
 
-        if (pressDuration > 1.15f)
+        if (pressDuration > Constants.BUILDING_END_PRESS_DURATION)
         {
             var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
             gameUI.iconsContainer.HidePressArrow();
             onPress.Invoke();
         }
-        else if (pressDuration > 0.25f)
+        else if (pressDuration > Constants.BUILDING_START_PRESS_DURATION)
         {
             var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
             gameUI.iconsContainer.ShowPressArrow();

@@ -57,7 +57,7 @@ public class SessionTracker
 
 	public void OnAppResume()
 	{
-		if (this._pauseTime > 0L && DateTimeUtils.GetCurrentTimeInMs() > this._pauseTime + 600000L)
+		if (this._pauseTime > 0L && DateTimeUtils.GetCurrentTimeInMs() > this._pauseTime + Constants.SESSION_DISCONNECT_TIME)
 		{
 			string currentSessionId = GameServer.Instance.GetCurrentSessionId();
 			bool isOnline = GameServer.Instance.IsOnline();
