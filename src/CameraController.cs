@@ -484,7 +484,7 @@ public class CameraController : MonoBehaviour
 
         if (_drag)
         {
-            return Vector2.Lerp(result, cameraPos, Mathf.Clamp01((float)maxToleranceForCameraMovement / minDistance));
+            return Vector2.Lerp(result, cameraPos, Mathf.Clamp01(maxToleranceForCameraMovement / minDistance));
         }
         else
         {

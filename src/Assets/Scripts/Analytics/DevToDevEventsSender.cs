@@ -99,7 +99,7 @@ namespace Assets.Scripts.Analytics
             eventObject.Params.AddParam("gold_value", LevelAttempsAnalyticsObject.Instance.coinsValue);
             eventObject.Params.AddParam("coins_spent", LevelAttempsAnalyticsObject.Instance.coinsSpent);
             eventObject.Params.AddParam("curr1_received", LevelAttempsAnalyticsObject.Instance.currencyReward);
-            eventObject.Params.AddParam("noob_booster_id_add", (object)LevelAttempsAnalyticsObject.Instance.NoobHelpId);
+            eventObject.Params.AddParam("noob_booster_id_add", LevelAttempsAnalyticsObject.Instance.NoobHelpId);
             eventObject.Params.AddParam("noob_is_show", LevelAttempsAnalyticsObject.Instance.isNoobHelpShowed);
 
             AnalyticsController.Instance.SendEvent(eventObject);
