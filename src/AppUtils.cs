@@ -210,8 +210,6 @@ public static class AppUtils
 
 	public static string GetDeviceId()
 	{
-		string id = string.Empty;
-
 		return SystemInfo.deviceUniqueIdentifier;
 	}
 

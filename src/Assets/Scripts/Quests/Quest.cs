@@ -194,7 +194,6 @@ namespace Assets.Scripts.Quests
 
 		public bool SkipTimer()
 		{
-			var remainingSeconds = GetRemainingTime();
 			var remainingSeconds10 = GetSkipPrice();
 
             if (GameController.Instance.TrySpendCoins(remainingSeconds10))
