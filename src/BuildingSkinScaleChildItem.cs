@@ -24,9 +24,9 @@ public class BuildingSkinScaleChildItem : BuildingSkinChildItem
 			SetChildsStartScale();
 			tween = DOTween.To(() => time, delegate(float x)
 			{
-				float time2 = time;
+				float previousTime = time;
 				time = x;
-				OnTimeChange(time - time2);
+				OnTimeChange(time - previousTime);
 			}, duration, duration);
 			tween.SetEase(ease);
 			tween.OnComplete(OnComplete);

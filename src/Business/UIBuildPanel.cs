@@ -73,34 +73,34 @@ namespace Business
 			}
 		}
 
-		public void ConfirmSetInteractable(bool i)
+		public void ConfirmSetInteractable(bool value)
 		{
-			confirmBtn.interactable = i;
+			confirmBtn.interactable = value;
 		}
 
-		public void ConfirmSetActive(bool i)
+		public void ConfirmSetActive(bool value)
 		{
-			confirmBtn.gameObject.SetActive(i);
+			confirmBtn.gameObject.SetActive(value);
 		}
 
-		public void CancelSetInteractable(bool i)
+		public void CancelSetInteractable(bool value)
 		{
-			cancelBtn.interactable = i;
+			cancelBtn.interactable = value;
 		}
 
-		public void CancelSetActive(bool i)
+		public void CancelSetActive(bool value)
 		{
-			cancelBtn.gameObject.SetActive(i);
+			cancelBtn.gameObject.SetActive(value);
 		}
 
-		public void RemoveSetInteractable(bool i)
+		public void RemoveSetInteractable(bool value)
 		{
-			removeBtn.interactable = i;
+			removeBtn.interactable = value;
 		}
 
-		public void RemoveSetActive(bool i)
+		public void RemoveSetActive(bool value)
 		{
-			removeBtn.gameObject.SetActive(i);
+			removeBtn.gameObject.SetActive(value);
 		}
 
 		public override void OpenWindow()

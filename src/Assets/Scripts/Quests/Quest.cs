@@ -194,9 +194,9 @@ namespace Assets.Scripts.Quests
 
 		public bool SkipTimer()
 		{
-			var remainingSeconds10 = GetSkipPrice();
+			var skipPrice = GetSkipPrice();
 
-            if (GameController.Instance.TrySpendCoins(remainingSeconds10))
+            if (GameController.Instance.TrySpendCoins(skipPrice))
 			{
 				Duration = 0;
 				var locations = GameController.Instance.Locations;
