@@ -44,7 +44,7 @@ public class InitialBundlesLoader
 			num++;
 			num2 += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleLoadingProgress(baseBundleAssetTask.BundleName);
 		}
-		return (num <= 0) ? 1f : (num2 / (float)num);
+		return (num <= 0) ? 1f : (num2 / num);
 	}
 	
 	public int GetBundlesTotalSize()

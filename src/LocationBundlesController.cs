@@ -90,7 +90,7 @@ public class LocationBundlesController
 				num2 += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleLoadingProgress(baseBundleAssetTask.BundleName);
 			}
 		}
-		return (num <= 0) ? 1f : (num2 / (float)num);
+		return (num <= 0) ? 1f : (num2 / num);
 	}
 	
 	public int GetBundlesTotalSize()

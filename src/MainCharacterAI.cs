@@ -111,7 +111,7 @@ public class MainCharacterAI : MonoBehaviour, IActionOwner
 
     public void RestoreFromCache()
     {
-        if ((bool) GameController.Instance && GameController.Instance.Actions != null)
+        if (GameController.Instance && GameController.Instance.Actions != null)
         {
             GameController.Instance.Actions.ReplayActions(characterName);
         }

@@ -216,7 +216,7 @@ namespace Match3Engine
 
                         for (int yy = ls.y + 2; yy <= FieldAssistant.height; yy++)
                         {
-                            if ((bool)FieldAssistant.main.GetSlot(ls.x, yy))
+                            if (FieldAssistant.main.GetSlot(ls.x, yy))
                             {
                                 hasAbove = true;
                                 break;

@@ -380,7 +380,7 @@ namespace Match3Engine.Creator
                     type = typeof(Rainbow);
                     break;
 
-                case (int)-1:
+                case -1:
                 case (int)Constants.ChipType.R:
                 case (int)Constants.ChipType.Y:
                 case (int)Constants.ChipType.G:
