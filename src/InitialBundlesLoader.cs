@@ -37,24 +37,24 @@ public class InitialBundlesLoader
 
 	public float GetProgressValue()
 	{
-		int num = 0;
-		float num2 = 0f;
+		int tasksCount = 0;
+		float progressSum = 0f;
 		foreach (BaseBundleAssetTask baseBundleAssetTask in this._tasksDict.Values)
 		{
-			num++;
-			num2 += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleLoadingProgress(baseBundleAssetTask.BundleName);
+			tasksCount++;
+			progressSum += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleLoadingProgress(baseBundleAssetTask.BundleName);
 		}
-		return (num <= 0) ? 1f : (num2 / num);
+		return (tasksCount <= 0) ? 1f : (progressSum / tasksCount);
 	}
 	
 	public int GetBundlesTotalSize()
 	{
-		int num = 0;
+		int totalSize = 0;
 		foreach (BaseBundleAssetTask baseBundleAssetTask in this._tasksDict.Values)
 		{
-			num += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleSize(baseBundleAssetTask.BundleName);
+			totalSize += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleSize(baseBundleAssetTask.BundleName);
 		}
-		return num;
+		return totalSize;
 	}
 	
 	private void CreateTasks()

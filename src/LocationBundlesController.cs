@@ -62,45 +62,45 @@ public class LocationBundlesController
 
 	public string GetProgressString()
 	{
-		int num = 0;
-		int num2 = 0;
+		int locationTasksCount = 0;
+		int completedCount = 0;
 		foreach (BaseBundleAssetTask baseBundleAssetTask in this._tasksDict.Values)
 		{
 			if (baseBundleAssetTask is LoadLocationAssetsTask)
 			{
-				num++;
+				locationTasksCount++;
 				if (baseBundleAssetTask.IsCompleted)
 				{
-					num2++;
+					completedCount++;
 				}
 			}
 		}
-		return string.Format("{0}/{1}", num2, num);
+		return string.Format("{0}/{1}", completedCount, locationTasksCount);
 	}
 
 	public float GetProgressValue()
 	{
-		int num = 0;
-		float num2 = 0f;
+		int locationTasksCount = 0;
+		float progressSum = 0f;
 		foreach (BaseBundleAssetTask baseBundleAssetTask in this._tasksDict.Values)
 		{
 			if (baseBundleAssetTask is LoadLocationAssetsTask)
 			{
-				num++;
-				num2 += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleLoadingProgress(baseBundleAssetTask.BundleName);
+				locationTasksCount++;
+				progressSum += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleLoadingProgress(baseBundleAssetTask.BundleName);
 			}
 		}
-		return (num <= 0) ? 1f : (num2 / num);
+		return (locationTasksCount <= 0) ? 1f : (progressSum / locationTasksCount);
 	}
 	
 	public int GetBundlesTotalSize()
 	{
-		int num = 0;
+		int totalSize = 0;
 		foreach (BaseBundleAssetTask baseBundleAssetTask in this._tasksDict.Values)
 		{
-			num += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleSize(baseBundleAssetTask.BundleName);
+			totalSize += MonoSingleton<AssetBundlesLoader>.Instance.GetBundleSize(baseBundleAssetTask.BundleName);
 		}
-		return num;
+		return totalSize;
 	}
 
 	/// <summary>

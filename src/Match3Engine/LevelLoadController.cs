@@ -359,11 +359,11 @@ namespace Match3Engine
 
 		public static Match3Level.FieldData GetFieldData(int levelNum, string levelKey)
 		{
-		    string text = "Levels/";
+		    string folder = "Levels/";
 			Match3Type match3Type = LevelLoadController.Match3Type;
 			if (match3Type == Match3Type.Additional && levelKey != string.Empty)
 			{
-				text += "DB/";
+				folder += "DB/";
 			}
 			LevelLoadController.LevelFileName = LevelLoadController.GetFileName(levelNum, levelKey);
 			LevelLoadController.ABVariant = null;
@@ -382,7 +382,7 @@ namespace Match3Engine
 			{
 				Debug.Log(string.Format("Level: {0} {1}", levelKey, LevelLoadController.LevelFileName));
 			}
-		    string path = text + LevelLoadController.LevelFileName;
+		    string path = folder + LevelLoadController.LevelFileName;
 		    Match3Level.LevelData match3LevelData = MonoSingleton<AssetBundlesLoader>.Instance.GetMatch3LevelData(null, path);
 		    LevelLoadController.currFieldData = match3LevelData.levelData;
 		    LevelLoadController.currFieldData.LevelId = LevelFileName;
@@ -396,12 +396,12 @@ namespace Match3Engine
 		        if (levelBalanceGroup.type != Match3Type || levelBalanceGroup.key != QuestId)
 					continue;
 
-		        foreach (Match3Level.LevelBalance currLevelBalance2 in levelBalanceGroup.levels)
+		        foreach (Match3Level.LevelBalance levelBalance in levelBalanceGroup.levels)
 		        {
-		            if (currLevelBalance2.levelId != LevelLoadController.LevelFileName)
+		            if (levelBalance.levelId != LevelLoadController.LevelFileName)
 		                continue;
 
-		            LevelLoadController.currLevelBalance = currLevelBalance2;
+		            LevelLoadController.currLevelBalance = levelBalance;
 		            break;
 		        }
 		    }
@@ -412,7 +412,7 @@ namespace Match3Engine
 		public static Match3Level.FieldData GetCreatorFieldData(int levelNum)
 		{
 			Debug.LogWarning("GetCreatorFieldData");
-		    string text2 = "st" + levelNum.ToString("D3");
+		    string levelFileName = "st" + levelNum.ToString("D3");
 			if (LevelLoadController._levelsBalance == null)
 			{
 				string filename = string.Empty;
@@ -420,12 +420,12 @@ namespace Match3Engine
 				LevelLoaderXML levelLoaderXML = new LevelLoaderXML(filename);
 				LevelLoadController._levelsBalance = levelLoaderXML.Load<Match3Level.LevelsBalance>();
 			}
-			string b = string.Empty;
+			string areaKey = string.Empty;
 			Match3Type match3Type = LevelLoadController.Match3Type;
 			if (match3Type == Match3Type.Area)
 			{
 				AnimalAreaData activeData = MonoSingleton<GameController>.Instance.AnimalAreaController.activeData;
-				b = activeData.key;
+				areaKey = activeData.key;
 			}
 			LevelLoadController.currLevelBalance = null;
 			foreach (Match3Level.LevelBalanceGroup levelBalanceGroup in LevelLoadController._levelsBalance.groups)
@@ -434,13 +434,13 @@ namespace Match3Engine
 				{
 					continue;
 				}
-				if (levelBalanceGroup.key != b)
+				if (levelBalanceGroup.key != areaKey)
 				{
 					continue;
 				}
 				foreach (Match3Level.LevelBalance levelBalance in levelBalanceGroup.levels)
 				{
-					if (levelBalance.levelId == text2)
+					if (levelBalance.levelId == levelFileName)
 					{
 						LevelLoadController.currLevelBalance = levelBalance;
 						Debug.Log(LevelLoadController.currLevelBalance);
@@ -448,10 +448,10 @@ namespace Match3Engine
 					}
 				}
 			}
-			string filename2 = string.Empty;
-		    filename2 = Application.streamingAssetsPath + "/" + text2 + ".xml";
-		    LevelLoaderXML levelLoaderXML2 = new LevelLoaderXML(filename2);
-		    Match3Level.LevelData match3LevelData = levelLoaderXML2.Load<Match3Level.LevelData>();
+			string levelPath = string.Empty;
+		    levelPath = Application.streamingAssetsPath + "/" + levelFileName + ".xml";
+		    LevelLoaderXML levelLoader = new LevelLoaderXML(levelPath);
+		    Match3Level.LevelData match3LevelData = levelLoader.Load<Match3Level.LevelData>();
 		    LevelLoadController.currFieldData = match3LevelData.levelData;
 		    LevelLoadController.currFieldData.LevelId = levelNum.ToString();
 		    return LevelLoadController.currFieldData;
@@ -459,9 +459,9 @@ namespace Match3Engine
 
 		public static void SaveFieldData(Match3Level.FieldData fieldData, int levelNumber)
 		{
-			string text = "st" + levelNumber.ToString("D3");
+			string levelFileName = "st" + levelNumber.ToString("D3");
 			string filename = string.Empty;
-		    filename = Application.streamingAssetsPath + "/" + text + ".xml";
+		    filename = Application.streamingAssetsPath + "/" + levelFileName + ".xml";
 		    LevelLoaderXML levelLoaderXML = new LevelLoaderXML(new MemoryStream());
 		    Match3Level.LevelData data = new Match3Level.LevelData
 		    {
@@ -473,7 +473,7 @@ namespace Match3Engine
 
 		public static void SaveLevelBalanceData(int levelNumber)
 		{
-			string text = "st" + levelNumber.ToString("D3");
+			string levelFileName = "st" + levelNumber.ToString("D3");
 			string filename = string.Empty;
 			filename = Application.streamingAssetsPath + "/Match3Levels.xml";
 			LevelLoaderXML levelLoaderXML = new LevelLoaderXML(filename);
@@ -481,12 +481,12 @@ namespace Match3Engine
 			{
 				LevelLoadController._levelsBalance = levelLoaderXML.Load<Match3Level.LevelsBalance>();
 			}
-			string b = string.Empty;
+			string areaKey = string.Empty;
 			Match3Type match3Type = LevelLoadController.Match3Type;
 			if (match3Type == Match3Type.Area)
 			{
 				AnimalAreaData activeData = MonoSingleton<GameController>.Instance.AnimalAreaController.activeData;
-				b = activeData.key;
+				areaKey = activeData.key;
 			}
 			if (LevelLoadController.currLevelBalance != null)
 			{
@@ -496,13 +496,13 @@ namespace Match3Engine
 					{
 						continue;
 					}
-					if (LevelLoadController._levelsBalance.groups[i].key != b)
+					if (LevelLoadController._levelsBalance.groups[i].key != areaKey)
 					{
 						continue;
 					}
 					for (int j = 0; j < LevelLoadController._levelsBalance.groups[i].levels.Length; j++)
 					{
-						if (LevelLoadController._levelsBalance.groups[i].levels[j].levelId == text)
+						if (LevelLoadController._levelsBalance.groups[i].levels[j].levelId == levelFileName)
 						{
 							LevelLoadController._levelsBalance.groups[i].levels[j].capacity = LevelLoadController.currLevelBalance.capacity;
 							LevelLoadController._levelsBalance.groups[i].levels[j].steps = LevelLoadController.currLevelBalance.steps;
