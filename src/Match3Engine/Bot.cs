@@ -143,7 +143,7 @@ namespace Match3Engine {
 
 					// 3.12) Jewel Tiles Destroy Potential Recalc
 					if (FieldAssistant.main.HasCachedItems(typeof(Ground))) {
-						Predicate<Slot> plateTrueCond = s => s.GetChip() != null && s.GetChip().id == 12 && s.GetChip().GetComponent<Ground>().Jewels > 0;
+						Predicate<Slot> plateTrueCond = s => s.GetChip() != null && s.GetChip().id == (int)Constants.ChipType.Ground && s.GetChip().GetComponent<Ground>().Jewels > 0;
 						CalcMovesPotencialForBlockDestroy(moves, s => false, plateTrueCond, plateTrueCond, JewelCost);
 					}
 					// 3.13) Honey Destroy Potential Recalc

@@ -118,7 +118,7 @@ namespace Match3Engine
             float rnd = Random.value;
             for (int i = 0; i < chipsProbability.Count; i++)
             {
-                if (chipsProbability[i].num == 6) continue;
+                if (chipsProbability[i].num == (int)Constants.ChipType.Nut) continue;
 
                 if (chipsProbability[i].border >= rnd)
                 {
