@@ -381,7 +381,7 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		templateReward.SetText("0");
 		templateReward.text.color = AppearCoinColor;
 		templateReward.currencyImage.color = AppearCoinColor;
-		templateReward.SetCurrencyImageCanvasOrder(50);
+		templateReward.SetCurrencyImageCanvasOrder(DefaultSortOrder);
 		boomParticle.gameObject.SetActive(false);
 		coinShine.SetActive(false);
 	}
@@ -505,7 +505,7 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		{
 			obj.SetActiveParticls(obj == bonusItem);
 		}
-		bonusItem.SetCurrencyImageCanvasOrder(52);
+		bonusItem.SetCurrencyImageCanvasOrder(OverSortOrder);
 		bonusItem.ToggleActionAnimationPlay(play: true);
 		yield return DOTween.To(() => 0, delegate(int x)
 		{

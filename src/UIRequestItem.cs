@@ -81,7 +81,7 @@ public class UIRequestItem : UIObject<RequestInfo>
     public void SetInteractable(bool value)
     {
         canvasGroup.interactable = value;
-        canvasGroup.alpha = value ? 1 : 0.5f;
+        canvasGroup.alpha = value ? 1 : UIConstants.NOT_INTERACTABLE_ALPHA;
         waitIcon.SetActive(!value);
     }
 }
