@@ -228,7 +228,7 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                     JSONArray array = node["data"].AsArray;
                     
                     Dictionary<string,int> idx = new Dictionary<string, int>();
-                    List<string> mandel = new List<string>();
+                    List<string> unknownUsers = new List<string>();
                     
                     for (int i = 0; i < array.Count; i++)
                     {
@@ -248,16 +248,16 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                         FacebookActions.FriendInfo info = FacebookActions.GetUserDataById(pair.Key);
                         if (info == null)
                         {
-                            mandel.Add(pair.Key);
+                            unknownUsers.Add(pair.Key);
                             continue;
                         }
                         RequestInfo reqInfo = new RequestInfo(info,RequestInfo.RequestType.Request, 0, "FacebookGifts");
                         _allIncomingRequests.Add(reqInfo);
                     }
                     
-                    if (mandel.Count > 0)
+                    if (unknownUsers.Count > 0)
                     {
-                        CloseRequest(mandel);
+                        CloseRequest(unknownUsers);
                     }
                     
 
@@ -277,7 +277,7 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                     JSONArray array = node["data"].AsArray;
                     
                     Dictionary<string,int> idx = new Dictionary<string, int>();
-                    List<string> mandel = new List<string>();
+                    List<string> unknownUsers = new List<string>();
                     
                     for (int i = 0; i < array.Count; i++)
                     {
@@ -297,7 +297,7 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                         FacebookActions.FriendInfo info = FacebookActions.GetUserDataById(pair.Key);
                         if (info == null)
                         {
-                            mandel.Add(pair.Key);
+                            unknownUsers.Add(pair.Key);
                             continue;
                         }
 
@@ -314,9 +314,9 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                         }
                     }
 
-                    if (mandel.Count > 0)
+                    if (unknownUsers.Count > 0)
                     {
-                        AcceptGift(mandel);
+                        AcceptGift(unknownUsers);
                     }
                     
                     OnReceiveRequstsList(!string.IsNullOrEmpty(error));
