@@ -6,7 +6,7 @@ public class UICanvasGroupAlpha : MonoBehaviour
 
 	public void Show(bool visible = true)
 	{
-		canvasGroup.alpha = (float)((!visible) ? 0 : 1);
+		canvasGroup.alpha = (!visible) ? 0 : 1;
 	}
 
 	public void Hide(bool visible = false)
@@ -21,12 +21,12 @@ public class UICanvasGroupAlpha : MonoBehaviour
 		{
 			alpha = 1;
 		}
-		obj.alpha = (float)alpha;
+		obj.alpha = alpha;
 	}
 
 	public void SetActive(bool value)
 	{
-		canvasGroup.alpha = (float)((!value) ? 0 : 1);
+		canvasGroup.alpha = (!value) ? 0 : 1;
 		canvasGroup.interactable = value;
 	}
 
@@ -37,8 +37,8 @@ public class UICanvasGroupAlpha : MonoBehaviour
 
 	private void Reset()
 	{
-		CanvasGroup component = ((Component)this).GetComponent<CanvasGroup>();
-		if ((Object)(object)component != (Object)null)
+		CanvasGroup component = GetComponent<CanvasGroup>();
+		if (component != null)
 		{
 			canvasGroup = component;
 		}
