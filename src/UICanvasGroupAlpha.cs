@@ -11,7 +11,6 @@ public class UICanvasGroupAlpha : MonoBehaviour
 
 	public void Hide(bool visible = false)
 	{
-		CanvasGroup obj = canvasGroup;
 		int alpha;
 		if (visible)
 		{
@@ -21,7 +20,7 @@ public class UICanvasGroupAlpha : MonoBehaviour
 		{
 			alpha = 1;
 		}
-		obj.alpha = alpha;
+		canvasGroup.alpha = alpha;
 	}
 
 	public void SetActive(bool value)

@@ -362,8 +362,7 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 			UnityEngine.Object.Destroy(item.gameObject);
 		}
 		DeleteAllCoins();
-		GameObject[] array = shineEffects;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in shineEffects)
 		{
 			gameObject.SetActive(false);
 		}
@@ -372,8 +371,7 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 			lastUICurrencyItem.ToggleActionAnimationPlay(play: false);
 			lastUICurrencyItem = null;
 		}
-		UICurrencyItem[] array2 = bonusItems;
-		foreach (UICurrencyItem uICurrencyItem in array2)
+		foreach (UICurrencyItem uICurrencyItem in bonusItems)
 		{
 			uICurrencyItem.SetText("0");
 			uICurrencyItem.ToggleActionAnimationPlay(play: false);
@@ -394,8 +392,7 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		yield return StartCoroutine(PlayRewardAnimation(bonusItems[2], currentLevelFinishData.bonus3count));
 		yield return StartCoroutine(PlayRewardAnimation(bonusItems[1], currentLevelFinishData.bonus2count));
 		yield return new WaitForSeconds(delayBetweenCounts);
-		GameObject[] array = shineEffects;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in shineEffects)
 		{
 			gameObject.SetActive(true);
 		}
@@ -500,8 +497,7 @@ public partial class UILevelCompleteWindow : UIBaseWindow
 		{
 			yield break;
 		}
-		UICurrencyItem[] array = bonusItems;
-		foreach (UICurrencyItem obj in array)
+		foreach (UICurrencyItem obj in bonusItems)
 		{
 			obj.SetActiveParticls(obj == bonusItem);
 		}

@@ -154,12 +154,10 @@ public class UISceneLoadingScreen : UIBaseWindow
 
         string loadingWord = _currentLoadingMode.GetLoadingEndAnimationText();
         firstTextElement.text = loadingWord;
-        string free = "";
-        string rep = "...";
-        lastTextElement.text = free;
+        lastTextElement.text = "";
         // DOText types "..." out from an empty string over 1.2 seconds and loops without end (-1)
         // until KillLoadingTween stops it.
-        _loadingTextTween = ((TextMeshProUGUI)lastTextElement).DOText(rep, 1.2f).SetEase(Ease.Linear).SetLoops(-1);
+        _loadingTextTween = ((TextMeshProUGUI)lastTextElement).DOText("...", 1.2f).SetEase(Ease.Linear).SetLoops(-1);
         _loadingTextTween.Play();
     }
 

@@ -38,8 +38,7 @@ public class UIScenePreloader : MonoBehaviour
 			// can take them into account.
 			UIMainController.Instance.AddWindow(preloadInstance);
 		}
-		UIBaseWindow[] array = preloadPrefabs;
-		foreach (UIBaseWindow prefab in array)
+		foreach (UIBaseWindow prefab in preloadPrefabs)
 		{
 			// A prefab is skipped when a window with its nameId is already registered, so the same
 			// window is not loaded twice.

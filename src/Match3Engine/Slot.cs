@@ -830,8 +830,7 @@ namespace Match3Engine
 
 		private void SetBorder()
 		{
-			SlotBorder[] array = borders;
-			foreach (SlotBorder obj in array)
+			foreach (SlotBorder obj in borders)
 			{
 				switch (obj.borderType)
 				{
