@@ -328,6 +328,7 @@ public class PanelCollectingTask : CollectingTask
                                 1,
                                 OnMoveComplete);
                         }
+                        UnityEngine.Object.Destroy(flyChip, animDuration + 0.1f);
                     }
 
                     AudioAssistant.Shot("MatchFly", 0.4f);

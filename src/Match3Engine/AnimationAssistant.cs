@@ -400,8 +400,8 @@ namespace Match3Engine
 
 		/// <summary>
 		/// Flies a collected chip to its task slot: a punch, a wait on its start animation, then
-		/// the flight; onStart runs when the flight starts and onComplete when it arrives, and the
-		/// chip is destroyed once its end wait is over. Returns the time to arrival.
+		/// the flight; onStart runs when the flight starts and onComplete when it arrives. Returns
+		/// the time to arrival.
 		/// </summary>
 		public float CollectChipFlyTo(Transform item, Vector3 target, Vector3 punch, float upScale, float waitStart, float waitEnd,
 			Action onStart, bool customEndScale, float endScaleFactor, Action onComplete)
@@ -409,18 +409,7 @@ namespace Match3Engine
 			float punchTime = 0.2f;
 			float flyTime = Vector3.Distance(item.position + punch, target) / 8f;
 			float endScale = customEndScale ? endScaleFactor : 1f;
-			Action arrived = () =>
-			{
-				if (onComplete != null)
-				{
-					onComplete();
-				}
-				if (item != null)
-				{
-					Destroy(item.gameObject, waitEnd);
-				}
-			};
-			StartCoroutine(FlyRoutine(item, target, punch, waitStart, punchTime, flyTime, 1f, upScale, endScale, onStart, arrived));
+			StartCoroutine(FlyRoutine(item, target, punch, waitStart, punchTime, flyTime, 1f, upScale, endScale, onStart, onComplete));
 			return waitStart + punchTime + flyTime + waitEnd;
 		}
 
