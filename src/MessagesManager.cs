@@ -261,8 +261,9 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                     }
                     
 
-                    OnReceiveRequstsList(!string.IsNullOrEmpty(error));
                 }
+
+                OnReceiveRequstsList(!string.IsNullOrEmpty(error));
             });
         }
         
@@ -319,8 +320,9 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                         AcceptGift(unknownUsers);
                     }
                     
-                    OnReceiveRequstsList(!string.IsNullOrEmpty(error));
                 }
+
+                OnReceiveRequstsList(!string.IsNullOrEmpty(error));
             });
         }
     }

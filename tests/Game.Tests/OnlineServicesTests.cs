@@ -96,6 +96,11 @@ public class OnlineServicesTests : IDisposable
         Tap("UILivesInboxPopup.ProcessAll");
         Assert.True(Until(() => GameController.Instance.GetHearts() == hearts + 1), "the life was not taken");
         Assert.True(Until(() => !IsOpen("LivesInboxPopup")), "the empty inbox stayed open after the life was taken");
+
+        // With the server gone, the inbox (opened as its badge opens it) stops waiting and shows the lost connection.
+        _content.Server.Stop();
+        inbox.OpenPopup();
+        Assert.True(Until(() => GameObject.Find("LivesInboxPopup/_lostConnectionBlock") != null), "the inbox went on waiting for the lost server");
     }
 
     [Fact]
