@@ -103,6 +103,10 @@ public class HUDController : MonoSingleton<HUDController>
             MonoSingleton<GameController>.Instance.HeartsChanged -= OnHeartsChanged;
             MonoSingleton<GameController>.Instance.CoinsChanged -= OnCoinsChanged;
             MonoSingleton<GameController>.Instance.StarsChanged -= OnStarsChanged;
+            if (racoonOnStartCoroutine != null)
+            {
+                MonoSingleton<GameController>.Instance.StopCoroutine(racoonOnStartCoroutine);
+            }
         }
 
         if (m_GameWindow)
@@ -883,7 +887,7 @@ public class HUDController : MonoSingleton<HUDController>
         racoonBomb.gameObject.SetActive(false);
         if (racoonOnStartCoroutine != null)
         {
-            StopCoroutine(racoonOnStartCoroutine);
+            GameController.Instance.StopCoroutine(racoonOnStartCoroutine);
         }
         racoon.transform.DOLocalMoveY(racoonLocPosAway.y, 0.5f).SetEase(Ease.Linear);
     }
@@ -892,7 +896,7 @@ public class HUDController : MonoSingleton<HUDController>
     {
         if (racoonOnStartCoroutine != null)
         {
-            StopCoroutine(racoonOnStartCoroutine);
+            GameController.Instance.StopCoroutine(racoonOnStartCoroutine);
         }
         
         racoonOnStartCoroutine = GameController.Instance.StartCoroutine(PlayRacoonOnStartCoroutine());
