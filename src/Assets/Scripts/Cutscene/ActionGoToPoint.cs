@@ -66,6 +66,12 @@ namespace Assets.Scripts.Cutscene {
                     lastValue = subtree.Value;
 
                     switch (lastKey) {
+                        case "targetx":
+                            Target.x = Convert.ToSingle(lastValue, CultureInfo.InvariantCulture);
+                            break;
+                        case "targety":
+                            Target.z = Convert.ToSingle(lastValue, CultureInfo.InvariantCulture);
+                            break;
                         case "character":
                             CharacterName = lastValue;
                             break;
