@@ -298,6 +298,17 @@ public class LevelTests : IDisposable
             Tap("UICreatorWindow.ClearLevel");
             Tap("UICreatorWindow.FastLoadLevel");
             Assert.Equal(new[] { -1, 1 }, new[] { ColourAt(3, 3), ColourAt(4, 3) });
+
+            // A goal's fields emptied, as a level without that goal shows them, take the goal off the saved level.
+            Tap("TMP_InputField.Append@Goals/Goal1/Color 0");
+            Tap("TMP_InputField.Append@Goals/Goal1/Count 10");
+            Tap("UICreatorWindow.SaveLevel");
+            Tap("TMP_InputField.set_text@Goals/Goal1/Color ");
+            Tap("TMP_InputField.set_text@Goals/Goal1/Count ");
+            Tap("UICreatorWindow.SaveLevel");
+            Tap("UICreatorWindow.ClearLevel");
+            Tap("UICreatorWindow.FastLoadLevel");
+            Assert.Null(editor.fieldData.goal1);
             AssertTheLevelRanCleanly();
         }, "st003");
     }

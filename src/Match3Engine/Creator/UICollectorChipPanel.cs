@@ -19,8 +19,8 @@ namespace Match3Engine.Creator
             base.SetToField(data);
             try
             {
-                int count = int.Parse(countInputField.text);
-                int color = int.Parse(colorInputField.text);
+                int.TryParse(countInputField.text, out int count);
+                int color = count == 0 ? 0 : int.Parse(colorInputField.text);
                 switch (taskType)
                 {
                     case CollectTaskType.First:
