@@ -96,6 +96,7 @@ public class UINotificationController : UINotificationBaseController
 
     public void UpdateJournalAreas()
     {
+        RemoveNotifier(UINotificationNames.Names.JournalNode, string.Empty);
         AddNotifier(UINotificationNames.Names.JournalNode, MonoSingleton<QuestSystem>.Instance.GetCurrentChapter().GetCurrentDay().GetAvailableQuestsCount(), string.Empty);
         foreach (var pack in MonoSingleton<QuestSystem>.Instance.AnimalAreaPacks)
         {
@@ -106,6 +107,7 @@ public class UINotificationController : UINotificationBaseController
                 // Each unlocked area shows its own pack's available count, e.g. a pack with 2 open
                 // quests sets that area's node to 2.
                 int count = pack.Value.GetAvailableQuestsCount();
+                RemoveNotifier(UINotificationNames.Names.AreasNode, packKey);
                 AddNotifier(UINotificationNames.Names.AreasNode, count, packKey);
             }
         }
