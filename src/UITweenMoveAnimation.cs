@@ -13,7 +13,7 @@ public class UITweenMoveAnimation : UIElementBaseAnimation
 
     public bool isElementShown = true;
     
-    private void Awake()
+    protected virtual void Awake()
     {
         if (isElementShown)
         {

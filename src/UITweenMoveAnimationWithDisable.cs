@@ -3,8 +3,9 @@ using UnityEngine;
 
 public class UITweenMoveAnimationWithDisable : UITweenMoveAnimation
 {
-    private void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         gameObject.SetActive(isElementShown);
     }
 
