@@ -39,11 +39,11 @@ public class BuildingLocationComponent : BuildingSkinComponent {
 	public override void SetSkin(bool value, BuildingTransitionType type) {
 		base.SetSkin(value, type);
 		if(value) {
-			currentColor = toColor;
-			currentMeshColor = toMeshColor;
-		} else {
 			currentColor = fromColor;
 			currentMeshColor = fromMeshColor;
+		} else {
+			currentColor = toColor;
+			currentMeshColor = toMeshColor;
 		}
 		OnColorChange();
 		OnMeshColorChange();
