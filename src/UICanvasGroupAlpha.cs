@@ -14,11 +14,11 @@ public class UICanvasGroupAlpha : MonoBehaviour
 		int alpha;
 		if (visible)
 		{
-			alpha = 0;
+			alpha = 1;
 		}
 		else
 		{
-			alpha = 1;
+			alpha = 0;
 		}
 		canvasGroup.alpha = alpha;
 	}
