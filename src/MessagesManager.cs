@@ -259,8 +259,6 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                     {
                         CloseRequest(unknownUsers);
                     }
-                    
-
                 }
 
                 OnReceiveRequstsList(!string.IsNullOrEmpty(error));
@@ -319,7 +317,6 @@ public class MessagesManager : SimpleMonoSingleton<MessagesManager>
                     {
                         AcceptGift(unknownUsers);
                     }
-                    
                 }
 
                 OnReceiveRequstsList(!string.IsNullOrEmpty(error));
