@@ -12,15 +12,16 @@ public class UIFriend : UIObject<Friend>
     public List<GameObject> activeStatus = new List<GameObject>();
     public List<GameObject> inActiveStatus = new List<GameObject>();
     public bool Active = true;
-    private Texture2D loadedTexture;
     private Sprite loadedSprite;
 
     private void ReleaseImage()
     {
-        if (loadedSprite != null) Destroy(loadedSprite);
-        if (loadedTexture != null) Destroy(loadedTexture);
+        if (loadedSprite != null)
+        {
+            Destroy(loadedSprite.texture);
+            Destroy(loadedSprite);
+        }
         loadedSprite = null;
-        loadedTexture = null;
     }
 
     private void OnDestroy()
@@ -85,7 +86,6 @@ public class UIFriend : UIObject<Friend>
             var texture = new Texture2D(192, 192, TextureFormat.DXT1, false);
             texture.LoadImage(req.downloadHandler.data);
             ReleaseImage();
-            loadedTexture = texture;
             loadedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             iconImage.sprite = loadedSprite;
         }

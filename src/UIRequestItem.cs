@@ -15,7 +15,6 @@ public class UIRequestItem : UIObject<RequestInfo>
 
     public UILivesInboxContainer InboxContainer { get; set; }
 
-    private Texture2D loadedTexture;
     private Sprite loadedSprite;
     
     protected override void OnOriginSet()
@@ -55,27 +54,28 @@ public class UIRequestItem : UIObject<RequestInfo>
                 req.Dispose();
                 yield break;
             }
-            ReleaseLoadedImage();
+            ReleaseImage();
             Texture2D texture = new Texture2D(128, 128, TextureFormat.DXT1, false);
             texture.LoadImage(req.downloadHandler.data);
-            loadedTexture = texture;
             loadedSprite = Sprite.Create(texture, new Rect(0f, 0f, (float) texture.width, (float) texture.height), new Vector2(0.5f, 0.5f));
             iconImage.sprite = loadedSprite;
         }
         req.Dispose();
     }
 
-    private void ReleaseLoadedImage()
+    private void ReleaseImage()
     {
-        if (loadedSprite != null) Destroy(loadedSprite);
-        if (loadedTexture != null) Destroy(loadedTexture);
+        if (loadedSprite != null)
+        {
+            Destroy(loadedSprite.texture);
+            Destroy(loadedSprite);
+        }
         loadedSprite = null;
-        loadedTexture = null;
     }
 
     private void OnDestroy()
     {
-        ReleaseLoadedImage();
+        ReleaseImage();
     }
 
     public void SetInteractable(bool value)
